@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DesignDimensionAdvantage
+{
+	public int _count;
+	public int _skillID;
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Event invite building; the defense monsters are fought before the after-battle scenario.
+/// </summary>
+public class DesignEventEssenceInvite
+{
+	public int							_id							= 0;
+	public int							_name						= 0;
+
+	public int							_level						= 0;		// Level
+	public int							_maxShare					= 0;		// MaxShare
+
+	public int							_maxCurrentShare			= 0;
+	public int							_needItemValue				= 0;
+	public int							_needStat					= 0;
+	public int							_makeCount					= 0;
+	public int							_makeFirstTime				= 0;
+	public int							_makeTime					= 0;
+	public int							_makeItemType				= 0;
+	public int							_makeItemValue				= 0;
+	public List< int >					_needItemGrade				= new List< int >();
+	public List< int >					_defenseMonsterList			= new List< int >();
+	
+	public int							_needHonor					= 0;
+	public int							_maxHonor					= 0;
+	public int							_needSearch					= 0;
+	public int							_seed						= 0;
+
+	public string						_folder						= null;
+	public string						_atlas						= null;
+	public string						_image						= null;
+
+	public string						_animation					= null;
+	
+	public int							_scenario					= 0;
+	public int							_scenarioAfterBattle		= 0;
+
+	public int							_blockade					= 0;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Event type that adds no data of its own to EventList.
+/// </summary>
+[System.Serializable]
+public class EventRandomBox : EventList
+{
+}

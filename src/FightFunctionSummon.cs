@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+/// <summary>
+/// Spawns one monster from the design table, near the front of the enemy line, into the target's
+/// player's army.
+/// </summary>
+public class FightFunctionSummon : BaseFightFunction
+{
+    public FightFunctionSummon()
+    {
+    }
+
+    public override bool init(BaseBattleSkill baseSkill, BattleObject battleObj, DesignFightFunction designFightFunction)
+    {
+        return base.init(baseSkill, battleObj, designFightFunction);
+    }
+
+    public override bool action(decimal time)
+    {
+        base.action(time);
+        if (this._format == null)
+        {
+            return false;
+        }
+        DesignMonster summonMonster = this.GetSummonMonster();
+        decimal posX = this.GetPosX(this._battleObj, summonMonster);
+        bool flag = Battle.isCritical(time, this._battleObj);
+        if (flag)
+        {
+            this._format._value2 = 1;
+        }
+        BattleObject battleObject = new BattleObject();
+        Monster monster = new Monster();
+        if (summonMonster._enchantLevel > 0)
+        {
+            monster._enchantLevel = summonMonster._enchantLevel;
+        }
+        if (summonMonster._skillLevel > 0)
+        {
+            monster._skill1EnchantLevel = summonMonster._skillLevel;
+            monster._skill2EnchantLevel = summonMonster._skillLevel;
+            monster._skill3EnchantLevel = summonMonster._skillLevel;
+            monster._skill4EnchantLevel = summonMonster._skillLevel;
+            monster._skill5EnchantLevel = summonMonster._skillLevel;
+        }
+        battleObject._data = monster;
+        battleObject._data._designId = summonMonster._index;
+        // The object is added to the list before initialize so that it is counted.
+        this._targetObject._player._battleObjectList.Add(battleObject);
+        int count = this._targetObject._player._battleObjectList.Count;
+        battleObject.initialize(this._targetObject._player._battle._battleType, this._targetObject._player);
+        // _maxSlot is incremented here, and that new value is passed for both slot arguments.
+        battleObject.initializePosition(this._targetObject._player, (!this._targetObject._isPlayer1) ? 2 : 1, this._targetObject._player._maxSlot += 1, this._targetObject._player._maxSlot);
+        // Overrides the position set by initializePosition with the position computed in GetPosX.
+        battleObject._pos.x = posX;
+        battleObject._isSummon = true;
+        battleObject._isAdditionObject = true;
+        // Setting start and end to the current time means the summon does not move in.
+        battleObject._moveStartTime = this._targetObject._player._battle._time;
+        battleObject._moveEndTime = this._targetObject._player._battle._time;
+        this._format._actionObject = BattleObject.Copy(this._battleObj, 0);
+        this._format._objectList.Add(BattleObject.Copy(battleObject, 0));
+        // Recorded on the caster under this effect's index, so isConditionCheck can limit how many
+        // are alive.
+        this.AddSummonCount(battleObject);
+        return true;
+    }
+
+    public long GetSummonIndex()
+    {
+        return this._designFightFunction._index;
+    }
+
+    /// <summary>
+    /// Counts only living summons; dead entries stay in the list but are not counted.
+    /// </summary>
+    public int GetSummonCount(decimal time)
+    {
+        int num = 0;
+        long summonIndex = this.GetSummonIndex();
+        List<BattleObject> list = null;
+        if (this._battleObj._dicSummonList.TryGetValue(summonIndex, out list))
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                BattleObject battleObject = list[i];
+                if (battleObject != null)
+                {
+                    if (!battleObject.isDeath(time))
+                    {
+                        num++;
+                    }
+                }
+            }
+        }
+        return num;
+    }
+
+    public bool AddSummonCount(BattleObject addObj)
+    {
+        long summonIndex = this.GetSummonIndex();
+        List<BattleObject> list = null;
+        if (!this._battleObj._dicSummonList.TryGetValue(summonIndex, out list))
+        {
+            list = new List<BattleObject>();
+            this._battleObj._dicSummonList.Add(summonIndex, list);
+        }
+        list.Add(addObj);
+        return true;
+    }
+
+    /// <summary>
+    /// Summoning is allowed only when the caster is at least the summon's size and fewer than the
+    /// third design value are alive.
+    /// </summary>
+    public override bool isConditionCheck()
+    {
+        if (this._battleObj._data.getSize() < this.GetSummonMonster()._monsterSize)
+        {
+            return false;
+        }
+        int num = (int)this._designFightFunction._valueList[2];
+        int summonCount = this.GetSummonCount(this._battleObj._player._battle._time);
+        return num > summonCount;
+    }
+
+    /// <summary>
+    /// Uses the second design value as the offset from pivotObj; the summon goes there unless the
+    /// nearest living enemy edge is closer.
+    /// </summary>
+    public decimal GetPosX(BattleObject pivotObj, DesignMonster designMonster)
+    {
+        decimal num = (decimal)this._designFightFunction._valueList[1];
+        decimal num2 = 0m;
+        decimal num3 = 0m;
+        decimal time = pivotObj._player._battle._time;
+        List<BattleObject> list = null;
+        if (pivotObj._isPlayer1)
+        {
+            list = pivotObj._player._battle._player2._battleObjectList;
+            // The opposing list must not be empty; element 0 is the starting point before the
+            // living units refine it.
+            num3 = pivotObj._player._battle._player2._battleObjectList[0]._pos.x - (decimal)pivotObj._player._battle._player2._battleObjectList[0]._data.getSize() / 2m;
+        }
+        else
+        {
+            list = pivotObj._player._battle._player1._battleObjectList;
+            num3 = pivotObj._player._battle._player1._battleObjectList[0]._pos.x + (decimal)pivotObj._player._battle._player1._battleObjectList[0]._data.getSize() / 2m;
+        }
+        for (int i = 0; i < list.Count; i++)
+        {
+            BattleObject battleObject = list[i];
+            if (battleObject != null)
+            {
+                if (!battleObject.isDeath(time))
+                {
+                    if (pivotObj._isPlayer1)
+                    {
+                        num3 = Math.Min(num3, battleObject._pos.x - (decimal)battleObject._data.getSize() / 2m);
+                    }
+                    else
+                    {
+                        num3 = Math.Max(num3, battleObject._pos.x + (decimal)battleObject._data.getSize() / 2m);
+                    }
+                }
+            }
+        }
+        if (pivotObj._isPlayer1)
+        {
+            if (num3 < pivotObj._pos.x + num + (decimal)designMonster._monsterSize / 2m)
+            {
+                // When the edge is closer, the summon is placed just behind it, one unit back, but
+                // never past the field's bound.
+                num2 = Math.Max((decimal)Battle._posXMin + (decimal)designMonster._monsterSize / 2m, num3 - (decimal)designMonster._monsterSize / 2m - 1m);
+            }
+            else
+            {
+                num2 = Math.Max((decimal)Battle._posXMin + (decimal)designMonster._monsterSize / 2m, pivotObj._pos.x + num - 1m);
+            }
+        }
+        else if (num3 > pivotObj._pos.x - num - (decimal)designMonster._monsterSize / 2m)
+        {
+            num2 = Math.Min((decimal)Battle._posXMax - (decimal)designMonster._monsterSize / 2m, num3 + (decimal)designMonster._monsterSize / 2m + 1m);
+        }
+        else
+        {
+            num2 = Math.Min((decimal)Battle._posXMax - (decimal)designMonster._monsterSize / 2m, pivotObj._pos.x - num + 1m);
+        }
+        return num2;
+    }
+
+    public DesignMonster GetSummonMonster()
+    {
+        // First design value is the monster id.
+        int monsterId = (int)this._designFightFunction._valueList[0];
+        return TableManager.Instance.GetMonster(monsterId);
+    }
+}

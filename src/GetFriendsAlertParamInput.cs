@@ -1,0 +1,8 @@
+using UnityEngine;
+using System.Security.Cryptography;
+
+
+// InputParam
+public class GetFriendsAlertParamInput : WWWParamInput
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This component has no members.
+/// </summary>
+public class PrefabTableDictionary : MonoBehaviour
+{      
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Loader that queues only the dimension fragment request.
+/// </summary>
+public class WWWDimensionFragmentLoader : WWWLoader {
+
+	public WWWDimensionFragmentLoader()
+	{ 
+    }
+
+    private void Awake()
+    {
+        if (!WebConnector.Instance._WWWLoader.Contains(this))
+        {
+            WebConnector.Instance._WWWLoader.Add(this);
+        }
+    }
+
+    public override void Init()
+    {
+		AddData();
+        base.Init();
+    }
+
+	public override void AddData()
+	{
+		_LoadDataList.Clear();
+		_LoadDataList.Add(gameObject.AddComponent<WWWGetDimensionFragment>());
+	}
+}

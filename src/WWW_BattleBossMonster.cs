@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// Request body for a boss battle; a boss id equal to the common-math default is sent as a
+/// common-math battle.
+/// </summary>
+public class BattleBossMonsterParamInput : BattleSimulationParamInput
+{
+	public long _bossIdx;
+	public int _bossId;
+	public int _finderUserId;
+	public byte _lastPartySlot;
+}
+
+public class BattleBossMonsterParamOutput : BattleSimulationParamOutput
+{
+	public long _bossIdx;
+	public int _bossId;
+	public int _finderUserId;
+	public long _gold;
+	public long _hp;
+}
+
+public class WWWBattleBossMonster : WWWData
+{
+	private string _baseURL = "content/battle/battleBossMonster/";
+
+	public BattleBossMonsterParamInput _inputParam = new BattleBossMonsterParamInput();
+	public BattleBossMonsterParamOutput _outputParam = new BattleBossMonsterParamOutput();
+
+    private bool _bDarkInvaision = false; // 다크인베이젼 인경우 True가 된다.
+
+    public override void Req()
+	{
+		this._inputParam._userId = Global.Instance._GameData._userId;
+
+		if( this._inputParam._bossId != (int)Defaults.CommMathBossId )
+	        this._inputParam._battleType = Battle.BattleType.Battle_Boss_Monster;
+		else
+			this._inputParam._battleType = Battle.BattleType.Battle_Common_Math;
+
+        // Captures the dark-invasion flag at request time so a later change to game data does not
+        // affect this request.
+        this._bDarkInvaision = Global.Instance._GameData._darkInvasion == true;
+
+        Global.Instance._friendsManager.SetBattleParam(_inputParam);
+        // No reply handler is registered, so this request applies nothing to local state itself.
+        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, new WebConnector.WebResult(null), true, 3, true, string.Empty);
+
+		base.Req();
+	}
+}
