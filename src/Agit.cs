@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DatabaseTable;
 
 public class Agit
 {
@@ -220,7 +219,7 @@ public class Agit
                 continue;
             }
 
-            if (battleType != Battle.BattleType.NONE)
+            if (battleType != Battle.BattleType.Battle_None)
             {
                 if(skill.IsValidBattleType((byte)battleType) == false)
                 {

@@ -123,7 +123,7 @@ public abstract class AliveObject : BaseObject
     /// </summary>
     public byte GetHonorVestitureLevel(DesignOtherWorld.WorldID world)
     {
-        if (world == DesignOtherWorld.WorldID.AkeataUnified)
+        if (world == DesignOtherWorld.WorldID.Default)
         {
             return _honorVestiture0;
         }

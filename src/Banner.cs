@@ -99,7 +99,7 @@ public class Banner : MonoBehaviour
 	{
 		// The open/closed state lives in game data, so it survives this object being recreated;
 		// only the very first banner of a session schedules the automatic slide after 30 seconds.
-		if( Global.Instance._GameData._isBannerShow == GameData.BannerState.None )
+		if( Global.Instance._GameData._isBannerShow == GameData.BannerState.First )
 		{
 			Global.Instance._GameData._isBannerShow = GameData.BannerState.Show;
 			
@@ -192,7 +192,7 @@ public class Banner : MonoBehaviour
 				 btn.gameObject.name.Equals( "Arrow2" ) )
 		{
 			// A manual toggle before the automatic one cancels the pending 30 second call.
-			if( Global.Instance._GameData._isBannerShow == GameData.BannerState.None )
+			if( Global.Instance._GameData._isBannerShow == GameData.BannerState.First )
 			{
 				CancelInvoke("SetFirst");
 			}

@@ -46,6 +46,7 @@ public class BaseFightFunction
         darkness = 204,
         summon = 301,
         addObject = 302,
+        eSkillEffectX = 401, // effect-only record (spine values), no battle action
         Size = 303,
     }
 

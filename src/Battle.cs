@@ -30,6 +30,17 @@ public class Battle
 		Battle_Size								= 130,
 	}
 
+	// _win of a player: 1 win, 2 loss, 0 draw (also the value before a result).
+	public enum BattleResult
+	{
+		Lose = 2,
+	}
+
+	public enum BattleResultState
+	{
+		NONE = 0,
+	}
+
 	public BattleType _battleType;
 	public static int _posXMax = 1260;
 	public static int _posXMin = 21;
@@ -549,7 +560,7 @@ public class Battle
 					// after the hit, with the damage as its value.
 					format1._objectList.Add(BattleObject.Copy(enemyObj, hp)); //this is param->value
 					
-					obj._attackDelay = obj._data.getAttackSpeed();
+					obj._attackDelay = (decimal)obj._data.getAttackSpeed();
 
 					obj.increaseAttackCount(1);
 					enemyObj.increaseHitCount(1);
@@ -689,7 +700,7 @@ public class Battle
 	
 	void setBuffStartFormat(BattleObject obj, decimal time)
 	{	
-		int _oldAttackSpeed = obj._data.getAttackSpeed();
+		decimal _oldAttackSpeed = (decimal)obj._data.getAttackSpeed();
 
 		//버프가 시작되는 경우에 버프를 이동시킨다.
 		foreach(var item in new Dictionary<int, List<FightFunctionBuff.Data>>(obj._data._reserveBuffList))
@@ -798,7 +809,7 @@ public class Battle
 			obj._data._reserveDeBuffList.Remove(item.Key);
 		}
 
-		int attackSpeed = obj._data.getAttackSpeed();
+		decimal attackSpeed = (decimal)obj._data.getAttackSpeed();
 		// 버프로 스킬 쿨타임 감소 , 서킷0 인 기본 스킬 ㅎ딜레이 감소 처리를 한다.
 		if (_oldAttackSpeed - attackSpeed > 0.0m)
 		{
@@ -1383,7 +1394,7 @@ public class Battle
 					// The buff type is found by offsetting attribute_red by the attribute index.
 					// This relies on the attribute buff types being consecutive in
 					// FightFunctionBuff.eType.
-					FightFunctionBuff.eType buffType = (FightFunctionBuff.eType)( (int)FightFunctionBuff.eType.attribute_red + designAttribute._index);
+					FightFunctionBuff.eType buffType = (FightFunctionBuff.eType)( (int)FightFunctionBuff.eType.attribute1_mul_attk - 1 + designAttribute._index);
 					values = attackObj._data.getBuffList(buffType, (List<int>)null, 1);
 					for(int i = 0; i < values.Count; i++)
 					{						
@@ -1430,7 +1441,7 @@ public class Battle
 						//강화 증가.
 						decimal attributeBuffAttackValue = 0.0m;
 
-						FightFunctionBuff.eType bType = (FightFunctionBuff.eType)( (int)FightFunctionBuff.eType.attribute_red + designAttr._index);
+						FightFunctionBuff.eType bType = (FightFunctionBuff.eType)( (int)FightFunctionBuff.eType.attribute1_mul_attk - 1 + designAttr._index);
 						values = attackObj._data.getBuffList(bType, (List<int>)null, 1);
 						for(int i = 0; i < values.Count; i++)
 						{
@@ -2222,7 +2233,7 @@ public class Battle
 
 		// Honor from every world is summed, then clamped to ±0.15 with defaults, so the multiplier
 		// lies in 0.85..1.15.
-		for (DesignOtherWorld.WorldID index = 0; index < DesignOtherWorld.WorldID.WorldSize; index++)
+		for (DesignOtherWorld.WorldID index = 0; index < DesignOtherWorld.WorldID.Size; index++)
 		{
 			honorValue += GetHonorValue (index, attackobj._data, defenceObj._data );
 		}

@@ -54,7 +54,7 @@ public class BattleGameObject : MonoBehaviour
 		{
 			DesignMonster designData = (battleObj._data as Monster).getDesignData();
 
-			if (designData._isBoss != DesignMonster.BossType.Normal)
+			if (designData._isBoss != DesignMonster.BossType.None)
 			{
 				// Any boss type, not just CubeBoss, is forced to depth 30 so it sorts above normal
 				// fighters.
@@ -260,7 +260,7 @@ public class BattleGameObject : MonoBehaviour
 
 				}
 			}
-			else if (designFightFunction._type == (int)BaseFightFunction.eBattleSkillType.SelfHp)
+			else if (designFightFunction._type == (int)BaseFightFunction.eBattleSkillType.Vampire)
 			{
 				// The sign is flipped so a self HP change shows as a heal label when damage is
 				// positive.
@@ -287,7 +287,7 @@ public class BattleGameObject : MonoBehaviour
 					}
 				}
 			}
-			else if (designFightFunction._type == (int)BaseFightFunction.eBattleSkillType.DoubleAttack)
+			else if (designFightFunction._type == (int)BaseFightFunction.eBattleSkillType.ConsecutiveAttack)
 			{
 				// Element 0 is the hit count and the optional element 2 is the delay in seconds
 				// between labels; the delay defaults to 0.1. The total damage is split evenly
@@ -454,7 +454,7 @@ public class BattleGameObject : MonoBehaviour
 			{
 				DesignMonster designData = (_battleObj._data as Monster).getDesignData();
 				// Every boss type is enlarged to 3x on death, not only the cube boss.
-				if (designData._isBoss != DesignMonster.BossType.Normal)
+				if (designData._isBoss != DesignMonster.BossType.None)
 				{
 					//버블보스
 					_objectSpine.transform.localScale = new Vector3(3f, 3f, 1f);
@@ -793,7 +793,7 @@ public class BattleGameObject : MonoBehaviour
 				if (designSkillEffect._effectTimming == DesignSkillEffect.EffectTimming.Time)
 				{
 					Transform tr = null;
-                    if (designSkillEffect._position == DesignSkillEffect.Position.Target)
+                    if (designSkillEffect._position == DesignSkillEffect.Position.Self)
 						tr = _effectRoot.transform.Find (designSkillEffect._effectName+"Buff");
 					else if (designSkillEffect._position == DesignSkillEffect.Position.Screen)
 						tr = BattleScene._effectScreenRoot.transform.Find (designSkillEffect._effectName + "Buff");
@@ -808,7 +808,7 @@ public class BattleGameObject : MonoBehaviour
 
 				if (obj == null)
 				{
-				    if (designSkillEffect._position == DesignSkillEffect.Position.Target)
+				    if (designSkillEffect._position == DesignSkillEffect.Position.Self)
 						obj = NGUITools.AddChild (_effectRoot,  effectPrefabKey);
                     else if (designSkillEffect._position == DesignSkillEffect.Position.Screen)
 						obj = NGUITools.AddChild (BattleScene._effectScreenRoot,  effectPrefabKey);
@@ -832,7 +832,7 @@ public class BattleGameObject : MonoBehaviour
 							renderQ = changer.gameObject.AddComponent<TargetRenderQChanger> ();
 						}
 
-						if (designSkillEffect._position == DesignSkillEffect.Position.Target)
+						if (designSkillEffect._position == DesignSkillEffect.Position.Self)
 						{
 							// Target effects sort relative to this fighter's shadow, while screen
 							// effects sort relative to the scene-wide spine target.
@@ -853,7 +853,7 @@ public class BattleGameObject : MonoBehaviour
 						// HideAllSkillEffectRefEffect rely on.
 						obj.name = designSkillEffect._effectName+"Buff";
 					}
-					if (designSkillEffect._position == DesignSkillEffect.Position.Target)
+					if (designSkillEffect._position == DesignSkillEffect.Position.Self)
                     {
                         if (designSkillEffect._isScale)
                         {
@@ -955,7 +955,7 @@ public class BattleGameObject : MonoBehaviour
 				continue;
 
 			Transform tr = null;
-			if (designSkillEffect._position == DesignSkillEffect.Position.Target)
+			if (designSkillEffect._position == DesignSkillEffect.Position.Self)
 				tr = _effectRoot.transform.Find (designSkillEffect._effectName+"Buff");
 			else if (designSkillEffect._position == DesignSkillEffect.Position.Screen)
 				tr = BattleScene._effectScreenRoot.transform.Find (designSkillEffect._effectName + "Buff");

@@ -114,7 +114,7 @@ public class BattleObject
 		}
 
 		// The first attack waits one full attack interval.
-		this._attackDelay = this._data.getAttackSpeed();
+		this._attackDelay = (decimal)this._data.getAttackSpeed();
 	}
 
 	public void initializePosition(BattlePlayer player, int playerSlot, byte priority, int maxObjectCount)
@@ -287,7 +287,7 @@ public class BattleObject
 		obj._changeHpAmount = changeHpAmount;
 		obj._changeHpAmountOver = owner._changeHpAmountOver;
 		obj._changeHpAmountNotOver = owner._changeHpAmountNotOver;
-		obj._moveSpeed = owner._data.getMoveSpeed();
+		obj._moveSpeed = (decimal)owner._data.getMoveSpeed();
 
 		// Every snapshot takes a new number from the battle-wide counter, so _refCount rises in
 		// the order the snapshots are made.
@@ -506,7 +506,7 @@ public class BattleObject
 	public void movePosition(decimal timeTerm)
 	{
 		DecimalVector2 move = new DecimalVector2();
-		move.x = timeTerm * this._data.getMoveSpeed();
+		move.x = timeTerm * (decimal)this._data.getMoveSpeed();
 		move.y = 0;
 
 		if (this._isPlayer1 == true)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using GameDefine;
 
 /// <summary>
 /// 전투 플레이어 데이터

@@ -1460,7 +1460,7 @@ public class BattleScene : SceneBase
 		// Test and None battle types do not report challenge progress.
 		if (_battleData._battleType != Battle.BattleType.Battle_PVP_TEST
 			&& _battleData._battleType != Battle.BattleType.Battle_Other_TEST
-			&& _battleData._battleType != Battle.BattleType.None)
+			&& _battleData._battleType != Battle.BattleType.Battle_None)
 		{
 			CheckBattleResultUnionList(_player1ObjectList, _battleData._win == 1);
 		}

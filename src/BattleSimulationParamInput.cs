@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Battle;
 
 /// <summary>
 /// Shared battle input sent by every battle request above; _battleType is set by each Req.

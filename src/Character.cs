@@ -2391,7 +2391,7 @@ public class Character : AliveObject
         return result;
     }
 
-    public static List<DesignSkillFunction> GetSkillExceptItem(Character character, DesignSkill.eSkill type, int condition)
+    public static List<DesignSkillFunction> GetSkillExceptItem(Character character, DesignSkill.eSkill type, int condition = 0)
     {
         return GetSkillByObject(character, type, condition);
     }
@@ -2483,7 +2483,7 @@ public class Character : AliveObject
     /// <summary>
     /// 스킬 가져오기(아이템)
     /// </summary>
-    public static List<DesignSkillFunction> GetSkillByItem(Character character, DesignSkill.eSkill type, int condition)
+    public static List<DesignSkillFunction> GetSkillByItem(Character character, DesignSkill.eSkill type, int condition = 0)
     {
         List<DesignSkillFunction> resultList = new List<DesignSkillFunction> ();
 

@@ -181,7 +181,7 @@ public class CharacterList : ObjectList
 		Global.Instance.GetInventory().checkCharacterNewMark();
 	}
 
-    public void UpdateViewList(bool initPos, bool initSelected = false, bool isDeploySkip=false, long notSkipDungeonIdx = 0, long notSkipEssenceIdx = 0 , long notSkipCampIdx = 0, long notSkipGuardpostIdx = 0)
+    public void UpdateViewList(bool initPos = false, bool initSelected = false, bool isDeploySkip=false, long notSkipDungeonIdx = 0, long notSkipEssenceIdx = 0 , long notSkipCampIdx = 0, long notSkipGuardpostIdx = 0)
 	{
 		_isDeploySkip = isDeploySkip;
 		_notSkipDungeonIdx = notSkipDungeonIdx;

@@ -6,7 +6,7 @@ public class CheckConsumeHonorVestiturePromotion : CheckConsume
     {
 	}
 
-	public void init( DesignHonorVestiture designHonorVestiture, PopupBase parentPopup )
+	public void init( DesignHonorVestiture designHonorVestiture, PopupBase parentPopup = null )
 	{
 		clear();
 

@@ -168,7 +168,7 @@ class CmopHonorVestiture : MonoBehaviour
             // The LevelUp marker needs both the cost check to pass and at least one free
             // qualifying card.
             bool isCard = cardList.Count > 0;
-            _levelUp.SetActive(result == CheckConsume.eResult.Result_OK && isCard == true);
+            _levelUp.SetActive(result == CheckConsume.eResult.result_Completed && isCard == true);
         }
         else
         {

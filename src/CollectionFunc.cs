@@ -55,11 +55,11 @@ public class CollectionFunc {
 
 					// A zero grade or level means no requirement, and these two checks apply only
 					// to Unit entries. Enchant applies to every type.
-					if (0 < data._grade && data._type == (byte)DesignCollection.eCollectType.Unit && data._grade > homeData._grade) {
+					if (0 < data._grade && data._type == (byte)DesignCollection.eCollectType.eCharacter && data._grade > homeData._grade) {
 						data._isMatch = false;
 					}
 
-					if (0 < data._level && data._type == (byte)DesignCollection.eCollectType.Unit && data._level > homeData._level) {
+					if (0 < data._level && data._type == (byte)DesignCollection.eCollectType.eCharacter && data._level > homeData._level) {
 						data._isMatch = false;
 					}
 
@@ -74,8 +74,8 @@ public class CollectionFunc {
 				// Entries other than Unit and Trap get _isMatch but never add to matchCount. A
 				// design holding one stays incomplete: 2 matching units plus 1 other gives 2
 				// against 3.
-				if (data._type != (byte)DesignCollection.eCollectType.Unit &&
-				data._type != (byte)DesignCollection.eCollectType.Trap) {
+				if (data._type != (byte)DesignCollection.eCollectType.eCharacter &&
+				data._type != (byte)DesignCollection.eCollectType.eMonster) {
 					continue;
 				}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 
 /// <summary>
 /// Dimension menu icon. It shows Lock, Dimension or OpenDimension depending on the honor rank and

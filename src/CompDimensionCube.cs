@@ -47,7 +47,7 @@ public class CompDimensionCube : MonoBehaviour
 
 				// Cube Texture
 				UISprite cubeSprite		= cubeObj.transform.Find("cube").Find("cube").GetComponent<UISprite>();
-				cubeSprite.spriteName	= DesignCube.GetCubeIconName(Global.Instance._GameData._dimensionCubePlayWeek);
+				cubeSprite.spriteName	= DesignCube.GetCubeMarkName(Global.Instance._GameData._dimensionCubePlayWeek);
 			}
 			else {
 				cubeObj.SetActive(false);

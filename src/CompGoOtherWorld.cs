@@ -63,7 +63,7 @@ public class CompGoOtherWorld : MonoBehaviour
 					CityInfoData cityInfo = Global.Instance.GetInventory().GetCityInfo(designOtherWorld._cityID);
 					if (cityInfo == null)
 					{
-						notCreateWorldid.Add(designOtherWorld._id);
+						notCreateWorldid.Add((int)designOtherWorld._id);
 					}
 				}
 				// Any configured world with no city in the inventory is sent to the server in one

@@ -377,7 +377,7 @@ public class CompWorld : MonoBehaviour
         _world = Global.Instance.GetInventory().GetWorld(_worldID);
         _designWorld = TableManager.Instance.GetWorld(_worldID);
 
-		if (null != _world && WorldState.Open == _world._state)
+		if (null != _world && (byte)World.eState.open == _world._state)
 		{
 			_isPossibleSearchWorld = 1;
 		}
@@ -1925,7 +1925,7 @@ public class CompWorld : MonoBehaviour
 		if(select)
 		{
 			_beforeColor = _worldSprite.color;
-			if(CompFastSearch.SelectWorldType.Possible_Inactive == selectWorldType)
+			if(CompFastSearch.SelectWorldType.None == selectWorldType)
 			{
 				_worldSprite.color = new Color(0.0666666701f, 0.8980392f, 0.41568628f);
 			}

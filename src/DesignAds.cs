@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pathfinding.Serialization.JsonFx;
 
 /// <summary>
 /// Per-ad settings with a daily view limit.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Pathfinding.Serialization.JsonFx;
 
 /// <summary>
 /// Maps an ad entry to a platform zone.

@@ -6,6 +6,17 @@ using System.Collections.Generic;
 /// </summary>
 public class DesignCharacter
 {
+	// Lowest grade and level of a character.
+	public enum Grade
+	{
+		Grade1 = 1,
+	}
+
+	public enum Level
+	{
+		Min = 1,
+	}
+
 	public int _index;
 	public int _name;
 	public int _job;

@@ -14,6 +14,15 @@ public class DesignFacility
 		Etc
 	}
 
+	// _type values the code tells apart: housing (supply for guests), industry, alchemy, invention.
+	public static class FacilityType
+	{
+		public const int FACILITY_HOUSING = 1;
+		public const int FACILITY_INDUSTRY = 3;
+		public const int FACILITY_ALCHEMY = 8;
+		public const int FACILITY_INVENTION = 11;
+	}
+
 	public int _index;
 	public int _type;
 	public int _productionType;

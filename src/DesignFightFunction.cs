@@ -30,6 +30,19 @@ public class DesignFightFunction
 		size,
 	}
 
+	// _rangeType seen from player 1: 2 reaches behind (allies), 3 ahead (enemies).
+	public enum eRangeType
+	{
+		AllyRange = 2,
+		EnemyRange = 3,
+	}
+
+	// _targetPriorityList key 4 (the one the sort keys leave out): the caster itself.
+	public enum ePriorityTarget
+	{
+		Caster = 4,
+	}
+
 	/// <summary>
 	/// 인덱스
 	/// </summary>

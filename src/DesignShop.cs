@@ -60,6 +60,13 @@ public class DesignShop
         ChangeName = 10,
 	}
 
+	// _imageType: the product image is an atlas sprite or the card of the item whose id is _image.
+	public enum ImageType
+	{
+		Sprite = 1,
+		Item = 2,
+	}
+
     /// <summary>
     /// 패키지 구성 아이템 정보
     /// </summary>

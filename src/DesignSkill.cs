@@ -178,6 +178,16 @@ public class DesignSkill
 		SummonDestroy = 1,
 	}
 
+	// Fight type (_fightType) of the attacker, 1 to 5 as in the fight type filters.
+	public enum FightType
+	{
+		FIGHT_TYPE_1 = 1,
+		FIGHT_TYPE_2 = 2,
+		FIGHT_TYPE_3 = 3,
+		FIGHT_TYPE_4 = 4,
+		FIGHT_TYPE_5 = 5,
+	}
+
 	/// <summary>
 	/// The numeric values are what the data tables store. Renumbering breaks loaded skills and the
 	/// case lists in IsDecimal.

@@ -27,6 +27,21 @@ public class DesignSkillEffect
 		Resist,		// 레지스트
 	}
 
+	// _colorEffect: tint of the hit unit, in the order of the bleed, poison, frame and darkness effects.
+	public enum ColorEffectType
+	{
+		Red = 1,
+		Poison = 2,
+		Ice = 3,
+		Darkness = 4,
+	}
+
+	// First value of an eSkillEffectX fight function record: what the record changes on the spine.
+	public enum SpineValueType
+	{
+		RunTimeScale = 1,
+	}
+
 	/// <summary>
 	/// 인덱스
 	/// </summary>

@@ -33,6 +33,11 @@ public class DesignLanguage		// 언어
 {
 	public int _index;		// 인덱스
 	public string _string;		// 문자열
+
+	public string GetString()
+	{
+		return _string;
+	}
 };
 
 public class DesignMonster		// 몬스터
@@ -46,6 +51,16 @@ public class DesignMonster		// 몬스터
         FieldBoss = 4,
 
         size = 10,
+    }
+    // Skill slots of a monster: SLOT_1 to SLOT_5 are the active skills, SLOT_BASE (6) the base skill.
+    public enum eSlot
+    {
+        SLOT_1 = 1,
+        SLOT_2 = 2,
+        SLOT_3 = 3,
+        SLOT_4 = 4,
+        SLOT_5 = 5,
+        SLOT_BASE = 6,
     }
     public int _index;		// 인덱스
     public int _name;		// 이름

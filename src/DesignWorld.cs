@@ -6,6 +6,12 @@ using System.Collections.Generic;
 /// </summary>
 public class DesignWorld
 {
+	// _rewardItemList key of the reputation (honor) reward item.
+	public enum RewardType
+	{
+		Reputation = 5,
+	}
+
 	public int _index;
 	public int _name;
 	public int _grade;

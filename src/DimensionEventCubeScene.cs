@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using com.galmezo.playkth2015;
 
 /// <summary>
 /// Boss challenge screen. The player pages through cube levels with wrap-around, sees each level's

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using com.galmezo.playkth2015;
 
 /// <summary>
 /// 차원전 월드

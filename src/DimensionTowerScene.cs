@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Pelvovo;
-using SimpleJSON;
 
 public class DimensionTowerScene : SceneBase
 {

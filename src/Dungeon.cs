@@ -1,4 +1,3 @@
-using DatabaseTable;
 using System.Collections.Generic;
 
 public class Dungeon

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using ExpeditionState;
 
 /// <summary>
 /// Holds one player's expedition state, with each list keyed by its own index. The set...ListData
@@ -270,7 +269,7 @@ public class ExpeditionInfo
         World homeWorld = new World();
         homeWorld._idx = 0;
         homeWorld._worldId = 1;
-        homeWorld._state = (int)World.eState.Unlock;
+        homeWorld._state = (int)World.eState.explore;
         AddWorld( homeWorld );
 
         foreach( GetWorldPramOutPutData param in list )
@@ -539,7 +538,7 @@ public class ExpeditionInfo
         // enough.
         DesignWorld design = null;
         foreach(KeyValuePair<int,World> pair in _worldList){
-            if(pair.Value._state != (int)World.eState.Unlock){
+            if(pair.Value._state != (int)World.eState.explore){
                 continue;
             }
             design = pair.Value.GetDesignWorld();

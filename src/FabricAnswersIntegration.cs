@@ -4,7 +4,6 @@ using Fabric.Answers;
 using Fabric.Crashlytics;
 using Fabric.Internal;
 using Fabric.Internal.Crashlytics;
-using Fabric.Internal.Runtime;
 
 /// <summary>
 /// Fabric connector: Crashlytics holds the user id and custom keys, and Answers receives the

@@ -240,7 +240,7 @@ public class FacilityMenu : MonoBehaviour
 			GuildAgitScene guildAgitScene = SceneDirector.GetCurScene() as GuildAgitScene;
 			if (guildAgitScene != null)
 			{
-				AgitFacilityPramOutPutData facility2 = Global.Instance._GameData._agit.GetFacility((int)this._slot);
+				AgitFacilityPramOutPutData facility2 = Global.Instance._GameData._agit.GetFacility(this._slot);
 				if (facility2._idx == 0L)
 				{
 					return;
@@ -343,7 +343,7 @@ public class FacilityMenu : MonoBehaviour
 			GuildAgitScene guildAgitScene = SceneDirector.GetCurScene() as GuildAgitScene;
 			if (guildAgitScene != null)
 			{
-				AgitFacilityPramOutPutData facility = Global.Instance._GameData._agit.GetFacility((int)this._slot);
+				AgitFacilityPramOutPutData facility = Global.Instance._GameData._agit.GetFacility(this._slot);
 				WWWAgitFacilityMove wwwagitFacilityMove = WebConnector.Instance.Add<WWWAgitFacilityMove>();
 				wwwagitFacilityMove._inputParam._guildId = facility._guildId;
 				wwwagitFacilityMove._inputParam._beforeSlot = facility._slot;

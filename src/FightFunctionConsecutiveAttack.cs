@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using LiveARENAModel;
 
 /// <summary>
 /// Hits each target several times with one critical roll and applies the summed damage as a single

@@ -37,7 +37,7 @@ public class FightFunctionDarkness : FightFunctionDeBuff
         // stay index-aligned.
         for (int i = 0; i < _designFightFunction._valueList.Count; i += 7)
         {
-                        buffTypeList.Add((int)BuffType.DARKNESS);
+                        buffTypeList.Add((int)eType.darkness);
             overlapTypeList.Add((byte)_designFightFunction._valueList[i + 0]);
             attackAmountList.Add((decimal)_designFightFunction._valueList[i + 1]);
             dotDamageAmountList.Add((decimal)_designFightFunction._valueList[i + 2]);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LiveARENAModel;
 
 /// <summary>
 /// Deals one hit to each target and queues debuffs; damage-over-time debuffs scale with that hit's

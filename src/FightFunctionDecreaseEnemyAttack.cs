@@ -31,7 +31,7 @@ public class FightFunctionDecreaseEnemyAttack : FightFunctionBuff
         // value 2.
         for (int i = 0; i < _designFightFunction._valueList.Count; i += 5)
         {
-            buffTypeList.Add((int)BuffFightFunction.eBuffType.decrease_enemy_attack);
+            buffTypeList.Add((int)eType.decrease_enemy_attack);
             overlapTypeList.Add((byte)_designFightFunction._valueList[i]);
             remainTimeList.Add((decimal)_designFightFunction._valueList[i + 1]);
             intervalList.Add((decimal)_designFightFunction._valueList[i + 2]);

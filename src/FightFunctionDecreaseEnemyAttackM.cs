@@ -30,7 +30,7 @@ public class FightFunctionDecreaseEnemyAttackM : FightFunctionBuff
         // Each five values make one buff: overlap, duration, interval, value 1 and value 2.
         for (int i = 0; i < _designFightFunction._valueList.Count; i += 5)
         {
-            buffTypeList.Add((int)BuffFightFunction.eBuffType.decrease_enemy_attack_m);
+            buffTypeList.Add((int)eType.decrease_enemy_attack_m);
             overlapTypeList.Add((byte)_designFightFunction._valueList[i]);
             remainTimeList.Add((decimal)_designFightFunction._valueList[i + 1]);
             intervalList.Add((decimal)_designFightFunction._valueList[i + 2]);

@@ -35,7 +35,7 @@ public class FightFunctionEnemyDefense : FightFunctionBuff
         // stay index-aligned.
         for (int i = 0; i < _designFightFunction._valueList.Count; i += 5)
         {
-            buffTypeList.Add((int)BuffType.ENEMY_DEFENSE);
+            buffTypeList.Add((int)eType.decrease_enemy_defense);
             overlapTypeList.Add((byte)_designFightFunction._valueList[i + 0]);
             remainTimeList.Add((decimal)_designFightFunction._valueList[i + 1]);
             intervalList.Add((decimal)_designFightFunction._valueList[i + 2]);

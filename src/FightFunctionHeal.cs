@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LiveARENAModel;
 
 /// <summary>
 /// Heals every target by a share of the caster's attack, after critical and heal modifiers.

@@ -35,7 +35,7 @@ public class FightFunctionIgnorePullEnemy : FightFunctionBuff
         // stay index-aligned.
         for (int i = 0; i < _designFightFunction._valueList.Count; i += 5)
         {
-            buffTypeList.Add((int)BuffType.IGNORE_PULL_ENEMY);
+            buffTypeList.Add((int)eType.ignore_pull_enemy);
             overlapTypeList.Add((byte)_designFightFunction._valueList[i + 0]);
             remainTimeList.Add((decimal)_designFightFunction._valueList[i + 1]);
             intervalList.Add((decimal)_designFightFunction._valueList[i + 2]);

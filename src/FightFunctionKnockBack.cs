@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LiveARENAModel;
 
 /// <summary>
 /// Pushes the caster back, then damages each target and knocks it back unless resistances or dodges

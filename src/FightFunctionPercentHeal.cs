@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using LiveARENAModel;
 
 /// <summary>
 /// Tops up each target to a threshold share of max HP; targets already at or above it get 0.

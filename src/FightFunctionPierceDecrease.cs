@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LiveARENAModel;
 
 /// <summary>
 /// Damage is computed once against _targetObject, then carried through the target list, shrinking

@@ -37,7 +37,7 @@ public class FightFunctionPoison : FightFunctionDeBuff
         // stay index-aligned.
         for (int i = 0; i < _designFightFunction._valueList.Count; i += 7)
         {
-            buffTypeList.Add((int)BuffType.POISON);
+            buffTypeList.Add((int)eType.poison);
             overlapTypeList.Add((byte)_designFightFunction._valueList[i + 0]);
             attackAmountList.Add((decimal)_designFightFunction._valueList[i + 1]);
             dotDamageAmountList.Add((decimal)_designFightFunction._valueList[i + 2]);

@@ -563,6 +563,7 @@ public class GameData
     public UserInformationPramOutPutData _userGameInfo = new UserInformationPramOutPutData();
     public long _otherWorldIdx = 0;
     public int _otherWorldID = 0;
+    public OtherWorld _OtherWorld = new OtherWorld();
     public long _otherWorldCityIdx = 0;
     public int _otherWorldCityID = 0;
     public int _focusOtherWorldTileID = 0;
@@ -687,6 +688,7 @@ public class GameData
     public bool _isDimensionEventCube = false;
     public int _playDimensionCubeID = 0;
     public int _dimensionCubeAP = 0;
+    public DayOfWeek _dimensionCubePlayWeek;
 
     public List<int> _dimensionCompleteList = new List<int>();
     public DateTime _dimensionCubeCheckTime = new DateTime();

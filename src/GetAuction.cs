@@ -3,7 +3,6 @@ using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using UnityEngine.UI;
 using LitJson;
 /// <summary>
 /// Requests one page of auction listings; Ack stores the reply and refreshes the auction popup when

@@ -4,7 +4,6 @@ using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using UnityEngine.UI;
 using LitJson;
 public class GetCharacterParamInput : WWWParamInput
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using UnityEngine.UI;
 using LitJson;
 /// <summary>
 /// Carries the event ID; Req fills it from the current event, looking up the season first when it

@@ -3,7 +3,6 @@ using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using UnityEngine.UI;
 using LitJson;
 /// <summary>
 /// Request for essences: _openPopup and _idxList are the inputs sent.

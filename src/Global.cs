@@ -24,6 +24,23 @@ public class Global
         }
     }
 
+    // Active skill slots (1 to 5) of a character or monster.
+    public const int MAX_SKILLSLOT = 5;
+
+    // _type of WWWGetWorldUser: what the other user's world is opened for.
+    public enum eJudgeTool
+    {
+        none = 0,
+        expedition = 2,
+    }
+
+    // MONSTER_CONDITIONTERM: the monster condition changes every day (1) or every week (2).
+    public enum eMonsterConditionTime
+    {
+        DAY = 1,
+        WEK = 2,
+    }
+
     #region # constructor & static #
 
     public VersionInfo _VersionInfo = new VersionInfo();
@@ -94,10 +111,15 @@ public class Global
     public WWWData _battleWWWDataByValidation;
     public bool _is53591;
     public WWWAccountMove _AccountMove;
+    public WebConnector _webConnector { get { return WebConnector.Instance; } }
 
     public BattleSimulationParamOutput _battleData;
     public BattleSimulationParamOutput _battleDataFromServer;
     public bool _isBossBattle = false;
+    public long _battleBossIdx;
+    public int _battleBossId;
+    public long _bossIdx;
+    public int _finderUserId;
     public int _invalidBattleCount = 0; //전투 결과 위조가능 횟수.
 
     /// <summary>
@@ -253,9 +275,9 @@ public class Global
         _distCash = Instance._GameData._cash + Instance._GameData._eventCash;
         _distCurrency.Clear();
 
-        for (int i = (int)Currency.eCurrency.Blue; i < (int)Currency.eCurrency.size; ++i)
+        for (int i = (int)Currency.eCurrency.essence1; i < (int)Currency.eCurrency.max; ++i)
         {
-            int itemId = i + (int)DesignCommonDefine.itemId.CURRENCY_BLUEFAIRROPS;
+            int itemId = i + (int)Currency.eCurrency.currencyNum;
             long currency = Instance._GameData._currency.GetCurrency(i);
             _distCurrency.Add(itemId, currency);
         }
@@ -295,9 +317,9 @@ public class Global
             AnalyticsIntegration.Instance.LogEvent( "Currency", "cash_decrease_quantity", name, System.Math.Abs( _distCash ) );
         }
 
-        for (int i = (int)Currency.eCurrency.Blue; i < (int)Currency.eCurrency.size; ++i)
+        for (int i = (int)Currency.eCurrency.essence1; i < (int)Currency.eCurrency.max; ++i)
         {
-            int itemId = i + (int)DesignCommonDefine.itemId.CURRENCY_BLUEFAIRROPS;
+            int itemId = i + (int)Currency.eCurrency.currencyNum;
             DesignItem di = TableManager.Instance.GetDesignItem(itemId);
             // Currencies without a design item are not logged.
             if (null == di)

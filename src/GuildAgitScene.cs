@@ -144,11 +144,11 @@ public class GuildAgitScene : SceneBase
 	{
 		DesignTown	tableTown = TableManager.Instance.GetTown(Global.Instance._GameData._agit._data._level);
 		
-		foreach (GameObject facilityObj in _facilityList)
+		foreach (GameObject oldFacilityObj in _facilityList)
 		{
 			// DestroyImmediate rather than Destroy, so the old cards are gone before new ones with
 			// the same names are added under the same parents in this frame.
-			Object.DestroyImmediate(facilityObj);
+			Object.DestroyImmediate(oldFacilityObj);
 		}
 		
 		_facilityList.Clear();

@@ -1663,7 +1663,7 @@ public class Inventory
     }
 
     // 캐릭터가 배치에 있는지 체크한다. 새로운 배치를 하고있거나 기존배치를 교체할때 현재 캐릭터 배치 체크
-    public bool isCharacterDeploy( long characterIdx, long notSkipDungeonIdx, long notSkipEssenceIdx, long notSkipCampIdx, long notSkipGuardpostIdx, bool checkOtherWorld = true )
+    public bool isCharacterDeploy( long characterIdx, long notSkipDungeonIdx = 0, long notSkipEssenceIdx = 0, long notSkipCampIdx = 0, long notSkipGuardpostIdx = 0, bool checkOtherWorld = true )
     {
         if ( isCharacterTown( characterIdx, checkOtherWorld ) == true )
         {
@@ -3489,7 +3489,7 @@ public class Inventory
     /// </summary>
     public List<Storage> GetListStorage(PopupMail.eTab tab)
     {
-        if ( tab == PopupMail.eTab.Normal )
+        if ( tab == PopupMail.eTab.eNormal )
         {
 
             List<Storage> list = new List<Storage>();
@@ -4064,7 +4064,7 @@ public class Inventory
         }
     }
 
-    public Mission GetMission( int missionID, bool isGroup )
+    public Mission GetMission( int missionID, bool isGroup = false )
     {
         Mission val = null;
 
@@ -4489,7 +4489,7 @@ public class Inventory
                 continue;
             }
 
-            if ( designMissionGroup._type == DesignMissionGroup.Type.Daily )
+            if ( designMissionGroup._type == DesignMissionGroup.MissionType.Daily )
             {
                 if ( IsMissionComplete( designMission._id )
                      && IsMissionReward( designMission._id ) )
@@ -4517,7 +4517,7 @@ public class Inventory
             designMissionGroup = TableManager.Instance.GetMissionGroup( pair.Key );
 
             // Throws if a stored group or mission is missing from the design table.
-            if ( designMissionGroup._type == DesignMissionGroup.Type.Daily )
+            if ( designMissionGroup._type == DesignMissionGroup.MissionType.Daily )
             {
                 if ( now.Year != pair.Value._progressTime.Year
                      || now.DayOfYear != pair.Value._progressTime.DayOfYear)
@@ -4533,7 +4533,7 @@ public class Inventory
             designMission = TableManager.Instance.GetMission( pair.Key );
             designMissionGroup = TableManager.Instance.GetMissionGroup( designMission._missionGroupID );
 
-            if ( designMissionGroup._type == DesignMissionGroup.Type.Daily )
+            if ( designMissionGroup._type == DesignMissionGroup.MissionType.Daily )
             {
                 if ( now.Year != pair.Value._progressTime.Year
                      || now.DayOfYear != pair.Value._progressTime.DayOfYear )

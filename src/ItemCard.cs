@@ -290,7 +290,7 @@ public class ItemCard : BaseCard
 		}
 	}
 
-	public void setCharacterProduce(bool isResource,int stat)
+	public void setCharacterProduce(bool isResource,int stat = -1)
 	{
 		if( isChildState( eControlChild.CharacterProduce ) == true )
 		{

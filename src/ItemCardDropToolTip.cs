@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PT;
+using UnityEngine;
 
 /// <summary>
 /// Tooltip listing where an item can be obtained. Each source becomes one text line, and owned or

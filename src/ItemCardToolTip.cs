@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Network;
 /// <summary>
 /// Tooltip for an Item card: fills grade, type, ability text, trade-limit notice and owned count,
 /// and can request an auction purchase price.

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CardType = BaseCard.CardType;
 
 /// <summary>
 /// Card list for item inventories. When _isCloneInventory is set, it shows and edits a copy of the

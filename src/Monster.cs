@@ -227,7 +227,7 @@ public class Monster : AliveObject
 		DesignMonster data = getDesignData();
 
 		int attack = 0;
-		if (data._attackType == (int)Global.eMonsterAttackType.PHYSICS) {
+		if (data._attackType == (int)DefineHelper.eATTACKTYPE.Melee) {
 			attack = Convert.ToInt32(getAttack() * Convert.ToDouble(TableManager.Instance.GetGameConfig("ATTACK_BALANCE")));
 		} else {
 			attack = Convert.ToInt32(getAttack() * Convert.ToDouble(TableManager.Instance.GetGameConfig("ATTACKM_BALANCE")));
@@ -271,7 +271,7 @@ public class Monster : AliveObject
 			attack += valueList[i].getValue();
 		}
 
-		if (data._attackType == (int)Global.eMonsterAttackType.PHYSICS) {
+		if (data._attackType == (int)DefineHelper.eATTACKTYPE.Melee) {
 			attack += (_att_swap > 0) ? _att_swap : data._attack;
 
 			if (monsterEnchant != null) {
@@ -333,7 +333,7 @@ public class Monster : AliveObject
 		rate = 0;
 
 		// 버프 디버프 적용
-		if (data._attackType == (int)Global.eMonsterAttackType.PHYSICS) {
+		if (data._attackType == (int)DefineHelper.eATTACKTYPE.Melee) {
 			List<decimal> debuffValueList = getDeBuffList(FightFunctionDeBuff.eType.attack_mul);
 			for (int i = 0; i < debuffValueList.Count; ++i) {
 				if (debuffValueList [i] >= 0) {
@@ -384,7 +384,7 @@ public class Monster : AliveObject
 			attack += valueList[i].getValue();
 		}
 
-		if (data._attackType == (int)Global.eMonsterAttackType.PHYSICS) {
+		if (data._attackType == (int)DefineHelper.eATTACKTYPE.Melee) {
 			attack += (_att_swap > 0) ? _att_swap : data._attack;
 
 			valueList = GetSkill(this, DesignSkill.eSkill.stat_attack, 0);
@@ -435,7 +435,7 @@ public class Monster : AliveObject
 		rate = 0;
 
 		// 버프 디버프 적용
-		if (data._attackType == (int)Global.eMonsterAttackType.PHYSICS) {
+		if (data._attackType == (int)DefineHelper.eATTACKTYPE.Melee) {
 			List<decimal> debuffValueList = getDeBuffList(FightFunctionDeBuff.eType.attack_mul);
 			for (int i = 0; i < debuffValueList.Count; ++i) {
 				if (debuffValueList [i] >= 0) {
@@ -1065,7 +1065,7 @@ public class Monster : AliveObject
 		decimal addvalue = 0;
 		// Relies on the attribute_attack enum members being consecutive, so attributeType works as
 		// an offset. The buff and debuff sum enums depend on the same layout.
-		DesignSkill.eSkill eSEType = DesignSkill.eSkill.attribute_attack1 + attributeType;
+		DesignSkill.eSkill eSEType = DesignSkill.eSkill.attribute1_sum_attk - 1 + attributeType;
 		FightFunctionBuff.eType eFType = FightFunctionBuff.eType.none;
 		FightFunctionDeBuff.eType	eFDType = FightFunctionDeBuff.eType.none;
 		List<DesignSkillFunction>		valueList = null;
@@ -1075,7 +1075,7 @@ public class Monster : AliveObject
 			addvalue += (decimal)valueList[i]._value;
 		}
 
-		eFType = FightFunctionBuff.eType.attribute_attack1_sum + (int)attributeType;
+		eFType = FightFunctionBuff.eType.attribute1_sum_attk - 1 + (int)attributeType;
 		List<decimal> buffValueList = getBuffList(eFType);
 		for(int i=0; i<buffValueList.Count; ++i) {
 			addvalue += (int)buffValueList [i];
@@ -1083,7 +1083,7 @@ public class Monster : AliveObject
 
 		value += addvalue;
 		addvalue = 0;
-		eFDType = FightFunctionDeBuff.eType.attribute_attack1_sum + (int)attributeType;
+		eFDType = FightFunctionDeBuff.eType.attribute1_sum_attk - 1 + (int)attributeType;
 		List<decimal> debuffValueList = getDeBuffList(eFDType);
 		for(int i=0; i<debuffValueList.Count; ++i) {
 			addvalue += (int)debuffValueList [i];
@@ -1108,7 +1108,7 @@ public class Monster : AliveObject
 
 		// 버프 디버프 적용
 		decimal addvalue = 0;
-		DesignSkill.eSkill eSEType = DesignSkill.eSkill.attribute_defense1 + attributeType;
+		DesignSkill.eSkill eSEType = DesignSkill.eSkill.attribute1_sum_def - 1 + attributeType;
 		FightFunctionBuff.eType eFType = FightFunctionBuff.eType.none;
 		FightFunctionDeBuff.eType	eFDType = FightFunctionDeBuff.eType.none;
 		List<DesignSkillFunction>		valueList = null;
@@ -1118,7 +1118,7 @@ public class Monster : AliveObject
 			addvalue += (decimal)valueList[i]._value;
 		}
 
-		eFType = FightFunctionBuff.eType.attribute_defense1_sum + (int)attributeType;
+		eFType = FightFunctionBuff.eType.attribute1_sum_def - 1 + (int)attributeType;
 		List<decimal> buffValueList = getBuffList(eFType);
 		for(int i=0; i<buffValueList.Count; ++i) {
 			addvalue += (int)buffValueList [i];
@@ -1126,7 +1126,7 @@ public class Monster : AliveObject
 		
 		value += addvalue;
 		addvalue = 0;
-		eFDType = FightFunctionDeBuff.eType.attribute_defense1_sum + (int)attributeType;
+		eFDType = FightFunctionDeBuff.eType.attribute1_sum_def - 1 + (int)attributeType;
 		List<decimal> debuffValueList = getDeBuffList(eFDType);
 		for(int i=0; i<debuffValueList.Count; ++i) {
 			addvalue += (int)debuffValueList [i];

@@ -714,7 +714,7 @@ public class MonsterCard : BaseCard
     /// The event marker follows onEvent. The enchant badge is only switched on here, never off, and
     /// its level comes from the event's monster, not this card's data.
     /// </summary>
-    public void SetMonsterEvent(DesignMonsterEventGroup eventGroup, bool onEvent)
+    public void SetMonsterEvent(DesignMonsterEventGroup eventGroup, bool onEvent = true)
     {
         if (eventGroup == null)
             return;

@@ -145,7 +145,7 @@ public class ObjectList : MonoBehaviour
 			if (num2 + i < _viewList.Count)
 			{
 				baseObject = _viewList[num2 + i];
-				baseCard.setCard(baseObject, _type, dimFlag: false, _toolTipScript);
+				baseCard.setCard(baseObject, _type, false, _toolTipScript);
 				baseCard._ownerList = this;
 				if (_selectedObjectList.ContainsKey(baseObject._idx))
 				{
@@ -170,7 +170,7 @@ public class ObjectList : MonoBehaviour
 			}
 			else
 			{
-				baseCard.setCard(null, _type, dimFlag: false, _toolTipScript);
+				baseCard.setCard(null, _type, false, _toolTipScript);
 			}
 			addComponent(baseCard);
 		}
@@ -296,7 +296,7 @@ public class ObjectList : MonoBehaviour
 		return result;
 	}
 
-	public virtual void UpdateSeletedCardState(bool isSelect)
+	public virtual void UpdateSeletedCardState(bool isSelect = false)
 	{
 		BaseCard baseCard = null;
 		foreach (BaseObject value in _selectedObjectList.Values)
@@ -341,7 +341,7 @@ public class ObjectList : MonoBehaviour
 		return _scrollView;
 	}
 
-	public void deleteObject(long Idx, bool isInitList)
+	public void deleteObject(long Idx, bool isInitList = false)
 	{
 		BaseObject baseObject = null;
 		foreach (BaseObject item in _viewList)

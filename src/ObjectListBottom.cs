@@ -596,7 +596,7 @@ public class ObjectListBottom : MonoBehaviour {
 	{
 		// Each type check relies on the Start and End markers of CardType framing that group's
 		// values.
-		if (BaseCard.CardType.Character_Start <= _cardType && _cardType <= BaseCard.CardType.Character_End) {
+		if (BaseCard.CardType.Character_Normal <= _cardType && _cardType <= BaseCard.CardType.Character_Size) {
 			return true;
 		}
 		return false;
@@ -604,7 +604,7 @@ public class ObjectListBottom : MonoBehaviour {
 	
 	private bool isMonsterType()
 	{
-		if (BaseCard.CardType.Monster_Start <= _cardType && _cardType <= BaseCard.CardType.Monster_End) {
+		if (BaseCard.CardType.Monster_Normal <= _cardType && _cardType <= BaseCard.CardType.Monster_Size) {
 			return true;
 		}
 		return false;
@@ -612,7 +612,7 @@ public class ObjectListBottom : MonoBehaviour {
 	
 	private bool isItemType()
 	{
-		if (BaseCard.CardType.Item_Start <= _cardType && _cardType <= BaseCard.CardType.Item_End) {
+		if (BaseCard.CardType.Item_Normal <= _cardType && _cardType <= BaseCard.CardType.Item_Size) {
 			return true;
 		}
 		return false;

@@ -389,7 +389,7 @@ public class OtherWorldScene : SceneBase
 	{
 		// Each world has its own tutorial group, found by offsetting TutorialStart by the world
 		// ID. For example, world 2 uses TutorialStart + 2.
-		DesignTutorial.Group group = DesignTutorial.Group.TutorialStart + (int)_designOtherWorld._id;
+		DesignTutorial.Group group = DesignTutorial.Group.OtherWorldTutorial + (int)_designOtherWorld._id;
 		
 		// If no tutorial starts, the touch hints are checked at once. The notice queue is not
 		// restarted from here; it was already scheduled in CheckEffect.
@@ -403,8 +403,8 @@ public class OtherWorldScene : SceneBase
 	{
 		// Only groups strictly between TutorialStart and TutorialEnd lead to the touch hints, but
 		// the notice queue goes on either way.
-		if (group > DesignTutorial.Group.TutorialStart &&
-			group < DesignTutorial.Group.TutorialEnd)
+		if (group > DesignTutorial.Group.OtherWorldTutorial &&
+			group < DesignTutorial.Group.OtherWorldTutorial_END)
 		{
 			CheckTutorialTouch();
 		}

@@ -116,7 +116,7 @@ public class PopupAlchemySelectItem : PopupBase
         else if (btn.gameObject.name.Equals("SellectItem"))
         {
             CheckConsume.eResult checkResult = _checkConsumeScript.check();
-            if (checkResult != CheckConsume.eResult.SUCCESS)
+            if (checkResult != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(53503);
                 return;

@@ -73,7 +73,7 @@ public class PopupAlchemyUpgrade : PopupBase
         else if (btn.gameObject.name.Equals("Upgrade"))
         {
             CheckConsume.eResult checkResult = _checkConsumeScript.check();
-            if(checkResult != CheckConsume.eResult.SUCCESS)
+            if(checkResult != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(53503, InstanceMsg.Position.Center);
                 return;

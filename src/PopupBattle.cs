@@ -1541,7 +1541,7 @@ public class PopupBattle : PopupBase
 			{
 				CheckConsume.eResult result = _checkConsumeScript.check();
 				// Any result other than Max counts as a failure, and the battle does not start.
-				if (CheckConsume.eResult.Max != result)
+				if (CheckConsume.eResult.result_Completed != result)
 				{
 					MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503));
 					return;
@@ -1624,14 +1624,14 @@ public class PopupBattle : PopupBase
 
 				// For a normal monster, a full monster box blocks the catch. Bosses are not
 				// checked here.
-				if (DesignMonster.IsBoss.No == designMonster._isBoss && Global.Instance._GameData.isMonsterFull(0) == true)
+				if (DesignMonster.BossType.None == designMonster._isBoss && Global.Instance._GameData.isMonsterFull(0) == true)
 				{
 					// 메시지 변경
 					InstanceMsg.Instance.AddMsg(TableManager.String(53522), InstanceMsg.Position.Center, 1f); // Monster list is full!
 					return;
 				}
 
-				if (DesignMonster.IsBoss.No == designMonster._isBoss)
+				if (DesignMonster.BossType.None == designMonster._isBoss)
 				{
 					WWWBattleCatchMonster catchMonster = WebConnector.Instance.Add<WWWBattleCatchMonster>();
 					catchMonster._inputParam._worldIdx = (world == null) ? 0 : world._idx;
@@ -2411,7 +2411,7 @@ public class PopupBattle : PopupBase
 			{
 				// The HP bar is drawn only for monsters whose boss flag is not No. It uses the HP
 				// saved on the world record.
-				if (DesignMonster.IsBoss.No != monster._isBoss)
+				if (DesignMonster.BossType.None != monster._isBoss)
 				{
 					World world = Global.Instance.GetInventory().GetWorld(_worldId);
 

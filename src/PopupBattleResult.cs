@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DBDefine;
 using System.Linq;
 
 public class PopupBattleResult : PopupBase
@@ -20,7 +19,7 @@ public class PopupBattleResult : PopupBase
 	private Dictionary<int, List<GameObject>> _myTeamCardList = new Dictionary<int, List<GameObject>>();
 	private List<int>	_monsterIds				= new List<int>();
 
-	public void InitPopup( BattleScene battleScene, byte result )
+	public void InitPopup( BattleScene battleScene, byte battleResult )
 	{
 		Time.timeScale = 1.0f;
 
@@ -28,7 +27,7 @@ public class PopupBattleResult : PopupBase
 		
 		_battleScene = battleScene;
 		
-		_result = result;
+		_result = battleResult;
 		
 		transform.Find("Close").gameObject.SetActive(false);
 		transform.Find("DamageMeter2").gameObject.SetActive(false);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 
 /// <summary>
 /// Result popup that lists per-fighter damage dealt, damage taken and healing for both sides,
@@ -478,7 +477,7 @@ public class PopupBattleResultDamageMeter : PopupBase
 		// closing.
 		if( btn.gameObject.name.Equals( "Close" ) )
 		{
-			PopupManager.Instance.Close( gameObject, PopupAnimation.None );
+			PopupManager.Instance.Close( gameObject, Define.PopupAnimation.None );
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 using AnimationState = Spine.AnimationState;
 
 /// <summary>
@@ -70,7 +69,7 @@ public class PopupBattleStart : PopupBase
 	public void EndBattleStart()
 	{
 		_battleScene.Invoke( "BattleStart", 0 );
-		PopupManager.Instance.Close( gameObject, PopupAnimation.None );
+		PopupManager.Instance.Close( gameObject, Define.PopupAnimation.None );
 	}
 
 	//------------------------------------------------------------------------------

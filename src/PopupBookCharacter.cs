@@ -123,17 +123,17 @@ public class PopupBookCharacter : PopupBase
 			designJob = TableManager.Instance.GetDesignCharacterJob(item._job);
 			if (_filter == Filter.Battle)
 			{
-				if (designJob._type == (int)DesignCharacterJob.JobType.Battle)
+				if (designJob._type == (int)DesignCharacterJob.eType.Attack)
 					_viewList.Add(item);
 			}
 			else if (_filter == Filter.Search)
 			{
-				if (designJob._type == (int)DesignCharacterJob.JobType.Exploration)
+				if (designJob._type == (int)DesignCharacterJob.eType.Search)
 					_viewList.Add(item);
 			}
 			else if (_filter == Filter.Management)
 			{
-				if (designJob._type == (int)DesignCharacterJob.JobType.Management)
+				if (designJob._type == (int)DesignCharacterJob.eType.Deploy)
 					_viewList.Add(item);
 			}
 		}

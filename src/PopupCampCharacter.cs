@@ -1,3 +1,4 @@
+using UnityEngine;
 /// <summary>
 /// Lets the player assign a character to a world camp or clear it. The camp needs Mobility + Lucky
 /// + Search to be at least _needExploreStat.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Advertisements;
 
 public class PopupCharacter10GachaResult : PopupBase
 {
@@ -317,7 +316,7 @@ public class PopupCharacter10GachaResult : PopupBase
 		arrayList.Add(character);
 		
 		// The character popup receives a one-element list that holds just the new character.
-		PopupCharacterGet popup = PopupManager.Instance.Show<PopupCharacterGet>(PopupManager.PopupType.CharacterGet ,PopupBase.Define.PopupAnimation.Open, true);
+		PopupCharacterGet popup = PopupManager.Instance.Show<PopupCharacterGet>(PopupManager.PopupType.CharacterGet ,Define.PopupAnimation.Open, true);
 		popup.InitPopup(arrayList);
 	}
 
@@ -429,7 +428,7 @@ public class PopupCharacter10GachaResult : PopupBase
 			// scene.
 			if(_isPub)
 			{
-				PopupManager.Instance.Close(gameObject, PopupBase.Define.PopupAnimation.Close);
+				PopupManager.Instance.Close(gameObject, Define.PopupAnimation.Close);
 			}
 			else
 			{
@@ -469,7 +468,7 @@ public class PopupCharacter10GachaResult : PopupBase
 		{
 			if(_isPub)
 			{
-				PopupManager.Instance.Close(gameObject, PopupBase.Define.PopupAnimation.Close);
+				PopupManager.Instance.Close(gameObject, Define.PopupAnimation.Close);
 			}
 			else
 			{
@@ -493,7 +492,7 @@ public class PopupCharacter10GachaResult : PopupBase
 		int		price	= _gachaGroup._price;
 		long	nPoint	= 0;
 		
-		if (_gachaGroup._saleType == (int)Define.SaleType.GOLD)
+		if (_gachaGroup._saleType == (int)GachaGroup.SaleType.Gold)
 		{
 			nPoint = Global.Instance._GameData._gold;
 		}
@@ -505,7 +504,7 @@ public class PopupCharacter10GachaResult : PopupBase
 		
 		if (nPoint < price)
 		{
-			if (_gachaGroup._saleType == (int)Define.SaleType.GOLD)
+			if (_gachaGroup._saleType == (int)GachaGroup.SaleType.Gold)
 			{
 				str = TableManager.String(53503);
 			}
@@ -519,7 +518,7 @@ public class PopupCharacter10GachaResult : PopupBase
 		// can open the cash shop.
 		if (str.Length > 0)
 		{
-			if (_gachaGroup._saleType == (int)Define.SaleType.GOLD)
+			if (_gachaGroup._saleType == (int)GachaGroup.SaleType.Gold)
 				MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, str);
 			else
 				MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_Two, str, callbackCashShop);
@@ -534,7 +533,7 @@ public class PopupCharacter10GachaResult : PopupBase
 	{
 		if (btn.gameObject.name.Equals("Yes"))
 		{
-			PopupQuickShopList.QuickShop((int)Define.CashShopTabMode.CASH);
+			PopupQuickShopList.QuickShop((int)Item.Type.CASH);
 		}
 		
 		MsgBox.Instance.Close(obj);

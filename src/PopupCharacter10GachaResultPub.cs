@@ -67,8 +67,8 @@ public class PopupCharacter10GachaResultPub : PopupBase
 
         GameObject[] gachaTableObject = null;
         // One glow prefab per grade below UNIQUE. gachaIndex below must stay within this length.
-        gachaTableObject = new GameObject[(int)(Define.GachaGrade.UNIQUE)];
-        for (int i = 0; i < (int)(Define.GachaGrade.UNIQUE); ++i)
+        gachaTableObject = new GameObject[(int)(CharacterJob.Grade.UNIQUE)];
+        for (int i = 0; i < (int)(CharacterJob.Grade.UNIQUE); ++i)
         {
             string gachaTableName = string.Format("Prefab_Fx_Gatcha_Glow{0:00}", i + 1);
             gachaTableObject[i] = ResManager.GetObject("FxData/", gachaTableName );

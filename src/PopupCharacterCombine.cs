@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using BrameTix;
 
 /// <summary>
 /// Popup that combines several characters of one job grade into a new one; every material must

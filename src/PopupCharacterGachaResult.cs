@@ -143,7 +143,7 @@ public class PopupCharacterGachaResult : PopupBase {
 	}
 	void callbackCashShop(GameObject obj, UIButton btn) {
 		if(btn.gameObject.name.Equals("Yes")) {
-			PopupQuickShopList.QuickShop((int)Global.eCOSTTYPE.Cash);
+			PopupQuickShopList.QuickShop((int)Item.Type.CASH);
 		}
 		MsgBox.Instance.Close(obj);
 	}

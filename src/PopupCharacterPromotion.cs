@@ -2,7 +2,6 @@ using System.Xml.Schema;
 using UnityEngine;
 using LitJson;
 using System;
-using CodeStage.AntiCheat.Common;
 
 /// <summary>
 /// Popup that previews promoting one character from its current grade to a chosen higher grade,
@@ -88,7 +87,7 @@ public class PopupCharacterPromotion : PopupBase
 
        
         //cahracter type 보여주기
-        if(jobData._type == (int)Define.CharacterType.CT_Fight)
+        if(jobData._type == (int)DesignCharacterJob.eType.Attack)
         {
             statLabel.text                      = TableManager.String(52692);            
             // Shows the gain in the summed three stats. For example HP, attack and defense of
@@ -96,7 +95,7 @@ public class PopupCharacterPromotion : PopupBase
             statLabelInfo.text                  = string.Format(TableManager.String(52695), ((afterData.getHp() + afterData.getAttack() + afterData.getDefense()) - (beforeData.getHp() + beforeData.getAttack() + beforeData.getDefense())));
                         
             // Melee and other attack types use different format strings for the same three deltas.
-            if(afterData.getAttackType() == (int)Define.CharacterAttackType.CAT_Melee)
+            if(afterData.getAttackType() == (int)DefineHelper.eATTACKTYPE.Melee)
             {
                 statLabelDetail.text            = string.Format(TableManager.String(103013), (afterData.getHp() - beforeData.getHp()), (afterData.getAttack() - beforeData.getAttack()), (afterData.getDefense() - beforeData.getDefense()));
             }
@@ -105,13 +104,13 @@ public class PopupCharacterPromotion : PopupBase
                 statLabelDetail.text            = string.Format(TableManager.String(103014), (afterData.getHp() - beforeData.getHp()), (afterData.getAttack() - beforeData.getAttack()), (afterData.getDefense() - beforeData.getDefense()));
             }
         }
-        else if(jobData._type == (int)Define.CharacterType.CT_Explorer)
+        else if(jobData._type == (int)DesignCharacterJob.eType.Search)
         {
             statLabel.text                      = TableManager.String(52693);            
             statLabelInfo.text                  = string.Format(TableManager.String(52695), ((afterData.getMobility() + afterData.getLucky() + afterData.getSearch()) - (beforeData.getMobility() + beforeData.getLucky() + beforeData.getSearch())));
             statLabelDetail.text                = string.Format(TableManager.String(103015), (afterData.getMobility() - beforeData.getMobility()), (afterData.getLucky() - beforeData.getLucky()), (afterData.getSearch() - beforeData.getSearch()));
         }
-        else if(jobData._type == (int)Define.CharacterType.CT_Dig)
+        else if(jobData._type == (int)DesignCharacterJob.eType.Deploy)
         {
             statLabel.text                      = TableManager.String(52694);
             statLabelInfo.text                  = string.Format(TableManager.String(52695), ((afterData.getProduce() + afterData.getExcavate() + afterData.getTransport()) - (beforeData.getProduce() + beforeData.getExcavate() + beforeData.getTransport())));   
@@ -180,7 +179,7 @@ public class PopupCharacterPromotion : PopupBase
                 _checkConsumeScript.init(condition, this);
                 CheckConsume.eResult        result          = _checkConsumeScript.check();
 
-                if(result != CheckConsume.eResult.EnoughConsume)
+                if(result != CheckConsume.eResult.result_Completed)
                 {
                     // The checker is bound back to the target grade's cost before returning, so
                     // the condition panel still shows what the chosen target costs.
@@ -204,7 +203,7 @@ public class PopupCharacterPromotion : PopupBase
                 _checkConsumeScript.init(afterCondition, this);
                 CheckConsume.eResult        result2         = _checkConsumeScript.check();
 
-                if(result2 != CheckConsume.eResult.EnoughConsume)
+                if(result2 != CheckConsume.eResult.result_Completed)
                 {
                     InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f );
 
@@ -214,7 +213,7 @@ public class PopupCharacterPromotion : PopupBase
 
             // After the loop the checker is still bound to the last grade checked, which is the
             // target grade, so this check covers the final cost again.
-            if(_checkConsumeScript.check() != CheckConsume.eResult.EnoughConsume)
+            if(_checkConsumeScript.check() != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f );
 

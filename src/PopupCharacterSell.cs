@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using CodeStage.AntiCheat.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

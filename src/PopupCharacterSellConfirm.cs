@@ -1,5 +1,4 @@
 using UnityEngine;
-using CodeStage.AntiCheat.Common;
 
 /// <summary>
 /// Confirmation popup that shows the count and the gems to be received, and hands the sale back to

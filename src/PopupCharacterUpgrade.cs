@@ -313,7 +313,7 @@ public class PopupCharacterUpgrade : PopupBase
 			// 승급소모 체크
 			if ( _afterCard.getState() )
 			{
-				if( _checkConsumeScript.check() != CheckConsume.eResult.SUCCESS )
+				if( _checkConsumeScript.check() != CheckConsume.eResult.result_Completed )
 				{
 					MsgBox.Instance.Show( MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503) );
 					return;
@@ -347,7 +347,7 @@ public class PopupCharacterUpgrade : PopupBase
 			// 승급소모 체크
 			if ( _afterCard.getState() )
 			{
-				if( _checkConsumeMultiScript.check() != CheckConsume.eResult.SUCCESS )
+				if( _checkConsumeMultiScript.check() != CheckConsume.eResult.result_Completed )
 				{
 					MsgBox.Instance.Show( MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503) );
 					return;

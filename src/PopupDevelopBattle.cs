@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Define;
 
 public class PopupDevelopBattle : PopupBase
 {
@@ -170,7 +169,7 @@ public class PopupDevelopBattle : PopupBase
     void getOptionData()
     {
         string selects = string.Empty;
-        selects = Option.GetOption(Option.OptionType.BattleTestChar1List);
+        selects = Option.GetOption(Option.OptionType.BattleTestChar1List, string.Empty);
         List<long> selectChars = new List<long>();
         if(!string.IsNullOrEmpty(selects))
         {
@@ -181,7 +180,7 @@ public class PopupDevelopBattle : PopupBase
             }
         }
         selects = string.Empty;
-        selects = Option.GetOption(Option.OptionType.BattleTestMon1List);
+        selects = Option.GetOption(Option.OptionType.BattleTestMon1List, string.Empty);
         List<long> selectMons = new List<long>();
         if(!string.IsNullOrEmpty(selects))
         {
@@ -213,7 +212,7 @@ public class PopupDevelopBattle : PopupBase
         }
 
         selects = string.Empty;
-        selects = Option.GetOption(Option.OptionType.BattleTestChar2List);
+        selects = Option.GetOption(Option.OptionType.BattleTestChar2List, string.Empty);
         selectChars.Clear();
         if(!string.IsNullOrEmpty(selects))
         {
@@ -224,7 +223,7 @@ public class PopupDevelopBattle : PopupBase
             }
         }
         selects = string.Empty;
-        selects = Option.GetOption(Option.OptionType.BattleTestMon2List);
+        selects = Option.GetOption(Option.OptionType.BattleTestMon2List, string.Empty);
         selectMons.Clear();
         if(!string.IsNullOrEmpty(selects))
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ClientCommon;
 using UnityEngine;
 
 public class PopupDevelopBattle8 : PopupBase

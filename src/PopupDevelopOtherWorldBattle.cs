@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using WebAPIResponse;
 
 /// <summary>
 /// 세계2 Battle 팝업 테스트 시 로딩처리
@@ -289,7 +288,7 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		List<long> list = new List<long>();
 
 		data = "";
-		data = Option.GetOption(Option.OptionType.BattleTestChar1List);
+		data = Option.GetOption(Option.OptionType.BattleTestChar1List, string.Empty);
 		list = new List<long>();
 		// A missing or empty option leaves the list empty. RemoveEmptyEntries skips gaps such as
 		// "12,,34". A non-numeric entry makes long.Parse throw.
@@ -304,7 +303,7 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		}
 
 		data = "";
-		data = Option.GetOption(Option.OptionType.BattleTestMon1List);
+		data = Option.GetOption(Option.OptionType.BattleTestMon1List, string.Empty);
 		List<long> list2 = new List<long>();
 		if (!string.IsNullOrEmpty(data))
 		{
@@ -344,7 +343,7 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 
 
 		data = "";
-		data = Option.GetOption(Option.OptionType.BattleTestChar2List);
+		data = Option.GetOption(Option.OptionType.BattleTestChar2List, string.Empty);
 		// The same two lists are reused for player 2, so they are cleared first.
 		list.Clear();
 		if (!string.IsNullOrEmpty(data))
@@ -358,7 +357,7 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		}
 
 		data = "";
-		data = Option.GetOption(Option.OptionType.BattleTestMon2List);
+		data = Option.GetOption(Option.OptionType.BattleTestMon2List, string.Empty);
 		list2.Clear();
 		if (!string.IsNullOrEmpty(data))
 		{

@@ -294,7 +294,7 @@ public class PopupDimensionCubeBattle : PopupBase
 			}
 
             // The battle is blocked while equipment storage is full, so drops are not lost.
-            if (Global.Instance._GameData.isItemFull(Define.ItemType.Equipment))
+            if (Global.Instance._GameData.isItemFull(0))
             {
                 InstanceMsg.Instance.AddMsg( TableManager.String(55702), InstanceMsg.Position.Center, 1.0f);
 				return;

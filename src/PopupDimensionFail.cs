@@ -1,9 +1,6 @@
 using UnityEngine;
 using Spine.Unity;
-using Define;
 using System;
-using ClientPlugin;
-using I2.Loc;
 
 public class PopupDimensionFail : PopupBase
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ContentsData;
 
 /// <summary>
 /// Popup for picking the single character assigned to a dungeon and previewing which resource and

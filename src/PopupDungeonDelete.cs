@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ContentsData;
 
 /// <summary>
 /// Confirmation popup for closing a dungeon in exchange for the item rewards it shows.

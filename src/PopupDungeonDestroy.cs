@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ContentsData;
 
 /// <summary>
 /// Popup for clearing an occupied dungeon by battle, by paying gold to negotiate, or by watching an

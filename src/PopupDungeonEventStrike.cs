@@ -157,7 +157,7 @@ public class PopupDungeonEventStrike : PopupBase {
             // message.
             CheckConsume.eResult result = _checkConsumeScript.check();
 
-            if (result != CheckConsume.eResult.Success)
+            if (result != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(53503, InstanceMsg.Position.Top, 1f);
                 return;

@@ -35,7 +35,7 @@ public class PopupDungeonFortress : PopupBase {
 
 	///////////////////////////////////////////////////
 	// 초기화
-	public void InitPopup(long dungeonIdx, bool isOpenDungeonList, Tab tab = Tab.State) {
+	public void InitPopup(long dungeonIdx, bool isOpenDungeonList = false, Tab tab = Tab.State) {
 		_dungeon				= Global.Instance.GetInventory().GetDungeon(dungeonIdx);
 		_designDungeon			= _dungeon.GetDesignDungeon();
 		_designDungeonGrade		= _designDungeon.GetDesignDungeonGrade();

@@ -162,7 +162,7 @@ public class PopupDungeonLevelUp : PopupBase {
 			// Cost is checked on the client first; any result other than SUCCESS only shows a
 			// message.
 			CheckConsume.eResult checkResult = _checkConsumeScript.check();
-			if(checkResult != CheckConsume.eResult.SUCCESS){
+			if(checkResult != CheckConsume.eResult.result_Completed){
 				InstanceMsg.Instance.AddMsg (TableManager.String(53503), InstanceMsg.Position.Center);
 				return;
 			}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using MiniJSON;
 
 /// <summary>
 /// 던전 내부 - 팝업 소유권 포기 팝업

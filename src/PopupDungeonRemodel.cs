@@ -384,7 +384,7 @@ public class PopupDungeonRemodel : PopupBase
 			}
 
 			var checkResult	= _checkConsumeScript.check();
-			if (CheckConsume.eResult.SUCCESS != checkResult)
+			if (CheckConsume.eResult.result_Completed != checkResult)
 			{
 				MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 
 					TableManager.String(53503), null);

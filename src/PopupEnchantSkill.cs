@@ -157,7 +157,7 @@ public class PopupEnchantSkill : PopupBase {
 			}
 		
 			CheckConsume.eResult result = _checkConsumeScript.check();
-			if (result != CheckConsume.eResult.success) {
+			if (result != CheckConsume.eResult.result_Completed) {
 				InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
 				return;
 			}

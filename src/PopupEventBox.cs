@@ -183,7 +183,7 @@ public class PopupEventBox : PopupBase
 	        }
 
             CheckConsume.eResult consume = _checkConsume.check();
-            if (CheckConsume.eResult.success != consume)
+            if (CheckConsume.eResult.result_Completed != consume)
             {
                 InstanceMsg.Instance.AddMsg(53503, InstanceMsg.Position.Top, 1.0f);
                 return;

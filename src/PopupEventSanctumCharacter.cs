@@ -55,7 +55,7 @@ public class PopupEventSanctumCharacter : PopupBase
         _newEssenceData = Global.Instance.GetInventory().GetEventEssence(_sanctumIdx);
 
         // Only ACTIVED_INVITE counts as invite here, while the join popup also counts INVITE_BASE.
-        _isInviteSanctum = _newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.ACTIVED_INVITE;
+        _isInviteSanctum = _newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Occupied;
 
         if (_isInviteSanctum)
         {
@@ -170,13 +170,13 @@ public class PopupEventSanctumCharacter : PopupBase
 
         // These branches key on _essenceState, but the label and calculation choice below keys on
         // _isInviteSanctum; any other state leaves needStat and makeItemValue at 0.
-        if (_newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.ACTIVED_STAT)
+        if (_newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Making)
         {
             needStat = _designEventEssenceProduction._needStat;
             makeItemValue = _designEventEssenceProduction._makeItemValue;
 
         }
-        else if (_newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.ACTIVED_INVITE)
+        else if (_newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Occupied)
         {
             needStat = _designEventEssenceInvite._needStat;
             makeItemValue = _designEventEssenceInvite._makeItemValue;
@@ -192,7 +192,7 @@ public class PopupEventSanctumCharacter : PopupBase
             sStatText = TableManager.String(106511); // {0} 신성력
         }
 
-        if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.PRODUCE)
+        if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Produce)
         {
             needStatLabel.text = string.Format(sStatText, TableManager.String(106458)); // 생산
             // Red when the character is below the requirement, blue otherwise; the same rule is
@@ -208,7 +208,7 @@ public class PopupEventSanctumCharacter : PopupBase
             
             statLabel.text = string.Format(limitColor, TableManager.String(106461), needStat);
         }
-        else if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.EXCAVATE)
+        else if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Excavate)
         {
             if (_infoCharacter.getExcavate() < needStat)
             {
@@ -222,7 +222,7 @@ public class PopupEventSanctumCharacter : PopupBase
             needStatLabel.text = string.Format(sStatText, TableManager.String(106459));
             statLabel.text = string.Format(limitColor, TableManager.String(106462), needStat);
         }
-        else if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.TRANSPORT)
+        else if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Transport)
         {
             if (_infoCharacter.getTransport() < needStat)
             {
@@ -322,7 +322,7 @@ public class PopupEventSanctumCharacter : PopupBase
                 // The "+" label shows only the bonus above the base value, e.g. produce 130 on
                 // base 100 shows "+ 30", and it is hidden when the bonus is 0 or less.
                 int total_stat = _infoCharacter.getProduce() - _infoCharacter.getProduceBase();
-                if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.PRODUCE)
+                if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Produce)
                     total_stat += effect_stat;
                 if (0 < total_stat)
                 {
@@ -347,7 +347,7 @@ public class PopupEventSanctumCharacter : PopupBase
                 stat.text = string.Format("{0:N0}", _infoCharacter.getExcavateBase());
 
                 int total_stat = _infoCharacter.getExcavate() - _infoCharacter.getExcavateBase();
-                if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.EXCAVATE)
+                if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Excavate)
                     total_stat += effect_stat;
 
                 if (0 < total_stat)
@@ -373,7 +373,7 @@ public class PopupEventSanctumCharacter : PopupBase
                 stat.text = string.Format("{0:N0}", _infoCharacter.getTransportBase());
 
                 int total_stat = _infoCharacter.getTransport() - _infoCharacter.getTransportBase();
-                if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.TRANSPORT)
+                if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Transport)
                     total_stat += effect_stat;
                 if (0 < total_stat)
                 {
@@ -386,11 +386,11 @@ public class PopupEventSanctumCharacter : PopupBase
                 }
             }
 
-            if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.PRODUCE)
+            if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Produce)
                 myStat = _infoCharacter.getProduce();
-            else if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.EXCAVATE)
+            else if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Excavate)
                 myStat = _infoCharacter.getExcavate();
-            else if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.TRANSPORT)
+            else if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Transport)
                 myStat = _infoCharacter.getTransport();
 
             //! 캐릭터 카드
@@ -456,11 +456,11 @@ public class PopupEventSanctumCharacter : PopupBase
         // 제작 수
         int _makeItemValue = 0;
 
-        if (_newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.ACTIVED_STAT)
+        if (_newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Making)
         {
             _makeItemValue = _designEventEssenceProduction._makeItemValue;
         }
-        else if (_newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.ACTIVED_INVITE)
+        else if (_newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Occupied)
         {
             _makeItemValue = _designEventEssenceInvite._makeItemValue;
 
@@ -612,11 +612,11 @@ public class PopupEventSanctumCharacter : PopupBase
 
             bool reqItem = true;
             int needStat = 0;
-            if (_newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.ACTIVED_STAT)
+            if (_newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Making)
             {
                 needStat = _designEventEssenceProduction._needStat;
             }
-            if (_newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.ACTIVED_INVITE)
+            if (_newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Occupied)
             {
                 // An invite already requested for this sanctum needs no free essence slot, so the
                 // capacity check below is skipped.
@@ -631,11 +631,11 @@ public class PopupEventSanctumCharacter : PopupBase
             if (_infoCharacter != null)
             {
                 int myStat = 0;
-                if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.PRODUCE)
+                if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Produce)
                     myStat = _infoCharacter.getProduce();
-                else if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.EXCAVATE)
+                else if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Excavate)
                     myStat = _infoCharacter.getExcavate();
-                else if (_newEssenceData._needStatType == (int)NEW_ESSENCE_NEED_STAT_TYPE.TRANSPORT)
+                else if (_newEssenceData._needStatType == (int)NewEssenceData.StatType.Transport)
                     myStat = _infoCharacter.getTransport();
 
                 if (myStat < needStat)

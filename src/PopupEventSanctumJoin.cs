@@ -30,8 +30,8 @@ public class PopupEventSanctumJoin : PopupBase
             return;
         }
 
-        _isInviteSanctum = _newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.INVITE_BASE ||
-                            _newEssenceData._essenceState == (int)NewEssenceData.ESSENCE_STATE.ACTIVED_INVITE;
+        _isInviteSanctum = _newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Completed ||
+                            _newEssenceData._essenceState == (int)ProtocolUtil.InviteEventEssenceState.Occupied;
 
         if (_isInviteSanctum)
         {
@@ -121,7 +121,7 @@ public class PopupEventSanctumJoin : PopupBase
         _countSlider.numberOfSteps = _maxPlayCount;
     }
 
-    void UpdateCount()
+    public void UpdateCount()
     {
         _count.text = string.Format(TableManager.String(54409), _curCount);
     }
@@ -181,7 +181,7 @@ public class PopupEventSanctumJoin : PopupBase
         {
             // The request is sent only if the material check for the chosen count passes.
             CheckConsume.eResult normal = _checkConsumeSanctumAttend.check(_curCount);
-            if (normal != CheckConsume.eResult.OK)
+            if (normal != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
                 return;

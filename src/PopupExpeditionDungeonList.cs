@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using WebTable;
 
 /// <summary>
 /// Lists candidate expedition dungeons as cards, shows the selected one's monsters, battle point

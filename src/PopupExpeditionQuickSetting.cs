@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WebTable;
 
 /// <summary>
 /// Lets the player pick up to three quick-expedition dungeons and sends them to the server as one

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WebTable;
 
 /// <summary>
 /// Confirms quick expedition and can store a "do not show again" option.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using WebTable;
 
 /// <summary>
 /// Shows the result of a quick expedition, then clears the pending result data it read.
@@ -70,8 +69,8 @@ public class PopupExpeditionReport : PopupBase
 					icon.spriteName = gradeTable._image;
 				}
 
-				UILabel		label	= newObject.transform.Find("Name").GetComponent<UILabel>();
-				label.text			= TableManager.String(dungeon._name);
+				UILabel		nameLabel	= newObject.transform.Find("Name").GetComponent<UILabel>();
+				nameLabel.text			= TableManager.String(dungeon._name);
 				
 				// 이벤트 정보
 				dungeon.AddFallenEvent(newObject);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WebTable;
 
 /// <summary>
 /// Plays the camp build animation, then opens the camp info popup.

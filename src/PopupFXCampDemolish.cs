@@ -1,5 +1,4 @@
 using UnityEngine;
-using WebTable;
 
 /// <summary>
 /// Plays the camp demolish animation and closes itself when it ends.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WebTable;
 
 /// <summary>
 /// Plays the notice animation for a camp upgrade and closes itself when it ends.

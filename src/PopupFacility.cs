@@ -374,7 +374,7 @@ public class PopupFacility : PopupBase {
 			// The checks run in a fixed order: level, industry, resources, full inventory, then
 			// equipment choice. A request is sent only if all of them pass.
 			CheckConsume.eResult result = _checkConsumeScript.check ();
-			if (result != CheckConsume.eResult.SUCCESS) {
+			if (result != CheckConsume.eResult.result_Completed) {
 				// 자원부족.
 				MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503));
 				return;

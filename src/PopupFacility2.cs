@@ -432,7 +432,7 @@ public class PopupFacility2 : PopupBase
 
 				// Resources are checked for the whole count, not for a single item.
 				CheckConsume.eResult	checkvalue	= _checkConsumeScript.check( _craftCountValue );
-				if( checkvalue != CheckConsume.eResult.OK )
+				if( checkvalue != CheckConsume.eResult.result_Completed )
 				{
 					MsgBox.Instance.Show( MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String( 53503 ), null );
 					return;

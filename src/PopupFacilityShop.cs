@@ -521,7 +521,7 @@ public class PopupFacilityShop : PopupBase
 				CheckConsume.eResult result = _checkConsume.check();
 
 				// 재료 확인
-				if( CheckConsume.eResult.SUCCESS != result ) 
+				if( CheckConsume.eResult.result_Completed != result ) 
 				{					
 					InstanceMsg.Instance.AddMsg(53690, InstanceMsg.Position.Top, 1.0f);
 					return;

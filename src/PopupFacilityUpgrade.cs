@@ -211,7 +211,7 @@ public class PopupFacilityUpgrade : PopupBase {
             // The cost is checked on the client before any request. Any result other than
             // SUCCEEDED only shows message 53503.
             CheckConsume.eResult result = _checkConsumeScript.check();
-            if(CheckConsume.eResult.SUCCEEDED != result) {
+            if(CheckConsume.eResult.result_Completed != result) {
                 InstanceMsg.Instance.AddMsg(53503, InstanceMsg.Position.Center, 1.0f);
                 return;
             }

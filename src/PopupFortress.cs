@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Popup for one fortress: its monsters, rewards, stage progress and remaining time, with cancel,

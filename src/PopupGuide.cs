@@ -13,7 +13,7 @@ public class PopupGuide : PopupBase
 		// unchanged.
 		DesignGuide data = attach.GetDesignGuide();
 
-		if(data._type == DesignGuide.ParamGuideType.Message_Info)
+		if(data._type == DesignGuide.GuideType.Popup)
 		{
 			UILabel Title 	= transform.Find("Title").GetComponent<UILabel>();
 			Title.text 		= TableManager.String(data._title);

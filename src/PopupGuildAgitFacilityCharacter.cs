@@ -121,7 +121,7 @@ public class PopupGuildAgitFacilityCharacter : PopupBase
 
 			// Stat rows get their name and values only for the Distribution job type; for other
 			// jobs the rows are made visible but keep whatever text they held before.
-			if( tDesignCharJob._type == (int)Define.eCharacterJobType.Distribution )
+			if( tDesignCharJob._type == (int)DesignCharacterJob.eType.Deploy )
 			{
 				tStatType.text = TableManager.String(25011);
 				tStatValue.text = string.Format("{0:N0}", infoCharacter.getProduceBase());
@@ -146,7 +146,7 @@ public class PopupGuildAgitFacilityCharacter : PopupBase
 			tStatPinusValue = tStatType.transform.Find("PlusStat2").GetComponent<UILabel>();
 			tStatPinusValue.gameObject.SetActive(true);
 
-			if( tDesignCharJob._type == (int)Define.eCharacterJobType.Distribution )
+			if( tDesignCharJob._type == (int)DesignCharacterJob.eType.Deploy )
 			{
 				tStatType.text = TableManager.String(25012);
 				tStatValue.text = string.Format("{0:N0}", infoCharacter.getExcavateBase());
@@ -169,7 +169,7 @@ public class PopupGuildAgitFacilityCharacter : PopupBase
 			tStatPinusValue = tStatType.transform.Find("PlusStat3").GetComponent<UILabel>();
 			tStatPinusValue.gameObject.SetActive(true);
 			
-			if( tDesignCharJob._type == (int)Define.eCharacterJobType.Distribution )
+			if( tDesignCharJob._type == (int)DesignCharacterJob.eType.Deploy )
 			{
 				tStatType.text = TableManager.String(25013);
 				tStatValue.text = string.Format("{0:N0}", infoCharacter.getTransportBase());

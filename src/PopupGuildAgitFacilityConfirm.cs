@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ClientCommon;
 
 public class PopupGuildAgitFacilityConfirm : PopupBase
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using ClientCommon;
 
 public class PopupGuildAgitFuel : PopupBase
 {
@@ -35,9 +34,9 @@ public class PopupGuildAgitFuel : PopupBase
     /// data. If the facility or item design is missing, the popup returns early with its labels
     /// unset.
     /// </summary>
-    public void InitPopup(AgitFacilityPramOutPutData data, AgitFacilitySupportPramOutPutData dataSupport, int itemId, int index)
+    public void InitPopup(AgitFacilityPramOutPutData facilityData, AgitFacilitySupportPramOutPutData dataSupport, int itemId, int index)
     {
-        _data.Copy(data);
+        _data.Copy(facilityData);
         _dataSupport.Copy(dataSupport);
         _designAgitFacility = TableManager.Instance.GetAgitFacility(_data._facilityId);
         if (_designAgitFacility == null)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ClientCommon;
 
 public class PopupGuildAgitLevelUp : PopupBase
 {
@@ -134,7 +133,7 @@ public class PopupGuildAgitLevelUp : PopupBase
             }
             
             CheckConsume.eResult result = _consumeGuildAgitLevelUp.check();
-            if (result != CheckConsume.eResult.success)
+            if (result != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(53503, InstanceMsg.Position.Top);
                 return;

@@ -13,14 +13,14 @@ public class PopupGuildBossKillNew : PopupBase
         MonsterCard card = NGUITools.AddChild(this.transform.Find("MonsterCard").gameObject, prefab).GetComponent<MonsterCard>();
         Monster monster = new Monster();
         monster._designId = beforeBossId;
-        monster._enchantLevel = beforeBossLv;
+        monster._enchantLevel = (byte)beforeBossLv;
         monster._isCondition = true;
         card.setCard(monster, BaseCard.CardType.Monster_Normal, false, null);
 
         MonsterCard card2 = NGUITools.AddChild(this.transform.Find("NextMonsterCard").gameObject, prefab).GetComponent<MonsterCard>();
         Monster monster1 = new Monster();
         monster1._designId = afterBossId;
-        monster1._enchantLevel = afterBossLv;
+        monster1._enchantLevel = (byte)afterBossLv;
         monster1._isCondition = true;
         card2.setCard(monster1, BaseCard.CardType.Monster_Normal, false, null);
     }

@@ -62,7 +62,7 @@ public class PopupGuildVote : PopupBase {
 		else if(btn.gameObject.name.Equals("Yes"))
 		{
 			WWWGuildVote _www = WebConnector.Instance.Add<WWWGuildVote>();
-			_www._inputParam._type = (int)WWWGuildVotePramInputData.Type_e.Promotion;
+			_www._inputParam._type = (int)GuildVoteParamInput.eType.guildMasterChange;
 			_www._inputParam._isAgree = true;
 			_www._reqButton = btn;
 			_www.Req();
@@ -72,7 +72,7 @@ public class PopupGuildVote : PopupBase {
 		if(btn.gameObject.name.Equals("No"))
 		{
 			WWWGuildVote _www = WebConnector.Instance.Add<WWWGuildVote>();
-			_www._inputParam._type = (int)WWWGuildVotePramInputData.Type_e.Promotion;
+			_www._inputParam._type = (int)GuildVoteParamInput.eType.guildMasterChange;
 			_www._inputParam._isAgree = false;
 			_www._reqButton = btn;
             _www.Req();

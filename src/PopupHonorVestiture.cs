@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ConditionalExpression;
 
 /// <summary>
 /// Popup for one owned character: card, three job-dependent stats, equipment and skill slots, and

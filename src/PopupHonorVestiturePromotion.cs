@@ -138,12 +138,12 @@ public class PopupHonorVestiturePromotion : PopupBase
 
 
         uiStatResult.text = string.Format(TableManager.String(52695), plusResult2);
-        if (designCJ._type == (byte)Define.CharacterJobType.Warrior)
+        if (designCJ._type == (byte)DesignCharacterJob.eType.Attack)
         {
             uiPromotionName.text = TableManager.String(52692);
 
             uiStat1Name.text = TableManager.String(25004);
-            uiStat2Name.text = designC._attackType == (byte)Define.CharacterJobAttackType.God ? TableManager.String(25005) : TableManager.String(25006);
+            uiStat2Name.text = designC._attackType == (byte)DefineHelper.eATTACKTYPE.Melee ? TableManager.String(25005) : TableManager.String(25006);
             uiStat3Name.text = TableManager.String(25007);
 
             uiStat1Before.text = _character.getHp().ToString();
@@ -161,9 +161,9 @@ public class PopupHonorVestiturePromotion : PopupBase
 
                 // God attackers use the physical attack bonus, all others the _m column; the
                 // subtraction below has to pick the same column or the preview mixes two bonuses.
-                plusResult = designC._attackType == (byte)Define.CharacterJobAttackType.God ? _character.getAttack() + _designNextHonorVestiture._plusAttack
+                plusResult = designC._attackType == (byte)DefineHelper.eATTACKTYPE.Melee ? _character.getAttack() + _designNextHonorVestiture._plusAttack
                     : _character.getAttack() + _designNextHonorVestiture._plusAttack_m;
-                plusResult -= _designHonorVestiture == null ? 0 : (designC._attackType == (byte)Define.CharacterJobAttackType.God ? _designHonorVestiture._plusAttack : _designHonorVestiture._plusAttack_m);
+                plusResult -= _designHonorVestiture == null ? 0 : (designC._attackType == (byte)DefineHelper.eATTACKTYPE.Melee ? _designHonorVestiture._plusAttack : _designHonorVestiture._plusAttack_m);
                 uiStat2Result.text = plusResult.ToString();
 
                 plusResult = _character.getDefense() + _designNextHonorVestiture._plusDefense;
@@ -177,7 +177,7 @@ public class PopupHonorVestiturePromotion : PopupBase
                 uiStat3Result.text = _character.getDefense().ToString();
             }
         }
-        else if (designCJ._type == (byte)Define.CharacterJobType.Soldier)
+        else if (designCJ._type == (byte)DesignCharacterJob.eType.Search)
         {
             uiPromotionName.text = TableManager.String(52693);
 
@@ -210,7 +210,7 @@ public class PopupHonorVestiturePromotion : PopupBase
                 uiStat3Result.text = _character.getSearch().ToString();
             }
         }
-        else if (designCJ._type == (byte)Define.CharacterJobType.Manager)
+        else if (designCJ._type == (byte)DesignCharacterJob.eType.Deploy)
         {
             uiPromotionName.text = TableManager.String(52694);
 
@@ -428,7 +428,7 @@ public class PopupHonorVestiturePromotion : PopupBase
                 return;
             }
             CheckConsume.eResult result = _consume.check();
-            if (result != CheckConsume.eResult.Success)
+            if (result != CheckConsume.eResult.result_Completed)
             {
                 // A failed cost check reuses the same message as a missing material.
                 InstanceMsg.Instance.AddMsg(TableManager.String(53690), InstanceMsg.Position.Top, 1.0f);

@@ -173,7 +173,7 @@ public class PopupIndustryDetail : PopupBase {
             // 53503 and sends nothing.
             CheckConsume.eResult consumeResult = _checkConsumeScript.check();
 
-            if (consumeResult != CheckConsume.eResult.Success)
+            if (consumeResult != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
                 return;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using csProto;
 using System;
 using LitJson;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using csProto;
 using System.Collections.Generic;
 using System;
 using LitJson;

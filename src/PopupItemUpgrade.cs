@@ -501,7 +501,7 @@ public class PopupItemUpgrade : PopupBase {
 			}
 
 			CheckConsume.eResult cResult = _checkConsumeItemUpgrade.check();
-			if (cResult != CheckConsume.eResult.OK) {
+			if (cResult != CheckConsume.eResult.result_Completed) {
 				InstanceMsg.Instance.AddMsg(53638, InstanceMsg.Position.Top);		//재료 아이템과 소모값이 부족합니다.
 				return;
 			}
@@ -526,7 +526,7 @@ public class PopupItemUpgrade : PopupBase {
 			}
 
 			CheckConsume.eResult cResult = _checkConsumeItemEnchant.check();
-			if (cResult != CheckConsume.eResult.OK) {
+			if (cResult != CheckConsume.eResult.result_Completed) {
 				InstanceMsg.Instance.AddMsg(53645, InstanceMsg.Position.Top);		//재료 아이템과 소모값이 부족합니다.
 				return;
 			}

@@ -194,7 +194,7 @@ public class PopupLoadSkillEnchant : PopupBase
             
             #region 소모 조건 검사
             // Cost conditions come from the next-level skill given to the consume checker.
-            if (CheckConsume.eResult.Success != _checkConsumeScript.check())
+            if (CheckConsume.eResult.result_Completed != _checkConsumeScript.check())
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
                 return;

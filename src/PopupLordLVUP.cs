@@ -224,7 +224,7 @@ public class PopupLordLVUP : PopupBase
             // The cost check runs before the table and gate checks; any failure shows one generic
             // message.
             CheckConsume.eResult result = _checkConsumeLordLevelUp.check();
-            if (result != CheckConsume.eResult.SUCCESS)
+            if (result != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(53625, InstanceMsg.Position.Top, 1.0f); // 레벨업 할 수 있는 조건이 안됩니다.
                 return;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Mabinogi_Converter;
 
 /// <summary>
 /// Mailbox popup with a normal tab and an auction tab. Per-tab state lives in two-element arrays

@@ -318,6 +318,10 @@ public class PopupManager : MonoBehaviour
 		CollectionGetReward           = 309, /* 이벤트 */
 		TitleNameSetting              = 310, /* 칭호 장착 */
 		TitleNameGetInfo              = 311, /* 칭호 정보 */
+		Expedition2                   = 312,
+		GuildBoss                     = 313,
+		GuildBossRecord               = 314,
+		GuildChat                     = 315,
 		Max,
 	}
 

@@ -269,7 +269,7 @@ public class PopupOtherWorldBattle : PopupBase
 		_characterList._toolTipScript = _characterToolTip;
 		// Four is passed to the list init along with SelectCard as the callback for pick and
 		// unpick.
-		_characterList.init( BaseCard.CardType.Character_Registration_BattleSelectItem, 4, SelectCard, (object)_registrationInfo, Inventory.CharacterListSort.Attack );
+		_characterList.init( BaseCard.CardType.Character_Registration_BattleSelectItem, 4, SelectCard, _registrationInfo, Inventory.CharacterListSort.Attack );
 
 		_characterList.transform.Find("Button").gameObject.SetActive(true);
 		_characterList.transform.Find("Button").Find("Character").gameObject.SetActive(false);
@@ -293,7 +293,7 @@ public class PopupOtherWorldBattle : PopupBase
 
 	protected void LoadBattleOption()
 	{
-		string worldId = _otherWorldTile._worldId;
+		int worldId = _otherWorldTile._worldId;
 
 		string b = Option.GetOption("BattleOtherWorldCharList" + worldId, "");
 		_selectList.Clear();

@@ -1,4 +1,3 @@
-using Defines;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Shared;
 
 /// <summary>
 /// Popup for assigning characters to the town's registration slot; the selection is only sent to

@@ -110,7 +110,7 @@ public class PopupOtherWorldRegistrationUpgrade : PopupBase
         {
             // Any result other than OK blocks the request with a single generic message.
             CheckConsume.eResult res = _checkConsumeFacilityUpgrade.check();
-            if (res != CheckConsume.eResult.OK)
+            if (res != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(53625, InstanceMsg.Position.Top);
                 return;

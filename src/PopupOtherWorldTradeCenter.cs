@@ -472,7 +472,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
 
                 // The resource cost is checked for the full chosen amount, not for a single unit.
                 CheckConsume.eResult result = _checkConsumeScript.check(_craftCountValue);
-                if (CheckConsume.eResult.SUCCESS != result)
+                if (CheckConsume.eResult.result_Completed != result)
                 {
                     MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(53503));
                     return;

@@ -137,7 +137,7 @@ public class PopupOtherWorldTradeCenterUpgrade : PopupBase
             // Upgrade costs are checked here, and a request is sent only when the check returns
             // SUCCESS.
             CheckConsume.eResult result = _checkConsumeFacilityUpgrade.check();
-            if (CheckConsume.eResult.SUCCESS != result)
+            if (CheckConsume.eResult.result_Completed != result)
             {
                 InstanceMsg.Instance.AddMsg(53625, InstanceMsg.Position.Top, 1.0f);
                 return;

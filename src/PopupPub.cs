@@ -529,7 +529,7 @@ public class PopupPub : PopupBase
 			}
 
 			CheckConsume.eResult result = _checkConsumeScript.check();
-			if(CheckConsume.eResult.Success != result) {
+			if(CheckConsume.eResult.result_Completed != result) {
 				string contents = TableManager.String(53503);
 
 				MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, contents);

@@ -36,7 +36,7 @@ public class PopupPvpReady : PopupBattle
 		else
 			_partySave.gameObject.SetActive(false);
 		
-		for (int i = 0; i < (int)ePartySlot.size; i++)
+		for (int i = 0; i < (int)ePartySlot.max; i++)
 		{
 			ePartySlot slot = (ePartySlot)i;
 			// The save slot is wired to the "Save" child and forced on; the numbered slots use

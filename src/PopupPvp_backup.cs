@@ -590,7 +590,7 @@ public class PopupPvp_backup : PopupBase
 
             DesignRankingMode designRankingMode = TableManager.Instance.getRankByPoint(Global.Instance._GameData._curPvpInfo._rankPoint);
             PopupBuySell popup = PopupManager.Instance.Show<PopupBuySell>(PopupManager.PopupType.BuySell, Define.PopupAnimation.Open, true);
-            popup.InitPopup(PopupBuySell.eType.goldMatching, designRankingMode._goldPlayPrice);
+            popup.InitPopup(PopupBuySell.eType.goldMatching, designRankingMode._goldPlayPrice, 1);
         }
     }
 

@@ -71,7 +71,7 @@ public class PopupRankUp : PopupBase
 			// level 3, sub 4 gives (3-1)*10+4 = 24. The Math.Max keeps a level of 0 from going
 			// negative. Once the step reaches the configured value the battle-skip tutorial is
 			// queued on every first honor-up until that tutorial completes.
-			if (((Math.Max(1, curHonor._honorLevel) - 1) * 10 + curHonor._subHonorLevel) >= skipable && !Tutorial.IsTutorialComplete(DesignTutorial.Group.BattleSkip) && worldScene != null)
+			if (((Math.Max(1, (int)curHonor._honorLevel) - 1) * 10 + curHonor._subHonorLevel) >= skipable && !Tutorial.IsTutorialComplete(DesignTutorial.Group.BattleSkip) && worldScene != null)
 			{
 				worldScene._effectList.Add(WorldScene.ShowEffect.BattleSkip);
 				Global.Instance._GameData._effectAfterOccupyDungeonIdx = 0;

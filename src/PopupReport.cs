@@ -205,20 +205,20 @@ public class PopupReport : PopupBase
 			if (fc._type != 1)
 				continue;
 
-			FacilityReportTownPramOutPutData response = data.Value;
+			FacilityReportTownPramOutPutData facilityResponse = data.Value;
 			Transform areaTr = NGUITools.AddChild(grid.gameObject, graphPrefab).transform;
 			label = areaTr.Find("Name").GetComponent<UILabel>();
 			label.text = TableManager.String(fc._name);
 			label = areaTr.Find("Point").Find("Label").GetComponent<UILabel>();
 			//제조 건물일 경우 획득재화로 표시 함
-			label.text = null == response ? "0" : string.Format("{0}", response._profit / fc._getMoney);
+			label.text = null == facilityResponse ? "0" : string.Format("{0}", facilityResponse._profit / fc._getMoney);
 			UISprite areaIconSpr = areaTr.Find("Icon").GetComponent<UISprite>();
 			areaIconSpr.atlas = ResManager.GetAtlas(fc._folder, fc._atlas);
 			areaIconSpr.spriteName = fc._image;
 			UISlider slider = areaTr.Find("Graph").GetComponent<UISlider>();
-			slider.value = null == response ? 0.0f : (float)response._profit / (float)maxValue;
+			slider.value = null == facilityResponse ? 0.0f : (float)facilityResponse._profit / (float)maxValue;
 			label = areaTr.Find("Graph").Find("Label").GetComponent<UILabel>();
-			label.text = null == response ? "0" : string.Format("{0}", response._profit);
+			label.text = null == facilityResponse ? "0" : string.Format("{0}", facilityResponse._profit);
 		}
 		grid.enabled = true;
 		scrollView.ResetPosition();

@@ -102,7 +102,7 @@ public class PopupSanctumJoin : PopupBase
         _countSlider.numberOfSteps = _maxPlayCount;
     }
 
-    void UpdateCount()
+    public void UpdateCount()
     {
         _count.text = string.Format(TableManager.String(54409), _curCount);
     }
@@ -157,7 +157,7 @@ public class PopupSanctumJoin : PopupBase
             // The material check is made for the total of all chosen runs before the request is
             // sent.
             CheckConsume.eResult eResult = _checkConsumeSanctumAttend.check(_curCount);
-            if (CheckConsume.eResult.Succeed != eResult) {
+            if (CheckConsume.eResult.result_Completed != eResult) {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center);
                 return;
             }

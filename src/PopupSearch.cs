@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using DesignTable;
-using PlayerPrefsValue;
 
 
 public class PopupSearch : PopupBase {
@@ -37,7 +35,7 @@ public class PopupSearch : PopupBase {
 	private string _formatConditionCount = string.Empty;
 	private string _formatCondition = string.Empty;
 
-	public void InitPopup(int selectWorldID)
+	public void InitPopup(int selectWorldID = -1)
 	{
 		// Destroy the previous world map before building a new one, so calling InitPopup again
 		// replaces the map instead of stacking a second copy under SearchWorld.

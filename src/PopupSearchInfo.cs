@@ -126,7 +126,7 @@ public class PopupSearchInfo : PopupBase
             }
 
 			//탐색 완료 가능
-            if (Global.Instance._GameData.isItemFull((int)ItemList.ItemType.Normal))
+            if (Global.Instance._GameData.isItemFull(0))
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53520), InstanceMsg.Position.Center, 1);
                 return;
@@ -162,7 +162,7 @@ public class PopupSearchInfo : PopupBase
 		}
 
 		// 탐색 완료 가능
-		if (Global.Instance._GameData.isItemFull((int)ItemList.ItemType.Normal))
+		if (Global.Instance._GameData.isItemFull(0))
 		{
 			InstanceMsg.Instance.AddMsg(TableManager.String(53520), InstanceMsg.Position.Center, 1);
 			return;

@@ -122,7 +122,7 @@ public class PopupSearchReport : PopupBase
 			return;
 		}
 
-		if (Global.Instance._GameData.isItemFull((int)ItemList.ItemType.Normal))
+		if (Global.Instance._GameData.isItemFull(0))
 		{
 			Invoke("EndReport", 0.1f);
 			return;
@@ -274,7 +274,7 @@ public class PopupSearchReport : PopupBase
 		www._inputParam._charId		= output._charId;
 		www.Req();
 
-		if (Global.Instance._GameData.isItemFull((int)ItemList.ItemType.Normal))
+		if (Global.Instance._GameData.isItemFull(0))
 		{
 			Invoke("EndReport", 0.1f);
 			return;
@@ -311,7 +311,7 @@ public class PopupSearchReport : PopupBase
 	{
 		UpdateExploreAP();
 		
-		if (Global.Instance._GameData.isItemFull((int)ItemList.ItemType.Normal))
+		if (Global.Instance._GameData.isItemFull(0))
 		{
 			Invoke("EndReport", 0.1f);
 			return;
@@ -351,7 +351,7 @@ public class PopupSearchReport : PopupBase
 			loadingScript.ClosePopup();			
 		}
 
-		_warning.SetActive(Global.Instance._GameData.isItemFull((int)ItemList.ItemType.Normal));
+		_warning.SetActive(Global.Instance._GameData.isItemFull(0));
 		_close.SetActive(true);
 		_greetingAll.SetActive(true);
 		_moveDungeon.SetActive(true);

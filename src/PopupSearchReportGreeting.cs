@@ -335,7 +335,7 @@ public class PopupSearchReportGreeting : PopupBase
 					continue;
 				}
 			}
-			else if(dmonster._isBoss == BossType.Boss)	continue;
+			else if(dmonster._isBoss != DesignMonster.BossType.None)	continue;
 			else
 			{
 				if((filter & 1<<dmonster._grade) > 0)

@@ -118,8 +118,8 @@ public class PopupSearchResult : PopupBase
 		foreach( ItemReportTownPramOutPutData res in itemList )
 		{
 			// Ten fixed slots; more than ten items would index past the list.
-			GameObject card = NGUITools.AddChild( transList[ listCount++ ].gameObject, prefabITemCard );
-			ItemCard itemCard = card.GetComponent< ItemCard >();
+			GameObject cardObj = NGUITools.AddChild( transList[ listCount++ ].gameObject, prefabITemCard );
+			ItemCard itemCard = cardObj.GetComponent< ItemCard >();
 			Item item = new Item();
 			item._designId = res._designId;
 	        item._count = res._count;

@@ -321,7 +321,7 @@ public class PopupSearchSpeedUp : PopupBase
 			
 
 			// A full item inventory blocks both requests.
-			if ( Global.Instance._GameData.isItemFull( Global.eITEM_FULL_TYPE.ITEM ) )
+			if ( Global.Instance._GameData.isItemFull( 0 ) )
 			{
 				InstanceMsg.Instance.AddMsg(TableManager.String(53520), InstanceMsg.Position.Center, 1.0f);
 				return;

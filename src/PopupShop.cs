@@ -588,7 +588,7 @@ public class PopupShop : PopupBase
                 {
                     // Lifetime count limits use string 59911 for ETC_NO_LIMITED and 59910 for
                     // every other category.
-                    if (designShop._category == (int)DesignShop.Category.ETC_NO_LIMITED)
+                    if (designShop._category == (int)DesignShop.Category.Etc)
                     {
                         label.text = string.Format(TableManager.String(59911), limitedCount);
                     }

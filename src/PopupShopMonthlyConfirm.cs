@@ -291,7 +291,7 @@ public class PopupShopMonthlyConfirm : PopupBase
 
         // Inventory space is checked only for single-item GETITEM products. Packages and type 99
         // items skip it.
-        if (DesignShop.FUNCTIONTYPE.GETITEM == data._functionType && data._packageItem.Count == 0)
+        if (DesignShop.FunctionType.None == data._functionType && data._packageItem.Count == 0)
         {
             DesignItem item = TableManager.Instance.GetDesignItem(data._itemType);
 

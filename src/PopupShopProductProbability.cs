@@ -54,7 +54,7 @@ public class PopupShopProductProbability : PopupBase
                 }
             }
         }
-        else if (data._functionType == DesignShop.FunctionType.Normal)
+        else if (data._functionType == DesignShop.FunctionType.None)
         {
             // A package lists its contents; otherwise the single _itemType is checked.
             if( 0 < data._packageItem.Count)

@@ -1,4 +1,3 @@
-using TABLE;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -93,10 +93,10 @@ public class PopupSupplierCharacter : PopupBase
 			_charRoot.Find("StaticLabel3").Find("PlusStat3").gameObject.SetActive(false);
 			_infoCard.setCard(null, BaseCard.CardType.Character_Essence_Selected, false, null);
 
-			Transform essenceInfo = transform.Find("EssenceInfo");
-			essenceInfo.Find("TimeLabel").GetComponent<UILabel>().text = string.Empty;
-			essenceInfo.Find("AmountLabel").GetComponent<UILabel>().text = string.Empty;
-			essenceInfo.Find("MaxLabel").GetComponent<UILabel>().text = string.Empty;
+			Transform essenceInfoTrans = transform.Find("EssenceInfo");
+			essenceInfoTrans.Find("TimeLabel").GetComponent<UILabel>().text = string.Empty;
+			essenceInfoTrans.Find("AmountLabel").GetComponent<UILabel>().text = string.Empty;
+			essenceInfoTrans.Find("MaxLabel").GetComponent<UILabel>().text = string.Empty;
 			return;
 		}
 

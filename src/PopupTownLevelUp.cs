@@ -196,7 +196,7 @@ public class PopupTownLevelUp : PopupBase
 
             // 재화 부족..
             CheckConsume.eResult result = _checkConsumeScript.check();
-            if(result != CheckConsume.eResult.OK)
+            if(result != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1f);
                 return;

@@ -216,7 +216,7 @@ public class PopupUnionDetail : PopupBase
         {
             // Only an AVAIL result sends the invest request. Anything else shows message 53503 for
             // one second and sends nothing.
-            if (_checkConsumeScript.check() != CheckConsume.eResult.AVAIL)
+            if (_checkConsumeScript.check() != CheckConsume.eResult.result_Completed)
             {
                 InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1.0f);
                 return;

@@ -442,7 +442,7 @@ public class PopupUnion_New : PopupBase
 			// message, and sends nothing.
 			CheckConsume.eResult result = _checkConsumeScript.check();
 
-			if(result != CheckConsume.eResult.OK)
+			if(result != CheckConsume.eResult.result_Completed)
 			{
 				InstanceMsg.Instance.AddMsg(TableManager.String(53503), InstanceMsg.Position.Center, 1f);
 				return;

@@ -149,7 +149,7 @@ public class PopupWatchHouse : PopupBase {
         // Explore gain per step: the level's base points scaled by the character bonus rate, then
         // the industry bonus, plus the union bonus computed from the same scaled value. With base
         // 100, rate 1.2, industry +10% and union +6: 120, then 132, then 138.
-        float guardpostBonusRate = Global.Instance.GetInventory().GetGuardpostCharacterBonusRate(_guardPost._idx, _guardPost._charIdx);
+        float guardpostBonusRate = (float)Global.Instance.GetInventory().GetGuardpostCharacterBonusRate(_guardPost._idx, _guardPost._charIdx);
         int originExplorePoint = (int)(_designGuardPostLevel._explorePoint * guardpostBonusRate);
 
         // 유니온 수치 보너스

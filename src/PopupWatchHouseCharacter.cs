@@ -130,7 +130,7 @@ public class PopupWatchHouseCharacter : PopupBase {
 
             // 조사 포인트 보너스 수치 표기
             lblName = staticForm.transform.Find("PlusStat1").GetComponent<UILabel>() as UILabel;
-            float guardpostBonusRate = Global.Instance.GetInventory().GetGuardpostCharacterBonusRate(_guardPostIdx, _infoCharacter._idx);
+            float guardpostBonusRate = (float)Global.Instance.GetInventory().GetGuardpostCharacterBonusRate(_guardPostIdx, _infoCharacter._idx);
             // Same explore gain chain as PopupWatchHouse, computed for the character being
             // considered rather than the assigned one.
             int originExplorePoint = (int)(_designGuardPostLevel._explorePoint * guardpostBonusRate);

@@ -85,7 +85,7 @@ public class PopupWatchHouseUpgrade : PopupBase {
             // 강화 수행 
             CheckConsume.eResult result =_checkConsumeWatchHouseUpgrade.check();
             // Any result other than success blocks the request with a single generic message.
-            if(result != CheckConsume.eResult.success) {
+            if(result != CheckConsume.eResult.result_Completed) {
                 InstanceMsg.Instance.AddMsg (53625, InstanceMsg.Position.Top, 1f);
                 return ;
             }

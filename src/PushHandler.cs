@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using VoxelBusters.Utility;
 using VoxelBusters.NativePlugins;
 
-using OneSignalPush;
 
 public class PushHandler : MonoBehaviour {
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AssetBundles;
-using DataStruct;
 
 /// <summary>
 /// Plays one scenario group step by step on a child of the current scene's root. Only one can exist
@@ -50,7 +48,7 @@ public class Scenario : MonoBehaviour
     /// check is bypassed while the book detail popup is open so finished scenarios can be replayed
     /// there.
     /// </summary>
-    public static bool CheckScenario(int group, int conditionID, ScenarioEndDelegate del = null)
+    public static bool CheckScenario(int group, int conditionID = 0, ScenarioEndDelegate del = null)
     {
         if (Global.Instance._GameData._expeditionInfo._isExpedition)
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DataStruct;
 
 /// <summary>
 /// Global turn clock. It counts time scaled by boost and asks the server for the next turn once

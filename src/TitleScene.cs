@@ -1,5 +1,4 @@
 using UnityEngine;
-using ConditionalExpression;
 
 /// <summary>
 /// Startup scene that runs one-time service setup and then hands over to the Login scene through a

@@ -48,7 +48,7 @@ public class UnionQuickNotice : MonoBehaviour {
 		{
 			GameObject go = NGUITools.AddChild( gameObject, _prefab );
 			UnionQuickNoticeInfo com = go.AddComponent<UnionQuickNoticeInfo>();
-			com.InitInfo();
+			com.InitInfo(0, unionId);
 		}
 	}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 
 public class UnionQuickNoticeData
 {

@@ -18,7 +18,7 @@ public class WWWBattleBossMonster : WWWData
 	public override void Req()
 	{
         _inputParam._userId = Global.Instance._GameData._userId;
-        _inputParam._battleType = Battle.BattleType.Battle_BossMonster;
+        _inputParam._battleType = Battle.BattleType.NOT_USE_Battle_BossMonster;
 
         // Ack is passed as the reply handler, so everything below runs only when the server
         // answers.

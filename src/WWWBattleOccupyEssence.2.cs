@@ -1,5 +1,4 @@
 using UnityEngine;
-using Battle;
 
 /// <summary>
 /// Sends an occupy-resource-site battle and applies its result to the player's data, then switches

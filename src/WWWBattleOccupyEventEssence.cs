@@ -1,5 +1,4 @@
 using UnityEngine;
-using Battle;
 
 /// <summary>
 /// Input for an event site battle; the index is also used to clear pending invites if the site is

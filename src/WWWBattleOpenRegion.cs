@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Battle;
 
 /// <summary>
 /// Input for the battle that opens a region of a world.

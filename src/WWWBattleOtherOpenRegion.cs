@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Battle;
 
 /// <summary>
 /// Input for a battle on a tile in another world, naming the world, city and tile.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Battle;
 
 public class BattlePvpFriendShipParamInput : BattleSimulationParamInput
 {

@@ -83,6 +83,7 @@ public class BattleSimulationParamOutput : WWWParamOutput
             clientWin   = 1,    // 클라 승리 타입
             clientLose  = 2,    // 클라 패배 타입.
             all         = 3,    // 대결 타입 전부 검사.
+            clientDifferent = 4,    // server battle when the results differ.
             size,
         }
 
@@ -99,7 +100,7 @@ public class BattleSimulationParamOutput : WWWParamOutput
 
     public BattleConfig _battleConfig = new BattleConfig();
 
-    public Battle.BattleType _battleType = Battle.BattleType.NONE;
+    public Battle.BattleType _battleType = Battle.BattleType.Battle_None;
 
     public long _lordIdx = 0;
 

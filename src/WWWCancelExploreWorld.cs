@@ -1,5 +1,4 @@
 using UnityEngine;
-using DesignDef;
 using System;
 
 public class CancelExploreWorldParamInput : WWWParamInput

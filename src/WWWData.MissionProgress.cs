@@ -88,7 +88,7 @@ public class WWWMissionProgress : WWWData
 		}
 
 		//Progress 시간이 갱신된 던전 미션 로그ㄹ 쌓기 
-		if (designGroup._type != DesignMissionGroup.MType.eDaily)
+		if (designGroup._type != DesignMissionGroup.MissionType.Daily)
 		{
 			Global.Instance.GetInventory().MissionAnalytics(_outputParam._missionID);
 		}
@@ -120,7 +120,7 @@ public class WWWMissionProgress : WWWData
 			}
 
 			//////////////////////////////////////////////////////일일 미션인데 명예시련이 완료되지 않으면 넘어감
-			if (item._type == DesignMissionGroup.MType.eDaily)
+			if (item._type == DesignMissionGroup.MissionType.Daily)
 			{
 				// A daily group needs the user's honor index to reach DAILY_MISSION_HONOR.
 				int missionNumber = int.Parse(TableManager.Instance.GetGameConfig("DAILY_MISSION_HONOR"));
@@ -148,7 +148,7 @@ public class WWWMissionProgress : WWWData
 				if (null != missionData)
 				{
 					//////////////////////////////////////////////////////일일 미션인데 날짜가 다르면 보상 받지 않은것으로 처리
-					if (item._type == DesignMissionGroup.MType.eDaily)
+					if (item._type == DesignMissionGroup.MissionType.Daily)
 					{
 						// When the stored progress falls on another UTC+9 day, daily progress is
 						// reset locally before it is compared, so yesterday's count is not carried

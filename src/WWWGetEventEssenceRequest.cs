@@ -80,13 +80,13 @@ public class WWWGetEventEssenceRequest : WWWData
 			int makeTime = 0;
 			// Timing comes from the production table or the invite table, depending on the state;
 			// any other state keeps both times at zero.
-			if (essenceData._essenceState == Define.EssenceState.Produce)
+			if (essenceData._essenceState == (short)ProtocolUtil.InviteEventEssenceState.Making)
 			{
 				DesignEventEssenceProduction design = TableManager.Instance.getEventEssenceProduction(essenceData._essenceId);
 				firstTime = design._makeFirstTime;
 				makeTime = design._makeTime;
 			}
-			else if (essenceData._essenceState == Define.EssenceState.Invite || essenceData._essenceState == Define.EssenceState.InviteSelf)
+			else if (essenceData._essenceState == (short)ProtocolUtil.InviteEventEssenceState.Completed || essenceData._essenceState == (short)ProtocolUtil.InviteEventEssenceState.Occupied)
 			{
 				DesignEventEssenceInvite design = TableManager.Instance.getEventEssenceInvite(essenceData._essenceId);
 				firstTime = design._makeFirstTime;

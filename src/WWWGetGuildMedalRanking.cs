@@ -22,6 +22,12 @@ public class GetGuildMedalRankingParamOutput : WWWParamOutput
 [Serializable]
 public class GetGuildMedalRankingPramOutPutData
 {
+	// Ranking lists the guild ranking popup keeps; only the current one.
+	public enum Type
+	{
+		Cur = 0,
+	}
+
 	public int										_rank;
 	public int										_guildId;
 	public string									_guildName;

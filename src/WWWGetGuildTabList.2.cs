@@ -1,6 +1,6 @@
+using System.Collections.Generic;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using LitJson;
 
 public class WWWGetGuildTabList : WWWData
@@ -125,4 +125,109 @@ public class WWWGetGuildTabList : WWWData
 
         return _outputParam;
     }
+}
+
+/// _tab picks chat or boss rows; _lastChatIdx pages the chat list.
+/// </summary>
+public class GetGuildTabListParamInput : WWWParamInput
+{
+	public int								_guildId;
+	public byte								_tab;
+	public long								_lastChatIdx;
+}
+            
+public class GetGuildTabListParamOutput : WWWParamOutput
+{
+	public int						        _guildId;	
+	public byte								_tab;
+	public long 							_lastChatIdx;
+
+	public List<GetGuildTabChatPramOutPutData>		_chatList	= new List<GetGuildTabChatPramOutPutData>();
+	public List<GetGuildTabBossPramOutPutData>		_bossList	= new List<GetGuildTabBossPramOutPutData>();
+
+    public GetGuildTabNewBossPramOutPutData _newBossSchedule = new GetGuildTabNewBossPramOutPutData();
+    public GetGuildTabNewBossUserPramOutPutData _newBossUser = new GetGuildTabNewBossUserPramOutPutData();
+    public bool _isNewBossReward;
+    public int _newBossAP;
+    public DateTime _newBossAPTime;
+    public double _newBossAPTimeDouble;
+}
+
+[Serializable]
+public class GetGuildTabChatPramOutPutData
+{
+	public long				                    _idx;
+	/// <summary>
+	/// Chat times stay default here; Ack does not convert _addTimeDouble.
+	/// </summary>
+	public int				                    _userId;
+	public int				                    _guildId;
+	public byte				                    _type;
+	public string			                    _chat;
+	public DateTime			                    _addTime;
+	public double			                    _addTimeDouble;
+	public string			                    _userName;
+}
+
+[Serializable]
+public class GetGuildTabBossPramOutPutData
+{
+	public long				                    _idx;
+	public int				                    _userId;
+	public long				                    _worldIdx;
+	public int				                    _guildId;
+	public int				                    _monsterId;
+	public int				                    _hp;
+	public int				                    _helpCount;
+	public DateTime			                    _killLimit;
+	public double			                    _killLimitDouble;
+	public string			                    _userName;
+	public short			                    _myHelpCount		= 0;
+}
+
+/// <summary>
+/// _state holds a State value as a byte; None 0, Explore 1, Battle 2, Rest 3.
+/// </summary>
+[Serializable]
+public class GetGuildTabNewBossPramOutPutData
+{
+    public enum State
+    {
+        None = 0,
+        Explore = 1,
+        Battle = 2,
+        Rest = 3
+    }
+    public int _guildId;
+    public int _schedule;
+    public int _cycle;
+    public byte _state;
+    public DateTime _time;
+    public double _timeDouble;
+    public int _bossId;
+    public int _lv;
+    public long _hp;
+    public int _rage;
+    public DateTime _rageTime;
+    public double _rageTimeDouble;
+    /// <summary>
+    /// These plain ints are copied as given, unlike the DateTime fields, which the parser does not
+    /// fill.
+    /// </summary>
+    public int _rageTimeValue;
+    public int _battleTimeValue;
+    public int _restTimeValue;
+    public int _rageMin;
+}
+
+[Serializable]
+public class GetGuildTabNewBossUserPramOutPutData
+{
+    public int _schedule;
+    public int _cycle;
+    public DateTime _time;
+    public double _timeDouble;
+    public int _count;
+    public int _rage;
+    public long _attack;
 }

@@ -41,11 +41,11 @@ public class WWWGetStorage : WWWData
         // start.
         Global.Instance.GetInventory().inventoryClear();
 
-        for (PopupMail.eTab tab = PopupMail.eTab.eNormal; tab < PopupMail.eTab.eMax; tab++)
+        for (PopupMail.eTab tab = PopupMail.eTab.eNormal; tab < PopupMail.eTab.size; tab++)
             Global.Instance._loadedPageNumber[(int)tab] = 0;
 
         _inputParam._userId = Global.Instance._GameData._userId;
-        _inputParam._type = (byte)PopupMail.eTab.ePage;
+        _inputParam._type = (byte)PopupMail.eTab.size;
         _inputParam.loadedPageNumber = Global.Instance._loadedPageNumber;
 
         // The inquiry time is saved globally so later tab requests send the same time as this

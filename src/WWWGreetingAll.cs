@@ -133,8 +133,8 @@ public class WWWGreetingAll : WWWData
 				{
 					string beforeName = TableManager.Instance.GetIntimacyString(beforLevelID);
 					string afterName = TableManager.Instance.GetIntimacyString(levelID);
-					PopupFXMonsterCloseness popup = PopupManager.Instance.Show<PopupFXMonsterCloseness>(PopupManager.PopupType.FX_Monster_Closeness, Define.PopupAnimation.Open, true);
-					popup.InitPopup(output._worldId, levelID, TableManager.String(designWorld._name), beforeName, afterName );
+					PopupFXMonsterCloseness fxPopup = PopupManager.Instance.Show<PopupFXMonsterCloseness>(PopupManager.PopupType.FX_Monster_Closeness, Define.PopupAnimation.Open, true);
+					fxPopup.InitPopup(output._worldId, levelID, TableManager.String(designWorld._name), beforeName, afterName );
 				}
 				
 				// Mission progress and area checks fire only on a level increase, not on a level

@@ -69,7 +69,7 @@ public class WWWHonorVestiture : WWWData
         {
             // Each world maps to its own honour field (Andvari to 0, up to Mion to 5); any other
             // world leaves the character unchanged.
-            if (_inputParam._world == DesignOtherWorld.WorldID.Andvari)
+            if (_inputParam._world == DesignOtherWorld.WorldID.Default)
             {
                 character._honorVestiture0 = _outputParam._afterLevel;
             }

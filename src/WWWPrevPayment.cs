@@ -2,11 +2,11 @@ using UnityEngine;
 
 ///////////////////////////////////////////////////////////////////////////////////////////
 // 파라미터
-public class PrevPaymentParamInput : WWWParamInput
+public partial class PrevPaymentParamInput : WWWParamInput
 {
 }
 
-public class PrevPaymentParamOutput : WWWParamOutput
+public partial class PrevPaymentParamOutput : WWWParamOutput
 {
 }
 

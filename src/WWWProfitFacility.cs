@@ -47,7 +47,7 @@ public class WWWProfitFacility : WWWData
         long _getReportGold = 0;
         foreach(FacilitySpecialReportTownPramOutPutData temp in itemData._rewardFacilitySpecialList)
         {
-            if(temp._rewardId == (int)DesignUnion.eRewardType.Gold)
+            if(temp._rewardId == (int)Item.Type.GOLD)
             {
                 _getReportGold += temp._rewardCount;
             }

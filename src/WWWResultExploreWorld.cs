@@ -252,7 +252,7 @@ public class WWWResultExploreWorld : WWWData
 			{
 				// Any boss type other than Normal counts toward the boss mission, but only
 				// WorldBoss is logged as a boss find.
-				if (temp._isBoss != DesignMonster.BossType.Normal)
+				if (temp._isBoss != DesignMonster.BossType.None)
 				{
 					isFindBoss = true;
 				}
@@ -314,9 +314,9 @@ public class WWWResultExploreWorld : WWWData
 		bool	isOpenNow	= false;
 
 		// A world moving from lock_place or open to continueAsk was opened by this exploration.
-		if (orgState == World.eState.lock_place || orgState == World.eState.open)
+		if (orgState == World.eState.close || orgState == World.eState.open)
 		{
-			if (_outputParam._data._state == (int)World.eState.continueAsk)
+			if (_outputParam._data._state == (int)World.eState.explore)
 			{
 				isOpenNow = true;
 				AnalyticsIntegration.Instance.LogRetention("world_open", TableManager.String(designWorld._name));

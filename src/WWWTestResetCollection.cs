@@ -1,6 +1,4 @@
 using UnityEngine;
-using JsonFx.Json;
-using SimpleDB;
 
 /**
 * @brief 

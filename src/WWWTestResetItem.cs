@@ -1,5 +1,3 @@
-using JsonFx.Json;
-using SimpleDB;
 using UnityEngine;
 
 /**

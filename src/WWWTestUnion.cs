@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using JsonFx.Json;
-using SimpleDB;
 using UnityEngine;
 
 /**

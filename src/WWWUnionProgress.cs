@@ -40,7 +40,7 @@ public class WWWUnionProgress: WWWData
 		UnionManager.Instance.Progress (res_union);
 
 		if (_outputParam._dataParam._isEstablished == true 
-			&& _outputParam._dataParam._functionType == DesignUnionLevel.FunctionType.Auction_Free_Charge)
+			&& _outputParam._dataParam._functionType == (short)DesignUnionLevel.FunctionType.Auction_Free_Charge)
 		{
 			// Level 0 is skipped because the table index is level - 1. For example, level 3 reads
 			// entry 2.
@@ -66,7 +66,7 @@ public class WWWUnionProgress: WWWData
 			{
 				// The detail popup is given the managed union after Progress has run, not the raw
 				// reply object.
-				popup.UpdateUnionDetail(UnionManager.Instance.GetUnion(_outputParam._dataParam._unionId), false);
+				popup.UpdateUnionDetail(UnionManager.Instance.GetUnion(_outputParam._dataParam._unionId));
 			}
 		}
 

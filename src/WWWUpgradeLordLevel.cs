@@ -67,7 +67,7 @@ public class WWWUpgradeLordLevel : WWWData{
 		// maps to a PopupType other than NONE.
 		DesignCity citydata = TableManager.Instance.getCity(this._outputParam._cityId);
 		PopupManager.PopupType popupType = Util.FindEnumValue<PopupManager.PopupType>(citydata._popupbackPrefab);
-		if (popupType != PopupManager.PopupType.NONE)
+		if (popupType != PopupManager.PopupType.None)
 		{
 			PopupOtherWorldTown OtherWorldTown_Popup = PopupManager.Instance.GetPopupScript<PopupOtherWorldTown>(popupType);
 			if (null != OtherWorldTown_Popup)

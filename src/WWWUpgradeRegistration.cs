@@ -57,7 +57,7 @@ public class WWWUpgradeRegistration : WWWData{
 		DesignCity citydata = TableManager.Instance.getCity(this._outputParam._cityId);
 		// If the city name maps to NONE, the town popup is skipped.
 		PopupManager.PopupType popupType = Util.FindEnumValue<PopupManager.PopupType>(citydata._popupbackPrefab);
-		if (popupType != PopupManager.PopupType.NONE)
+		if (popupType != PopupManager.PopupType.None)
 		{
 			PopupOtherWorldTown OtherWorldTown_Popup = PopupManager.Instance.GetPopupScript<PopupOtherWorldTown>(popupType);
 			if (null != OtherWorldTown_Popup)

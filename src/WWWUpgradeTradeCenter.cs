@@ -67,7 +67,7 @@ public class WWWUpgradeTradeCenter : WWWData
         // The town popup type comes from the city's background prefab name; when it maps to
         // PopupType_None there is no town popup to update.
         PopupManager.PopupType bgPopupType = Util.FindEnumValue<PopupManager.PopupType>(city._popupbackPrefab);
-        if (bgPopupType != PopupManager.PopupType.PopupType_None)
+        if (bgPopupType != PopupManager.PopupType.None)
         {
             PopupOtherWorldTown otherWorldTownPopup = PopupManager.Instance.GetPopupScript<PopupOtherWorldTown>(bgPopupType);
             if (otherWorldTownPopup != null)

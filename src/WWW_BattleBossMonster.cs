@@ -1,26 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Request body for a boss battle; a boss id equal to the common-math default is sent as a
-/// common-math battle.
-/// </summary>
-public class BattleBossMonsterParamInput : BattleSimulationParamInput
-{
-	public long _bossIdx;
-	public int _bossId;
-	public int _finderUserId;
-	public byte _lastPartySlot;
-}
-
-public class BattleBossMonsterParamOutput : BattleSimulationParamOutput
-{
-	public long _bossIdx;
-	public int _bossId;
-	public int _finderUserId;
-	public long _gold;
-	public long _hp;
-}
-
 public class WWWBattleBossMonster : WWWData
 {
 	private string _baseURL = "content/battle/battleBossMonster/";
@@ -35,7 +14,7 @@ public class WWWBattleBossMonster : WWWData
 		this._inputParam._userId = Global.Instance._GameData._userId;
 
 		if( this._inputParam._bossId != (int)Defaults.CommMathBossId )
-	        this._inputParam._battleType = Battle.BattleType.Battle_Boss_Monster;
+	        this._inputParam._battleType = Battle.BattleType.NOT_USE_Battle_BossMonster;
 		else
 			this._inputParam._battleType = Battle.BattleType.Battle_Common_Math;
 
@@ -45,7 +24,7 @@ public class WWWBattleBossMonster : WWWData
 
         Global.Instance._friendsManager.SetBattleParam(_inputParam);
         // No reply handler is registered, so this request applies nothing to local state itself.
-        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, new WebConnector.WebResult(null), true, 3, true, string.Empty);
+        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, null, true, 3, true, string.Empty);
 
 		base.Req();
 	}

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using ClientCommon;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;

@@ -116,7 +116,7 @@ public class World
             DesignMonster dm = TableManager.Instance.GetMonster(newWorld._findMonsterId);
             TimeSpan ts = newWorld._findMonsterLimit - DateTime.UtcNow.AddHours(9d);
 
-            if (DesignMonster.BossType.Dodge == dm._isBoss && 1 > ts.TotalMilliseconds)
+            if (DesignMonster.BossType.FieldBoss == dm._isBoss && 1 > ts.TotalMilliseconds)
             {
                 newWorld._findMonsterId = 0;
             }

@@ -113,7 +113,7 @@ namespace SearchReportView
         /// <summary>
         /// 리포트결과가 보이는 화면의 리스트에 항목 추가.
         /// </summary>
-        public void AddReportResultItem(SearchReportData searchReportData, bool isRefresh)
+        public void AddReportResultItem(SearchReportData searchReportData, bool isRefresh = false)
         {
             // The dungeon grid holds the dungeon, resource and event site cards. All of them add
             // to _dungeonCount.

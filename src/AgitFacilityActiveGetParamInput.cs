@@ -1,0 +1,7 @@
+/// <summary>
+/// Request body for the running facilities of the player's own guild hideout.
+/// </summary>
+public class AgitFacilityActiveGetParamInput : WWWParamInput
+{
+	public int _guildId;
+}

@@ -1,0 +1,4 @@
+public class AgitFacilityDeactiveGetParamOutput : WWWParamOutput
+{
+	public bool _isExist;
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// Guild boss battle; it starts without the empty-list check and grants no reward, since the
+/// boss reward comes from the server.
+/// </summary>
+public class BattleNewBossMonster : Battle {
+    public BattleNewBossMonster() {
+    }
+    public override bool Initialize(int player1, string player1Name, int player1HonorPoint, int player1MaxHonorPoint, int player1IndustryPoint, int player1MaxIndustryPoint, int player2 = 0, string player2Name = "", int player2HonorPoint = 0, int player2MaxHonorPoint = 0, int player2IndustryPoint = 0, int player2MaxIndustryPoint = 0, long param1 = 0L, long param2 = 0L, long param3 = 0L, long param4 = 0L) {
+        _battleType = Battle.BattleType.Battle_NewBossMonster;
+        if (!base.Initialize(player1, player1Name, player1HonorPoint, player1MaxHonorPoint, player1IndustryPoint, player1MaxIndustryPoint, player2, player2Name, player2HonorPoint, player2MaxHonorPoint, player2IndustryPoint, player2MaxIndustryPoint, 0L, 0L, 0L, 0L)) {
+            return false;
+        }
+        return true;
+    }
+    public override void CalcBattleReward() {
+    }
+}

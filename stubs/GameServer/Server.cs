@@ -1,0 +1,90 @@
+// Stand-in for the game's server: a small HTTP server on 127.0.0.1. GET serves the config documents
+// (the connect config is made here and points back at this server; other files come from the data
+// folder). POST answers each API request with the JSON file for its path in the data folder, e.g.
+// POST /content/item/useItem/ -> data/content/item/useItem.json, or {"_result":0} when there is
+// none. Every request's method, path and body is printed.
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+	public class Server
+	{
+		HttpListener _listener;
+		string _dataFolder;
+
+		public int Port { get; private set; }
+
+		/// <summary>Starts listening on http://127.0.0.1:port/ and serves from dataFolder.</summary>
+		public void Start(int port, string dataFolder)
+		{
+			Port = port;
+			_dataFolder = Path.GetFullPath(dataFolder);
+			_listener = new HttpListener();
+			_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			_listener.Start();
+			Task.Run(Serve);
+		}
+
+		public void Stop()
+		{
+			_listener.Close();
+		}
+
+		async Task Serve()
+		{
+			while (_listener.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = await _listener.GetContextAsync(); }
+				catch (Exception) { return; }
+				Answer(context);
+			}
+		}
+
+		void Answer(HttpListenerContext context)
+		{
+			HttpListenerRequest request = context.Request;
+			string path = request.Url.AbsolutePath;
+			string body;
+			using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
+				body = reader.ReadToEnd();
+			Console.WriteLine(request.HttpMethod + " " + path + " " + body);
+
+			int status = 200;
+			string reply;
+			if (request.HttpMethod == "POST")
+			{
+				string file = DataFile(path.Trim('/') + ".json");
+				reply = File.Exists(file) ? File.ReadAllText(file) : "{\"_result\":0}";
+			}
+			else if (path == "/")
+				reply = "ok";
+			else if (path == "/config/connect.xml")
+				reply = "<Root>\n\t<Connect Name=\"GameServerSSL\" Value=\"false\"/>\n\t<Connect Name=\"GameServerAddress\" Value=\"127.0.0.1:{0}/\"/>\n\t<Connect Name=\"GameServerPort\" Value=\"" + Port + "\"/>\n</Root>\n";
+			else
+			{
+				string file = DataFile(path.TrimStart('/'));
+				reply = File.Exists(file) ? File.ReadAllText(file) : "";
+				if (!File.Exists(file)) status = 404;
+			}
+
+			byte[] bytes = Encoding.UTF8.GetBytes(reply);
+			context.Response.StatusCode = status;
+			context.Response.ContentType = request.HttpMethod == "POST" ? "application/json" : "text/xml";
+			context.Response.ContentLength64 = bytes.Length;
+			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			context.Response.Close();
+		}
+
+		/// <summary>The file for a request path, kept inside the data folder.</summary>
+		string DataFile(string relative)
+		{
+			string file = Path.GetFullPath(Path.Combine(_dataFolder, relative));
+			return file.StartsWith(_dataFolder + Path.DirectorySeparatorChar) ? file : "";
+		}
+	}
+}

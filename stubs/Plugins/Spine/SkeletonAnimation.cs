@@ -1,0 +1,67 @@
+// Stand-in for spine-unity's SkeletonAnimation and SkeletonDataAsset (Spine.Unity). Nothing is drawn:
+// the component runs its AnimationState on the engine's simulated time so that Complete and Event
+// reach the game. Skeleton data holds no art, only the animations a run or test defines.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+	public class SkeletonDataAsset : UnityEngine.Object
+	{
+		/// <summary>Animations with their length and events; any other name plays for Animation.DefaultDuration without events.</summary>
+		public readonly List<Animation> animations = new List<Animation>();
+
+		internal Animation FindAnimation(string name)
+		{
+			foreach (Animation a in animations)
+				if (a.Name == name) return a;
+			return null;
+		}
+	}
+
+	public class SkeletonAnimation : MonoBehaviour
+	{
+		public SkeletonDataAsset skeletonDataAsset;
+		public string initialSkinName;
+
+		AnimationState _state;
+
+		/// <summary>This component's own animation state, made on first use (a copy made by Instantiate gets its own).</summary>
+		public AnimationState state
+		{
+			get
+			{
+				Initialize(false);
+				return _state;
+			}
+		}
+
+		/// <summary>The animation on track 0, or null.</summary>
+		public string AnimationName
+		{
+			get
+			{
+				TrackEntry entry = state.GetCurrent(0);
+				return entry != null ? entry.Animation.Name : null;
+			}
+		}
+
+		/// <summary>Rebuilds from skeletonDataAsset with a new, empty animation state (dropping its handlers) when overwrite is set or there is none yet.</summary>
+		public void Initialize(bool overwrite)
+		{
+			if (_state != null && ReferenceEquals(_state.Owner, this) && !overwrite) return;
+			_state = new AnimationState(FindAnimation);
+		}
+
+		Animation FindAnimation(string name)
+		{
+			Animation animation = skeletonDataAsset != null ? skeletonDataAsset.FindAnimation(name) : null;
+			return animation ?? new Animation(name, Animation.DefaultDuration);
+		}
+
+		void Update()
+		{
+			if (_state != null && ReferenceEquals(_state.Owner, this)) _state.Update(Time.deltaTime);
+		}
+	}
+}

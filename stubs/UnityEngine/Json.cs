@@ -1,0 +1,71 @@
+// Stand-in for Unity's JsonUtility and PlayerPrefs (UnityEngine). JsonUtility hands on to Newtonsoft.Json
+// over fields only, like Unity: public fields and [SerializeField] private ones, no properties; fields the
+// JSON lacks keep their defaults. PlayerPrefs keep their values in memory for the run.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+	public static class JsonUtility
+	{
+		class FieldsOnly : DefaultContractResolver
+		{
+			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+			{
+				List<MemberInfo> members = new List<MemberInfo>();
+				for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly
+							&& !members.Exists(m => m.Name == f.Name))
+							members.Add(f);
+				return members;
+			}
+			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+			{
+				JsonProperty p = base.CreateProperty(member, memberSerialization);
+				p.Readable = p.Writable = true;
+				return p;
+			}
+		}
+
+		static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly() };
+		/// <summary>Reading: lists are replaced, not appended to; a null keeps the field's default.</summary>
+		static readonly JsonSerializerSettings ReadSettings = new JsonSerializerSettings
+		{
+			ContractResolver = Settings.ContractResolver,
+			ObjectCreationHandling = ObjectCreationHandling.Replace,
+			NullValueHandling = NullValueHandling.Ignore,
+		};
+
+		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
+		public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, ReadSettings); }
+		public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, ReadSettings); }
+		public static string ToJson(object obj) { return ToJson(obj, false); }
+		public static string ToJson(object obj, bool prettyPrint)
+		{
+			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
+		}
+	}
+
+	public static class PlayerPrefs
+	{
+		static readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { return _values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+		public static void SetString(string key, string value) { _values[key] = value; }
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { return _values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+		public static void SetInt(string key, int value) { _values[key] = value; }
+		public static float GetFloat(string key) { return GetFloat(key, 0f); }
+		public static float GetFloat(string key, float defaultValue) { return _values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+		public static void SetFloat(string key, float value) { _values[key] = value; }
+		public static bool HasKey(string key) { return _values.ContainsKey(key); }
+		public static void DeleteKey(string key) { _values.Remove(key); }
+		public static void DeleteAll() { _values.Clear(); }
+		public static void Save() { }
+	}
+}

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game as the host does, against the server stand-in serving a data folder of the test's own:
+/// the shipped guest world with the test's files laid over it.
+/// </summary>
+public static class Play
+{
+	static GameServer.Server _server;
+
+	/// <summary>Port of Resources/Config.xml.</summary>
+	public const int Port = 47598;
+
+	/// <summary>Serves the shipped data with the given (path, json) files laid over it.</summary>
+	public static void Serve(params (string path, string text)[] files)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "gamedata-" + Guid.NewGuid().ToString("N"));
+		string shipped = Path.Combine(AppContext.BaseDirectory, "data");
+		foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(folder, Path.GetRelativePath(shipped, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		foreach ((string path, string text) in files)
+		{
+			string target = Path.Combine(folder, path);
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.WriteAllText(target, text);
+		}
+		_server?.Stop();
+		_server = new GameServer.Server();
+		_server.Start(Port, folder);
+	}
+
+	/// <summary>A fresh engine with the terms accepted before, then Title, run until the login settles.</summary>
+	public static void StartGame(float seconds = 20f)
+	{
+		EngineLoop.Reset();
+		Debug.unityLogger.logEnabled = false;
+		Option.SetOption(Option.OptionType.ServicesPolicy, "1");
+		Host.Start();
+		EngineLoop.RunSeconds(seconds);
+	}
+}
