@@ -13,6 +13,7 @@ namespace UnityEngine
 	{
 		class FieldsOnly : DefaultContractResolver
 		{
+			public List<MemberInfo> Members(Type objectType) { return GetSerializableMembers(objectType); }
 			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
 			{
 				List<MemberInfo> members = new List<MemberInfo>();
@@ -41,8 +42,44 @@ namespace UnityEngine
 		};
 
 		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-		public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, ReadSettings); }
-		public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, ReadSettings); }
+		public static object FromJson(string json, Type type) { return Fill(JsonConvert.DeserializeObject(json, type, ReadSettings), 0); }
+		public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, ReadSettings); Fill(objectToOverwrite, 0); }
+
+		/// <summary>
+		/// Like Unity's serializer, leaves no serialized field null: strings become "", lists and arrays
+		/// empty, [Serializable] classes a new object (to Unity's depth limit).
+		/// </summary>
+		static object Fill(object obj, int depth)
+		{
+			if (obj == null || depth > 7) return obj;
+			if (obj is System.Collections.IList list)
+			{
+				foreach (object item in list) Fill(item, depth + 1);
+				return obj;
+			}
+			Type type = obj.GetType();
+			if (type.IsPrimitive || type == typeof(string) || type.IsEnum) return obj;
+			foreach (MemberInfo m in ((FieldsOnly)Settings.ContractResolver).Members(type))
+			{
+				FieldInfo f = (FieldInfo)m;
+				object value = f.GetValue(obj);
+				if (value == null) value = NewValue(f.FieldType);
+				if (value == null) continue;
+				Fill(value, depth + 1);
+				f.SetValue(obj, value);
+			}
+			return obj;
+		}
+
+		static object NewValue(Type t)
+		{
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+			if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
+				&& !t.IsGenericType && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+			return null;
+		}
 		public static string ToJson(object obj) { return ToJson(obj, false); }
 		public static string ToJson(object obj, bool prettyPrint)
 		{
