@@ -26,7 +26,7 @@ public static class Host
 	{
 		System.Type type = System.Type.GetType(name + "Scene, Assembly-CSharp");
 		GameObject root = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scene/" + name));
-		root.name = name;
+		root.name = "Root";
 		if (type == null)
 		{
 			Console.WriteLine("scene " + name + ": its class is not in the build yet");
