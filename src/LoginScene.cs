@@ -153,7 +153,7 @@ public class LoginScene : SceneBase
 	/// <summary>
 	/// The account's data that no other screen requests: characters, monsters, items, town, world,
 	/// missions, tutorials, options, shop and gacha counts, collections, events and the other
-	/// world's city list.
+	/// world's city list, and the turn clock (the Scheduler counts only after its first answer).
 	/// </summary>
 	void SendInitData()
 	{
@@ -195,5 +195,6 @@ public class LoginScene : SceneBase
 		WebConnector.Instance.Add<WWWGetDungeonCloseAds>().Req();
 		WebConnector.Instance.Add<WWWGetCityInfo>().Req();
 		WebConnector.Instance.Add<WWWGetRegistration>().Req();
+		WebConnector.Instance.SendSchedule();
 	}
 }

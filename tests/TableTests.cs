@@ -1,0 +1,81 @@
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// TableManager: the load pass over Resources/XML and the getters the jobs rest on.
+/// </summary>
+public class TableTests
+{
+	static bool _loaded;
+
+	/// <summary>Runs the load list as the scenes do, once for the getter tests.</summary>
+	static TableManager Tables()
+	{
+		if (!_loaded)
+		{
+			Debug.unityLogger.logEnabled = false;
+			TableManager.Instance.InitData();
+			foreach (TableManager.TableLoadDelegate del in TableManager.Instance.GetTableLoadList().ToList())
+				for (IEnumerator e = del(); e.MoveNext();) { }
+			TableManager.Instance.TableLoadEnd();
+			_loaded = true;
+		}
+		return TableManager.Instance;
+	}
+
+	[Fact]
+	public void TestSceneLoadsEveryTable()
+	{
+		EngineLoop.Reset();
+		Debug.unityLogger.logEnabled = false;
+		Host.RegisterScenes();
+		EngineLoop.LoadScene("Test");
+		EngineLoop.Step();
+		Assert.False(TableManager.Instance._isLoaded);
+
+		EngineLoop.RunSeconds(15f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.True(TableManager.Instance._isLoaded);
+		Assert.Empty(TableManager.Instance.GetTableLoadList());
+		Assert.Contains(EngineLoop.AllObjects(), g => g.GetComponent<UILabel>() != null && g.GetComponent<UILabel>().text == "Complete TestScene!!");
+		Assert.NotNull(TableManager.Instance.GetDesignItem(1));
+		Assert.NotNull(TableManager.Instance.GetMonster(1));
+		Assert.NotNull(TableManager.Instance.GetWorld(1));
+		Assert.NotEmpty(TableManager.String(300055));
+	}
+
+	[Theory]
+	[InlineData(-5, 1, false)]
+	[InlineData(0, 1, false)]
+	[InlineData(99, 1, false)]
+	[InlineData(100, 2, true)]
+	[InlineData(100000, 2, true)]
+	public void HonorRankByPoints(int points, int rank, bool isMax)
+	{
+		Assert.Equal(rank, Tables().GetDesignHonorByPoint(points)._index);
+		Assert.Equal(isMax, Tables().IsMaxHonor(points));
+	}
+
+	[Theory]
+	[InlineData("AUCTION_MAXSALEGOLD", "1000000")]
+	[InlineData("AGIT_FACILITYBUILDRATE", "100,100,100")]
+	[InlineData("auction_maxsalegold", "")]
+	[InlineData("NO_SUCH_CONFIG", "")]
+	public void GameConfigByExactName(string name, string value)
+	{
+		Tables();
+		Assert.Equal(value, TableManager.GameConfig(name));
+	}
+
+	[Theory]
+	[InlineData(1, true)]
+	[InlineData(999, false)]
+	public void ItemReverseLookups(int itemId, bool found)
+	{
+		Assert.Equal(found, Tables().GetExploreItemFromItemIdToWorldList(itemId).ContainsKey(1));
+		Assert.Equal(found, Tables().getShopFromItemIdToShopList(itemId).ContainsKey(1));
+		Assert.Equal(found, Tables().CheckShopFromItemIdToShopList(itemId));
+	}
+}
