@@ -1,5 +1,5 @@
 /// <summary>
-/// Dimension cube battle; it fails to start with an empty _listData and grants no honor.
+/// Dimension cube battle; it fails to start with an empty _listData.
 /// </summary>
 public class BattleDimensionCube : Battle {
     public BattleDimensionCube() {
@@ -17,7 +17,5 @@ public class BattleDimensionCube : Battle {
             return false;
         }
         return started;
-    }
-    public override void CalcBattleReward() {
     }
 }

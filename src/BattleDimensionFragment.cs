@@ -1,5 +1,5 @@
 /// <summary>
-/// Dimension fragment battle; it fails to start with an empty _listData and grants no honor.
+/// Dimension fragment battle; it fails to start with an empty _listData.
 /// </summary>
 public class BattleDimensionFragment : Battle {
     public BattleDimensionFragment() {
@@ -17,7 +17,5 @@ public class BattleDimensionFragment : Battle {
             return false;
         }
         return started;
-    }
-    public override void CalcBattleReward() {
     }
 }

@@ -1,6 +1,5 @@
 /// <summary>
-/// Dimension tower battle; it fails to start with an empty _listData and grants no honor, since
-/// the tower gives its own rewards.
+/// Dimension tower battle; it fails to start with an empty _listData.
 /// </summary>
 public class BattleDimensionTower : Battle {
     public BattleDimensionTower() {
@@ -18,7 +17,5 @@ public class BattleDimensionTower : Battle {
             return false;
         }
         return started;
-    }
-    public override void CalcBattleReward() {
     }
 }
