@@ -23,6 +23,11 @@ namespace Spine.Unity
 	{
 		public SkeletonDataAsset skeletonDataAsset;
 		public string initialSkinName;
+		/// <summary>
+		/// The keyed events of the skeleton, as a view sets them in its prefab:
+		/// `animation:event@seconds,...` (e.g. `in:effect@0.5`); they are added to the skeleton data.
+		/// </summary>
+		public string events;
 
 		AnimationState _state;
 
@@ -50,6 +55,18 @@ namespace Spine.Unity
 		public void Initialize(bool overwrite)
 		{
 			if (_state != null && ReferenceEquals(_state.Owner, this) && !overwrite) return;
+			if (!string.IsNullOrEmpty(events))
+			{
+				if (skeletonDataAsset == null) skeletonDataAsset = new SkeletonDataAsset();
+				foreach (string item in events.Split(','))
+				{
+					string[] parts = item.Split(':', '@');
+					Animation animation = skeletonDataAsset.FindAnimation(parts[0]);
+					if (animation == null) skeletonDataAsset.animations.Add(animation = new Animation(parts[0], Animation.DefaultDuration));
+					animation.Events.Add(new Event(float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture), new EventData(parts[1])));
+				}
+				events = null;
+			}
 			_state = new AnimationState(FindAnimation);
 		}
 
