@@ -8,20 +8,16 @@ using Xunit;
 /// </summary>
 public class TableTests
 {
-	static bool _loaded;
-
-	/// <summary>Runs the load list as the scenes do, once for the getter tests.</summary>
+	/// <summary>Runs the load list over the shipped tables as the scenes do (other tests load their own rows).</summary>
 	static TableManager Tables()
 	{
-		if (!_loaded)
-		{
-			Debug.unityLogger.logEnabled = false;
-			TableManager.Instance.InitData();
-			foreach (TableManager.TableLoadDelegate del in TableManager.Instance.GetTableLoadList().ToList())
-				for (IEnumerator e = del(); e.MoveNext();) { }
-			TableManager.Instance.TableLoadEnd();
-			_loaded = true;
-		}
+		Debug.unityLogger.logEnabled = false;
+		EngineLoop.ResourcesRoot = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources");
+		EngineLoop.Reset();
+		TableManager.Instance.InitData();
+		foreach (TableManager.TableLoadDelegate del in TableManager.Instance.GetTableLoadList().ToList())
+			for (IEnumerator e = del(); e.MoveNext();) { }
+		TableManager.Instance.TableLoadEnd();
 		return TableManager.Instance;
 	}
 
