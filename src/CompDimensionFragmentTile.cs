@@ -98,7 +98,7 @@ public class CompDimensionFragmentTile : MonoBehaviour
 
         bool intersects = false;
         foreach (BoxCollider collider in colliders) {
-            if (OtherWorldScene._worldTriggerBounds.Intersects (collider.bounds)) {
+            if (DimensionFragmentScene._worldTriggerBounds.Intersects (collider.bounds)) {
                 intersects = true;
                 break;
             }

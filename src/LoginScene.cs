@@ -164,6 +164,7 @@ public class LoginScene : SceneBase
 		WebConnector.Instance.Add<WWWGetPub>().Req();
 		WebConnector.Instance.Add<WWWGetIndustry>().Req();
 		WebConnector.Instance.Add<WWWGetWorld>().Req();
+		WebConnector.Instance.Add<WWWGetDungeon>().Req();
 		WebConnector.Instance.Add<WWWGetWorldBoss>().Req();
 		WebConnector.Instance.Add<WWWGetDungeonEvent>().Req();
 		WebConnector.Instance.Add<WWWGetMonsterEvent>().Req();

@@ -199,20 +199,20 @@ public class SceneDirector : MonoBehaviour
 			EventDelegate del = new EventDelegate();
 			del.Set(target, method);
 			del.parameters[0] = Util.MakeParameter(button, typeof(UIButton));
-			button.onClick.Add(del);
+			EventDelegate.Add(button.onClick, del);
 
 			if (Input.multiTouchEnabled && bButtonLock)
 			{
 				del = new EventDelegate();
 				del.Set(Instance, "ButtonLock");
 				del.parameters[0] = Util.MakeParameter(button, typeof(UIButton));
-				button.onClick.Add(del);
+				EventDelegate.Add(button.onClick, del);
 			}
 
 			del = new EventDelegate();
 			del.Set(Instance, "ButtonMsg");
 			del.parameters[0] = Util.MakeParameter(button, typeof(UIButton));
-			button.onClick.Add(del);
+			EventDelegate.Add(button.onClick, del);
 		}
 	}
 

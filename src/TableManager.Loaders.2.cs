@@ -1584,6 +1584,7 @@ public partial class TableManager
 		XmlNode rootNode = doc.SelectSingleNode("/Root");
 		_dicDesignCube.Clear();
 		_dicDesignCubeFromItemIdToCubeList.Clear();
+		DesignCube._cubeMaxLevel = 0;
 		foreach (XmlNode node in rootNode.ChildNodes)
 		{
 			DesignCube Temp = new DesignCube();
@@ -1606,6 +1607,7 @@ public partial class TableManager
 				Temp._sumSeed += reward._seed;
 			}
 			_dicDesignCube.Add(Temp._id, Temp);
+			DesignCube._cubeMaxLevel = (short)Math.Max(DesignCube._cubeMaxLevel, Temp._level);
 			foreach (int itemId in Temp._rewardList.Keys) { AddToMap(_dicDesignCubeFromItemIdToCubeList, itemId, Temp._id, Temp); }
 			foreach (DesignCubeRandomReward reward in Temp._randomRewardList) { AddToMap(_dicDesignCubeFromItemIdToCubeList, reward._itemId, Temp._id, Temp); }
 
@@ -1627,6 +1629,7 @@ public partial class TableManager
 		XmlNode rootNode = doc.SelectSingleNode("/Root");
 		_dicDesignEventCube.Clear();
 		_dicDesignCubeFromItemIdToEventCubeList.Clear();
+		DesignEventCube._cubeMaxLevel = 0;
 		foreach (XmlNode node in rootNode.ChildNodes)
 		{
 			DesignEventCube Temp = new DesignEventCube();
@@ -1656,6 +1659,7 @@ public partial class TableManager
 				Temp._sumSeed += reward._seed;
 			}
 			_dicDesignEventCube.Add(Temp._id, Temp);
+			DesignEventCube._cubeMaxLevel = (short)Math.Max(DesignEventCube._cubeMaxLevel, Temp._level);
 			foreach (int itemId in Temp._rewardList.Keys) { AddToMap(_dicDesignCubeFromItemIdToEventCubeList, itemId, Temp._id, Temp); }
 			foreach (DesignCubeRandomReward reward in Temp._randomRewardList) { AddToMap(_dicDesignCubeFromItemIdToEventCubeList, reward._itemId, Temp._id, Temp); }
 

@@ -329,7 +329,7 @@ public class WWWBattleLoader : WWWLoader {
 			// Any other value is not counted.
 			if(battle.getPlayer1()._win == 0)
 			{
-				player2WinCount++;
+				drawWinCount++;
 			}
 			else if(battle.getPlayer1()._win == 1)
 			{
@@ -337,7 +337,7 @@ public class WWWBattleLoader : WWWLoader {
 			}
 			else if(battle.getPlayer1()._win == 2)
 			{
-				drawWinCount++;
+				player2WinCount++;
 			}
 		}
 

@@ -350,7 +350,9 @@ public class WebConnector : MonoBehaviour
 					continue;
 				}
 
+				Global.Instance.startMoney();
 				WWWParamOutput output = (null == format._ack) ? null : format._ack(www.text);
+				Global.Instance.endMoney(data.GetType().Name);
 				data._isDone = true;
 				Finish(data);
 

@@ -41,10 +41,20 @@ public static class Play
 	/// <summary>A fresh engine with the terms accepted before, then Title, run until the login settles.</summary>
 	public static void StartGame(float seconds = 20f)
 	{
+		DropSingletons();
 		EngineLoop.Reset();
 		Debug.unityLogger.logEnabled = false;
 		Option.SetOption(Option.OptionType.ServicesPolicy, "1");
 		Host.Start();
 		EngineLoop.RunSeconds(seconds);
+	}
+
+	/// <summary>Drops the game's singletons (Global with its GameData, managers), as a new run of the program starts without them.</summary>
+	public static void DropSingletons()
+	{
+		foreach (Type type in typeof(Global).Assembly.GetTypes())
+			if (!type.ContainsGenericParameters)
+				foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral) field.SetValue(null, null);
 	}
 }

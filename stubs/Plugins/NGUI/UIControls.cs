@@ -134,7 +134,13 @@ public class UIInput : MonoBehaviour
 	/// <summary>The input whose onChange or onSubmit list is running.</summary>
 	public static UIInput current;
 
-	public UILabel label;
+	UILabel _label;
+	/// <summary>The label the editor links; unlinked, the input's own child label.</summary>
+	public UILabel label
+	{
+		get { return _label != null ? _label : GetComponentInChildren<UILabel>(true); }
+		set { _label = value; }
+	}
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public int characterLimit;

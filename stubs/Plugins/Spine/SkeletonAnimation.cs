@@ -28,6 +28,9 @@ namespace Spine.Unity
 		/// `animation:event@seconds,...` (e.g. `in:effect@0.5`); they are added to the skeleton data.
 		/// </summary>
 		public string events;
+		/// <summary>The animation set in the editor, started when the state is made (as Unity's skeleton does on Awake).</summary>
+		public string _animationName;
+		public bool loop;
 
 		AnimationState _state;
 
@@ -60,14 +63,19 @@ namespace Spine.Unity
 				if (skeletonDataAsset == null) skeletonDataAsset = new SkeletonDataAsset();
 				foreach (string item in events.Split(','))
 				{
-					string[] parts = item.Split(':', '@');
+					// The prefab reader reads `_` as a space; names in this list have none, so a space is an underscore.
+					string[] parts = item.Replace(' ', '_').Split(':', '@');
 					Animation animation = skeletonDataAsset.FindAnimation(parts[0]);
 					if (animation == null) skeletonDataAsset.animations.Add(animation = new Animation(parts[0], Animation.DefaultDuration));
-					animation.Events.Add(new Event(float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture), new EventData(parts[1])));
+					float time = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
+					// Copies of one view share the skeleton data: a keyed event is there once.
+					if (!animation.Events.Exists(e => e.Data.Name == parts[1] && e.Time == time))
+						animation.Events.Add(new Event(time, new EventData(parts[1])));
 				}
 				events = null;
 			}
 			_state = new AnimationState(FindAnimation);
+			if (!string.IsNullOrEmpty(_animationName)) _state.SetAnimation(0, _animationName, loop);
 		}
 
 		Animation FindAnimation(string name)

@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The player's path through a battle (A23), PvP and friendly matches (A24), the developer battles and the
+/// simulator (A53). Character 1101 (1000 HP, 200 attack) fights monster 1101 (300 HP, 20 attack) on the shipped tables.
+/// </summary>
+public class BattlePlayTests
+{
+	const string Chars = "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}";
+
+	/// <summary>A battle reply: type, the server's winner, seed 7, our character 11 against monster 1101.</summary>
+	static string Reply(int type, int win, string extra = "")
+	{
+		return "{\"_result\":0,\"_battleType\":" + type + ",\"_win\":" + win + ",\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7" + extra + "," +
+			"\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}]," +
+			"\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1101}}]}";
+	}
+
+	static string Label(string path)
+	{
+		GameObject g = EngineLoop.AllObjects().LastOrDefault(o => o.activeInHierarchy && o.GetComponent<UILabel>() != null && PathOf(o.transform).EndsWith("/" + path));
+		return g == null ? null : g.GetComponent<UILabel>().text;
+	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	/// <summary>The region battle as PopupSearch opens it: character 11 picked from the list, then Occupy.</summary>
+	static void StartRegionBattle()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars),
+			("content/battle/battleOpenRegion.json", Reply(9, 1, ",\"_worldId\":2,\"_gold\":10100,\"_cash\":100,\"_charIdxList\":[11]")));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle).InitPopup(2, new List<int> { 1101 }, Battle.BattleType.Battle_Open_Region);
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/Occupy"));
+	}
+
+	// A23: the party is picked in PopupBattle and the battle started; the request's reply is replayed, played back in
+	// BattleScene (the monster falls to the second blow), the result and damage meter shown, and Close returns to World.
+	[Fact]
+	public void BattleIsPreparedPlayedAndClosed()
+	{
+		StartRegionBattle();
+		Assert.Equal(new List<long> { 11 }, ((WWWBattleOpenRegion)Global.Instance._battleWWWData)._inputParam._charIdxList);
+		EngineLoop.RunSeconds(20);
+
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal("0 / 300", Label("Player2/Hp/Label"));
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
+		Assert.Equal(10100, Global.Instance._GameData._gold);
+		Assert.Equal(2, Global.Instance._GameData._worldOpenRegionID);
+		Assert.Equal("11", Option.GetOption(Option.OptionType.BattleCharList, ""));
+
+		Assert.True(Host.Click("BattleResult/DamageMeter"));
+		Assert.Equal("400", Label("LeftScrollView/Grid/11/Slider1/Thumb/Label"));
+		Assert.Equal("42", Label("RightScrollView/Grid/21/Slider1/Thumb/Label"));
+		Host.Click("BattleResult_DamageMeter/Close");
+
+		Assert.True(Host.Click("BattleResult/Close"));
+		EngineLoop.RunSeconds(3);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A23: during playback the speed cycles x1 -> x2 -> x1 and is kept as an option; the skip button ends the
+	// playback at once, so the result shows seconds before the fight would have ended.
+	[Fact]
+	public void BoostCyclesTheSpeedAndSkipEndsThePlayback()
+	{
+		StartRegionBattle();
+		EngineLoop.RunSeconds(2);
+
+		Assert.True(Host.Click("Menu/Boost"));
+		Assert.Equal("x 2", Label("Menu/Boost/Label"));
+		Assert.Equal(2, Option.GetOption(Option.OptionType.BattleBoost, 1));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Click("Menu/Boost"));
+		Assert.Equal("x 1", Label("Menu/Boost/Label"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Click("Menu/BattleSkipBtn"));
+		EngineLoop.RunSeconds(2);
+
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
+		Assert.Equal("01 : 28", Label("Time/Label"));
+		Assert.Equal("300 / 300", Label("Player2/Hp/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A24: the search polls the matching until a rival is found; the ready popup shows both sides' rank points; the
+	// battle starts after the fewer-than-five warning, and the result shows the rank points won.
+	[Fact]
+	public void PvpSearchFindsARivalAndTheBattleGrantsRankPoints()
+	{
+		const string Season = "\"_strStartTime\":\"2026-01-01 00:00:00\",\"_strEndTime\":\"2030-01-01 00:00:00\",\"_strDailyGradeRewardTime\":\"2026-01-01 00:00:00\"";
+		Play.Serve(("content/character/getCharacter.json", Chars),
+			("content/Pvp/pvpMatching.json", "{\"_result\":0,\"_gold\":10000,\"_cash\":100,\"_pvpActionPoint\":4,\"_strPvpActionPointUpdateTime\":\"2026-01-01 00:00:00\"," +
+				"\"_matchInfo\":{\"_state\":1,\"_otherUserId\":2,\"_otherUserName\":\"Rival\",\"_otherRankPoint\":1200,\"_otherCharSlot1\":{\"_idx\":31,\"_designId\":1101,\"_grade\":1,\"_level\":1}}}"),
+			("content/battle/battlePvp.json", Reply(1, 1, ",\"_gold\":10000,\"_cash\":100,\"_isRank\":true,\"_battleReward\":{\"_getRankPoint\":16},\"_curSeasonInfo\":{\"_rankPoint\":1016," + Season + "}")));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupPvpSearching>(PopupManager.PopupType.PvpSearching, Define.PopupAnimation.Open, true)
+			.InitPopup(PopupPvpReady.eMatchType.pvp, PvpMatchingInput.eConsumeType.ap, 0, 0);
+		EngineLoop.RunSeconds(1);
+
+		Assert.Equal("Rival", Label("EnemyInfo/Name"));
+		Assert.Equal("1200 RP", Label("EnemyInfo/RankingPoint"));
+		Assert.Equal("1000 RP", Label("MyTeamInfo/RankingPoint"));
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("PvpReady/BattleStart"));
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(20);
+
+		Assert.IsType<WWWBattlePvp>(Global.Instance._battleWWWData);
+		Assert.Equal(1016, Global.Instance._GameData._curPvpInfo._rankPoint);
+		Assert.Equal("Rank points", Label("Reward/RewardTxt1"));
+		Assert.Equal("1016 (+16)", Label("Reward/RewardScore1"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A24: a friendly match (as CompFriend's VS starts it): the friend is matched by id, the ready popup hides the rank
+	// points and shows Close, and the friendship battle grants no rank points and no honor row.
+	[Fact]
+	public void FriendlyMatchIsFoughtWithoutRankPoints()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars),
+			("content/Pvp/FriendShipMatching.json", "{\"_result\":0,\"_matchInfo\":{\"_state\":1,\"_otherUserId\":7,\"_otherUserName\":\"Friend\",\"_otherCharSlot1\":{\"_idx\":31,\"_designId\":1101,\"_grade\":1,\"_level\":1}}}"),
+			("content/battle/battlePvpFriendShip.json", Reply(4, 1)));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupPvpSearching>(PopupManager.PopupType.PvpSearching, Define.PopupAnimation.Open, true)
+			.InitPopup(PopupPvpReady.eMatchType.friend, PvpMatchingInput.eConsumeType.none, 0, 7);
+		EngineLoop.RunSeconds(1);
+
+		Assert.Equal("Friend", Label("EnemyInfo/Name"));
+		Assert.Null(Label("EnemyInfo/RankingPoint"));
+		Assert.Contains(EngineLoop.AllObjects(), g => g.activeInHierarchy && PathOf(g.transform).EndsWith("PvpReady/Close"));
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("PvpReady/BattleStart"));
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(20);
+
+		Assert.IsType<WWWBattlePvpFriendShip>(Global.Instance._battleWWWData);
+		Assert.Equal(7, ((WWWBattlePvpFriendShip)Global.Instance._battleWWWData)._inputParam._matchInfo._otherUserId);
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
+		Assert.Null(Label("Reward/RewardTxt1"));
+		Assert.Null(Label("BattleResult/Exp/ExpTxt"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A24: the rank points of a result against a rival's points (shipped ranking row: win and lose value 1): an even
+	// match gives 10000 / (0.4 x 1000) x 0.5 = 12.5, kept whole; a stronger rival gives more for a win, less for a loss.
+	[Theory]
+	[InlineData(1, 1000, 1000, 12)]
+	[InlineData(2, 1000, 1000, -12)]
+	[InlineData(0, 1000, 1000, 0)]
+	[InlineData(1, 1000, 1200, 16)]
+	[InlineData(2, 1000, 1200, -8)]
+	[InlineData(1, 2000, 1600, 2)]
+	public void RankPointsFollowTheRivalsRank(byte result, int mine, int rival, int expected)
+	{
+		Play.Serve();
+		Play.StartGame();
+		int points = 0;
+
+		BattlePlayer.getRankPoint(result, mine, rival, ref points);
+
+		Assert.Equal(expected, points);
+	}
+
+	// A53: the simulator loads the game's and its own tables (Resources/party.xml and the rest), fights each pair of
+	// teams the number of times typed in, and writes each match's tally and each party's win rate as XML.
+	[Fact]
+	public void SimulatorFightsEveryPairAndWritesTheTally()
+	{
+		string folder = Application.dataPath + "/Simulator/Result/";
+		if (System.IO.Directory.Exists(folder)) System.IO.Directory.Delete(folder, true);
+		EngineLoop.Reset();
+		Host.RegisterScenes();
+		Debug.unityLogger.logEnabled = false;
+		EngineLoop.LoadScene("Simulator");
+		EngineLoop.RunSeconds(20);
+
+		Assert.True(Host.Click("Simulator"));
+		Assert.True(Host.Type("PlayCount", "3"));
+		Assert.True(Host.Click("SimulatorInput/OK"));
+		EngineLoop.RunSeconds(2);
+
+		// Party 1 (the character) beats 2 (a monster) and 3 (two monsters); 3 beats 2: three fights each.
+		Assert.Equal(new[] { "1-2 3:0:0", "1-3 3:0:0", "2-3 0:3:0" }, Xml(folder + "SimulatorResult.xml",
+			e => e.GetAttribute("Home") + "-" + e.GetAttribute("Target") + " " + e.GetAttribute("HomeWin") + ":" + e.GetAttribute("HomeLose") + ":" + e.GetAttribute("HomeDraw")));
+		Assert.Equal(new[] { "1 1 1.00 6", "2 3 0.50 3", "3 2 0.00 0" }, Xml(folder + "SimulatorResultStatistics.xml",
+			e => e.GetAttribute("Rank") + " " + e.GetAttribute("Party") + " " + e.GetAttribute("WinRate") + " " + e.GetAttribute("Win")));
+		Assert.Equal("Character 1 (c1)", Xml(folder + "SimulatorResult.xml", e => e.GetAttribute("HomeSLOT1"))[0]);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	static string[] Xml(string file, Func<System.Xml.XmlElement, string> row)
+	{
+		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+		doc.Load(file);
+		return doc.DocumentElement.ChildNodes.Cast<System.Xml.XmlElement>().Select(row).ToArray();
+	}
+
+	// A53: a developer test battle between two parties of the player's own, fought 100 times on the device (the
+	// monster of party 1 loses every time to the character of party 2), then the last one played back.
+	[Fact]
+	public void DeveloperBattleIsFoughtAHundredTimesOnTheDevice()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars),
+			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1101,\"_conditionId\":1}]}"));
+		Play.StartGame();
+		WWWBattleTest._isOnlyServerData = false;
+		WWWBattleTest._isBattle100 = true;
+		try
+		{
+			PopupManager.Instance.Show<PopupDevelopBattle>(PopupManager.PopupType.DevelopBattle, Define.PopupAnimation.Open, true).InitPopup();
+			EngineLoop.RunSeconds(1);
+			Assert.True(Host.Click("ObjectListPlayer1/Prefab_ObjectListBottom/Button/Monster"));
+			EngineLoop.RunSeconds(1);
+			Assert.True(Host.Click("ObjectListPlayer1/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+			Assert.True(Host.Click("DevelopBattle/Change"));
+			EngineLoop.RunSeconds(1);
+			Assert.True(Host.Click("ObjectListPlayer2/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+			Assert.True(Host.Click("DevelopBattle/Start"));
+			EngineLoop.RunSeconds(20);
+
+			Assert.Equal("승리 0회 / 패배 100회 / 무승부 0회", Label("Prefab_InstanceMsg/Msg"));
+			Assert.Equal((0, 100, 0), (WWWBattleTest._isBattle100WinCount, WWWBattleTest._isBattle100LoseCount, WWWBattleTest._isBattle100DrawCount));
+			Assert.Equal(2, Global.Instance._battleData._win);
+			Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally
+		{
+			WWWBattleTest._isBattle100 = false;
+		}
+	}
+}

@@ -1,0 +1,380 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Characters (mercenaries): the inventory popup from the world menu, its sort, lock and sell.
+/// </summary>
+public class CharacterTests
+{
+	const string TwoCharacters = "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1201,\"_grade\":1,\"_level\":3},{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5}]}";
+
+	/// <summary>Starts the game on the test's data and opens Control → Inventory.</summary>
+	static PopupCharacterInfo OpenInventory(params (string, string)[] files)
+	{
+		Play.Serve(files.Prepend(("content/character/getCharacter.json", TwoCharacters)).ToArray());
+		Play.StartGame();
+		Host.Click("Control");
+		Host.Click("Inventory");
+		EngineLoop.RunSeconds(1f);
+		return PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
+	}
+
+	static string Text(Component root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void InventoryListsCharactersAndSortsByLevel()
+	{
+		PopupCharacterInfo popup = OpenInventory();
+
+		Assert.Equal("2 / 100", Text(popup, "PositionList/CharacterList/TopButton/ListCount/Label"));
+		Assert.Equal("LV.5. Character 1", Text(popup, "Info/TopLabel/Name"));
+
+		// Level sorts ascending on the first press: the level 3 character comes first and is shown.
+		Assert.True(Host.Click("Level"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Equal("LV.3. Character 1", Text(popup, "Info/TopLabel/Name"));
+		Assert.Equal("3", Text(popup, "PositionList/CharacterList/ScrollView/Col/0/0/On/Lv"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void LockMarksTheShownCharacter()
+	{
+		PopupCharacterInfo popup = OpenInventory(("content/character/lockCharacter.json", "{\"_result\":0,\"_Idx\":12,\"_isLock\":true}"));
+
+		Assert.True(Host.Click("TopLabel/Lock"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.True(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._isLock);
+		Assert.True(popup.transform.Find("Info/TopLabel/Lock/On").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void SellSumsTheGemsAndRemovesTheSoldCharacters()
+	{
+		OpenInventory(("content/character/sellCharacter.json", "{\"_result\":0,\"_idxList\":[11,12]}"));
+
+		Assert.True(Host.Click("Sell"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("CharacterSell/PositionList/CharacterList/ScrollView/Col/0/0"));
+		Assert.True(Host.Click("CharacterSell/PositionList/CharacterList/ScrollView/Col/0/1"));
+		EngineLoop.RunSeconds(1f);
+		PopupCharacterSell sell = PopupManager.Instance.GetPopupScript<PopupCharacterSell>(PopupManager.PopupType.CharacterSell);
+		Assert.Equal("60", Text(sell, "SellList/Price/Red/Count"));
+
+		Assert.True(Host.Click("SellNow"));
+		EngineLoop.RunSeconds(1f);
+		PopupCharacterSellConfirm confirm = PopupManager.Instance.GetPopupScript<PopupCharacterSellConfirm>(PopupManager.PopupType.CharacterSellConfirm);
+		Assert.Equal("60", Text(confirm, "Price/Red/Count"));
+		Assert.True(Host.Click("Ok"));
+		EngineLoop.RunSeconds(2f);
+
+		Assert.Equal(0, Global.Instance.GetInventory().GetCharacterCount());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EnchantFeedsADuplicateAndRaisesTheEnchantLevel()
+	{
+		OpenInventory(("content/character/enchantCharacter.json", "{\"_result\":0,\"_gold\":9970}"));
+
+		Assert.True(Host.Click("CharacterInfo/Enchant"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("Enchant/PositionList/Prefab_ObjectList/ScrollView/Col/0/0"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("Enchant/Enchant"));
+		EngineLoop.RunSeconds(3f);
+
+		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._enchantLevel);
+		Assert.Null(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(11));
+		Assert.Equal(9970, Global.Instance._GameData._gold);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Enchant));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void CombineTurnsTwoOfAGradeIntoANewCharacter()
+	{
+		OpenInventory(("content/Gacha/GetCombineList.json", "{\"_result\":0,\"_list\":[{\"_idx\":1,\"_grade\":1,\"_needSlot\":2,\"_changeId\":7,\"_desc\":\"\",\"_descJpn\":\"\",\"_descEng\":\"\",\"_descChn\":\"\",\"_strStartTime\":\"2000-01-01\",\"_strEndTime\":\"2999-01-01\"}]}"),
+			("content/character/combineCharacter.json", "{\"_result\":0,\"_idx\":18,\"_characterId\":1201,\"_level\":1,\"_grade\":1,\"_gold\":10000}"));
+
+		// The combine table is fetched on the first pick; the popup closes meanwhile and is opened again.
+		Assert.True(Host.Click("CharacterInfo/Combine"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("CharacterCombine/PositionList/CharacterList/ScrollView/Col/0/0"));
+		EngineLoop.RunSeconds(1f);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CharacterCombine));
+		Assert.True(Host.Click("CharacterInfo/Combine"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("CharacterCombine/PositionList/CharacterList/ScrollView/Col/0/0"));
+		Assert.True(Host.Click("CharacterCombine/PositionList/CharacterList/ScrollView/Col/0/1"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("CharacterCombine/Combine"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(2f);
+
+		Assert.Equal(new long[] { 18 }, Global.Instance.GetInventory().getCharacterList().Select(c => c._idx));
+		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CharacterGet));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EquipPutsTheBagItemInTheSlotAndSendsTheChange()
+	{
+		OpenInventory(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":1,\"_count\":1}]}"),
+			("content/item/equipCharacterItem.json", "{\"_result\":0,\"_characterIdx\":12,\"_listData\":[{\"_idx\":41,\"_designId\":1,\"_count\":0}]}"));
+
+		Assert.True(Host.Click("Item/Grid/itemCard1"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("ItemEquip/PositionList/ItemList/ScrollView/Col/0/0"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("ItemEquip/Ok"));
+		EngineLoop.RunSeconds(2f);
+
+		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._itemSlot1._designId);
+		Assert.Null(Global.Instance.GetInventory().GetItemData(41));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void UpgradeRaisesTheLevelAndTakesTheGold()
+	{
+		PopupCharacterInfo popup = OpenInventory(("content/character/upgradeCharacter.json", "{\"_result\":0,\"_idx\":12,\"_level\":6,\"_grade\":1,\"_gold\":9980}"));
+
+		Assert.True(Host.Click("CharacterInfo/Upgrade"));
+		EngineLoop.RunSeconds(1f);
+		PopupCharacterUpgrade upgrade = PopupManager.Instance.GetPopupScript<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade);
+		Assert.Equal("6", Text(upgrade, "AfterInfo/TopLabel/Level"));
+		Assert.True(Host.Click("CharacterUpgrade/Upgrade"));
+		EngineLoop.RunSeconds(2f);
+
+		Assert.Equal(6, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._level);
+		Assert.Equal(9980, Global.Instance._GameData._gold);
+		Assert.Equal("LV.6. Character 1", Text(popup, "Info/TopLabel/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void HonorVestitureShowsTheRankPerWorld()
+	{
+		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5,\"_honorVestiture1\":1}]}"));
+
+		Assert.True(Host.Click("CharacterInfo/HonorVestiture"));
+		EngineLoop.RunSeconds(1f);
+
+		PopupHonorVestiture popup = PopupManager.Instance.GetPopupScript<PopupHonorVestiture>(PopupManager.PopupType.HonorVestiture);
+		Assert.Equal("Guest Town", Text(popup, "ScrollView/Grid/Default/Name"));
+		Assert.Equal("otherWorld nationName", Text(popup, "ScrollView/Grid/Akeatalos/Name"));
+		Assert.Equal("Honor 1 honor subName", Text(popup, "ScrollView/Grid/Akeatalos/LV"));
+		// No row for the next rank: the world shows its top mark and offers no promotion.
+		Assert.True(popup.transform.Find("ScrollView/Grid/Akeatalos/Max").gameObject.activeSelf);
+		Assert.False(popup.transform.Find("ScrollView/Grid/Akeatalos/LevelUp").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void HonorVestiturePromotionSpendsTheMaterialCharacter()
+	{
+		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5},{\"_idx\":17,\"_characterId\":1,\"_grade\":1,\"_level\":1}]}"),
+			("content/character/honorVestiture.json", "{\"_result\":0,\"_afterLevel\":1}"));
+		Assert.True(Host.Click("CharacterInfo/HonorVestiture"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.True(Host.Click("ScrollView/Grid/Akeatalos"));
+		EngineLoop.RunSeconds(1f);
+		// The first rank asks for a character of design 1: the picker offers the other character.
+		Assert.True(Host.Click("NoSelect"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("HonorVestitureStuffCharacter/OK"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("HonorVestiturePromotion/Promotion"));
+		EngineLoop.RunSeconds(2f);
+
+		Assert.Null(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(17));
+		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12).GetHonorVestitureLevel(DesignOtherWorld.WorldID.Akeatalos));
+		PopupHonorVestiture popup = PopupManager.Instance.GetPopupScript<PopupHonorVestiture>(PopupManager.PopupType.HonorVestiture);
+		Assert.Equal("Honor 1 honor subName", Text(popup, "ScrollView/Grid/Akeatalos/LV"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TitleSettingListsEarnedTitlesFirstAndEquipsTheChosenOne()
+	{
+		Play.Serve(("content/title/titleChange.json", "{\"_result\":0,\"_titleId\":1203}"));
+		Play.StartGame();
+		// A tap on the honor mark opens the honor panel.
+		EngineLoop.AllObjects().First(g => g.GetComponent<HonorInfo>() != null).SendMessage("OnPress", false);
+		Assert.True(Host.Click("HonorInfo/TitleNameSetting"));
+		EngineLoop.RunSeconds(1f);
+		PopupTitleNameSetting popup = PopupManager.Instance.GetPopupScript<PopupTitleNameSetting>(PopupManager.PopupType.TitleNameSetting);
+
+		Assert.Equal("No title", Text(popup, "NowTitleName/Label"));
+		Assert.Equal(new[] { "1", "1203", "1202" }, Enumerable.Range(0, 3).Select(i => popup.transform.Find("Grid").GetChild(i).name));
+		Assert.Equal("(locked) Collector", Text(popup, "Grid/1202/Label"));
+
+		Assert.True(Host.Click("Grid/1203"));
+		Assert.True(Host.Click("TitleNameSetting/OK"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.Equal(1203, Global.Instance._GameData._titleId);
+		Assert.Equal("Title: Lord of Tests", Text(popup, "NowTitleName/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void PromotionRaisesTheGradeAndShowsTheLevelUp()
+	{
+		PopupCharacterInfo popup = OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":16,\"_characterId\":1202,\"_grade\":1,\"_level\":10}]}"),
+			("content/character/promotionCharacter.json", "{\"_result\":0,\"_idx\":16,\"_characterId\":1202,\"_level\":10,\"_grade\":2,\"_gold\":10000}"));
+
+		Assert.True(Host.Click("CharacterInfo/Promotion"));
+		EngineLoop.RunSeconds(1f);
+		PopupCharacterPromotion promotion = PopupManager.Instance.GetPopupScript<PopupCharacterPromotion>(PopupManager.PopupType.CharacterPromotion);
+		Assert.Equal("20", Text(promotion, "Info/PromotionInfo/MaxLevel/Label2"));
+		Assert.Equal("CharacterGrade 2", Text(promotion, "Condition/GradeSellect/ConditionLabel"));
+		Assert.True(Host.Click("CharacterPromotion/Promotion"));
+		EngineLoop.RunSeconds(3f);
+
+		Assert.Equal(2, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(16)._grade);
+		Assert.Equal("CharacterGrade 2", Text(popup, "Info/TopLabel/Grade"));
+		// The level-up effect closes the promotion popup when it ends.
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CharacterPromotion));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The game started on the shipped world, for the rules below.</summary>
+	static Inventory World()
+	{
+		Play.Serve();
+		Play.StartGame();
+		return Global.Instance.GetInventory();
+	}
+
+	[Theory]
+	[InlineData(1, 1, 0, false, 100, 100)]
+	[InlineData(1, 6, 0, false, 110, 110)]	// growHp 20 is 2 a level above the first
+	[InlineData(2, 1, 0, false, 107, 107)]	// the grade's promotion row
+	[InlineData(1, 1, 1, false, 115, 100)]	// the enchant row, not in the base
+	[InlineData(1, 1, 0, true, 109, 100)]	// the equipped item's stat_hp function, not in the base
+	public void CharacterHpAddsGradeLevelEnchantAndEquipment(int grade, int level, byte enchant, bool equipped, int hp, int hpBase)
+	{
+		World();
+		Character character = new Character { _idx = 61, _designId = 1202, _grade = grade, _level = level, _enchantLevel = enchant };
+		if (equipped)
+			character._itemSlot1 = new Item { _designId = 1204, _count = 1 };
+
+		Assert.Equal(hp, character.getHp());
+		Assert.Equal(hpBase, character.getHpBase());
+	}
+
+	[Theory]
+	[InlineData("upgrade", 50, 0, 0, CheckConsume.eResult.result_Completed)]	// levels 3 and 4 cost 20 + 30
+	[InlineData("upgrade", 49, 0, 0, CheckConsume.eResult.result_require_Gold)]
+	[InlineData("promotion", 0, 30, 0, CheckConsume.eResult.result_Completed)]	// cash and event cash are pooled
+	[InlineData("promotion", 0, 29, 0, CheckConsume.eResult.result_require_Cash)]
+	[InlineData("skill", 0, 0, 3, CheckConsume.eResult.result_Completed)]
+	[InlineData("skill", 0, 0, 2, CheckConsume.eResult.result_require_Item)]
+	[InlineData("honor", 0, 0, 5, CheckConsume.eResult.result_Completed)]	// red gems are a currency
+	[InlineData("honor", 0, 0, 4, CheckConsume.eResult.result_require_Item)]
+	public void CostChecksReportTheShortage(string kind, long gold, int cash, long have, CheckConsume.eResult expected)
+	{
+		Inventory inventory = World();
+		GameData data = Global.Instance._GameData;
+		data._gold = gold;
+		data._cash = cash;
+		data._eventCash = 10;
+		inventory.changeItemListData(new List<Item> { new Item { _idx = 71, _designId = 1201, _count = have } });
+		data._currency.SetCurrency(Currency.eCurrency.essence1, have);
+
+		GameObject go = new GameObject("Check");
+		CheckConsume check;
+		if (kind == "upgrade")
+		{
+			CheckConsumeCharacterUpgrade upgrade = go.AddComponent<CheckConsumeCharacterUpgrade>();
+			upgrade.init(new Character { _designId = 1201, _grade = 1, _level = 3 }, null, 2);
+			check = upgrade;
+		}
+		else if (kind == "promotion")
+		{
+			CheckConsumeCharacterPromotion promotion = go.AddComponent<CheckConsumeCharacterPromotion>();
+			promotion.init(new DesignCharacterPromotion { _item1 = 2, _itemCount1 = 40 }, null);
+			check = promotion;
+		}
+		else if (kind == "skill")
+		{
+			CheckConsumeEnchantSkill skill = go.AddComponent<CheckConsumeEnchantSkill>();
+			DesignSkill design = new DesignSkill();
+			design._needItemTypeList.Add(1201);
+			design._needItemValueList.Add(3);
+			skill.init(design, null);
+			check = skill;
+		}
+		else
+		{
+			CheckConsumeHonorVestiturePromotion honor = go.AddComponent<CheckConsumeHonorVestiturePromotion>();
+			DesignHonorVestiture design = new DesignHonorVestiture();
+			design._needItemTypeList.AddRange(new[] { 201, 0, 0, 0, 0, 0 });
+			design._needItemValueList.AddRange(new[] { 5, 0, 0, 0, 0, 0 });
+			honor.init(design);
+			check = honor;
+		}
+
+		Assert.Equal(expected, check.check());
+	}
+
+	[Fact]
+	public void BagOrderPutsTheLeaderFirstThenGradeEnchantLevel()
+	{
+		Inventory inventory = World();
+		inventory.AddCharacter(new Character { _idx = 81, _designId = 1201, _grade = 1, _level = 3 });
+		inventory.AddCharacter(new Character { _idx = 82, _designId = 1201, _grade = 1, _level = 5 });
+		inventory.AddCharacter(new Character { _idx = 83, _designId = 1201, _grade = 2, _level = 1 });
+		inventory.AddCharacter(new Character { _idx = 84, _designId = 1201, _grade = 1, _level = 1, _enchantLevel = 1 });
+		Global.Instance._GameData._myLeaderInfo._characterIdx = 81;
+
+		Assert.Equal(new long[] { 81, 83, 84, 82 }, inventory.getCharacterList().Select(c => c._idx));
+	}
+
+	[Theory]
+	[InlineData("Filter/All", 3)]
+	[InlineData("Filter/Battle", 1)]
+	[InlineData("Filter/Search", 1)]
+	[InlineData("Filter/Management", 1)]
+	public void JobFiltersKeepTheirJobType(string filter, int shown)
+	{
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1201,\"_grade\":1,\"_level\":1},{\"_idx\":12,\"_characterId\":1203,\"_grade\":1,\"_level\":1},{\"_idx\":13,\"_characterId\":1204,\"_grade\":1,\"_level\":1}]}"));
+		Play.StartGame();
+		Host.Click("Control");
+		Host.Click("Inventory");
+		EngineLoop.RunSeconds(1f);
+
+		Assert.True(Host.Click(filter));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.Equal(shown, PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo).getCharacterList().GetViewListCount());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void NewCharacterSortsFirstUntilTheInventoryCloses()
+	{
+		PopupCharacterInfo popup = OpenInventory();
+		PopupManager.Instance.Close(popup.gameObject, Define.PopupAnimation.None);
+		Global.Instance.GetInventory().AddCharacter(new Character { _idx = 15, _designId = 1201, _grade = 1, _level = 1, _isNew = true });
+		Host.Click("Inventory");
+		EngineLoop.RunSeconds(1f);
+		popup = PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo);
+
+		Assert.Equal("LV.1. Character 1", Text(popup, "Info/TopLabel/Name"));
+		Assert.True(popup.transform.Find("PositionList/CharacterList/ScrollView/Col/0/0/On/New").gameObject.activeSelf);
+
+		Assert.True(Host.Click("CharacterInfo/Close"));
+		EngineLoop.RunSeconds(1f);
+		Assert.False(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(15)._isNew);
+		Assert.Empty(EngineLoop.Errors);
+	}
+}

@@ -1,0 +1,349 @@
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>
+/// Dungeons: occupation, management and dungeon events (issue 13: A09, A10, A11).
+/// </summary>
+public class DungeonTests
+{
+	readonly ITestOutputHelper _out;
+	public DungeonTests(ITestOutputHelper output) { _out = output; }
+
+	void Dump()
+	{
+		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
+		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("/Col/") && !l.Contains("Global")) _out.WriteLine(l);
+	}
+
+	/// <summary>World 2 holding the owned dungeon 21 (design 1301, extended once).</summary>
+	static readonly (string, string)[] Owned =
+	{
+		("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21}]}"),
+		("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":1}]}"),
+	};
+
+	/// <summary>GlobalMenu Dungeon lists the owned dungeons; MoveDungeon opens the first one's detail (PopupDungeon).</summary>
+	[Fact]
+	public void ListOwnedDungeonsAndOpenOne()
+	{
+		Play.Serve(Owned);
+		Start();
+		Host.Click("Domain");
+		Assert.True(Host.Click("SubMenus/Domain/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("Fire Palace", Label("Grid/21/Name"));
+		Assert.Equal("12", Label("Grid/21/Size"));
+		Assert.Equal("Dungeons 1/1 (full)", Label("DungeonManage/MaxDungeonCount"));
+		Assert.True(Host.Click("MoveDungeon"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDungeon>(PopupManager.PopupType.Dungeon));
+		Assert.Equal("Fire Palace", Label("Dungeon/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupDungeon LevelUp → PopupDungeonLevelUp lists the stones the next level needs (CheckConsumeDungeonLevelUp);
+	/// with enough stones LevelUp sends extendDungeon and the reply takes the stones, with too few nothing is sent.
+	/// </summary>
+	[Theory]
+	[InlineData(5, 1)]
+	[InlineData(2, 2)]
+	public void LevelUpNeedsTheExtendItems(int stones, int left)
+	{
+		Play.Serve(Owned[0], Owned[1],
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1301,\"_count\":" + stones + "}]}"),
+			("content/world/extendDungeon.json", "{\"_result\":0,\"_gold\":10000,\"_cash\":100,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":1}],\"_data\":{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":2}}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Dungeon/LevelUp"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("12", Label("LevelUPInfo/Cur/Size"));
+		Assert.Equal("+2", Label("LevelUPInfo/Glow/Size"));
+		Assert.True(Host.Click("DungeonLevelUp/LevelUp"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(left, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>PopupDungeon Delete → PopupDungeonDelete shows the close rewards; Delete closes the dungeon for them.</summary>
+	[Fact]
+	public void CloseADungeonForItsRewards()
+	{
+		Play.Serve(Owned[0], Owned[1],
+			("content/world/closeDungeon.json", "{\"_result\":0,\"_dungeonIdx\":21,\"_dungeonId\":1301,\"_gold\":10000,\"_cash\":100,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":2}]}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Dungeon/Delete"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.StartsWith("Palace", Label("Reward/Grid/Item1/Prefab_ItemCard/On/NameLabel"));
+		Assert.True(Host.Click("DungeonDelete/Delete"));
+		EngineLoop.RunSeconds(2);
+		Assert.Null(Global.Instance.GetInventory().GetDungeon(21));
+		Assert.Equal(2, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Dungeon));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The dungeon events getDungeonEvent lists, running now (KST) for dungeon 21.</summary>
+	static (string, string) Event(string list, string fields)
+	{
+		string start = System.DateTime.UtcNow.AddHours(8).ToString("yyyy-MM-dd HH:mm:ss"), end = System.DateTime.UtcNow.AddHours(14.5).ToString("yyyy-MM-dd HH:mm:ss");
+		return ("content/world/getDungeonEvent.json", "{\"_result\":0,\"" + list + "\":[{\"_strStartTime\":\"" + start + "\",\"_strEndTime\":\"" + end + "\",\"_dungeonIdx\":21,\"_dungeonId\":1301" + fields + "}]}");
+	}
+
+	/// <summary>
+	/// A collapsed dungeon: the list's MoveDungeon opens PopupDungeonEventCollapse with the repair cost; Repair is
+	/// sent (completeDungeonEvent) only when the gold covers it, and the reply ends the event.
+	/// </summary>
+	[Theory]
+	[InlineData(300, true)]
+	[InlineData(20000, false)]
+	public void RepairACollapsedDungeonWithGold(int cost, bool repaired)
+	{
+		Play.Serve(Owned[0], Owned[1], Event("_collapseList", ",\"_repaireCost\":" + cost),
+			("content/world/completeDungeonEvent.json", "{\"_result\":0,\"_dungeonIdx\":21,\"_gold\":9700,\"_cash\":100}"));
+		Start();
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Dungeon");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("MoveDungeon"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("5 hours left", Label("DungeonEvent_Collapse/Info/Time"));
+		Assert.Equal(cost.ToString(), Label("DungeonEvent_Collapse/Info/Cost"));
+		Assert.True(Host.Click("Repair"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(repaired, !Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(21));
+		Assert.Equal(repaired ? 9700 : 10000, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Striking monsters: PopupDungeonEventStrike asks each monster's strike items, summed when they match
+	/// (CheckConsumeDungeonEventStrike: 2 + 1 stones); Negotiation is sent only with that many.
+	/// </summary>
+	[Theory]
+	[InlineData(3, 1)]
+	[InlineData(2, 2)]
+	public void NegotiateWithStrikingMonsters(int stones, int left)
+	{
+		Play.Serve(Owned[0], Owned[1], Event("_strikeList", ",\"_monster1Id\":1301,\"_monster2Id\":1302"),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1301,\"_count\":" + stones + "}]}"),
+			("content/world/completeDungeonEvent.json", "{\"_result\":0,\"_dungeonIdx\":21,\"_gold\":10000,\"_cash\":100,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":1}]}"));
+		Start();
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Dungeon");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("MoveDungeon"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.True(Host.Click("Negotiation"));
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(left, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Equal(stones == 3, !Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(21));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Occupy a found dungeon: PopupDungeonOccupy Occupy opens PopupBattle (Battle_Occupy_Dungeon) against its default
+	/// monsters; the won battle's reply adds the dungeon to the world.
+	/// </summary>
+	[Fact]
+	public void OccupyAFoundDungeonByBattle()
+	{
+		string reply = "{\"_result\":0,\"_battleType\":8,\"_win\":1,\"_player1\":1,\"_player2\":1301,\"_startFightRandomSeed\":7,\"_worldId\":2,\"_gold\":10000,\"_cash\":100,\"_charIdxList\":[11],"
+			+ "\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21},\"_dataDungeon\":{\"_idx\":21,\"_dungeonId\":1301},"
+			+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+			+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}";
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1301,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
+			("content/battle/battleOccupyDungeon.json", reply));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("DungeonOccupy/Occupy"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/Occupy"));
+		EngineLoop.RunSeconds(10);
+		Dump();
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal(2, Global.Instance.GetInventory().GetDungeon(21)._worldId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A raided dungeon: the list's MoveDungeon opens PopupDungeonEventAttacked with the raiders; Fight starts the
+	/// Battle_DungeonEventAttacked battle and a won defence ends the event.
+	/// </summary>
+	[Fact]
+	public void DefendARaidedDungeonByBattle()
+	{
+		string reply = "{\"_result\":0,\"_battleType\":10,\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_dungeonIdx\":21,\"_cash\":100,\"_charIdxList\":[11],"
+			+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+			+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}";
+		Play.Serve(Owned[0], Owned[1], Event("_attackedList", ",\"_monster1Id\":1301"),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/battle/battleDungeonEventAttacked.json", reply));
+		Start();
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Dungeon");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("MoveDungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("Slime[-]", Label("DungeonEvent_Attacked/Info/Grid/Prefab_MonsterCard/On/Name"));
+		Assert.True(Host.Click("DungeonEvent_Attacked/Fight"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/Occupy"));
+		EngineLoop.RunSeconds(10);
+		Dump();
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.False(Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(21));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupDungeon production tab → the manager card opens PopupDungeonCharacter listing the managers (job type 3);
+	/// Setting sends deployDungeon with the chosen one and the reply sets the dungeon's manager.
+	/// </summary>
+	[Fact]
+	public void AssignTheDungeonManager()
+	{
+		Play.Serve(Owned[0], Owned[1],
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1301,\"_grade\":1,\"_level\":1},{\"_idx\":12,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"),
+			("content/world/deployDungeon.json", "{\"_result\":0,\"_data\":{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":1,\"_charSlot1\":12}}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("TabProduction/Off"));
+		Assert.True(Host.Click("Production/Character/Card/Prefab_CharacterCard"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("CharacterList/ScrollView/Col/0/0"));
+		Dump();
+		Assert.Equal("Manager", Label("DungeonCharacter/Character/Job"));
+		Assert.True(Host.Click("DungeonCharacter/Setting"));
+		EngineLoop.RunSeconds(2);
+		Assert.Equal(12, Global.Instance.GetInventory().GetDungeon(21)._charSlot1);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Other players' expeditions paid into the dungeon: the map's Visitor mark collects the gold (ExpeditionReward).</summary>
+	[Fact]
+	public void CollectExpeditionVisitorGold()
+	{
+		Play.Serve(Owned[0], ("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":1,\"_expeditionCount\":3}]}"),
+			("content/Expedition/ExpeditionReward.json", "{\"_result\":0,\"_dungeonIdx\":21,\"_expeditionCount\":3,\"_expeditionGold\":300,\"_gold\":10300,\"_cash\":100}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon/Visitor"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(10300, Global.Instance._GameData._gold);
+		Assert.Equal(0, Global.Instance.GetInventory().GetDungeon(21)._expeditionCount);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupDungeon Evolution → PopupDungeonRemodel shows the type tree (dungeonTechTree); picking the Ice Palace
+	/// lists its remodel items (CheckConsumeDungeonRemodel: 4 stones) and Change sends changeDungeon only with them.
+	/// </summary>
+	[Theory]
+	[InlineData(4, 1302)]
+	[InlineData(3, 1301)]
+	public void RemodelNeedsTheRemodelItems(int stones, int dungeonId)
+	{
+		Play.Serve(Owned[0], Owned[1],
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1301,\"_count\":" + stones + "}]}"),
+			("content/world/changeDungeon.json", "{\"_result\":0,\"_gold\":10000,\"_cash\":100,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":0}],\"_data\":{\"_idx\":21,\"_dungeonId\":1302,\"_extend\":1}}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Dungeon/Evolution"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/1302"));
+		Dump();
+		Assert.Equal("Ice Palace", Label("SelectRoot/Infomation/Name"));
+		Assert.True(Host.Click("DungeonRemodel/Change"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(dungeonId, Global.Instance.GetInventory().GetDungeon(21)._dungeonId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupDungeon state tab → a guardian card opens PopupDungeonMonster: picking a monster from the list fills a
+	/// slot locally, Setting sends deployDungeon with the three slots and the reply keeps them.
+	/// </summary>
+	[Fact]
+	public void AssignGuardianMonsters()
+	{
+		Play.Serve(Owned[0], Owned[1],
+			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_monsterId\":1301,\"_conditionId\":1}]}"),
+			("content/world/deployDungeon.json", "{\"_result\":0,\"_data\":{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":1,\"_monSlot1\":51}}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("State/MonsterState/Monster1/Card/Prefab_MonsterCard"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.True(Host.Click("ObjectList/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+		Assert.Equal(51, Global.Instance.GetInventory().GetDungeon(21)._monSlot1);
+		Assert.True(Host.Click("DungeonMonster/Setting"));
+		EngineLoop.RunSeconds(2);
+		Assert.Equal(51, Global.Instance.GetInventory().GetDungeon(21)._monSlot1);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A find limit a day ahead, in the server's milliseconds (KST, since 1970).</summary>
+	static double Later() { return (System.DateTime.UtcNow.AddHours(33) - new System.DateTime(1970, 1, 1)).TotalMilliseconds; }
+
+	/// <summary>A found dungeon on the map opens PopupDungeonOccupy (its base stats); Cancel, confirmed, gives it up.</summary>
+	[Fact]
+	public void InspectAndGiveUpAFoundDungeon()
+	{
+		Play.Serve(("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1301,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
+			("content/world/cancelOccupyDungeon.json", "{\"_result\":0,\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("Fire Palace", Label("DungeonOccupy/Name"));
+		Assert.Equal("10", Label("Graph/Size/Gauge/Label"));
+		Assert.True(Host.Click("DungeonOccupy/Cancel"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(2);
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.DungeonOccupy));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Play.StartGame with no dungeon event left from an earlier test (the login merges events into the inventory).</summary>
+	static void Start()
+	{
+		Global.Instance.GetInventory()._dicDungeonEvent.Clear();
+		Play.StartGame();
+	}
+
+	static string Label(string path)
+	{
+		string text = null;
+		foreach (GameObject g in EngineLoop.AllObjects())
+		{
+			UILabel l = g.GetComponent<UILabel>();
+			if (l != null && g.activeInHierarchy && PathOf(g.transform).EndsWith("/" + path)) text = l.text;
+		}
+		return text;
+	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+}

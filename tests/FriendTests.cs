@@ -1,0 +1,212 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>Friends (issue 21): the friend list popup, its tabs and rows, and the filter order.</summary>
+public class FriendTests
+{
+	readonly ITestOutputHelper _out;
+	public FriendTests(ITestOutputHelper output) { _out = output; }
+
+	void Dump()
+	{
+		_out.WriteLine(EngineLoop.ActiveScene + " errors " + EngineLoop.Errors.Count);
+		foreach (var e in EngineLoop.Errors) { var x = e.InnerException ?? e; _out.WriteLine(x.GetType().Name + ": " + x.Message + "\n" + string.Join("\n", System.Linq.Enumerable.Take(System.Linq.Enumerable.Where(x.StackTrace.Split('\n'), l => l.Contains("/src/")), 3).Select(l => "  @" + l.Trim()))); }
+		_out.WriteLine(Host.Show());
+	}
+
+	/// <summary>The shipped login with the player's honor raised to the rank that allows 20 friends.</summary>
+	public static (string, string) Connect()
+	{
+		string text = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "data", "connect.json"));
+		return ("connect.json", text.Replace("\"_result\": 0,", "\"_result\": 0, \"_honorPoint\": 100,"));
+	}
+
+	static string Friend(int id, string name, string created, string changed, int honor)
+	{
+		return "{\"_otherUserId\":" + id + ",\"_strCreateTime\":\"" + created + "\"}|{\"_userId\":" + id + ",\"_userName\":\"" + name + "\",\"_honorPoint\":" + honor + ",\"_strChangeTime\":\"" + changed + "\"}";
+	}
+
+	const string FriendsList = "{\"_result\":0,"
+		+ "\"_list\":[{\"_otherUserId\":7,\"_strCreateTime\":\"2026-01-02 00:00:00\"},{\"_otherUserId\":8,\"_strCreateTime\":\"2026-01-01 00:00:00\"}],"
+		+ "\"_leaderList\":[{\"_userId\":7,\"_userName\":\"Bo\",\"_honorPoint\":50,\"_strChangeTime\":\"2026-01-01 00:00:00\"},{\"_userId\":8,\"_userName\":\"Al\",\"_honorPoint\":500,\"_strChangeTime\":\"2026-01-03 00:00:00\"}],"
+		+ "\"_recvlist\":[{\"_otherUserId\":9,\"_strCreateTime\":\"2026-01-04 00:00:00\"}],"
+		+ "\"_recvleaderList\":[{\"_userId\":9,\"_userName\":\"Cy\",\"_honorPoint\":5,\"_strChangeTime\":\"2026-01-03 00:00:00\"}]}";
+
+	const string Popup = "PopupRoot/Popup_Friends_Parent/Friends/";
+
+	static string Label(string path)
+	{
+		return GameObject.Find("Root").transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>The names on the rows of a tab's grid, top to bottom.</summary>
+	static string Names(string root)
+	{
+		Transform grid = GameObject.Find("Root").transform.Find(Popup + root + "/ScrollView/Grid");
+		return string.Join(",", Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).Find("Friends/NameGrid/Name").GetComponent<UILabel>().text));
+	}
+
+	static void Click(string name)
+	{
+		Assert.True(Host.Click(name), name);
+		EngineLoop.RunSeconds(0.5f);
+	}
+
+	/// <summary>Logs in and opens the friends popup from the world menu.</summary>
+	void Open(params (string, string)[] files)
+	{
+		Global.Instance._friendsManager = new FriendsManager();
+		PopupFriendsFilter.IsDesc = false;
+		PopupFriendsFilter.Order = PopupFriendsFilter.eOrder.registration;
+		Play.Serve(files.Prepend(Connect()).Append(("content/friends/getFriendsList.json", FriendsList)).ToArray());
+		Play.StartGame();
+		Click("Menus/Friends");
+	}
+
+	/// <summary>
+	/// The list opens in registration order with the count against the honor rank's cap; the filter
+	/// popup reorders it by honor (ascending, then the same column again flips it) when it closes.
+	/// The Facebook tab shows no friends and no invite on this platform.
+	/// </summary>
+	[Fact]
+	public void FriendListOpensSortedAndTheFilterReordersIt()
+	{
+		Open();
+		Assert.Equal("Friends 2/20", Label(Popup + "FriendsListRoot/Count/Label"));
+		Assert.Equal("Al,Bo", Names("FriendsListRoot"));
+		Assert.True(GameObject.Find("Root").transform.Find(Popup + "TabRequest/Off/New").gameObject.activeSelf);
+
+		Click("FriendsListRoot/Filter");
+		Click("Rank/Off");
+		Click("FriendsFilter/No");
+		Assert.Equal("Bo,Al", Names("FriendsListRoot"));
+		Click("FriendsListRoot/Filter");
+		Click("Rank/On");
+		Click("FriendsFilter/Close");
+		Assert.Equal("Al,Bo", Names("FriendsListRoot"));
+		Assert.Equal(PopupFriendsFilter.eOrder.honorPoint, PopupFriendsFilter.Order);
+		Assert.True(PopupFriendsFilter.IsDesc);
+
+		Click("TabFacebook/Off");
+		Assert.Equal("Facebook friends 0", Label(Popup + "FacebookRoot/Count/Label"));
+		Assert.False(GameObject.Find("Root").transform.Find(Popup + "FacebookRoot/Invite").GetComponent<UIButton>().isEnabled);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Accepting a received request moves the player to the friend list.</summary>
+	[Fact]
+	public void AcceptingARequestAddsTheFriend()
+	{
+		Open(("content/friends/acceptFriends.json", "{\"_result\":0,\"_list\":[{\"_otherUserId\":9,\"_strCreateTime\":\"2026-01-05 00:00:00\"}],"
+			+ "\"_leaderList\":[{\"_userId\":9,\"_userName\":\"Cy\",\"_honorPoint\":5,\"_strChangeTime\":\"2026-01-03 00:00:00\"}],"
+			+ "\"_recvlist\":[{\"_otherUserId\":9,\"_strCreateTime\":\"2026-01-04 00:00:00\",\"_strDeleteTime\":\"2026-01-05 00:00:00\"}]}"));
+		Click("TabRequest/Off");
+		Assert.Equal("Requests 1/30", Label(Popup + "RequestRoot/CountLabel"));
+		Assert.Equal("Cy", Names("RequestRoot"));
+		Click("RequestBtn/Accept");
+		Assert.Contains("Msg: Cy is now your friend", Host.Show());
+		Assert.Equal("", Names("RequestRoot"));
+		Click("TabFriendsList/Off");
+		Assert.Equal("Al,Bo,Cy", Names("FriendsListRoot"));
+		Assert.Equal("Friends 3/20", Label(Popup + "FriendsListRoot/Count/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A search by name lists the player; Ask sends the request and drops the row.</summary>
+	[Fact]
+	public void SearchFindsAPlayerAndAskSendsTheRequest()
+	{
+		Open(("content/friends/searchFriends.json", "{\"_result\":0,\"_leaderList\":[{\"_userId\":12,\"_userName\":\"Dee\",\"_honorPoint\":5,\"_strChangeTime\":\"2026-01-03 00:00:00\"}]}"),
+			("content/friends/requestFriends.json", "{\"_result\":0,\"_list\":[{\"_otherUserId\":12}]}"));
+		Click("TabSearch/Off");
+		Assert.True(Host.Type("SearchRoot/Input", "Dee"));
+		Click("SearchRoot/Search");
+		Assert.Equal("Dee", Names("SearchRoot"));
+		Click("SearchBtn/Ask");
+		Assert.Contains("Msg: Friend request sent", Host.Show());
+		Assert.NotNull(Global.Instance._friendsManager.GetFriendsData(FriendsManager.eFriendsType.request, 12));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Delete asks first, then the friend leaves the list; the day's cap (1) stops a second delete. (Clicks reach the last row.)</summary>
+	[Fact]
+	public void DeleteRemovesAFriendUpToTheDailyCap()
+	{
+		string now = DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
+		Open(("content/friends/deleteFriends.json", "{\"_result\":0,\"_list\":[{\"_otherUserId\":7,\"_strCreateTime\":\"2026-01-02 00:00:00\",\"_strDeleteTime\":\"" + now + "\"}]}"));
+		Click("ListBtn/Delete");
+		Assert.Contains("Msg: Would you like to delete Bo?", Host.Show());
+		Click("MsgBox_Two/Yes");
+		Assert.Equal("Al", Names("FriendsListRoot"));
+		Click("ListBtn/Delete");
+		Assert.Contains("Msg: You can delete 1 friends a day", Host.Show());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The friend list order: the filter's column and direction first, then the name. Registered
+	/// 03, 01, 02; last seen 01, 03, 02.
+	/// </summary>
+	[Theory]
+	[InlineData(PopupFriendsFilter.eOrder.registration, false, "Bo,Cy,Al")]
+	[InlineData(PopupFriendsFilter.eOrder.registration, true, "Al,Cy,Bo")]
+	[InlineData(PopupFriendsFilter.eOrder.connection, false, "Al,Cy,Bo")]
+	[InlineData(PopupFriendsFilter.eOrder.connection, true, "Bo,Cy,Al")]
+	[InlineData(PopupFriendsFilter.eOrder.honorPoint, false, "Al,Cy,Bo")]
+	[InlineData(PopupFriendsFilter.eOrder.honorPoint, true, "Bo,Al,Cy")]
+	public void FriendListFollowsTheFilterThenTheName(PopupFriendsFilter.eOrder order, bool desc, string names)
+	{
+		Play.Serve(Connect());
+		Play.StartGame();
+		FriendsManager manager = new FriendsManager();
+		manager.setFriendsList(
+			JsonUtility.FromJson<GetFriendsListParamOutput>("{\"_list\":[{\"_otherUserId\":11,\"_strCreateTime\":\"2026-01-03 00:00:00\"},{\"_otherUserId\":12,\"_strCreateTime\":\"2026-01-01 00:00:00\"},{\"_otherUserId\":13,\"_strCreateTime\":\"2026-01-02 00:00:00\"}]}")._list,
+			JsonUtility.FromJson<GetFriendsListParamOutput>("{\"_leaderList\":[{\"_userId\":11,\"_userName\":\"Al\",\"_honorPoint\":50,\"_strChangeTime\":\"2026-01-01 00:00:00\"},{\"_userId\":12,\"_userName\":\"Bo\",\"_honorPoint\":500,\"_strChangeTime\":\"2026-01-03 00:00:00\"},{\"_userId\":13,\"_userName\":\"Cy\",\"_honorPoint\":50,\"_strChangeTime\":\"2026-01-02 00:00:00\"}]}")._leaderList);
+		PopupFriendsFilter.Order = order;
+		PopupFriendsFilter.IsDesc = desc;
+		Assert.Equal(names, string.Join(",", manager.GetFriendsList(FriendsManager.eFriendsType.normal).Select(f => f._leaderInfo._userName)));
+	}
+
+	const string Ranking = "{\"_result\":0,\"_ranking\":[{\"_rank\":1,\"_userId\":5,\"_userName\":\"Top\",\"_guildName\":\"G\",\"_honorPoint\":1000},{\"_rank\":2,\"_userId\":1,\"_userName\":\"Guest\",\"_guildName\":\"-\",\"_honorPoint\":100}]}";
+
+	/// <summary>Releasing the honor mark opens its panel; Ranking there opens the weekly honor ranking.</summary>
+	static void OpenRanking()
+	{
+		GameObject.Find("Root").transform.Find("GlobalTop/Background/Mark").gameObject.SendMessage("OnPress", false);
+		Click("HonorInfo/Ranking");
+	}
+
+	/// <summary>
+	/// The weekly honor ranking lists the rows and the player's own record; it stays cached while
+	/// the game runs (no second request, even after the server's list changed) until the Title
+	/// scene's ResetUpdate, and a failed request releases the popup with a message.
+	/// </summary>
+	[Fact]
+	public void HonorRankingIsCachedUntilResetUpdate()
+	{
+		PopupLevelRanking.ResetUpdate();
+		Play.Serve(("content/rank/getHonorRanking.json", Ranking));
+		Play.StartGame();
+		OpenRanking();
+		const string popup = "PopupRoot/Popup_LevelRanking_Parent/LevelRanking/";
+		Transform grid = GameObject.Find("Root").transform.Find(popup + "ScrollView/Grid");
+		Assert.Equal(2, grid.childCount);
+		Assert.Equal("Top", grid.GetChild(0).Find("On/Info/Name").GetComponent<UILabel>().text);
+		Assert.Equal("Honor 2 honor subName", grid.GetChild(0).Find("On/Info/Level").GetComponent<UILabel>().text);
+		Assert.Equal("Rank 2", Label(popup + "MyRecord/Ranking"));
+		Click("LevelRanking/Close");
+
+		Play.Serve(("content/rank/getHonorRanking.json", Ranking.Replace("Top", "New")));
+		OpenRanking();
+		Assert.Equal("Top", GameObject.Find("Root").transform.Find(popup + "ScrollView/Grid").GetChild(0).Find("On/Info/Name").GetComponent<UILabel>().text);
+		Click("LevelRanking/Close");
+
+		PopupLevelRanking.ResetUpdate();
+		OpenRanking();
+		Assert.Equal("New", GameObject.Find("Root").transform.Find(popup + "ScrollView/Grid").GetChild(0).Find("On/Info/Name").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+}

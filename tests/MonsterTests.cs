@@ -1,0 +1,137 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Monsters: the monster popup from the world menu, its lock and its sell mode.
+/// </summary>
+public class MonsterTests
+{
+	const string TwoMonsters = "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1201,\"_conditionId\":1},{\"_idx\":22,\"_monsterId\":1201,\"_conditionId\":1,\"_enchantLevel\":2}]}";
+
+	/// <summary>Starts the game on the test's data and opens Control → Monster.</summary>
+	static PopupMonster OpenMonsters(params (string, string)[] files)
+	{
+		Play.Serve(files.Prepend(("content/monster/getMonster.json", TwoMonsters)).ToArray());
+		Play.StartGame();
+		Host.Click("Control");
+		Host.Click("Monster");
+		EngineLoop.RunSeconds(1f);
+		return PopupManager.Instance.GetPopupScript<PopupMonster>(PopupManager.PopupType.Monster);
+	}
+
+	static string Text(Component root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void MonsterPopupListsAndLocksTheShownMonster()
+	{
+		PopupMonster popup = OpenMonsters(("content/monster/lockMonster.json", "{\"_result\":0,\"_Idx\":22,\"_isLock\":true}"));
+		Assert.Equal("2 / 100", Text(popup, "PositionList/prefab_List/TopButton/ListCount/Label"));
+		Assert.Equal("+2", Text(popup, "Prefab_Info/TopLabel/Enchant2Label"));
+
+		Assert.True(Host.Click("TopLabel/Lock"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.True(Global.Instance.GetInventory().GetMonsterDataOnlyOwner(22)._isLock);
+		Assert.True(popup.transform.Find("Prefab_Info/TopLabel/Lock/On").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void SellModeSumsThePriceAndRemovesTheSoldMonsters()
+	{
+		PopupMonster popup = OpenMonsters(("content/monster/sellMonster.json", "{\"_result\":0,\"_listData\":[21,22]}"));
+
+		Assert.True(Host.Click("Monster/Sell"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("prefab_List/ScrollView/Col/0/0"));
+		Assert.True(Host.Click("prefab_List/ScrollView/Col/0/1"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Equal("2/60", Text(popup, "Prefab_SellList/TopLabel/ListCount/Label"));
+		Assert.Equal("80", Text(popup, "Prefab_SellList/TopLabel/Price/Label"));
+
+		Assert.True(Host.Click("SellNow"));
+		EngineLoop.RunSeconds(1f);
+		PopupBuySell confirm = PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell);
+		Assert.Equal("80", Text(confirm, "Price/Label2"));
+		Assert.True(Host.Click("Ok"));
+		EngineLoop.RunSeconds(2f);
+
+		Assert.Equal(0, Global.Instance.GetInventory().GetMonsterCount());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EnchantFeedsTheSameKindAndRaisesTheLevel()
+	{
+		PopupMonster popup = OpenMonsters(("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1201,\"_conditionId\":1},{\"_idx\":22,\"_monsterId\":1202,\"_conditionId\":1},{\"_idx\":24,\"_monsterId\":1202,\"_conditionId\":1}]}"),
+			("content/monster/enchantMonsterAll.json", "{\"_result\":0,\"_gold\":9950}"));
+		int card = Enumerable.Range(0, 3).First(i => popup.transform.Find("PositionList/prefab_List/ScrollView/Col/0/" + i).GetComponent<MonsterCard>()._data._idx == 22);
+		Assert.True(Host.Click("Monster/PositionList/prefab_List/ScrollView/Col/0/" + card));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.True(Host.Click("Monster/Enchant"));
+		EngineLoop.RunSeconds(1f);
+		PopupEnchant enchant = PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant);
+		// Only the other monster of the same kind can be fed.
+		Assert.Equal(1, enchant.transform.Find("PositionList").GetComponentInChildren<MonsterList>().GetViewListCount());
+		Assert.True(Host.Click("Enchant/PositionList/Prefab_ObjectList/ScrollView/Col/0/0"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("Enchant/Enchant"));
+		EngineLoop.RunSeconds(5f);
+
+		Assert.Equal(1, Global.Instance.GetInventory().GetMonsterDataOnlyOwner(22)._enchantLevel);
+		Assert.Null(Global.Instance.GetInventory().GetMonsterDataOnlyOwner(24));
+		Assert.Equal(9950, Global.Instance._GameData._gold);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.Enchant));
+		Assert.Equal("+1", Text(popup, "Prefab_Info/TopLabel/Enchant2Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void SkillEnchantSpendsTheMaterialAndRaisesTheSkill()
+	{
+		OpenMonsters(("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1204,\"_conditionId\":1}]}"),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":5}]}"),
+			("content/monster/enchantMonsterSkill.json", "{\"_result\":0,\"_skillId\":1201,\"_itemList\":[{\"_idx\":31,\"_designId\":1201,\"_count\":3}]}"));
+
+		Assert.True(Host.Click("Monster/SkillEnchant"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("EnchantSkill/SkillEnchant"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.Equal(1, Global.Instance.GetInventory().GetMonsterDataOnlyOwner(21)._skill1EnchantLevel);
+		Assert.Equal(2, Global.Instance.GetInventory().GetMonsterDataOnlyOwner(21).getDesignSkill(1)._level);
+		Assert.Equal(3, Global.Instance.GetInventory().GetItemData(31)._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Theory]
+	[InlineData(0, 300, 300)]
+	[InlineData(2, 340, 300)]	// the enchant row adds to the total, not to the base
+	public void MonsterHpAddsTheEnchantRow(byte enchant, int hp, int hpBase)
+	{
+		Play.Serve();
+		Play.StartGame();
+		Monster monster = new Monster { _idx = 91, _designId = 1202, _conditionId = 1, _enchantLevel = enchant };
+
+		Assert.Equal(hp, monster.getHp());
+		Assert.Equal(hpBase, monster.getHpBase());
+	}
+
+	[Theory]
+	[InlineData("Filter/All", 3)]
+	[InlineData("Filter/Fire", 2)]
+	[InlineData("Filter/Water", 1)]
+	[InlineData("Filter/Moon", 0)]
+	public void AttributeFiltersKeepTheirAttribute(string filter, int shown)
+	{
+		PopupMonster popup = OpenMonsters(("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1201,\"_conditionId\":1},{\"_idx\":22,\"_monsterId\":1202,\"_conditionId\":1},{\"_idx\":23,\"_monsterId\":1203,\"_conditionId\":1}]}"));
+
+		Assert.True(Host.Click(filter));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.Equal(shown, popup.getMonsterList().GetViewListCount());
+		Assert.Empty(EngineLoop.Errors);
+	}
+}

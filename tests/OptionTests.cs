@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The option popup (A02): toggles change only the popup until it closes; closing saves them.
+/// </summary>
+public class OptionTests
+{
+	static bool Checked(string button)
+	{
+		return PopupManager.Instance.GetPopup(PopupManager.PopupType.Option).transform.Find(button + "/Check").gameObject.activeSelf;
+	}
+
+	static void OpenOption()
+	{
+		Host.Click("Menus/Menu");
+		EngineLoop.RunSeconds(0.5f);
+		Host.Click("Option");
+		EngineLoop.RunSeconds(0.5f);
+	}
+
+	[Fact]
+	public void TogglesAreSavedWhenThePopupCloses()
+	{
+		Play.Serve(("content/account/getOption.json", "{\"_result\":0,\"_pushEnable\":1,\"_pushWorldBossEnable\":1}"));
+		Play.StartGame();
+		Option.SetOption(Option.OptionType.LowQuality, 0);
+		Option.SetOption(Option.OptionType.FullScreen, 0);
+		OpenOption();
+		Assert.True(Checked("EventNotice"));
+		Assert.True(Checked("ResolutionOption/LetterBox"));
+
+		foreach (string button in new[] { "EventNotice", "PubNotice", "LowQuality", "Boys", "ResolutionOption/Full" })
+			Assert.True(Host.Click(button));
+		Assert.False(Checked("ResolutionOption/LetterBox"));
+		Assert.Equal(0, Option.GetOption(Option.OptionType.LowQuality, 0));
+		Assert.True(Global.Instance._GameData._pushEnable);
+
+		Host.Click("Option/Close");
+		EngineLoop.RunSeconds(1);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Option));
+		Assert.False(Global.Instance._GameData._pushEnable);
+		Assert.Equal(0, Option.GetOption(Option.OptionType.PushPubUpdate, 1));
+		Assert.Equal(1, Option.GetOption(Option.OptionType.LowQuality, 0));
+		Assert.Equal(1, Option.GetOption(Option.OptionType.Boys, 0));
+		Assert.Equal(1, Option.GetOption(Option.OptionType.FullScreen, 0));
+		Assert.Equal(30, Application.targetFrameRate);
+
+		OpenOption();
+		Assert.True(Checked("LowQuality"));
+		Assert.False(Checked("EventNotice"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>Copy puts the user code on the clipboard; Help opens the help page in the web view.</summary>
+	[Fact]
+	public void CopyAndHelpFromTheOptions()
+	{
+		Play.Serve();
+		Play.StartGame();
+		OpenOption();
+
+		UniClipboard.SetText("");
+		Assert.True(Host.Click("Option/Copy"));
+		Assert.Equal(Global.Instance.GetUserCode(), UniClipboard.GetText());
+		Assert.True(Host.Click("Option/Help"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.WebView));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Going to the background schedules the full-report reminder only while its push option is on.</summary>
+	[Theory]
+	[InlineData(1, true)]
+	[InlineData(0, false)]
+	public void PauseSchedulesTheReportReminderByItsOption(int option, bool scheduled)
+	{
+		Play.Serve();
+		Play.StartGame();
+		Option.SetOption(Option.OptionType.PushFullReport, option);
+
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		PushHandler.Instance.SendMessage("OnApplicationPause", true);
+		Console.SetOut(console);
+
+		Assert.Contains("CancelAllLocalNotification", log.ToString());
+		Assert.Equal(scheduled, log.ToString().Contains(": The town report is full"));
+	}
+}

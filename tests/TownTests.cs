@@ -1,0 +1,354 @@
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>
+/// The town and its facilities, facility production, the pub, alchemy, industry and the general
+/// store (issue 14: A12-A17).
+/// </summary>
+public class TownTests
+{
+	readonly ITestOutputHelper _out;
+	public TownTests(ITestOutputHelper output) { _out = output; }
+
+	void Dump()
+	{
+		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("Global")) _out.WriteLine(l);
+	}
+
+	static (string, string) TownList(string list) { return ("content/world/getTown.json", "{\"_result\":0,\"_listData\":[" + list + "]}"); }
+
+	/// <summary>Starts the game and enters the town from the world's Domain menu.</summary>
+	static void EnterTown()
+	{
+		TownScene._editorMode = TownScene.EditorMode.Off;
+		Play.StartGame();
+		Host.Click("Skip");
+		Host.Click("Domain");
+		Host.Click("Town");
+		EngineLoop.RunSeconds(10);
+	}
+
+	static string Label(string path)
+	{
+		string text = null;
+		foreach (GameObject g in EngineLoop.AllObjects())
+		{
+			UILabel l = g.GetComponent<UILabel>();
+			if (l != null && g.activeInHierarchy && PathOf(g.transform).EndsWith("/" + path)) text = l.text;
+		}
+		return text;
+	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	/// <summary>
+	/// Build opens the facility shop on its normal tab; Construct with a slot picked sends buildFacility,
+	/// the reply's facility stands on slot 2 and the gold is the server's; the inn's info opens after the effect.
+	/// </summary>
+	[Fact]
+	public void BuildAFacilityFromTheShop()
+	{
+		Play.Serve(("content/town/buildFacility.json", "{\"_result\":0,\"_gold\":9000,\"_cash\":100,\"_data\":{\"_idx\":11,\"_slot\":2,\"_facilityId\":1,\"_level\":1}}"));
+		EnterTown();
+		Assert.True(Host.Click("Build"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("Inn", Label("FacilityInfo/Name/Label"));
+		Assert.Equal("1000", Label("FacilityInfo/Cost/Cost"));
+		Assert.Equal("500", Label("FacilityInfo/Profit/Profit"));
+		Assert.True(Host.Click("Construct"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("FacilityPosition/2/PosSelect/Base/Select"));
+		EngineLoop.RunSeconds(5);
+		Dump();
+		Assert.Equal(1, Global.Instance.GetInventory().GetTownFacility((short)2)._facilityId);
+		Assert.Equal(9000, Global.Instance._GameData._gold);
+		Assert.Equal("Inn", Label("FacilityPosition/2/2/Name"));
+		Assert.Equal("Lv.1 Inn", Label("FacilityInfo/Iconposition/icon/Name"));
+		Assert.Equal("Supply 10", Label("FacilityInfo/Provide"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	static string Ms(System.DateTime t) { return ((long)(t - new System.DateTime(1970, 1, 1)).TotalMilliseconds).ToString(); }
+
+	/// <summary>The pub (facility 2) on slot 1, its roster refreshed now with one grade 2 candidate on slot 1.</summary>
+	static (string, string)[] Pub()
+	{
+		return new[] { TownList("{\"_idx\":12,\"_slot\":1,\"_facilityId\":2,\"_level\":1}"),
+			("content/world/getPub.json", "{\"_result\":0,\"_updateTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9)) + ",\"_charList\":[{\"_slot\":1,\"_charId\":1201,\"_charGrade\":2}]}") };
+	}
+
+	/// <summary>
+	/// A tap on the pub opens its roster (the first candidate selected, its recruit price from
+	/// characterRecruit); CharacterGetBtn, Yes hires it: the character joins, the slot empties, gold is the server's.
+	/// </summary>
+	[Fact]
+	public void HireACandidateAtThePub()
+	{
+		Play.Serve(Pub()[0], Pub()[1],
+			("content/character/gachaPubCharacter.json", "{\"_result\":0,\"_slot\":1,\"_gold\":8500,\"_listData\":[{\"_idx\":31,\"_characterId\":1201,\"_grade\":2,\"_level\":1}]}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("Character 1", Label("Infomation/On/Name/Label"));
+		Assert.Equal("Next in 60 min", Label("TopInfo/RefrashLabel"));
+		Assert.True(Host.Click("CharacterGetBtn"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.NotNull(Global.Instance.GetInventory().GetCharacterData(31));
+		Assert.Empty(Global.Instance.GetInventory().GetPubCharacterList());
+		Assert.Equal(8500, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A facility whose period reached its reward turn shows Reward on its card; a tap sends ProfitFacility
+	/// and the reply's items join the inventory and its town data (period restarted) replaces the old.
+	/// </summary>
+	[Fact]
+	public void CollectAFacilitysReward()
+	{
+		Play.Serve(TownList("{\"_idx\":13,\"_slot\":1,\"_facilityId\":3,\"_level\":1,\"_period\":2}"),
+			("content/town/ProfitFacility.json", "{\"_result\":0,\"_data\":{\"_idx\":13,\"_slot\":1,\"_facilityId\":3,\"_level\":1,\"_period\":0},\"_itemList\":[{\"_idx\":41,\"_designId\":1301,\"_count\":1}]}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1/Reward"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Equal(0, Global.Instance.GetInventory().GetTownFacility((short)1)._period);
+		Assert.False(Host.Click("FacilityPosition/1/1/Reward"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A tap on the inn opens its info; Upgrade shows the supply after the upgrade and its gold price
+	/// (CheckConsumeFacilityUpgrade, 3000): with the gold the upgrade is sent and the reply's level 2
+	/// stands, without it nothing is sent.
+	/// </summary>
+	[Theory]
+	[InlineData(10000, 2)]
+	[InlineData(2999, 1)]
+	public void UpgradeAFacilityNeedsItsPrice(long gold, int level)
+	{
+		Play.Serve(TownList("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}"),
+			("content/town/upgradeFacility.json", "{\"_result\":0,\"_gold\":7000,\"_data\":{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":2}}"));
+		EnterTown();
+		Global.Instance._GameData._gold = gold;
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("FacilityInfo/Upgrade"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("Supply 10 / demand 0", Label("UpgradeBenefit/Now"));
+		Assert.Equal("Supply 20 / demand 0", Label("UpgradeBenefit/Then"));
+		Assert.True(Host.Click("FacilityUpgrade/Upgrade"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(level, Global.Instance.GetInventory().GetTownFacility((short)1)._level);
+		Assert.Equal(level == 2 ? 7000 : gold, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A tap on the workshop (an invention facility) opens its production list; Plus raises the craft
+	/// count and CheckConsumeFacility scales the price (4000 gold a craft) by it: 2 crafts are sent and the
+	/// reply's items and gold apply, 3 are more than the 10000 gold held and nothing is sent.
+	/// </summary>
+	[Theory]
+	[InlineData(1, 2)]
+	[InlineData(2, 0)]
+	public void CraftWithACount(int plus, int made)
+	{
+		Play.Serve(TownList("{\"_idx\":14,\"_slot\":1,\"_facilityId\":4,\"_level\":1}"),
+			("content/world/productionTown.json", "{\"_result\":0,\"_productionId\":1,\"_gold\":2000,\"_itemList\":[{\"_idx\":51,\"_designId\":1301,\"_count\":2}]}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		for (int i = 0; i < plus; i++) { Assert.True(Host.Click("CountSlider/Plus")); EngineLoop.RunSeconds(1); }
+		Dump();
+		Assert.Equal((plus + 1) + " finds", Label("CountSlider/Label"));
+		Assert.True(Host.Click("MakeItemBtn"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(made, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Equal(made > 0 ? 2000 : 10000, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Inventory.CalcIndustryValue over the learned industries of getIndustry: format 2 takes off the
+	/// shortfall below 10000 (Pub_Time 9000 at level 3: -10%), format 1 adds the excess only for its
+	/// condition (TownFacility 11500 for facility 1), format 0 adds the value (10 + 5 a level); an
+	/// industry not enabled counts for nothing; halves round to even (0.5 to 0, 1.5 to 2).
+	/// </summary>
+	[Theory]
+	[InlineData(DesignIndustry.FunctionType.Pub_Time, 0, 60, 54)]
+	[InlineData(DesignIndustry.FunctionType.Pub_Time, 0, 5, 5)]
+	[InlineData(DesignIndustry.FunctionType.Pub_Time, 0, 15, 13)]
+	[InlineData(DesignIndustry.FunctionType.TownFacility, 1, 500, 575)]
+	[InlineData(DesignIndustry.FunctionType.TownFacility, 2, 500, 500)]
+	[InlineData(DesignIndustry.FunctionType.Inventory_Item, 0, 100, 115)]
+	public void IndustryBonuses(DesignIndustry.FunctionType type, int condition, int value, int result)
+	{
+		Play.Serve(("content/industry/getIndustry.json", "{\"_result\":0,\"_listData\":[{\"_industryIdx\":2,\"_isEnable\":1,\"_level\":3},{\"_industryIdx\":3,\"_isEnable\":1,\"_level\":1},{\"_industryIdx\":4,\"_isEnable\":1,\"_level\":2},{\"_industryIdx\":5,\"_isEnable\":0,\"_level\":1}]}"));
+		Play.StartGame();
+		Assert.Equal(result, Global.Instance.GetInventory().CalcIndustryValue(value, type, condition));
+	}
+
+	/// <summary>
+	/// AllGetBtn lists every candidate with the total recruit price (1500 gold each); a tapped card is
+	/// dropped and the total falls; OK, Yes hires the rest: the server's characters join and their slots empty.
+	/// </summary>
+	[Fact]
+	public void HireTheCandidatesAtOnce()
+	{
+		Play.Serve(Pub()[0],
+			("content/world/getPub.json", "{\"_result\":0,\"_updateTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9)) + ",\"_charList\":[{\"_slot\":1,\"_charId\":1201,\"_charGrade\":2},{\"_slot\":2,\"_charId\":1201,\"_charGrade\":2},{\"_slot\":3,\"_charId\":1201,\"_charGrade\":2}]}"),
+			("content/character/gachaPubCharacterAll.json", "{\"_result\":0,\"_gold\":7000,\"_slotList\":[1,3],\"_listData\":[{\"_idx\":31,\"_characterId\":1201,\"_grade\":2,\"_level\":1},{\"_idx\":32,\"_characterId\":1201,\"_grade\":2,\"_level\":1}]}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("AllGetBtn"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("4,500", Label("MoneyPosition/1/Count"));
+		Assert.True(Host.Click("CharacterCardList/2"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("3,000", Label("MoneyPosition/1/Count"));
+		Assert.True(Host.Click("PubAllGet/OK"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.NotNull(Global.Instance.GetInventory().GetCharacterData(32));
+		Assert.Equal(new[] { 2 }, Global.Instance.GetInventory().GetPubCharacterList().Keys);
+		Assert.Equal(7000, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupTownStatInfo.Calculation: an owned dungeon (style 4) brings 4 of adventurer 1 (its list
+	/// offers 6), each asking 5 of the inn: demand 20. Inns add their level's supply; the income is
+	/// the matched amount, min(demand, supply), times the inn's getMoney 500.
+	/// </summary>
+	[Theory]
+	[InlineData("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}", 10, 5000)]
+	[InlineData("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1},{\"_idx\":12,\"_slot\":2,\"_facilityId\":1,\"_level\":2}", 30, 10000)]
+	public void SupplyAgainstDemand(string town, int supply, int profit)
+	{
+		Play.Serve(TownList(town),
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21}]}"),
+			("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1390}]}"));
+		Play.StartGame();
+		PopupTownStatInfo.Calculation();
+		FacilityReportTownPramOutPutData inn = PopupTownStatInfo._town._facility[1];
+		Assert.Equal(4, PopupTownStatInfo._town._adventurer[1]._demand);
+		Assert.Equal(20, inn._demand);
+		Assert.Equal(supply, inn._supply);
+		Assert.Equal(profit, inn._profit);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The merchant's stock (store rows 1 and 2) on sale from an hour ago for two hours; slot 1 sold when sold is true.</summary>
+	static string Store(bool sold)
+	{
+		System.DateTime now = System.DateTime.UtcNow.AddHours(9);
+		return "{\"_strStartTime\":\"" + now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss") + "\",\"_strEndTime\":\"" + now.AddHours(2).ToString("yyyy-MM-dd HH:mm:ss")
+			+ "\",\"_sellItem1\":1,\"_sellItem2\":2,\"_isGeneralStore1\":" + (sold ? "true" : "false") + "}";
+	}
+
+	/// <summary>
+	/// With the merchant in town (getGeneralStore), GlobalMenu Seller lists its slots with their prices;
+	/// a tapped slot, Yes buys it: buyGeneralStore's items, gold and stock apply and the slot shows sold.
+	/// </summary>
+	[Fact]
+	public void BuyFromTheWanderingMerchant()
+	{
+		Play.Serve(("content/item/getGeneralStore.json", "{\"_result\":0,\"_generalStoreData\":" + Store(false) + "}"),
+			("content/item/buyGeneralStore.json", "{\"_result\":0,\"_gold\":8000,\"_listData\":[{\"_idx\":61,\"_designId\":1301,\"_count\":3}],\"_generalStoreData\":" + Store(true) + "}"));
+		Play.StartGame();
+		WebConnector.Instance.Add<WWWGetGeneralStore>().Req();
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Seller"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("2,000", Label("Row/0/0/Cost/Label"));
+		Assert.Equal("0", Label("Row/0/1/Cost/Label"));
+		Assert.True(Host.Click("Row/0/0"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(3, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Equal(8000, Global.Instance._GameData._gold);
+		Assert.True(Global.Instance.GetInventory()._generalStore._isGeneralStore1);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The next town level (town 2: 6 slots) needs 2 palace stones (CheckConsumeTownLevelUp); with them
+	/// LevelUp is marked New and LevelUP sends extendTown: the reply's town stands and its slots show;
+	/// with one stone nothing is sent.
+	/// </summary>
+	[Theory]
+	[InlineData(2, 2)]
+	[InlineData(1, 1)]
+	public void LevelUpTheTown(int stones, int town)
+	{
+		Play.Serve(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1301,\"_count\":" + stones + "}]}"),
+			("content/world/extendTown.json", "{\"_result\":0,\"_townId\":2,\"_gold\":10000,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":0}],\"_data\":{\"_townId\":2,\"_townName\":\"Guest Town\"}}"));
+		EnterTown();
+		Assert.Equal(stones == 2, System.Linq.Enumerable.Any(EngineLoop.AllObjects(), g => g.activeInHierarchy && PathOf(g.transform).EndsWith("UI/LevelUp/New")));
+		Assert.True(Host.Click("UI/LevelUp"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("4", Label("Land/Before"));
+		Assert.Equal("6", Label("Land/After"));
+		Assert.True(Host.Click("LevelUP"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(town, Global.Instance.GetInventory().GetTownState()._townId);
+		Assert.Equal(town == 2, Host.Show().Contains("FacilityPosition/6/Empty"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The inn's info Demolish, Yes sends destoryFacility; the reply's facility leaves its slot empty.</summary>
+	[Fact]
+	public void DemolishAFacility()
+	{
+		Play.Serve(TownList("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}"),
+			("content/town/destoryFacility.json", "{\"_result\":0,\"_data\":{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("FacilityInfo/Demolish"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(0, Global.Instance.GetInventory().GetTownCount());
+		Assert.Contains("FacilityPosition/1/Empty", Host.Show());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>In editor mode a tap on a facility shows its menu; flip_circle sends rotateFacility and the reply's direction flips the card.</summary>
+	[Fact]
+	public void FlipAFacility()
+	{
+		Play.Serve(TownList("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}"),
+			("content/town/rotateFacility.json", "{\"_result\":0,\"_slot\":1,\"_direction\":1}"));
+		EnterTown();
+		Assert.True(Host.Click("EditorMode/Off"));
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Menu/flip_circle"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(1, Global.Instance.GetInventory().GetTownFacility((short)1)._direction);
+		Assert.Equal(UIBasicSprite.Flip.Horizontally, System.Linq.Enumerable.First(EngineLoop.AllObjects(), g => PathOf(g.transform).EndsWith("FacilityPosition/1/1/Icon")).GetComponent<UISprite>().flip);
+		Assert.Empty(EngineLoop.Errors);
+	}
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The guided tutorials (A50): the first world tutorial of a new account, ended by Next or by a
+/// confirmed Skip, is reported and its reward shown.
+/// </summary>
+public class TutorialTests
+{
+	[Theory]
+	[InlineData("Next")]
+	[InlineData("Skip", "Yes")]
+	public void FirstWorldTutorialEndsAndGivesItsReward(params string[] buttons)
+	{
+		Play.Serve(("content/account/tutorial.json", "{\"_result\":0,\"_tutorialGroup\":1}"));
+		Play.StartGame();
+		Transform tutorial = SceneDirector.GetCurScene()._root.transform.Find("Tutorial/TutorialObject");
+		Assert.Equal(TableManager.String(TableManager.Instance.getTutorialGroupList(1)[0]._languageID), tutorial.Find("Left/Message").GetComponent<UILabel>().text);
+
+		foreach (string button in buttons)
+		{
+			Assert.True(Host.Click(button));
+			EngineLoop.RunSeconds(1);
+		}
+
+		Assert.False(Tutorial.IsTutorial());
+		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.FirstWorld));
+		GameObject reward = PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet);
+		Assert.Equal(TableManager.String(TableManager.Instance.GetDesignItem(1)._name) + "[-]", reward.transform.Find("ItemPosition/Prefab_ItemCard/On/NameLabel").GetComponent<UILabel>().text);
+		Assert.True(Host.Click("TutorialRewardGet/Close"));
+		EngineLoop.RunSeconds(1);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>The opening intro plays, then the intro tutorial (reported), then the second intro, and ends in the world.</summary>
+	[Fact]
+	public void IntroPlaysItsTutorialAndEndsInTheWorld()
+	{
+		Play.Serve(("content/account/tutorial.json", "{\"_result\":0,\"_tutorialGroup\":21}"));
+		Play.StartGame();
+
+		SceneDirector.ChangeScene("Intro");
+		EngineLoop.RunSeconds(5);
+		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.Intro));
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>A story scenario shows its dialogue, is reported when it starts, and on a confirmed Skip ends with its reward.</summary>
+	[Fact]
+	public void ScenarioPlaysAndEndsWithItsReward()
+	{
+		Play.Serve(("content/scenario/scenario.json", "{\"_result\":0,\"_scenarioID\":1}"));
+		Play.StartGame();
+		Tutorial.RemoveTutorial();
+
+		Assert.True(Scenario.CheckScenario(1));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Scenario.IsScenarioComplete(1));
+		Transform dialogue = SceneDirector.GetCurScene()._root.GetComponentInChildren<Scenario>().transform.Find("ScenarioObject/Left");
+		Assert.Equal(TableManager.String(300088), dialogue.Find("Message").GetComponent<UILabel>().text);
+
+		Assert.True(Host.Click("ScenarioObject/Skip"));
+		Assert.True(Host.Click("MsgBox_Two/Yes"));
+		EngineLoop.RunSeconds(1);
+		Assert.False(Scenario.IsScenario());
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet));
+		Assert.Empty(EngineLoop.Errors);
+	}
+}
