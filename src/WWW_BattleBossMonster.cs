@@ -14,7 +14,7 @@ public class WWWBattleBossMonster : WWWData
 		this._inputParam._userId = Global.Instance._GameData._userId;
 
 		if( this._inputParam._bossId != (int)Defaults.CommMathBossId )
-	        this._inputParam._battleType = Battle.BattleType.NOT_USE_Battle_BossMonster;
+	        this._inputParam._battleType = Battle.BattleType.Battle_Boss_Monster;
 		else
 			this._inputParam._battleType = Battle.BattleType.Battle_Common_Math;
 
@@ -24,7 +24,7 @@ public class WWWBattleBossMonster : WWWData
 
         Global.Instance._friendsManager.SetBattleParam(_inputParam);
         // No reply handler is registered, so this request applies nothing to local state itself.
-        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, null, true, 3, true, string.Empty);
+        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, new WebConnector.WebResult(null), true, 3, true, string.Empty);
 
 		base.Req();
 	}

@@ -10,11 +10,11 @@ public class WWWBattleDimension : WWWData
 	public override void Req()
 	{
 		this._inputParam._userId = Global.Instance._GameData._userId;
-		this._inputParam._battleType = Battle.BattleType.Battle_DimensionTower;
+		this._inputParam._battleType = Battle.BattleType.Battle_Dimension;
         Global.Instance._friendsManager.SetBattleParam(_inputParam);
 
         // No reply handler is registered, so this request applies nothing to local state itself.
-        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, null, true, 3, true, string.Empty);
+        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, new WebConnector.WebResult(null), true, 3, true, string.Empty);
 
 		base.Req();
 	}
