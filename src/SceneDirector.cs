@@ -164,6 +164,10 @@ public class SceneDirector : MonoBehaviour
 			return target.AddComponent<WWWDimensionEventCubeLoader>();
 		case "DimensionFragment":
 			return target.AddComponent<WWWDimensionFragmentLoader>();
+		case "OtherWorld":
+			return target.AddComponent<WWWOtherWorldLoader>();
+		case "GuildAgit":
+			return target.AddComponent<WWWGuildAgitLoader>();
 		default:
 			return target.AddComponent<WWWChangeSceneLoader>();
 		}

@@ -2,21 +2,10 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>The main menu's books (issue 21), the developer test panel and the popup test bench.</summary>
 public class BookTests
 {
-	readonly ITestOutputHelper _out;
-	public BookTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		_out.WriteLine(EngineLoop.ActiveScene + " errors " + EngineLoop.Errors.Count);
-		foreach (var e in EngineLoop.Errors) { var x = e.InnerException ?? e; _out.WriteLine(x.GetType().Name + ": " + x.Message + "\n" + string.Join("\n", x.StackTrace.Split('\n').Where(l => l.Contains("/src/")).Take(3))); }
-		_out.WriteLine(Host.Show());
-	}
-
 	static Transform Find(string path)
 	{
 		return GameObject.Find("Root").transform.Find(path);

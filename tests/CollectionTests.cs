@@ -3,21 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>Collections (issue 21): the collection popup, its reward, and the completion rules.</summary>
 public class CollectionTests
 {
-	readonly ITestOutputHelper _out;
-	public CollectionTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		_out.WriteLine(EngineLoop.ActiveScene + " errors " + EngineLoop.Errors.Count);
-		foreach (var e in EngineLoop.Errors) { var x = e.InnerException ?? e; _out.WriteLine(x.GetType().Name + ": " + x.Message + "\n" + string.Join("\n", x.StackTrace.Split('\n').Where(l => l.Contains("/src/")).Take(3))); }
-		_out.WriteLine(Host.Show());
-	}
-
 	static void Click(string name)
 	{
 		Assert.True(Host.Click(name), name);

@@ -2,31 +2,15 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-/// <summary>Friends (issue 21): the friend list popup, its tabs and rows, and the filter order.</summary>
+/// <summary>Friends and the honor ranking (issue 21): the friend list popup, its tabs and rows, the filter order, the ranking cache.</summary>
 public class FriendTests
 {
-	readonly ITestOutputHelper _out;
-	public FriendTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		_out.WriteLine(EngineLoop.ActiveScene + " errors " + EngineLoop.Errors.Count);
-		foreach (var e in EngineLoop.Errors) { var x = e.InnerException ?? e; _out.WriteLine(x.GetType().Name + ": " + x.Message + "\n" + string.Join("\n", System.Linq.Enumerable.Take(System.Linq.Enumerable.Where(x.StackTrace.Split('\n'), l => l.Contains("/src/")), 3).Select(l => "  @" + l.Trim()))); }
-		_out.WriteLine(Host.Show());
-	}
-
 	/// <summary>The shipped login with the player's honor raised to the rank that allows 20 friends.</summary>
-	public static (string, string) Connect()
+	static (string, string) Connect()
 	{
 		string text = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "data", "connect.json"));
 		return ("connect.json", text.Replace("\"_result\": 0,", "\"_result\": 0, \"_honorPoint\": 100,"));
-	}
-
-	static string Friend(int id, string name, string created, string changed, int honor)
-	{
-		return "{\"_otherUserId\":" + id + ",\"_strCreateTime\":\"" + created + "\"}|{\"_userId\":" + id + ",\"_userName\":\"" + name + "\",\"_honorPoint\":" + honor + ",\"_strChangeTime\":\"" + changed + "\"}";
 	}
 
 	const string FriendsList = "{\"_result\":0,"
@@ -207,6 +191,36 @@ public class FriendTests
 		PopupLevelRanking.ResetUpdate();
 		OpenRanking();
 		Assert.Equal("New", GameObject.Find("Root").transform.Find(popup + "ScrollView/Grid").GetChild(0).Find("On/Info/Name").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The town's Ranking button opens the weekly income ranking on this week; last week's tab
+	/// asks for its own week once, then both tabs show from the cache.
+	/// </summary>
+	[Fact]
+	public void IncomeRankingShowsThisAndLastWeek()
+	{
+		PopupIncomeRanking.ResetUpdate();
+		Play.Serve(("content/rank/getIncomeRanking.json", "{\"_result\":0,\"_ranking\":[{\"_rank\":1,\"_userId\":5,\"_userName\":\"Rich\",\"_guildName\":\"G\",\"_profit\":123456},{\"_rank\":3,\"_userId\":1,\"_userName\":\"Guest\",\"_profit\":99}]}"));
+		TownScene._editorMode = TownScene.EditorMode.Off;
+		Play.StartGame();
+		Host.Click("Skip");
+		Host.Click("Domain");
+		Host.Click("Town");
+		EngineLoop.RunSeconds(10);
+		Click("UI/Ranking");
+		const string popup = "PopupRoot/Popup_IncomeRanking_Parent/IncomeRanking/";
+		Assert.Equal("123,456", Label(popup + "ScrollView/Grid/Prefab_IncomeRankingSet/On/Info/Income"));
+		Assert.Equal("Rank 3", Label(popup + "MyRecord/Ranking"));
+		Assert.Equal("99", Label(popup + "MyRecord/Record"));
+
+		Play.Serve(("content/rank/getIncomeRanking.json", "{\"_result\":0,\"_ranking\":[{\"_rank\":1,\"_userId\":6,\"_userName\":\"Last\",\"_profit\":5}]}"));
+		Click("TabLastWeek/Off");
+		Assert.Equal("Last", Label(popup + "ScrollView/Grid/Prefab_IncomeRankingSet/On/Info/Name"));
+		Assert.Equal("-", Label(popup + "MyRecord/Ranking"));
+		Click("TabThisWeek/Off");
+		Assert.Equal("Rich", Label(popup + "ScrollView/Grid/Prefab_IncomeRankingSet/On/Info/Name"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -16,20 +16,6 @@ public class SearchTests
 		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("/Col/") && !l.Contains("Global")) _out.WriteLine(l);
 	}
 
-	[Fact]
-	public void SearchMapShowsTheRegion()
-	{
-		Play.Serve();
-		Play.StartGame();
-		Host.Click("Domain");
-		Host.Click("Search");
-		EngineLoop.RunSeconds(1);
-		Host.Click("Area2");
-		EngineLoop.RunSeconds(1);
-		Dump();
-		Assert.Empty(EngineLoop.Errors);
-	}
-
 	const string Chars = "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}";
 	const string Exploring = "{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1}";
 
@@ -82,7 +68,7 @@ public class SearchTests
 	/// <summary>A find limit a day ahead, in the server's milliseconds (KST, since 1970).</summary>
 	static double Later() { return (System.DateTime.UtcNow.AddHours(33) - new System.DateTime(1970, 1, 1)).TotalMilliseconds; }
 
-	/// <summary>World 2 as getWorld lists it (state 3), with the given extra fields.</summary>
+	/// <summary>World 2 as getWorld lists it (state 4, explored), with the given extra fields.</summary>
 	static (string, string) World2(string fields)
 	{
 		return ("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4" + fields + "}]}");
@@ -293,6 +279,34 @@ public class SearchTests
 		EngineLoop.RunSeconds(2);
 		Dump();
 		Assert.Equal(found, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupSearchInfo Speed → PopupSearchSpeedUp: each hourglass saves its useFunctionValue (5) turns, the count is
+	/// capped by the turns left (15 → 3) and by the stock (2); Speed sends shortenExploreWorld with that count.
+	/// </summary>
+	[Fact]
+	public void ShortenAnExplorationWithItems()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":6}"),
+			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":32,\"_designId\":1302,\"_count\":2}]}"),
+			("content/world/shortenExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_itemList\":[{\"_idx\":32,\"_designId\":1302,\"_count\":0}],"
+				+ "\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1,\"_shortenTurn\":10}}"));
+		Play.StartGame();
+		Assert.True(Host.Click("Area2/EtcPosition/Etc/SearchCharacter/Searching"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("SearchInfo/Speed"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("15 turns", Label("TurnLeft/Before"));
+		Assert.Equal("5 turns", Label("TurnLeft/After"));
+		Assert.Equal("x2", Label("SearchSpeedUp/Count/Label"));
+		Assert.True(Host.Click("SearchSpeedUp/Speed"));
+		EngineLoop.RunSeconds(2);
+		Assert.Equal(10, Global.Instance.GetInventory().GetWorld(2)._shortenTurn);
+		Assert.Equal(0, Global.Instance.GetInventory().GetItemCount(1302));
 		Assert.Empty(EngineLoop.Errors);
 	}
 

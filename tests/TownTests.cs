@@ -170,7 +170,7 @@ public class TownTests
 		EngineLoop.RunSeconds(1);
 		for (int i = 0; i < plus; i++) { Assert.True(Host.Click("CountSlider/Plus")); EngineLoop.RunSeconds(1); }
 		Dump();
-		Assert.Equal((plus + 1) + " finds", Label("CountSlider/Label"));
+		Assert.Equal(string.Format(TableManager.String(51268), plus + 1), Label("CountSlider/Label"));
 		Assert.True(Host.Click("MakeItemBtn"));
 		EngineLoop.RunSeconds(3);
 		Dump();
