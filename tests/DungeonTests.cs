@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using static Play;
 
 /// <summary>
 /// Dungeons: occupation, management and dungeon events (issue 13: A09, A10, A11).
@@ -333,17 +334,4 @@ public class DungeonTests
 		Global.Instance.GetInventory()._dicDungeonEvent.Clear();
 		Play.StartGame();
 	}
-
-	static string Label(string path)
-	{
-		string text = null;
-		foreach (GameObject g in EngineLoop.AllObjects())
-		{
-			UILabel l = g.GetComponent<UILabel>();
-			if (l != null && g.activeInHierarchy && PathOf(g.transform).EndsWith("/" + path)) text = l.text;
-		}
-		return text;
-	}
-
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 }

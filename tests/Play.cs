@@ -57,4 +57,18 @@ public static class Play
 				foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
 					if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral) field.SetValue(null, null);
 	}
+
+	/// <summary>Text of the last active label whose path ends with the given path.</summary>
+	public static string Label(string path)
+	{
+		string text = null;
+		foreach (GameObject g in EngineLoop.AllObjects())
+		{
+			UILabel l = g.GetComponent<UILabel>();
+			if (l != null && g.activeInHierarchy && PathOf(g.transform).EndsWith("/" + path)) text = l.text;
+		}
+		return text;
+	}
+
+	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 }

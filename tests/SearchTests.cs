@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using static Play;
 
 /// <summary>
 /// Exploration of world regions and found monsters (issue 13: A07, A08).
@@ -309,17 +310,4 @@ public class SearchTests
 		Assert.Equal(0, Global.Instance.GetInventory().GetItemCount(1302));
 		Assert.Empty(EngineLoop.Errors);
 	}
-
-	static string Label(string path)
-	{
-		string text = null;
-		foreach (GameObject g in EngineLoop.AllObjects())
-		{
-			UILabel l = g.GetComponent<UILabel>();
-			if (l != null && g.activeInHierarchy && PathOf(g.transform).EndsWith("/" + path)) text = l.text;
-		}
-		return text;
-	}
-
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using static Play;
 
 /// <summary>
 /// Essence sites, suppressors, camps, event sanctums and expeditions (issue 15: A18-A22).
@@ -14,22 +15,6 @@ public class SupplierTests
 	{
 		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
 		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("/Col/") && !l.Contains("Global")) _out.WriteLine(l);
-	}
-
-	static string Label(string path)
-	{
-		string text = null;
-		foreach (GameObject g in EngineLoop.AllObjects())
-		{
-			UILabel l = g.GetComponent<UILabel>();
-			if (l != null && g.activeInHierarchy && PathOf(g.transform).EndsWith("/" + path)) text = l.text;
-		}
-		return text;
-	}
-
-	static string PathOf(Transform t)
-	{
-		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 	}
 
 	/// <summary>World 2 holding the owned essence site 31 (design 1, 40 of 100 produced).</summary>

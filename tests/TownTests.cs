@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using static Play;
 
 /// <summary>
 /// The town and its facilities, facility production, the pub, alchemy, industry and the general
@@ -28,19 +29,6 @@ public class TownTests
 		Host.Click("Town");
 		EngineLoop.RunSeconds(10);
 	}
-
-	static string Label(string path)
-	{
-		string text = null;
-		foreach (GameObject g in EngineLoop.AllObjects())
-		{
-			UILabel l = g.GetComponent<UILabel>();
-			if (l != null && g.activeInHierarchy && PathOf(g.transform).EndsWith("/" + path)) text = l.text;
-		}
-		return text;
-	}
-
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	/// <summary>
 	/// Build opens the facility shop on its normal tab; Construct with a slot picked sends buildFacility,
