@@ -332,6 +332,11 @@ public class PopupFindMonster : PopupBase
 
     public void OnGiveUp()
     {
-
+        WWWCalmdownWorldBoss www = WebConnector.Instance.Add<WWWCalmdownWorldBoss>();
+        www._inputParam._bossIdx = _world._findBossMonsterIdx;
+        www._inputParam._bossId = _world._findMonsterId;
+        www._inputParam._worldIdx = _world._idx;
+        www._inputParam._worldId = _world._worldId;
+        www.Req();
     }
 }

@@ -43,10 +43,14 @@ public partial class TableManager
 		return _dicDesignDungeon.Count;
 	}
 
+	/// <summary>
+	/// Dungeons of the type for a book's element tab: the tab index runs from 0 (Fire) while the
+	/// table's attributes run from 1, as the books' own filter((listFilter)(_attribute - 1)) maps.
+	/// </summary>
 	public List<DesignDungeon> GetDungeonListFromAttribute(int attribute, DesignDungeon.Type type)
 	{
 		List<DesignDungeon> dataList = null;
-		if (!_dicDesignDungeonFromAttribute.TryGetValue(attribute, out dataList))
+		if (!_dicDesignDungeonFromAttribute.TryGetValue(attribute + 1, out dataList))
 		{
 			return new List<DesignDungeon>();
 		}
@@ -538,12 +542,20 @@ public partial class TableManager
 	}
 
 	/// <summary>
-	/// The rank after the weekly reset: the rank of the reset point of the current rank.
+	/// The next rank up from the points' rank (the lowest accumulated point above it); none at the top.
 	/// </summary>
 	public DesignRankingMode getAfterRankByPoint(int point)
 	{
 		DesignRankingMode current = getRankByPoint(point);
-		return current == null ? null : getRankByPoint(current._rankResetPoint);
+		DesignRankingMode result = null;
+		foreach (DesignRankingMode data in _dicDesignRankingMode.Values)
+		{
+			if (current != null && data._rankAccumulatePoint > current._rankAccumulatePoint && (result == null || data._rankAccumulatePoint < result._rankAccumulatePoint))
+			{
+				result = data;
+			}
+		}
+		return result;
 	}
 
 	public List<DesignRankingReward> getRankReward(DesignRankingReward.eType type)
@@ -557,14 +569,16 @@ public partial class TableManager
 	}
 
 	/// <summary>
-	/// Reward of a type whose condition the value reaches, the highest one.
+	/// Reward of a type whose condition the value reaches, the highest one; below them all, the
+	/// lowest one (the reward played for).
 	/// </summary>
 	private DesignRankingReward FindRankReward(DesignRankingReward.eType type, int value)
 	{
 		DesignRankingReward result = null;
 		foreach (DesignRankingReward data in getRankReward(type))
 		{
-			if (data._rewardCondition <= value && (result == null || data._rewardCondition > result._rewardCondition)) { result = data; }
+			bool reached = data._rewardCondition <= value;
+			if (result == null || (reached ? (result._rewardCondition > value || data._rewardCondition > result._rewardCondition) : (result._rewardCondition > value && data._rewardCondition < result._rewardCondition))) { result = data; }
 		}
 		return result;
 	}
@@ -575,19 +589,16 @@ public partial class TableManager
 
 	/// <summary>
 	/// Rank reward by place in percent of all players: the smallest condition (percent) that the
-	/// player's place is within. Rank 0 (unranked) gets none.
+	/// player's place is within; unranked (rank 0) or beyond them all, the widest one.
 	/// </summary>
 	public DesignRankingReward getWeeklyRankReward(int rank, int totalCount)
 	{
-		if (rank < 1 || totalCount < 1)
-		{
-			return null;
-		}
-		int percent = (int)Math.Ceiling(rank * 100.0 / totalCount);
+		int percent = (rank < 1 || totalCount < 1) ? int.MaxValue : (int)Math.Ceiling(rank * 100.0 / totalCount);
 		DesignRankingReward result = null;
 		foreach (DesignRankingReward data in getRankReward(DesignRankingReward.eType.weeklyRank))
 		{
-			if (percent <= data._rewardCondition && (result == null || data._rewardCondition < result._rewardCondition)) { result = data; }
+			bool within = percent <= data._rewardCondition;
+			if (result == null || (within ? (result._rewardCondition < percent || data._rewardCondition < result._rewardCondition) : (result._rewardCondition < percent && data._rewardCondition > result._rewardCondition))) { result = data; }
 		}
 		return result;
 	}

@@ -92,15 +92,15 @@ public partial class TableManager
 	}
 
 	/// <summary>
-	/// The highest honor rank whose _point the given points reach; below the first rank, the
-	/// first rank.
+	/// The honor rank the points are in: the first whose _point (the end of its level, as the
+	/// gauges read it) is above them; at or past the last one, the last rank.
 	/// </summary>
 	public DesignHonor GetDesignHonorByPoint(int point)
 	{
 		DesignHonor result = null;
 		foreach (DesignHonor data in _dicDesignHonor.Values)
 		{
-			if (result == null || (data._point <= point && data._point > result._point) || (result._point > point && data._point < result._point))
+			if (result == null || (data._point > point && (result._point <= point || data._point < result._point)) || (result._point <= point && data._point > result._point))
 			{
 				result = data;
 			}

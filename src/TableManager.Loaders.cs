@@ -874,8 +874,8 @@ public partial class TableManager
 			Temp._backgroundFolder = UtilXml.GetAttrVal_S(node, "backgroundFolder");
 			Temp._backgroundAtlas = UtilXml.GetAttrVal_S(node, "backgroundAtlas");
 			Temp._backgroundImage = UtilXml.GetAttrVal_S(node, "backgroundImage");
-			// The skill list is the skill slots skill1..skill10 that are set.
-			foreach (int skill in new int[] { Temp._skill1, Temp._skill2, Temp._skill3, Temp._skill4, Temp._skill5, Temp._skill6, Temp._skill7, Temp._skill8, Temp._skill9, Temp._skill10 }) { if (skill > 0) { Temp._skillList.Add(skill); } }
+			// The skill list is the base skill then the slots skill1..skill10 by position (the lord code reads slot i at index i).
+			foreach (int skill in new int[] { Temp._baseSkill, Temp._skill1, Temp._skill2, Temp._skill3, Temp._skill4, Temp._skill5, Temp._skill6, Temp._skill7, Temp._skill8, Temp._skill9, Temp._skill10 }) { Temp._skillList.Add(skill); }
 			_dicDesignCharacter.Add(Temp._index, Temp);
 
 			_waitFrameCount++;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Loader for the other-world scene: the tiles, guard post and city of the world being entered,
-/// then its fortresses.
+/// its fortresses, then its town (lord, registration, trade center).
 /// </summary>
 public class WWWOtherWorldLoader : WWWLoader {
 
@@ -25,5 +25,6 @@ public class WWWOtherWorldLoader : WWWLoader {
 		_LoadDataList.Clear();
 		_LoadDataList.Add(gameObject.AddComponent<WWWGetTile>());
 		_LoadDataList.Add(gameObject.AddComponent<WWWGetFortress>());
+		_LoadDataList.Add(gameObject.AddComponent<WWWGetOtherTown>());
 	}
 }

@@ -29,10 +29,10 @@ public class BattlePlayTests
 	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	/// <summary>The region battle as PopupSearch opens it: character 11 picked from the list, then Occupy.</summary>
-	static void StartRegionBattle()
+	static void StartRegionBattle(string extra = "", params (string, string)[] files)
 	{
-		Play.Serve(("content/character/getCharacter.json", Chars),
-			("content/battle/battleOpenRegion.json", Reply(9, 1, ",\"_worldId\":2,\"_gold\":10100,\"_cash\":100,\"_charIdxList\":[11]")));
+		Play.Serve(files.Concat(new[] { ("content/character/getCharacter.json", Chars),
+			("content/battle/battleOpenRegion.json", Reply(9, 1, ",\"_worldId\":2,\"_gold\":10100,\"_cash\":100,\"_charIdxList\":[11]" + extra)) }).ToArray());
 		Play.StartGame();
 		PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle).InitPopup(2, new List<int> { 1101 }, Battle.BattleType.Battle_Open_Region);
 		EngineLoop.RunSeconds(1);
@@ -88,6 +88,46 @@ public class BattlePlayTests
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
 		Assert.Equal("01 : 28", Label("Time/Label"));
 		Assert.Equal("300 / 300", Label("Player2/Hp/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A23: leaving the app mid-battle pauses it (the pause popup over a stopped clock); the popup's Close resumes at
+	// the battle's speed. (The Pause and Slow buttons show only in the editor.)
+	[Fact]
+	public void LeavingTheAppPausesTheBattleUntilClosed()
+	{
+		StartRegionBattle();
+		EngineLoop.RunSeconds(2);
+
+		((MonoBehaviour)SceneDirector.GetCurScene()).SendMessage("OnApplicationPause", true);
+		EngineLoop.RunSeconds(0.5f);
+		string time = Label("Time/Label");
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(time, Label("Time/Label"));
+		Assert.True(Host.Click("GamePause/Close"));
+		EngineLoop.RunSeconds(1);
+
+		Assert.NotEqual(time, Label("Time/Label"));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A23: a battle that cost the world's intimacy offers an ad; watching it wins the loss back (the server's
+	// intimacy is kept, the loss struck through) and the offer goes.
+	[Fact]
+	public void AnAdWinsBackTheIntimacyLost()
+	{
+		StartRegionBattle(",\"_battleReward\":{\"_getIntimacy\":-5,\"_intimacyWorldId\":1}",
+			("content/ads/playAds.json", "{\"_result\":0,\"_type\":7,\"_intimacyWorld\":1,\"_intimacy\":50}"));
+		EngineLoop.RunSeconds(20);
+		Assert.Equal("Intimacy -5", Label("Reward/RewardScore1"));
+
+		Assert.True(Host.Click("BattleResult/Ads"));
+		EngineLoop.RunSeconds(1);
+
+		Assert.Equal("[s]Intimacy -5[-]", Label("Reward/RewardScore1"));
+		Assert.Equal(50, Global.Instance.GetInventory().GetWorld(1)._intimacy);
+		Assert.False(Host.Click("BattleResult/Ads"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -170,8 +210,9 @@ public class BattlePlayTests
 		Assert.Equal(expected, points);
 	}
 
-	// A53: the simulator loads the game's and its own tables (Resources/party.xml and the rest), fights each pair of
-	// teams the number of times typed in, and writes each match's tally and each party's win rate as XML.
+	// A53: the simulator loads the game's and its own tables (Resources/party.xml and the rest; ReLoad reads its own
+	// again), fights each pair of teams the number of times typed in, and writes each match's tally and each party's
+	// win rate as XML.
 	[Fact]
 	public void SimulatorFightsEveryPairAndWritesTheTally()
 	{
@@ -182,6 +223,8 @@ public class BattlePlayTests
 		Debug.unityLogger.logEnabled = false;
 		EngineLoop.LoadScene("Simulator");
 		EngineLoop.RunSeconds(20);
+		Assert.True(Host.Click("ReLoad"));
+		EngineLoop.RunSeconds(1);
 
 		Assert.True(Host.Click("Simulator"));
 		Assert.True(Host.Type("PlayCount", "3"));
@@ -237,5 +280,37 @@ public class BattlePlayTests
 		{
 			WWWBattleTest._isBattle100 = false;
 		}
+	}
+
+	// A53: an other-world test battle: a party each side, and player 1's lord (slot 5) typed in by hand; the battle
+	// is fought on the device (the character of side 1 with its lord beats the monster of side 2) and played back.
+	[Fact]
+	public void OtherWorldTestBattleTakesALordTypedInByHand()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars),
+			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1101,\"_conditionId\":1}]}"));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupDevelopOtherWorldBattle>(PopupManager.PopupType.DevelopBattle, Define.PopupAnimation.Open, true).InitPopup();
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ObjectListPlayer1/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+		Assert.True(Host.Click("Player1/Select/Slot5/Prefab_CharacterCard"));
+		Assert.True(Host.Type("DevelopLordTestInput/ID", "1101"));
+		Assert.True(Host.Click("DevelopLordTestInput/Set"));
+		Assert.True(Host.Type("DevelopLordTestInput/LordLevel", "3"));
+		Assert.True(Host.Click("DevelopLordTestInput/OK"));
+		Assert.True(Host.Click("DevelopBattle/Change"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ObjectListPlayer2/Prefab_ObjectListBottom/Button/Monster"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ObjectListPlayer2/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+		Assert.True(Host.Click("DevelopBattle/Start"));
+		EngineLoop.RunSeconds(20);
+
+		BattleOtherWorldTestParamInput sent = ((WWWBattleOtherWorldTest)Global.Instance._battleWWWData)._inputParam;
+		Assert.Equal((1101, 3), (sent._lordData._lordId, (int)sent._lordData._level));
+		Assert.Equal(1, Global.Instance._battleData._win);
+		Assert.Equal(2, Global.Instance._battleData._initPlayer1ObjectList.Count);
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
+		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -51,6 +51,114 @@ public class BookTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>The active cards under a book list's wrap content.</summary>
+	static int Cards(string list)
+	{
+		Transform col = Find(list + "/ScrollView/Col");
+		return Enumerable.Range(0, col.childCount).Sum(r => Enumerable.Range(0, col.GetChild(r).childCount).Count(i => col.GetChild(r).GetChild(i).gameObject.activeSelf));
+	}
+
+	/// <summary>The path of the first active card in a book list that shows the name.</summary>
+	static string Card(string list, string name)
+	{
+		Transform col = Find(list + "/ScrollView/Col");
+		Transform card = Enumerable.Range(0, col.childCount).SelectMany(r => Enumerable.Range(0, col.GetChild(r).childCount).Select(i => col.GetChild(r).GetChild(i)))
+			.First(c => c.gameObject.activeSelf && c.Find("On/Name").GetComponent<UILabel>().text == name);
+		return "Col/" + card.parent.name + "/" + card.name;
+	}
+
+	/// <summary>
+	/// The monster book lists the album monsters of the selected fight type (another type shows
+	/// none); a card opens the design's details and these lead to where it is found.
+	/// </summary>
+	[Fact]
+	public void MonsterBookFiltersAndShowsDetailsAndDrops()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click("Grid_Bottom/MonsterBook");
+		const string list = "PopupRoot/Popup_BookMonster_Parent/BookMonster/PositionList/Prefab_BookMonsterList";
+		Assert.Equal(TableManager.Instance.GetMonsterListFromAlbum().Count(m => m._fightType == 1), Cards(list));
+		Click("Filter/5");
+		Assert.Equal(0, Cards(list));
+		Click("Filter/1");
+		Click(Card(list, "Monster 1[-]"));
+		const string detail = "PopupRoot/Popup_BookMonsterDetail_Parent/BookMonsterDetail/Info/";
+		Assert.Equal("LV.1 Monster 1", Find(detail + "Name").GetComponent<UILabel>().text);
+		Assert.Equal("HP", Find(detail + "Stat/StatName1").GetComponent<UILabel>().text);
+		Click("BookMonsterDetail/DropInfoBtn");
+		Assert.Equal("Found in every world\n", Find("PopupRoot/Popup_BookMonsterDrop_Parent/BookMonsterDrop/ScrollView/Label").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The item book opens on the equipment of the album with the first one described; a category tab shows its own items.</summary>
+	[Fact]
+	public void ItemBookShowsACategoryAndDescribesTheFirstItem()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click("Grid_Bottom/ItemBook");
+		const string popup = "PopupRoot/Popup_BookItem_Parent/BookItem/";
+		Assert.Equal(TableManager.Instance.GetItemList().Count(i => i._type == 1), Cards(popup + "PositionList/Prefab_BookitemList"));
+		Assert.StartsWith(Find(popup + "PositionList/Prefab_BookitemList/ScrollView/Col/0/0/On/NameLabel").GetComponent<UILabel>().text.Replace("[-]", "").TrimEnd('.'), Find(popup + "Info/TopLabel/Name").GetComponent<UILabel>().text);
+		Click("Filter/Material");
+		Assert.Equal(TableManager.Instance.GetItemList().Count(i => i._type == 5), Cards(popup + "PositionList/Prefab_BookitemList"));
+		Assert.Equal("ItemGrade 1", Find(popup + "Info/TopLabel/Grade/Label").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The scenario book lists its tab's groups; a group lists its chapters, and a replayable one plays again.</summary>
+	[Fact]
+	public void ScenarioBookReplaysAChapter()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click("Grid_Bottom/Scenario");
+		Click("Grid/1/BG");
+		Assert.Equal("scenario tabName", Find("PopupRoot/Popup_BookScenarioDetail_Parent/BookScenarioDetail/List/ScrollView/Grid/1/Label").GetComponent<UILabel>().text);
+		Click("1/ViewBtn");
+		Assert.Equal("Scenario 1", Play.Label("ScenarioObject/Left/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The dungeon book opens on the Fire tab (table attribute 1) with its first album dungeon
+	/// described; FindInfo tells where it is explored.
+	/// </summary>
+	[Fact]
+	public void DungeonBookShowsTheFireTabAndWhereToFindIt()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click("Grid_Bottom/DungeonBook");
+		const string popup = "PopupRoot/Popup_BookDungeon_Parent/BookDungeon/";
+		Assert.Equal(TableManager.Instance.GetDungeonListFromAttribute(0, DesignDungeon.Type.Normal).Count(d => d._isAlbum && d._attribute == 1), Cards(popup + "PositionList/Prefab_BookDungeonList"));
+		Assert.Equal(Find(popup + "PositionList/Prefab_BookDungeonList/ScrollView/Col/0/0/Name").GetComponent<UILabel>().text, Find(popup + "Info/TopLabel/Name").GetComponent<UILabel>().text);
+		Click("BookDungeon/FindInfo");
+		Assert.StartsWith("Found in", Find("PopupRoot/Popup_BookDungeonDrop_Parent/BookDungeonDrop/ScrollView/Label").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The fortress book lists the album fortresses by element (no Special tab) and describes the first with its visitors.</summary>
+	[Fact]
+	public void FortressBookDescribesAFortressAndItsVisitors()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click("Grid_Bottom/FortressBook");
+		const string popup = "PopupRoot/Popup_BookFortress_Parent/BookFortress/";
+		Assert.False(Find(popup + "PositionList/Prefab_BookDungeonList/TopButton/PositionSortSet/Prefab_BookDungeonSortSet/Filter/Special").gameObject.activeSelf);
+		Assert.Equal(TableManager.Instance.GetDungeonListFromAttribute(0, DesignDungeon.Type.Fortress).Count(d => d._isAlbum), Cards(popup + "PositionList/Prefab_BookDungeonList"));
+		Assert.Equal(Find(popup + "PositionList/Prefab_BookDungeonList/ScrollView/Col/0/0/Name").GetComponent<UILabel>().text, Find(popup + "Info/TopLabel/Name").GetComponent<UILabel>().text);
+		Assert.Equal("6", Find(popup + "Info/VisitorInfo/Grid/1/Count/Label").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>Opens the developer panel as the world menu does; the editor shows all its buttons.</summary>
 	static string[] OpenPanel(bool isEditor)
 	{
@@ -90,6 +198,36 @@ public class BookTests
 		Click("DevelopTest/Gold&Cash");
 		Assert.Equal(999999, Global.Instance._GameData._gold);
 		Assert.Equal("999,999", Find("GlobalTop/Background/Money/Count").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The panel's force and reset tools: HonorChange sends the typed honor and takes the points the
+	/// server sets, ResetCollection empties the collection progress, and ResetItem reloads the
+	/// account through Title, dropping an item the server no longer has.
+	/// </summary>
+	[Fact]
+	public void DeveloperPanelForcesHonorAndResetsCollectionsAndItems()
+	{
+		Play.Serve(("test/testHonorChange.json", "{\"_result\":0,\"_honorPoint\":100,\"_maxHonorPoint\":100}"));
+		Play.StartGame();
+		OpenPanel(true);
+		Click("DevelopTest/HonorChange");
+		Assert.True(Host.Type("DevelopTestInput/Input", "100"));
+		Click("DevelopTestInput/OK");
+		Assert.Equal(100, Global.Instance._GameData._honorPoint);
+
+		Global.Instance._GameData.setCollection(new DesignCollection.DataCollection { _type = 1, _value = 1, _grade = 3 });
+		OpenPanel(true);
+		Click("DevelopTest/ResetCollection");
+		Assert.Empty(Global.Instance._GameData._collections);
+
+		Global.Instance.GetInventory().changeItemListData(new System.Collections.Generic.List<Item> { new Item { _idx = 88, _designId = 1, _count = 7 } });
+		OpenPanel(true);
+		Click("DevelopTest/ResetItem");
+		EngineLoop.RunSeconds(20);
+		Assert.IsType<WorldScene>(SceneDirector.GetCurScene());
+		Assert.Null(Global.Instance.GetInventory().GetItemData(88));
 		Assert.Empty(EngineLoop.Errors);
 	}
 

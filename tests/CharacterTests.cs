@@ -246,10 +246,10 @@ public class CharacterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>The game started on the shipped world, for the rules below.</summary>
+	/// <summary>The game started on the shipped world without its starting party, for the rules below.</summary>
 	static Inventory World()
 	{
-		Play.Serve();
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0}"));
 		Play.StartGame();
 		return Global.Instance.GetInventory();
 	}
@@ -375,6 +375,92 @@ public class CharacterTests
 		Assert.True(Host.Click("CharacterInfo/Close"));
 		EngineLoop.RunSeconds(1f);
 		Assert.False(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(15)._isNew);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>Extend in a bag's list asks to pay its cash price; Ok sends the extension and keeps the server's new maximum and cash.</summary>
+	[Theory]
+	[InlineData("Inventory", "character/extendCharacterStorage", 0)]
+	[InlineData("Monster", "monster/extendMonsterStorage", 1)]
+	[InlineData("Item", "item/extendItemStorage", 2)]
+	public void ExtendingABagKeepsTheNewMaximum(string menu, string request, int bag)
+	{
+		Play.Serve(("content/" + request + ".json", "{\"_result\":0,\"_extendStorageCount\":60,\"_cash\":99}"));
+		Play.StartGame();
+		Host.Click("Control");
+		Host.Click(menu);
+		EngineLoop.RunSeconds(1f);
+
+		Assert.True(Host.Click("ListCount/Extend"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(1f);
+
+		GameData data = Global.Instance._GameData;
+		Assert.Equal(60, new[] { data._characterStorageMax, data._monsterStorageMax, data._itemStorageMax }[bag]);
+		Assert.Equal(99, data._cash);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A skill card of the shown character opens its skill enchant; the reply takes the material and raises the skill.</summary>
+	[Fact]
+	public void SkillEnchantRaisesTheCharacterSkill()
+	{
+		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1205,\"_grade\":1,\"_level\":1}]}"),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":5}]}"),
+			("content/character/enchantCharacterSkill.json", "{\"_result\":0,\"_skillId\":1201,\"_itemList\":[{\"_idx\":31,\"_designId\":1201,\"_count\":3}]}"));
+
+		Assert.True(Host.Click("Skill/Grid/skillCard1"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("EnchantSkill/SkillEnchant"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(11)._skill1EnchantLevel);
+		Assert.Equal(3, Global.Instance.GetInventory().GetItemData(31)._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>The friends list's LeaderChange opens the bag to pick the showcase leader; LeaderSetting sends it and keeps the server's leader.</summary>
+	[Fact]
+	public void LeaderSettingShowcasesTheShownCharacter()
+	{
+		Play.Serve(("content/character/getCharacter.json", TwoCharacters),
+			("content/leader/setLeader.json", "{\"_result\":0,\"_leaderInfo\":{\"_userId\":1,\"_characterIdx\":12,\"_characterId\":1201}}"));
+		Play.StartGame();
+		Host.Click("Menus/Friends");
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("FriendsListRoot/LeaderChange"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.True(Host.Click("CharacterInfo/LeaderSetting"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.Equal(12, Global.Instance._GameData._myLeaderInfo._characterIdx);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.CharacterInfo));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>CancelBtn recalls the shown character from the town: the town's roster is sent without it and the server's roster kept.</summary>
+	[Fact]
+	public void RecallSendsTheTownRosterWithoutTheCharacter()
+	{
+		Play.Serve(("content/character/getCharacter.json", TwoCharacters),
+			("content/world/deployTown.json", "{\"_result\":0,\"_townId\":1,\"_charList\":[11],\"_data\":{\"_townId\":1,\"_charSlot1\":11}}"));
+		Play.StartGame();
+		TownState town = Global.Instance.GetInventory()._townState;
+		town._charSlot1 = 12;
+		town._charSlot2 = 11;
+		Host.Click("Control");
+		Host.Click("Inventory");
+		EngineLoop.RunSeconds(1f);
+
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		Assert.True(Host.Click("TopLabel/CancelBtn"));
+		EngineLoop.RunSeconds(1f);
+		System.Console.SetOut(console);
+
+		Assert.Contains("/content/world/deployTown/ {\"_townId\":1,\"_charList\":[11]", log.ToString());
+		Assert.Equal(11, town._charSlot1);
+		Assert.Equal(0, town._charSlot2);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

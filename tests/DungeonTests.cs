@@ -304,6 +304,32 @@ public class DungeonTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// PopupDungeonMonster Detail → PopupDungeonVisitorInfo: the visitors the dungeon asks for (its adventurer list,
+	/// capped by style + growStyle × extend: 6 → 4) with the town facilities each needs; the guardians' demand
+	/// (maxAdventurerValue × condition penalty) is added to the dungeon style against its size.
+	/// </summary>
+	[Fact]
+	public void VisitorDemandOfADungeon()
+	{
+		Play.Serve(Owned[0], ("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1390,\"_monSlot1\":51}]}"),
+			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_monsterId\":1301,\"_conditionId\":1}]}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("6", Label("Dungeon/VisitorInfo/Grid/1/Count/Label"));
+		Assert.True(Host.Click("State/MonsterState/Monster1/Card/Prefab_MonsterCard"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("DungeonMonster/Detail"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("DungeonVisitorInfo/TopInfo/BasicVisitor"));
+		Dump();
+		Assert.Equal("4 / 10", Label("DungeonVisitorInfo/TopInfo/Demand"));
+		Assert.Equal("4", Label("VisitorInfoSet/Prefab_VisitorInfoSet/Count"));
+		Assert.Equal("Inn", Label("VisitorInfoSet/Prefab_VisitorInfoSet/FacilitySet/1/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>A find limit a day ahead, in the server's milliseconds (KST, since 1970).</summary>
 	static double Later() { return (System.DateTime.UtcNow.AddHours(33) - new System.DateTime(1970, 1, 1)).TotalMilliseconds; }
 
@@ -325,6 +351,149 @@ public class DungeonTests
 		EngineLoop.RunSeconds(2);
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.DungeonOccupy));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>World 2 with the found dungeon 1301 (another occupant to clear), and the world's close-ad entry when asked.</summary>
+	static (string, string)[] Found(bool ads)
+	{
+		return new[] { ("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1301,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
+			("content/world/getDungeonCloseAds.json", ads ? "{\"_result\":0,\"_closeAdsList\":[{\"_worldId\":2,\"_closeAdsIdx\":77}]}" : "{\"_result\":0}") };
+	}
+
+	/// <summary>A cleared find: world 2 without it, the close items (2 palace stones) and the gold left.</summary>
+	const string Cleared = "\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4},\"_itemList\":[{\"_designId\":1,\"_count\":9999},{\"_idx\":31,\"_designId\":1301,\"_count\":2}]";
+
+	/// <summary>
+	/// PopupDungeonOccupy Destroy → PopupDungeonDestroy shows the gold asked (needCloseGold) and the close items;
+	/// Nagotiate, confirmed, sends negotiationCancelOccupyDungeon only when the gold covers it, and the reply
+	/// clears the find and shows PopupDungeonDestroyReward.
+	/// </summary>
+	[Theory]
+	[InlineData(10000, true)]
+	[InlineData(0, false)]
+	public void NegotiateAnOccupantAway(long gold, bool cleared)
+	{
+		Play.Serve([.. Found(false), ("content/world/negotiationCancelOccupyDungeon.json", "{\"_result\":0," + Cleared + "}")]);
+		Start();
+		Global.Instance._GameData._gold = gold;
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("DungeonOccupy/Destroy"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("1", Label("DungeonDestroy/GiftInfo/Cost"));
+		Transform destroy = PopupManager.Instance.GetPopup(PopupManager.PopupType.DungeonDestroy).transform;
+		Assert.Equal(1, destroy.Find("ItemInfo1/Grid").childCount);
+		Assert.False(destroy.Find("Ads").gameObject.activeSelf);
+		Assert.True(Host.Click("DungeonDestroy/Nagotiate"));
+		EngineLoop.RunSeconds(1);
+		Host.Click("BuySell/Ok");
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(cleared ? 0 : 1301, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
+		Assert.Equal(cleared ? 2 : 0, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Equal(cleared ? "The dungeon is cleared. Rewards received:" : null, Label("DungeonDestroyReward/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A world with a close-ad entry (getDungeonCloseAds) shows Ads; the watched ad sends playAds (type 9) for it and clears the find.</summary>
+	[Fact]
+	public void ClearAnOccupantByAnAd()
+	{
+		Play.Serve([.. Found(true), ("content/ads/playAds.json", "{\"_result\":0,\"_type\":9," + Cleared + "}")]);
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("DungeonOccupy/Destroy"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("DungeonDestroy/Ads"));
+		Assert.Equal(77, WebConnector.Instance.GetComponent<WWWPlayAds>()._inputParam._dungeonIdx);
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
+		Assert.False(Global.Instance._GameData._dungeonAdsList.ContainsKey(2));
+		Assert.Equal("The dungeon is cleared thanks to the ad. Rewards received:", Label("DungeonDestroyReward/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Destroy by battle: PopupBattle (Battle_CoercionCancelOccupyDungeon) against the default monsters; after the
+	/// won battle the world shows PopupDungeonDestroyReward with the close items, a lost one keeps the find.
+	/// </summary>
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void ClearAnOccupantByBattle(int win)
+	{
+		string reply = "{\"_result\":0,\"_battleType\":14,\"_win\":" + win + ",\"_player1\":1,\"_player2\":1301,\"_startFightRandomSeed\":7,\"_gold\":9999,\"_cash\":100,\"_charIdxList\":[11]," + Cleared + ","
+			+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+			+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}";
+		Play.Serve([.. Found(false), ("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/battle/battleCoercionCancelOccupyDungeon.json", reply)]);
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("DungeonOccupy/Destroy"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("DungeonDestroy/Destroy"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/Occupy"));
+		EngineLoop.RunSeconds(20);
+		Assert.True(Host.Click("BattleResult/Close"));
+		EngineLoop.RunSeconds(5);
+		Dump();
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Equal(win == 1 ? 0 : 1301, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
+		Assert.Equal(win == 1 ? "The dungeon is cleared. Rewards received:" : null, Label("DungeonDestroyReward/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Each dungeon event popup's Ads: the watched ad sends playAds (type 3) for the dungeon and the reply ends the
+	/// event through that popup (OnAdsResolve), closing it.
+	/// </summary>
+	[Theory]
+	[InlineData("_attackedList", ",\"_monster1Id\":1301", "DungeonEvent_Attacked")]
+	[InlineData("_collapseList", ",\"_repaireCost\":300", "DungeonEvent_Collapse")]
+	[InlineData("_strikeList", ",\"_monster1Id\":1301", "DungeonEvent_Strike")]
+	public void EndADungeonEventByAnAd(string list, string fields, string popup)
+	{
+		Play.Serve(Owned[0], Owned[1], Event(list, fields), ("content/ads/playAds.json", "{\"_result\":0,\"_type\":3,\"_dungeonIdx\":21}"));
+		Start();
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Dungeon");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("MoveDungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click(popup + "/Ads"));
+		Assert.Equal(21, WebConnector.Instance.GetComponent<WWWPlayAds>()._inputParam._dungeonIdx);
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.False(Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(21));
+		Assert.Null(PopupManager.Instance.GetPopup((PopupManager.PopupType)System.Enum.Parse(typeof(PopupManager.PopupType), popup)));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A found fortress (dungeon type 2) opens PopupDungeonFortressOccupy with its visitors and guardians; Cancel, confirmed, gives it up.</summary>
+	[Fact]
+	public void InspectAndGiveUpAFoundFortress()
+	{
+		Play.Serve(("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1401,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
+			("content/world/cancelOccupyDungeon.json", "{\"_result\":0,\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
+		Start();
+		Assert.True(Host.Click("Area2/DungeonPosition/Fortress/Dungeon"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("Stone Fortress", Label("DungeonFortressOccupy/Name"));
+		Assert.Equal("6", Label("DungeonFortressOccupy/VisitorInfo/Grid/1/Count/Label"));
+		Assert.Equal("Slime[-]", Label("DungeonFortressOccupy/MonsterInfo/Monster/Prefab_MonsterCard/On/Name"));
+		Assert.True(Host.Click("DungeonFortressOccupy/Cancel"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(2);
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

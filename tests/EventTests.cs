@@ -121,4 +121,153 @@ public class EventTests
 		Assert.True(((EventLoginUserData)Global.Instance._eventManager.GetEvent(31)._userData)._listData[0]._checkDayReward);
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	/// <summary>
+	/// A timed-login event lists its reward windows: the one the player is in is claimed, and the
+	/// server's updated record stamps it; a later window stays pending.
+	/// </summary>
+	[Fact]
+	public void TimedLoginEventClaimsTheCurrentWindow()
+	{
+		const string access = "{\"_eventIdx\":41,\"_eventType\":6,\"_tabName\":\"Log in\",\"_eventStartTimeDouble\":1,\"_eventEndTimeDouble\":4102444800000,"
+			+ "\"_list\":[{\"_id\":1,\"_itemId\":1,\"_itemValue\":5,\"_startTimeDouble\":1,\"_endTimeDouble\":4102444800000},{\"_id\":2,\"_itemId\":1,\"_itemValue\":9,\"_startTimeDouble\":4000000000000,\"_endTimeDouble\":4102444800000}]}";
+		Play.Serve(("content/Event/getEventList.json", "{\"_result\":0,\"_listEventAccess\":[" + access + "],\"_listEventAccessUserData\":[{\"_eventIdx\":41}]}"),
+			("content/Event/eventAccessReward.json", "{\"_result\":0,\"_eventData\":" + access + ",\"_eventUserData\":{\"_eventIdx\":41,\"_list\":[{\"rewardId\":1,\"_rewardTimeDouble\":1700000000000}]},\"_rewardType\":[1],\"_rewardValue\":[5]}"));
+		WWWGetEventList._lastGetTime = new DateTime();
+		Play.StartGame();
+		Click("EventList/Icon");
+		const string grid = "PopupRoot/Popup_EventList_Parent/EventList/EventPosition/41/Prefab_EventList_TimeLogin/RewardList/ScrollView/Grid/";
+		Assert.True(Find(grid + "2/StaticLabel").gameObject.activeSelf);
+		Click("1/GetRewardBtn");
+		Assert.Contains("Msg: Reward received", Host.Show());
+		Assert.True(Find(grid + "1/AfterRewardBtn").gameObject.activeSelf);
+		Assert.False(Find(grid + "1/GetRewardBtn").gameObject.activeSelf);
+		Assert.True(Find(grid + "2/StaticLabel").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// An honor-rank event offers each reward whose rank the player has reached: the reached one
+	/// is claimed and stamped, the higher one stays closed.
+	/// </summary>
+	[Fact]
+	public void HonorEventClaimsAReachedRank()
+	{
+		const string honor = "{\"_eventIdx\":51,\"_eventType\":4,\"_tabName\":\"Ranks\",\"_strStartTime\":\"2026-01-01 00:00:00\",\"_strEndTime\":\"2099-01-01 00:00:00\",\"_strJoinEndTime\":\"2099-01-01 00:00:00\",\"_honorMin\":0,\"_honorMax\":100,"
+			+ "\"_honorRewardList\":[{\"_rewardHonor\":1,\"_rewardType\":1,\"_rewardValue\":10},{\"_rewardHonor\":2,\"_rewardType\":1,\"_rewardValue\":20}]}";
+		const string user = "{\"_eventIdx\":51,\"_strStartTime\":\"2026-01-01 00:00:00\",\"_rewardList\":[{\"_result\":%1},{\"_result\":false}]}";
+		Play.Serve(("content/Event/getEventList.json", "{\"_result\":0,\"_listEventHonor\":[" + honor + "],\"_listEventHonorUserData\":[" + user.Replace("%1", "false") + "]}"),
+			("content/Event/eventHonorReward.json", "{\"_result\":0,\"_eventData\":" + honor + ",\"_eventUserData\":" + user.Replace("%1", "true") + "}"));
+		WWWGetEventList._lastGetTime = new DateTime();
+		Play.StartGame();
+		Click("EventList/Icon");
+		const string grid = "PopupRoot/Popup_EventList_Parent/EventList/EventPosition/51/Prefab_EventList_LevelUp/RewardList/ScrollView/Grid/";
+		Assert.False(Find(grid + "2/GetRewardBtn").gameObject.activeSelf);
+		Click("1/GetRewardBtn");
+		Assert.Contains("Msg: Reward received", Host.Show());
+		Assert.True(Find(grid + "1/CompleteMark").gameObject.activeSelf);
+		Assert.True(Find(grid + "1/AfterRewardBtn").gameObject.activeSelf);
+		Assert.False(Find(grid + "1/GetRewardBtn").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The running hot-time buffs show as a count on the top bar; its popup lists each group with
+	/// its buffs, highest order first. A group not yet started is left out.
+	/// </summary>
+	[Fact]
+	public void HotTimeListShowsTheRunningBuffs()
+	{
+		Play.Serve(("content/Event/GetEventBuff.json", "{\"_result\":0,\"_buffGroupList\":["
+			+ "{\"_name\":\"Weekend\",\"_startTimeDouble\":1,\"_endTimeDouble\":4102444800000,\"_clientBuffList\":[{\"_name\":\"More gold\",\"_orderNumber\":1,\"_type\":5,\"_valueList\":[10]},{\"_name\":\"More honor\",\"_orderNumber\":2,\"_type\":1,\"_valueList\":[5]}]},"
+			+ "{\"_name\":\"Later\",\"_startTimeDouble\":4000000000000,\"_endTimeDouble\":4102444800000,\"_clientBuffList\":[{\"_name\":\"Soon\",\"_type\":5}]}]}"));
+		Play.StartGame();
+		EngineLoop.RunSeconds(61);
+		Assert.Equal("1", Play.Label("HotTime/CountLabel"));
+		Click("Background/HotTime");
+		Transform list = Find("PopupRoot/Popup_HotTimeList_Parent/HotTimeList/ScrollView");
+		Assert.Equal(1, list.childCount);
+		Assert.Equal("Weekend", list.GetChild(0).Find("NameLabel").GetComponent<UILabel>().text);
+		Transform grid = list.GetChild(0).Find("BuffGrid");
+		Assert.Equal("More honor,More gold", string.Join(",", Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).Find("BuffLabel").GetComponent<UILabel>().text)));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// On a box event's day the world menu offers the boxes; a free box past its cool time opens,
+	/// its cost comes back in the server's item list and its reward is shown; the box then counts
+	/// as opened and cannot be opened again.
+	/// </summary>
+	[Fact]
+	public void EventBoxOpensOnceOnItsDay()
+	{
+		Play.Serve(("content/Event/EventRandomboxOpen.json", "{\"_result\":0,\"_itemList\":[{\"_idx\":77,\"_designId\":1,\"_count\":4}],\"_rewardList\":[{\"_designId\":1,\"_count\":3}],\"_openData\":{\"_boxId\":1,\"_openTimeDouble\":1700000000000}}"));
+		Play.StartGame();
+		DesignRandomboxEvent box = TableManager.Instance.getBoxEvent(1);
+		box._saleDate = DateTime.UtcNow.AddHours(9);
+		box._openMoonstone = 0;
+		SceneDirector.ChangeScene("World");
+		EngineLoop.RunSeconds(10);
+		Click("Background/BoxEvent");
+		const string popup = "PopupRoot/Popup_EventBox_Parent/EventBox/";
+		Assert.Equal("1/1 boxes left", Find(popup + "BoxCountLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Ready", Find(popup + "BoxScrollView/Grid/1/Label").GetComponent<UILabel>().text);
+		Click("EventBox/BoxOpen");
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupEventBoxReward>(PopupManager.PopupType.EventBoxReward));
+		Assert.Equal(4, Global.Instance.GetInventory().GetItemData(77)._count);
+		Click("EventBoxReward/Close");
+		Assert.Equal("0/1 boxes left", Find(popup + "BoxCountLabel").GetComponent<UILabel>().text);
+		Assert.True(Find(popup + "BoxScrollView/Grid/1/AfterIcon").gameObject.activeSelf);
+		Click("EventBox/BoxOpen");
+		Assert.Contains("Msg: This box is already open", Host.Show());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Every ten minutes of play the connect reward is asked for; a granted one lands in the
+	/// mailbox, whose count is fetched again.
+	/// </summary>
+	[Fact]
+	public void PlayTimeGrantsTheConnectRewardEveryTenMinutes()
+	{
+		Play.Serve(("content/Event/GetConnectReward.json", "{\"_result\":0,\"isRecv\":true}"));
+		Play.StartGame();
+		Play.Serve(("content/Event/GetConnectReward.json", "{\"_result\":0,\"isRecv\":true}"),
+			("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":3}"));
+		EngineLoop.RunSeconds(570);
+		Assert.Equal(0, eventScheduler.Instance._reqCount);
+		Global.Instance.GetInventory().getCurrentStorageCount(out int mails, out _, out _);
+		Assert.NotEqual(3, mails);
+		EngineLoop.RunSeconds(60);
+		Assert.Equal(1, eventScheduler.Instance._reqCount);
+		Global.Instance.GetInventory().getCurrentStorageCount(out mails, out _, out _);
+		Assert.Equal(3, mails);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Repeat-playtime rewards come in order: each is due its minutes after the previous claim (the
+	/// first after the event list arrived); one still waiting holds back those after it at their
+	/// full wait.
+	/// </summary>
+	[Theory]
+	[InlineData(5, -1, "False:300,False:1200")]
+	[InlineData(11, -1, "True:0,False:1200")]
+	[InlineData(30, 5, "True:0,False:900")]
+	[InlineData(30, 21, "True:0,True:0")]
+	public void RepeatPlaytimeRewardsAreDueInTurn(int minutesSinceList, int minutesSinceFirstClaim, string states)
+	{
+		DateTime now = DateTime.UtcNow.AddHours(9);
+		WWWGetEventList._lastGetTime = now.AddMinutes(-minutesSinceList);
+		EventAccess data = new EventAccess { _eventType = EventList.eventType.accessKeep };
+		data._list.Add(new EventAccess.EventAccessData { _id = 1, _keepMinute = 10 });
+		data._list.Add(new EventAccess.EventAccessData { _id = 2, _keepMinute = 20 });
+		EventAccessUserData user = new EventAccessUserData();
+		if (minutesSinceFirstClaim >= 0)
+			user._list.Add(new EventAccessUserData.Reward { rewardId = 1, _rewardTimeDouble = Util.gettimeof64bit(now.AddMinutes(-minutesSinceFirstClaim)) });
+		bool updated = false;
+		EventAccess.CalcAccessKeep(data, user, ref updated);
+		Assert.Equal(states, string.Join(",", data._list.Select(r => r._isComplete + ":" + (r._remainSeconds + 30) / 60 * 60)));
+		WWWGetEventList._lastGetTime = new DateTime();
+	}
 }

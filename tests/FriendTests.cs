@@ -130,6 +130,44 @@ public class FriendTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>Reject all sends every received request and empties the request tab with the server's answer.</summary>
+	[Fact]
+	public void RejectAllEmptiesTheRequests()
+	{
+		Open(("content/friends/rejectFriends.json", "{\"_result\":0,\"_recvlist\":[{\"_otherUserId\":9,\"_strCreateTime\":\"2026-01-04 00:00:00\",\"_strDeleteTime\":\"2026-01-05 00:00:00\"}]}"));
+		Click("TabRequest/Off");
+		Assert.Equal("Cy", Names("RequestRoot"));
+		Click("RequestRoot/AllDelete");
+		Assert.Equal("", Names("RequestRoot"));
+		Assert.Equal("Requests 0/30", Label(Popup + "RequestRoot/CountLabel"));
+		Assert.Empty(Global.Instance._friendsManager.GetFriendsList(FriendsManager.eFriendsType.receive));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The battle popup's FriendJoin (a catch of a fallen-event monster) lists the friends to join; SelectBattle on one with a leader
+	/// fetches its unit, which joins the party, and the friend list closes.
+	/// </summary>
+	[Fact]
+	public void AFriendsLeaderJoinsTheBattle()
+	{
+		Global.Instance._friendsManager = new FriendsManager();
+		PopupFriendsFilter.IsDesc = false;
+		PopupFriendsFilter.Order = PopupFriendsFilter.eOrder.registration;
+		Play.Serve(Connect(), ("content/friends/getFriendsList.json", FriendsList.Replace("\"_userName\":\"Bo\"", "\"_userName\":\"Bo\",\"_characterId\":1")),
+			("content/leader/getLeaderObject.json", "{\"_result\":0,\"_leaderInfo\":{\"_userId\":7,\"_userName\":\"Bo\",\"_characterId\":1,\"_strChangeTime\":\"2026-01-01 00:00:00\"},\"_leaderObject\":{\"_characterData\":{\"_idx\":55,\"_designId\":1,\"_level\":3}}}"));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle).InitPopup(2, new System.Collections.Generic.List<int> { 1302 }, Battle.BattleType.Battle_Catch_Monster, 0, 1302);
+		EngineLoop.RunSeconds(1);
+		Click("FriendJoinBtn/FriendJoin");
+		Assert.Equal("Al,Bo", Names("FriendsListRoot"));
+		Click("BattleFriendBtn/SelectBattle");
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupFriends>(PopupManager.PopupType.Friends));
+		Assert.Equal(1, Global.Instance._friendsManager.GetFriendsBattleCount());
+		Assert.StartsWith("(1/", Play.Label("FriendJoinBtn/FriendJoin/Count"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// The friend list order: the filter's column and direction first, then the name. Registered
 	/// 03, 01, 02; last seen 01, 03, 02.
@@ -196,7 +234,8 @@ public class FriendTests
 
 	/// <summary>
 	/// The town's Ranking button opens the weekly income ranking on this week; last week's tab
-	/// asks for its own week once, then both tabs show from the cache.
+	/// asks for its own week once, then both tabs show from the cache; the income-per-turn tab asks
+	/// the per-turn ranking.
 	/// </summary>
 	[Fact]
 	public void IncomeRankingShowsThisAndLastWeek()
@@ -221,6 +260,11 @@ public class FriendTests
 		Assert.Equal("-", Label(popup + "MyRecord/Ranking"));
 		Click("TabThisWeek/Off");
 		Assert.Equal("Rich", Label(popup + "ScrollView/Grid/Prefab_IncomeRankingSet/On/Info/Name"));
+
+		Play.Serve(("content/rank/getIncomeEachTurnRanking.json", "{\"_result\":0,\"_ranking\":[{\"_rank\":1,\"_userId\":1,\"_userName\":\"Guest\",\"_profit\":777}]}"));
+		Click("TabTurnIncomeThisWeek/Off");
+		Assert.Equal("777", Label(popup + "ScrollView/Grid/Prefab_IncomeRankingSet/On/Info/Income"));
+		Assert.Equal("Rank 1", Label(popup + "MyRecord/Ranking"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

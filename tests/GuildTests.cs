@@ -130,4 +130,184 @@ public class GuildTests
 		Assert.Equal("Wolves", Label("Prefab_GuildAgitScene/UI/AgitTopInfo/GuildName/Label"));
 		Assert.Equal("1,340", Label("Prefab_GuildAgitScene/UI/AgitTopInfo/Medal/Count"));
 	}
+
+	const string Detail = "PopupRoot/Popup_GuildDetail_Parent/GuildDetail/";
+
+	/// <summary>
+	/// Joining: a guild's row opens its detail with Join; an open guild takes the player at once,
+	/// so the reply's guild is stored and the guild popup replaces the search.
+	/// </summary>
+	[Fact]
+	public void JoinOpenGuildOpensTheGuild()
+	{
+		Open(("content/guild/getGuildId.json", "{\"_result\":0,\"_guildId\":0}"), ("content/guild/getGuild.json", Guilds), ("content/guild/getGuildInfo.json", Info.Replace("\"_position\":1", "\"_position\":0")),
+			("content/guild/joinGuild.json", "{\"_result\":0,\"_guildId\":5,\"_guildName\":\"Wolves\",\"_joinWay\":1}"));
+		Click("Grid/5");
+		Assert.Equal("Wolves", Label(Detail + "Info/Name"));
+		EngineLoop.RunSeconds(1f);
+		Click("GuildDetail/Join");
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(5, Global.Instance._GameData._guildId);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildSearch));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildDetail));
+		Assert.Equal("Wolves", Label(Guild + "GuildInfo/GuildName/Label"));
+	}
+
+	static string Members(params string[] rows)
+	{
+		return "{\"_result\":0,\"_guildId\":5,\"_listData\":[" + string.Join(",", rows) + "]}";
+	}
+
+	static string Member(int userId, string name, int position)
+	{
+		return "{\"_userId\":" + userId + ",\"_userName\":\"" + name + "\",\"_position\":" + position + "}";
+	}
+
+	/// <summary>In guild 5 as the given position, with the guild popup open, then its DetailBtn.</summary>
+	void OpenDetail(int position, params (string, string)[] files)
+	{
+		Open(files.Concat(new[] { ("content/guild/getGuildId.json", "{\"_result\":0,\"_guildId\":5,\"_guildName\":\"Wolves\"}"),
+			("content/guild/getGuildInfo.json", Info.Replace("\"_position\":1", "\"_position\":" + position + ",\"_newMemberCount\":1")),
+			("content/guild/getGuildTabList.json", Chat("hello")) }).ToArray());
+		EngineLoop.RunSeconds(1f);
+		Click("DetailBtn");
+		EngineLoop.RunSeconds(1f);
+	}
+
+	/// <summary>
+	/// The master sees the applicants behind NewMember; Ok accepts one, and both lists reload:
+	/// the new member stands in the member list, the applicant list is empty.
+	/// </summary>
+	[Fact]
+	public void MasterAcceptsAnApplicant()
+	{
+		OpenDetail(3, ("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 3))),
+			("content/guild/getGuildNewMemberList.json", Members(Member(88, "Cat", 0))));
+		Assert.Equal("1", Label(Detail + "LeaderBtn/NewMember/Count"));
+		Click("NewMember");
+		Assert.Equal("Cat", Label("PopupRoot/Popup_GuildNewMember_Parent/GuildNewMember/ScrollView/Grid/88/Name"));
+		Play.Serve(("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 3), Member(88, "Cat", 1))),
+			("content/guild/getGuildNewMemberList.json", Members()), ("content/guild/getGuildInfo.json", Info.Replace("\"_position\":1", "\"_position\":3")));
+		EngineLoop.RunSeconds(1f);
+		Click("Grid/88/Ok");
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("Cat", Label(Detail + "ScrollView/Grid/88/Name"));
+		Assert.Null(GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildNewMember_Parent/GuildNewMember/ScrollView/Grid/88"));
+		Assert.Equal("0", Label(Detail + "LeaderBtn/NewMember/Count"));
+	}
+
+	/// <summary>The master's join-mode change is sent when the detail closes; the guild popup shows the reply's mode.</summary>
+	[Fact]
+	public void MasterChangesTheJoinMode()
+	{
+		OpenDetail(3, ("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 3))),
+			("content/guild/changeGuild.json", "{\"_result\":0,\"_data\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_joinWay\":2,\"_nationId\":1,\"_member\":12}}"));
+		Click("JoinCheck2");
+		Click("GuildDetail/Close");
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildDetail));
+		Assert.Equal("Approval needed", Label(Guild + "Info/JoinWay/Label"));
+	}
+
+	/// <summary>A member leaves after the confirmation: the guild is cleared and the guild popups close.</summary>
+	[Fact]
+	public void MemberLeavesTheGuild()
+	{
+		OpenDetail(1, ("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 1))));
+		Click("GuildDetail/Leave");
+		Click("Yes");
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(0, Global.Instance._GameData._guildId);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Guild));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildDetail));
+	}
+
+	static string WithVote(int proposer, int agree)
+	{
+		return Info.Replace("\"_position\":1", "\"_position\":1,\"_voteData\":{\"_guildId\":5,\"_type\":1,\"_proposerUserId\":" + proposer + ",\"_agreeCount\":" + agree + ",\"_agreeLimit\":5}");
+	}
+
+	/// <summary>
+	/// A member proposes to replace a long-absent master from the member row's Vote; the guild
+	/// info reloads and the guild popup's Vote shows the proposal's agree count.
+	/// </summary>
+	[Fact]
+	public void MemberProposesToReplaceTheMaster()
+	{
+		OpenDetail(1, ("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 1), Member(99, "Old", 3), Member(7, "Ann", 1))));
+		Play.Serve(("content/guild/getGuildInfo.json", WithVote(1, 1)), ("content/guild/getGuildTabList.json", Chat("vote")));
+		Click("Grid/99/Vote");
+		Click("Yes");
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("Agree 1/5", Label(Guild + "Buttons/Vote/Label"));
+	}
+
+	/// <summary>A member agrees in the vote popup; the reply's count replaces the call to vote.</summary>
+	[Fact]
+	public void MemberVotesForTheProposal()
+	{
+		Open(("content/guild/getGuildId.json", "{\"_result\":0,\"_guildId\":5,\"_guildName\":\"Wolves\"}"), ("content/guild/getGuildInfo.json", WithVote(99, 2)),
+			("content/guild/getGuildTabList.json", Chat("hello")), ("content/guild/guildVote.json", "{\"_result\":0,\"_isVote\":true,\"_voteData\":{\"_guildId\":5,\"_type\":1,\"_proposerUserId\":99,\"_agreeCount\":3,\"_agreeLimit\":5}}"));
+		Assert.Equal("Vote now", Label(Guild + "Buttons/Vote/Label"));
+		Click("Buttons/Vote");
+		Click("GuildVote/Background/BeforeButton/Yes");
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildVote));
+		Assert.Equal("Agree 3/5", Label(Guild + "Buttons/Vote/Label"));
+	}
+
+	/// <summary>
+	/// The master promotes a member with Grade and bans another from the row menu after the
+	/// confirmation; each reply reloads the member list from the server.
+	/// </summary>
+	[Fact]
+	public void MasterPromotesAndBansMembers()
+	{
+		OpenDetail(3, ("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 3), Member(7, "Ann", 1), Member(8, "Bob", 1))));
+		Assert.Equal("Member", Label(Detail + "ScrollView/Grid/7/Grade"));
+		Play.Serve(("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 3), Member(7, "Ann", 2), Member(8, "Bob", 1))),
+			("content/guild/getGuildInfo.json", Info.Replace("\"_position\":1", "\"_position\":3")));
+		Click("Grid/7/Grade");
+		EngineLoop.RunSeconds(1f);
+		Assert.Equal("Sub-master", Label(Detail + "ScrollView/Grid/7/Grade"));
+		Play.Serve(("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 3), Member(7, "Ann", 2))),
+			("content/guild/getGuildInfo.json", Info.Replace("\"_position\":1", "\"_position\":3")));
+		Click("Grid/8/MenuBtn");
+		Click("Grid/8/MenuList/Ban");
+		Click("Yes");
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Null(GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildDetail_Parent/GuildDetail/ScrollView/Grid/8"));
+	}
+
+	/// <summary>
+	/// The search popup's RankingBtn lists the week's guilds by medals; choosing one and Yes visits
+	/// that guild's base, shown without the master's menus.
+	/// </summary>
+	[Fact]
+	public void RankingVisitsAnotherGuildsBase()
+	{
+		Open(("content/guild/getGuildId.json", "{\"_result\":0,\"_guildId\":0}"), ("content/guild/getGuild.json", Guilds),
+			("content/rank/getGuildMedalRanking.json", "{\"_result\":0,\"_ranking\":[{\"_rank\":1,\"_guildId\":9,\"_guildName\":\"Lions\",\"_nationId\":1,\"_member\":20,\"_medal\":5400}]}"),
+			("content/guild/AgitGet.json", "{\"_result\":0,\"_position\":0,\"_data\":{\"_guildId\":9,\"_level\":101},\"_dataGuild\":{\"_guildId\":9,\"_guildName\":\"Lions\",\"_accumMedal\":5400}}"));
+		PopupGuildRanking.ResetUpdate();
+		Click("GuildSearch/RankingBtn");
+		Assert.Equal("5,400", Play.Label("GuildRanking/ScrollView/Grid/9/On/Info/Record"));
+		Click("Grid/9");
+		Click("Yes");
+		EngineLoop.RunSeconds(3f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("GuildAgit", EngineLoop.ActiveScene);
+		Assert.Equal(9, Global.Instance._GameData._agit._curGuildID);
+		Assert.Equal("Lions", Label("Prefab_GuildAgitScene/UI/AgitTopInfo/GuildName/Label"));
+		Assert.False(GameObject.Find("Root").transform.Find("Prefab_GuildAgitScene/UI/AgitMenus").gameObject.activeSelf);
+	}
 }

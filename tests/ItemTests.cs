@@ -170,4 +170,20 @@ public class ItemTests
 		Assert.Equal(shown, popup.getItemList().GetViewListCount());
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>Holding the shown item's card opens its drop tooltip (the item, how many are owned, where it is found); ShopBuy goes to the shop that sells it.</summary>
+	[Fact]
+	public void HoldingTheCardShowsWhereTheItemIsFound()
+	{
+		PopupItemInfo popup = OpenBag(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1,\"_count\":2}]}"));
+		popup.transform.Find("Info/PositionCard/ItemCard").gameObject.SendMessage("OnPress", true);
+		EngineLoop.RunSeconds(0.2f);
+
+		Assert.Equal(TableManager.String(TableManager.Instance.GetDesignItem(1)._name), Play.Label("Prefab_ItemDropToolTip/Info/Name"));
+		Assert.Equal("10000", Play.Label("Prefab_ItemDropToolTip/Info/InvenInfo"));
+		Assert.Contains(string.Format(TableManager.String(62501), TableManager.String(62598)) + "\n", Play.Label("Prefab_ItemDropToolTip/Info/ScrollView/Label"));
+		Assert.True(Host.Click("Prefab_ItemDropToolTip/Info/ShopBuy"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(PopupManager.Instance.GetPopup(PopupManager.PopupType.ShopConfirm) != null || PopupManager.Instance.GetPopup(PopupManager.PopupType.QuickShopList) != null);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

@@ -54,4 +54,30 @@ public class LoginTests
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>Going to the background during a battle pauses it under PopupGamePause; Close resumes it.</summary>
+	[Fact]
+	public void BattlePausesInTheBackgroundUntilClosed()
+	{
+		Play.Serve(("content/battle/battleOpenRegion.json", "{\"_result\":0,\"_battleType\":9,\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_worldId\":2,\"_charIdxList\":[9001]," +
+			"\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":9001,\"_designId\":1101,\"_grade\":1,\"_level\":1}}]," +
+			"\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1101}}]}"));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle).InitPopup(2, new System.Collections.Generic.List<int> { 1101 }, Battle.BattleType.Battle_Open_Region);
+		EngineLoop.RunSeconds(1);
+		Host.Click("ScrollView/Grid/0");
+		Assert.True(Host.Click("Battle/Occupy"));
+		for (int i = 0; i < 600 && PopupManager.Instance.GetPopup(PopupManager.PopupType.GamePause) == null; i++)
+		{
+			EngineLoop.Step();
+			if (EngineLoop.ActiveScene == "Battle")
+				SceneDirector.GetCurScene().SendMessage("OnApplicationPause", true);
+		}
+
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.GamePause));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(Host.Click("GamePause/Close"));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GamePause));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

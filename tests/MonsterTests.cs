@@ -134,4 +134,71 @@ public class MonsterTests
 		Assert.Equal(shown, popup.getMonsterList().GetViewListCount());
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>Monsters caught while away are shown on entering the world; Sell asks for their summed price and sells them.</summary>
+	[Fact]
+	public void CaughtMonstersAreShownThenSold()
+	{
+		OpenMonsters(("content/monster/sellMonster.json", "{\"_result\":0,\"_listData\":[21,22]}"));
+		GameData data = Global.Instance._GameData;
+		data._getMonsterIdxs.AddRange(new long[] { 21, 22 });
+		data._getMonsterIDList.AddRange(new[] { 1201, 1201 });
+		SceneDirector.ChangeScene("World");
+		EngineLoop.RunSeconds(3f);
+
+		Assert.True(Host.Click("MonsterGet/Sell"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("80", Text(PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell), "Price/Label2"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.Empty(data._getMonsterIDList);
+		Assert.Equal(0, Global.Instance.GetInventory().GetMonsterCount());
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.MonsterGet));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>Clear takes the shown monster out of its dungeon: the dungeon's other units are sent back and the server's dungeon kept.</summary>
+	[Fact]
+	public void ClearSendsTheDungeonWithoutTheMonster()
+	{
+		Play.Serve(("content/monster/getMonster.json", TwoMonsters), ("content/world/deployDungeon.json", "{\"_result\":0,\"_data\":{\"_idx\":1,\"_dungeonId\":1,\"_monSlot2\":21}}"));
+		Play.StartGame();
+		Global.Instance.GetInventory().AddDungeon(new Dungeon { _idx = 1, _dungeonId = 1, _monSlot1 = 22, _monSlot2 = 21 });
+		Global.Instance.GetInventory().GetWorld(1)._dungeonIdx = 1;
+		Host.Click("Control");
+		Host.Click("Monster");
+		EngineLoop.RunSeconds(1f);
+
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		Assert.True(Host.Click("TopLabel/Clear"));
+		EngineLoop.RunSeconds(1f);
+		System.Console.SetOut(console);
+
+		Assert.Contains("\"_monSlot1\":0,\"_monSlot2\":21,", log.ToString());
+		Assert.Null(Global.Instance.GetInventory().getMonsterDungeon(22));
+		Assert.Equal(1, Global.Instance.GetInventory().getMonsterDungeon(21)._idx);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>BookInfo opens the book entry of the shown monster's design.</summary>
+	[Fact]
+	public void BookInfoOpensTheMonstersBookEntry()
+	{
+		OpenMonsters();
+		Assert.True(Host.Click("Monster/BookInfo"));
+		EngineLoop.RunSeconds(1f);
+
+		string name = TableManager.String(TableManager.Instance.GetMonster(1201)._name);
+		Assert.Equal("LV.1 " + name, Play.Label("BookMonsterDetail/Info/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>The monster bag orders by grade, then enchant, both highest first.</summary>
+	[Fact]
+	public void BagOrderPutsTheHigherEnchantFirst()
+	{
+		Play.Serve(("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_monsterId\":1201,\"_conditionId\":1},{\"_idx\":42,\"_monsterId\":1201,\"_conditionId\":1,\"_enchantLevel\":2},{\"_idx\":43,\"_monsterId\":1201,\"_conditionId\":1,\"_enchantLevel\":1}]}"));
+		Play.StartGame();
+
+		Assert.Equal(new long[] { 42, 43, 41 }, Global.Instance.GetInventory().getMonsterList().Select(m => m._idx));
+	}
 }

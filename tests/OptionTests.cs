@@ -89,4 +89,23 @@ public class OptionTests
 		Assert.Contains("CancelAllLocalNotification", log.ToString());
 		Assert.Equal(scheduled, log.ToString().Contains(": The town report is full"));
 	}
+	/// <summary>AutoSave in the PvP defense party sends the flipped option; the reply sets it and its check mark.</summary>
+	[Fact]
+	public void PvpAutoSaveIsSavedOnTheServer()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Assert.True(Host.Click("GlobalMenu/Background/Pvp"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Pvp/PartyChange"));
+		EngineLoop.RunSeconds(1);
+		GameObject check = PopupManager.Instance.GetPopup(PopupManager.PopupType.PvpPartyChange).transform.Find("AutoSave/On").gameObject;
+		Assert.False(check.activeSelf);
+
+		Assert.True(Host.Click("PvpPartyChange/AutoSave"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Global.Instance._GameData._isPvpAutoSave);
+		Assert.True(check.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

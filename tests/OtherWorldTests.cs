@@ -13,7 +13,7 @@ public class OtherWorldTests
 	public OtherWorldTests(ITestOutputHelper output) { _out = output; }
 
 	/// <summary>Tutorial groups 1–60 and the other-world groups 500–506 done.</summary>
-	static readonly string Tutorials = "{\"_result\":0,\"_tutorialData\":[" + string.Join(",", System.Linq.Enumerable.Range(1, 60)) + ",500,501,502,503,504,505,506]}";
+	internal static readonly string Tutorials = "{\"_result\":0,\"_tutorialData\":[" + string.Join(",", System.Linq.Enumerable.Range(1, 60)) + ",500,501,502,503,504,505,506]}";
 	const string City = "{\"_worldIdx\":7,\"_worldId\":1,\"_cityId\":1,\"_lordIdx\":3}";
 
 	void Dump()
@@ -28,13 +28,13 @@ public class OtherWorldTests
 		return GameObject.Find("Root").transform.Find(path).GetComponent<UILabel>().text;
 	}
 
-	static string Tiles(string tile1)
+	internal static string Tiles(string tile1)
 	{
 		return "{\"_result\":0,\"_cityInfo\":" + City + ",\"_list\":[{\"_idx\":11,\"_worldId\":1,\"_cityId\":1,\"_tileId\":1,\"_state\":1" + tile1 + "},{\"_idx\":12,\"_worldId\":1,\"_cityId\":1,\"_tileId\":2,\"_state\":1}]}";
 	}
 
 	/// <summary>Logs in with the test's replies and world 1's city, opens the world map popup as WorldManager does and taps the world.</summary>
-	static void Enter(params (string, string)[] replies)
+	internal static void Enter(params (string, string)[] replies)
 	{
 		var files = new List<(string, string)> { ("content/account/getTutorial.json", Tutorials),
 			("content/otherworld/getCityInfo.json", "{\"_result\":0,\"_cityInfoList\":[" + City + "]}") };
@@ -102,6 +102,100 @@ public class OtherWorldTests
 		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
 		Assert.Equal(9, Global.Instance.GetInventory().GetCityInfo(1)._lordIdx);
 		Assert.Equal(5, Global.Instance.GetInventory().GetCityInfo(1)._tradeCenterIdx);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// On the world map a city whose turns lag (or lead) the clock by 120 or more is recalculated
+	/// (Scheduler.CheckOtherWorldScheduler) and the server's city info applied; a smaller gap is left.
+	/// </summary>
+	[Theory]
+	[InlineData(119, false)]
+	[InlineData(120, true)]
+	[InlineData(-120, true)]
+	public void CitiesFarFromTheClockAreRecalculated(int behind, bool calculated)
+	{
+		Play.Serve(("content/otherworld/getCityInfo.json", "{\"_result\":0,\"_cityInfoList\":[" + City.Replace("}", ",\"_totalTurn\":" + (1000 - behind) + "}") + "]}"),
+			("content/otherworld/CalcSchedule.json", "{\"_result\":0,\"_isCalc\":true,\"_cityInfo\":" + City.Replace("}", ",\"_totalTurn\":1000,\"_isReport\":true}") + "}"));
+		Play.StartGame();
+		Scheduler.Instance._data._totalTurn = 1000;
+		WebConnector.Instance.SendCalcSchedule();
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Equal(calculated, Global.Instance.GetInventory().GetCityInfo(1)._isReport);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	const string Users = "[{\"_userId\":1,\"_slot\":0,\"_charIdx\":11,\"_charStat\":50,\"_remainCount\":2},{\"_userId\":2,\"_slot\":1,\"_charIdx\":12,\"_charStat\":30,\"_remainCount\":1}]";
+
+	/// <summary>Sanctum 41 (1 of 5 runs made, 100 gold a run) on tile 1 with the player in slot 0, opened from its card.</summary>
+	static void OpenSanctum(string users, params (string, string)[] replies)
+	{
+		var files = new List<(string, string)> { ("content/otherworld/GetTile.json", Tiles(",\"_newEssenceIdx\":41,\"_newEssenceId\":2")),
+			("content/newEssence/getNewEssence.json", "{\"_result\":0,\"_essenceDataList\":[{\"_idx\":41,\"_essenceId\":2,\"_makeCount\":1,\"_needStatType\":1,\"_materialItemType\":1,\"_materialItemValue\":100,\"_makeItemType\":1301,"
+				+ "\"_lastProduceTimeDouble\":" + ((long)(System.DateTime.UtcNow.AddHours(9).AddMinutes(-20) - new System.DateTime(1970, 1, 1)).TotalMilliseconds) + ",\"_userList\":" + users + "}]}"),
+			("content/newEssence/getNewEssenceDetail.json", "{\"_result\":0,\"_newEssenceIdx\":41,\"_newEssenceId\":2,\"_userList\":" + users.Replace("\"_charIdx\":12,", "\"_charIdx\":12,\"_userName\":\"B\",\"_character\":{\"_idx\":12,\"_designId\":1101},") + "}") };
+		files.AddRange(replies);
+		Enter(files.ToArray());
+		Assert.True(Host.Click("Tile1/SanctumObj/Sanctum"));
+		EngineLoop.RunSeconds(2);
+	}
+
+	/// <summary>
+	/// A sanctum shows its runs and each slot's share: the run's output (100) is split by
+	/// character stat above the lowest plus the rank values (100 each): 50 and 30 give 120:100,
+	/// i.e. 54 and 45.
+	/// </summary>
+	[Fact]
+	public void SanctumShowsItsRunsAndEachSlotsShare()
+	{
+		OpenSanctum(Users);
+		Dump();
+		Assert.Equal("4 of 5 runs left", Play.Label("Sanctum/BottomInfo/CountLabel"));
+		Assert.Equal("Next run in 39 min", Play.Label("Sanctum/BottomInfo/TimeLabel"));
+		Assert.Equal("54", Play.Label("Sanctum/BottomInfo/2/Player1/Amount"));
+		Assert.Equal("45", Play.Label("Sanctum/BottomInfo/2/Player2/Amount"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Joining books as many runs as are left to the player (5 − 1 made − 2 booked = 2) and needs
+	/// the material for all of them (CheckConsumeSanctumAttend: 2 × 100 gold).
+	/// </summary>
+	[Theory]
+	[InlineData(10000, true)]
+	[InlineData(150, false)]
+	public void SanctumJoinBooksTheChosenRuns(long gold, bool joined)
+	{
+		OpenSanctum(Users, ("content/newEssence/attendNewEssence.json", "{\"_result\":0,\"_itemList\":[{\"_designId\":1,\"_count\":9800}],\"_essenceData\":{\"_idx\":41,\"_essenceId\":2,\"_makeCount\":1,\"_makeItemType\":1301,\"_userList\":"
+			+ Users.Replace("\"_remainCount\":2", "\"_remainCount\":4") + "},\"_userList\":" + Users + "}"));
+		Global.Instance._GameData._gold = gold;
+		Assert.True(Host.Click("Sanctum/JoinBtn"));
+		Host.Click("SanctumJoin/Plus");
+		EngineLoop.RunSeconds(1);
+		Host.Click("SanctumJoin/Plus");
+		Assert.Equal("2", Play.Label("SanctumJoin/Count/Label"));
+		Host.Click("SanctumJoin/OK");
+		EngineLoop.Step();
+		Assert.Equal(joined ? null : "Not enough materials.", Play.Label("Prefab_InstanceMsg/Msg"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(joined ? 4 : 2, Global.Instance.GetInventory().GetNewEssence(41).GetEventEssenceUser(1)._remainCount);
+		Assert.Equal(joined, PopupManager.Instance.GetPopup(PopupManager.PopupType.SanctumJoin) == null);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A sanctum whose shares are all taken cannot be locked: the gem purchase is refused before any request.</summary>
+	[Fact]
+	public void FullSanctumIsNotLocked()
+	{
+		OpenSanctum(Users);
+		Assert.True(Host.Click("Sanctum/Block"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.Step();
+		Assert.Equal("Sanctum is full", Play.Label("Prefab_InstanceMsg/Msg"));
+		Assert.False(Global.Instance.GetInventory().GetNewEssence(41)._isClosed);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -130,6 +130,37 @@ public class SearchTests
 	}
 
 	/// <summary>
+	/// PopupSearch DropInfoBtn → PopupSearchDropInfo: the region's details and, per tab, what its explore type
+	/// (randomExploreType's 5th digit) drops, marking finds that need more intimacy or explorations; Search
+	/// goes on to PopupSearchCharacter.
+	/// </summary>
+	[Fact]
+	public void RegionDropInfoListsItsFindsByTab()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("Search");
+		Host.Click("Area2");
+		Assert.True(Host.Click("Search/DropInfoBtn"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("World 2", Label("SearchDropInfo/AreaInfo/Normal/Name/Label"));
+		Assert.Equal("★", Label("SearchDropInfo/AreaInfo/Normal/Info/Mobility"));
+		Assert.Equal("Intimacy 2", Label("ItemList/ScrollView/Grid/Prefab_ItemCard/On/DropIntimacy/Label"));
+		Assert.True(Host.Click("SearchDropInfo/Tab/Dungeon/Off"));
+		Assert.Equal("Fire Palace", Label("DungeonList/ScrollView/Grid/Prefab_DungeonCard/Name"));
+		Assert.Equal("Found after 1 explorations", Label("DungeonList/ScrollView/Grid/Prefab_DungeonCard/DropIntimacy/Label"));
+		Assert.True(Host.Click("SearchDropInfo/Tab/Monster/Off"));
+		Assert.Equal("Slime[-]", Label("MonsterList/ScrollView/Grid/Prefab_MonsterCard/On/Name"));
+		Assert.True(Host.Click("SearchDropInfo/Search"));
+		EngineLoop.RunSeconds(1);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchDropInfo));
+		Assert.Equal("20", Label("SearchInfo/SearchTurn"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
 	/// Tapping a running exploration on the map opens PopupSearchInfo: turns left and the gem cost to finish
 	/// (one gem per EXPLORE_COMPLETEPRICE turns, rounded up); Cancel, confirmed, frees the character.
 	/// </summary>
@@ -151,6 +182,33 @@ public class SearchTests
 		EngineLoop.RunSeconds(2);
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._charIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchInfo));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupSearchInfo Finish asks the gem cost (15 for 15 turns left) in PopupBuySell; Ok collects the exploration
+	/// at once (resultExploreWorld with _useCash) only when the gems cover it, else offers the gem shop.
+	/// </summary>
+	[Theory]
+	[InlineData(100, 85, 0)]
+	[InlineData(10, 10, 11)]
+	public void FinishAnExplorationWithGems(int cash, int cashAfter, long charIdx)
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":6}"),
+			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
+			("content/world/resultExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":85,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
+		Play.StartGame();
+		Global.Instance._GameData._cash = cash;
+		Global.Instance._GameData._eventCash = 0;
+		Assert.True(Host.Click("Area2/EtcPosition/Etc/SearchCharacter/Searching"));
+		Assert.True(Host.Click("SearchInfo/Finish"));
+		Assert.Equal("15", Label("BuySell/Price/Label2"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(charIdx, Global.Instance.GetInventory().GetWorld(2)._charIdx);
+		Assert.Equal(cashAfter, Global.Instance._GameData._cash);
+		Assert.Equal(charIdx != 0, Host.Click("No"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -308,6 +366,187 @@ public class SearchTests
 		EngineLoop.RunSeconds(2);
 		Assert.Equal(10, Global.Instance.GetInventory().GetWorld(2)._shortenTurn);
 		Assert.Equal(0, Global.Instance.GetInventory().GetItemCount(1302));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>World 2 holding the world boss 1390 (boss 5) at 600 of its 1000 hp.</summary>
+	static string Boss(int hp) { return "\"_findMonsterId\":1390,\"_findBossMonsterIdx\":5,\"_findMonsterHp\":" + hp + ",\"_findMonsterLimitDouble\":" + Later(); }
+
+	/// <summary>
+	/// An exploration that found a world boss: PopupSearchResult's Close plays PopupBossEncounter, which opens
+	/// PopupFindMonster in its boss form (hp left, Fight and GiveUp only); Fight, once the battle fee (needFightItem
+	/// gold × bossMonsterFightMoney) is paid, starts the Battle_Catch_Monster battle and the reply keeps the boss's hp.
+	/// </summary>
+	[Fact]
+	public void MeetAndFightAWorldBoss()
+	{
+		string reply = "{\"_result\":0,\"_battleType\":7,\"_win\":1,\"_player1\":1,\"_player2\":1390,\"_startFightRandomSeed\":7,\"_worldId\":2,\"_gold\":10000,\"_cash\":100,\"_charIdxList\":[12],"
+			+ "\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4," + Boss(200) + "},"
+			+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":12,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+			+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":600,\"_maxHp\":1000,\"_monsterData\":{\"_idx\":0,\"_designId\":1390}}]}";
+		Play.Serve(("content/character/getCharacter.json", Chars.Replace("}]", "},{\"_idx\":12,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]")),
+			("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"), World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
+			("content/world/resultExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4," + Boss(600) + "}}"),
+			("content/battle/battleCatchMonster.json", reply));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("Search");
+		Host.Click("Area2");
+		Assert.True(Host.Click("SearchComplete"));
+		EngineLoop.RunSeconds(2);
+		Assert.True(Host.Click("SearchResult/Close"));
+		Assert.Equal("Flame Tyrant blocks the way!", Label("BossEncounter/NameLabel"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.BossEncounter));
+		Assert.Equal("600 / 1,000", Label("FindMonster/Boss/Hp/Label"));
+		Assert.False(Host.Click("FindMonster/Catch"));
+		Assert.True(Host.Click("FindMonster/Boss/Fight"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/Occupy"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("4", Label("BuySell/Price/Label2"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(10);
+		Dump();
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal(200, Global.Instance.GetInventory().GetWorld(2)._findMonsterHp);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// GiveUp asks the calm-down fee (needFightItem gold 4 × BOSS_CALMDOWNVALUE 1); confirmed, CalmdownWorldBoss is
+	/// sent only when the gold covers it, and the reply frees the region and sets the gold.
+	/// </summary>
+	[Theory]
+	[InlineData(10000, 0, 9996)]
+	[InlineData(3, 1390, 3)]
+	public void CalmDownAWorldBossForGold(long gold, int monster, long goldAfter)
+	{
+		Play.Serve(World2("," + Boss(600)),
+			("content/world/CalmdownWorldBoss.json", "{\"_result\":0,\"_gold\":9996,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
+		Play.StartGame();
+		Global.Instance._GameData._gold = gold;
+		Assert.True(Host.Click("Area2/EtcPosition/Etc/Monster"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("FindMonster/Boss/GiveUp"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("Pay to calm the boss down?", Label("BuySell/Label"));
+		Assert.Equal("4", Label("BuySell/Price/Label2"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(monster, Global.Instance.GetInventory().GetWorld(2)._findMonsterId);
+		Assert.Equal(goldAfter, Global.Instance._GameData._gold);
+		Assert.Equal(monster != 0, PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.FindMonster));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupMonsterReport Option → PopupSearchReportOption: the greeting grade buttons edit a local mask (Button1 all
+	/// on or off, Button2.. one grade each, all grades on turn the all bit back on), kept only on OK; Close drops the edit.
+	/// </summary>
+	[Theory]
+	[InlineData("Button1", "OK", 255)]
+	[InlineData("Button1,Button1", "OK", 0)]
+	[InlineData("Button1,Button2", "OK", 252)]
+	[InlineData("Button2,Button4,Button5,Button6,Button7,Button8", "OK", 255)]
+	[InlineData("Button2", "Close", 4)]
+	public void ReportFiltersAreEditedAndKeptOnOk(string clicks, string close, int filter)
+	{
+		Play.Serve(World2(",\"_findMonsterId\":1301,\"_findMonsterLimitDouble\":" + Later()));
+		Play.StartGame();
+		Option.SetOption(Option.OptionType.GreetingFilter, 4);
+		Assert.True(Host.Click("Background/MonsterReport"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("MonsterReport/Option"));
+		EngineLoop.RunSeconds(1);
+		foreach (string button in clicks.Split(','))
+		{
+			Assert.True(Host.Click("GreetingOption/Filter1/" + button));
+			EngineLoop.RunSeconds(0.5f);
+		}
+		Assert.True(Host.Click("SearchReportOption/" + close));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(filter, Option.GetOption(Option.OptionType.GreetingFilter));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchReportOption));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The monster events getMonsterEvent lists at login go with the greeting of the region's found monster; an event
+	/// whose monster (monsterEventGroup) is no longer the find is dropped.
+	/// </summary>
+	[Theory]
+	[InlineData(2, 61)]
+	[InlineData(1, 0)]
+	public void MonsterEventsLoadedAtLoginGoWithTheGreeting(int eventId, long sentIdx)
+	{
+		Play.Serve(World2(",\"_findMonsterId\":1301,\"_findMonsterLimitDouble\":" + Later()),
+			("content/world/getMonsterEvent.json", "{\"_result\":0,\"_monsterEventList\":[{\"_idx\":61,\"_worldId\":2,\"_eventId\":" + eventId + "}]}"));
+		Play.StartGame();
+		Assert.True(Host.Click("Area2/EtcPosition/Etc/Monster"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("FindMonster/Greeting"));
+		Assert.Equal(sentIdx, WebConnector.Instance.GetComponent<WWWGreetingExploreWorld>()._inputParam._monsterEventIdx);
+		Assert.Equal(sentIdx != 0, Global.Instance._GameData._monsterEventList.ContainsKey(2));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// GlobalMenu FastSearch opens PopupFastSearch over the map with a card for each idle explorer (a Profession job,
+	/// neither deployed nor exploring) and the exploring count; Close brings the menu back. (The drag onto a region
+	/// needs touch input and trigger physics, which the engine stand-in does not play.)
+	/// </summary>
+	[Fact]
+	public void FastSearchListsIdleExplorers()
+	{
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1301,\"_grade\":1,\"_level\":1},"
+				+ "{\"_idx\":12,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":13,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}"),
+			World2(",\"_charIdx\":13,\"_charId\":1301,\"_totalTurn\":1"));
+		Play.StartGame();
+		Assert.True(Host.Click("Background/FastSearch"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Transform grid = PopupManager.Instance.GetPopup(PopupManager.PopupType.FastSearch).transform.Find("Info/ScrollView/Grid");
+		Assert.NotNull(grid.Find("Slot1/Card_11"));
+		Assert.Null(grid.Find("Slot2/Card_12") ?? grid.Find("Slot2/Card_13"));
+		Assert.Equal("Exploring 1/1 (full)", Label("FastSearch/Info/SearchCountLabel"));
+		Assert.True(Host.Click("FastSearch/Close"));
+		EngineLoop.RunSeconds(1);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FastSearch));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// PopupMonsterReport Skip quick-catches the found monsters the catch filter picks (1: all within the honor rank)
+	/// in one quickCatchMonster request; PopupSearchReportSkipResult lists the catches and the honor gained (none here:
+	/// SetExpGaugeEffect does not end for a gain under the shipped honor rows), and Sell,
+	/// confirmed, sells the caught monsters (sellMonster).
+	/// </summary>
+	[Fact]
+	public void QuickCatchAllFromTheReportAndSellTheCatch()
+	{
+		Play.Serve(World2(",\"_findMonsterId\":1101,\"_findMonsterLimitDouble\":" + Later()),
+			("content/world/quickCatchMonster.json", "{\"_result\":0,\"_cash\":100,\"_listMonData\":[{\"_idx\":42,\"_monsterId\":1101}],"
+				+ "\"_catchMonsterDataList\":[{\"_worldId\":2,\"_monsterId\":1101}],\"_dataList\":[{\"_idx\":2,\"_worldId\":2,\"_state\":3}]}"),
+			("content/monster/sellMonster.json", "{\"_result\":0,\"_listData\":[42]}"));
+		Play.StartGame();
+		Option.SetOption(Option.OptionType.CatchMonsterFilter, 1);
+		Assert.True(Host.Click("Background/MonsterReport"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("MonsterReport/Skip"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findMonsterId);
+		Assert.Equal("1 monsters caught", Label("SearchReportSkipResult/Monster/CountLabel"));
+		Assert.Equal("+0", Label("SearchReportSkipResult/Exp/ExpScore"));
+		Assert.True(Host.Click("SearchReportSkipResult/Sell"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(2);
+		Assert.Null(Global.Instance.GetInventory().GetMonsterData(42));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchReportSkipResult));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

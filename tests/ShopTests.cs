@@ -495,4 +495,77 @@ public class ShopTests
 		Assert.Equal("2 left", Label("PopupRoot/Popup_Shop_Parent/Shop/EtcList/ScrollView/Row/0/0/Limit/Label"));
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>
+	/// On the buy tab another player's listing of 2 swords for 12,000: with the gold, Buy, Ok sends
+	/// buyAuction and the server's gold and bag apply; short of gold nothing is asked or sent.
+	/// </summary>
+	[Theory]
+	[InlineData(20000, 8000, 22)]
+	[InlineData(11999, 11999, 20)]
+	public void AuctionBuysAListedItem(long gold, long left, int swords)
+	{
+		OpenAuction(("content/auction/getAuction.json", "{\"_result\":0,\"_page\":1,\"_maxPage\":1,\"_count\":1,\"_listData\":[{\"_idx\":9,\"_userId\":2,\"_itemId\":20001,\"_itemCount\":2,\"_itemPrice\":12000,\"_type\":1}]}"),
+			("content/auction/buyAuction.json", "{\"_result\":0,\"_gold\":8000,\"_cash\":100,\"_itemList\":[{\"_idx\":5,\"_designId\":20001,\"_count\":22}]}"));
+		Click("TabBuy/Off");
+		Global.Instance._GameData._gold = gold;
+		Click("Info/Buy");
+		Assert.Equal(gold >= 12000, Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(2);
+
+		Assert.Equal(left, Global.Instance._GameData._gold);
+		Assert.Equal(swords, Global.Instance.GetInventory().GetItemCount(20001));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// A rename ticket (item 70001) in the mailbox opens the name input: a valid name is sent with the
+	/// entry through recvStorage and the server's name stands; a one-letter name is refused unsent.
+	/// </summary>
+	[Theory]
+	[InlineData("Hero", "Hero")]
+	[InlineData("H", "Guest")]
+	public void MailRenameTicketRenamesThePlayer(string typed, string name)
+	{
+		Play.Serve(("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1}"),
+			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_listData\":[{\"_idx\":1,\"_itemId\":70001,\"_count\":1,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}]}"),
+			("content/Storage/recvStorage.json", "{\"_result\":0,\"_userName\":\"Hero\"}"));
+		Play.StartGame();
+		Global.Instance._GameData._userName = "Guest";
+		Click("Menus/Mail");
+		Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
+		Assert.True(Host.Type("NameInput/Input", typed));
+		Click("NameInput/OK");
+		EngineLoop.RunSeconds(2);
+
+		Assert.Equal(name, Global.Instance._GameData._userName);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// A choose-one equipment box (item 70002, grade 5) in the mailbox lists only the grade 5
+	/// equipment (the one Sabre), the first picked; ItemGet sends recvStorage with the chosen
+	/// design and the server's item joins the bag.
+	/// </summary>
+	[Fact]
+	public void MailChooseBoxGivesThePickedItem()
+	{
+		Play.Serve(("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1}"),
+			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_listData\":[{\"_idx\":1,\"_itemId\":70002,\"_count\":1,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}]}"),
+			("content/Storage/recvStorage.json", "{\"_result\":0,\"_listData\":[{\"_idx\":62,\"_designId\":70003,\"_count\":1}]}"));
+		Play.StartGame();
+		Click("Menus/Mail");
+		Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
+		Assert.Equal("Sabre", Label("PopupRoot/Popup_ItemChooseGet_Parent/ItemChooseGet/Info/TopLabel/Name"));
+		Assert.True(Host.Click("ItemChooseGet/PositionList/Prefab_BookitemList/ScrollView/Col/0/0"));
+		Assert.False(Host.Click("ItemChooseGet/PositionList/Prefab_BookitemList/ScrollView/Col/0/1"));
+
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { Click("ItemChooseGet/ItemGet"); EngineLoop.RunSeconds(2); }
+		finally { System.Console.SetOut(console); }
+
+		string body = log.ToString().Split('\n').First(l => l.StartsWith("POST /content/Storage/recvStorage/"));
+		Assert.Contains("\"_chooseID\":70003", body);
+		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(70003));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

@@ -17,11 +17,12 @@ public class SupplierTests
 		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("/Col/") && !l.Contains("Global")) _out.WriteLine(l);
 	}
 
-	/// <summary>World 2 holding the owned essence site 31 (design 1, 40 of 100 produced).</summary>
+	/// <summary>World 2 holding the owned essence site 31 (design 1, 40 of 100 produced); characters 101-103.</summary>
 	static readonly (string, string)[] Owned =
 	{
 		("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findEssenceIdx\":31}]}"),
 		("content/essence/getEssence.json", "{\"_result\":0,\"_idxList\":[31],\"_essenceList\":[{\"_idx\":31,\"_essenceId\":1,\"_essence\":40,\"_maxEssence\":100,\"_limitTimeDouble\":4102444800000,\"_owner\":{\"_userId\":1,\"_defSkill\":0}}]}"),
+		("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":102,\"_characterId\":1301,\"_grade\":1,\"_level\":1},{\"_idx\":103,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"),
 	};
 
 	/// <summary>GlobalMenu Supplier lists the owned sites with the essence left; MoveSupplier fetches the chosen one (getEssence) and opens its management view.</summary>
@@ -85,6 +86,100 @@ public class SupplierTests
 		EngineLoop.RunSeconds(2);
 		Assert.Null(Global.Instance.GetInventory().GetWorldCamp(2));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.CampInfo));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The manager card opens PopupSupplierCharacter; a picked manager previews the site's production: every 10 s (the floor), 1000 + excavate a time, 1000 + transport held (configured balances 1, penalty 1); Setting sends deployEssence and the site is fetched again.</summary>
+	[Fact]
+	public void AssignTheSupplierManager()
+	{
+		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/essence/deployEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_isManager\":true,\"_mngSlot1\":102}"));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Supplier");
+		EngineLoop.RunSeconds(1);
+		Host.Click("MoveSupplier");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Supplier/EssenceInfo/CharacterPosition/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("CharacterList/ScrollView/Col/0/0"));
+		Character picked = (Character)GameObject.Find("CharacterList").transform.Find("ScrollView/Col/0/0").GetComponent<CharacterCard>()._data;
+		Assert.Equal("Every 10 s", Label("SupplierCharacter/EssenceInfo/TimeLabel"));
+		Assert.Equal((1000 + picked.getExcavate()) + " a time", Label("SupplierCharacter/EssenceInfo/AmountLabel"));
+		Assert.Equal("Holds " + (1000 + picked.getTransport()), Label("SupplierCharacter/EssenceInfo/MaxLabel"));
+		Assert.True(Host.Click("SupplierCharacter/Setting"));
+		EngineLoop.RunSeconds(2);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierCharacter));
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.Supplier));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>FuelBtn opens PopupSupplierFuel on site 31 with room for 5 more (95 of 100): item 51 adds 1, item 52 (grade 2) 5; the total (6) passes the room and shows red, so Fuel asks PopupSupplierFuelConfirm (5 room, 6 fuel) first; Ok sends addEssenceFuel and the reply's fuel and items are applied.</summary>
+	[Fact]
+	public void FuelASupplierSite()
+	{
+		Play.Serve(Owned[0], Owned[2],
+			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_essence\":40", "\"_essence\":95")),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":1},{\"_idx\":52,\"_designId\":52,\"_count\":1}]}"),
+			("content/essence/addEssenceFuel.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_essenceId\":1,\"_setMaterial\":6,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":0},{\"_idx\":52,\"_designId\":52,\"_count\":0}]}"));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Supplier");
+		EngineLoop.RunSeconds(1);
+		Host.Click("MoveSupplier");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Supplier/FuelBtn"));
+		EngineLoop.RunSeconds(1);
+		foreach (int item in new[] { 51, 52 })
+		{
+			ItemCard card = System.Linq.Enumerable.Last(GameObject.Find("ItemList").GetComponentsInChildren<ItemCard>(), c => c._data != null && ((Item)c._data)._designId == item);
+			card.gameObject.SendMessage("OnClick");
+		}
+		Assert.Equal("2 / 12", Label("SupplierFuel/Info/TopLabel/ItemCount/Label"));
+		Assert.Equal("[FF0000FF]6", Label("SupplierFuel/Info/TopLabel/Result/Label"));
+		Assert.True(Host.Click("SupplierFuel/Fuel"));
+		Assert.Equal("5", Label("SupplierFuelConfirm/Essence/Count"));
+		Assert.Equal("6", Label("SupplierFuelConfirm/Fuel/Count"));
+		Assert.True(Host.Click("SupplierFuelConfirm/Ok"));
+		EngineLoop.RunSeconds(2);
+		Assert.Equal(6, Global.Instance.GetInventory().GetEssence(31)._owner._manager._setMaterial);
+		Assert.Null(Global.Instance.GetInventory().GetItemFromItemId(52));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A site with a manager and 50 produced shows GetEssence on the map; tapping it collects (getEssenceProduction): the reply's items are applied and the site's pending amount is cleared.</summary>
+	[Fact]
+	public void CollectSupplierProduction()
+	{
+		Play.Serve(Owned[0], Owned[2],
+			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_manager\":{\"_mngSlot1\":101,\"_getEssence\":50,\"_setMaterial\":10}")),
+			("content/essence/getEssenceProduction.json", "{\"_result\":0,\"_essenceIdx\":31,\"_getEssence\":50,\"_itemList\":[{\"_idx\":0,\"_designId\":1,\"_count\":12345}]}"));
+		Play.StartGame();
+		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal(12345, Global.Instance._GameData._gold);
+		Assert.Equal(0, Global.Instance.GetInventory().GetEssence(31)._owner._manager._getEssence);
+		Assert.False(Host.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Cancel in the management view asks first; Yes gives the site up (giveUpEssence): the reply removes it from the owned list and region 2, closing the view.</summary>
+	[Fact]
+	public void GiveUpASupplierSite()
+	{
+		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/essence/giveUpEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2}"));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Supplier");
+		EngineLoop.RunSeconds(1);
+		Host.Click("MoveSupplier");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Supplier/Cancel"));
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(1);
+		Assert.Empty(Global.Instance.GetInventory().GetEssenceList());
+		Assert.Null(Global.Instance.GetInventory().GetWorldByEssenceIdx(31));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Supplier));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

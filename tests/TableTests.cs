@@ -46,8 +46,8 @@ public class TableTests
 	[InlineData(-5, 1, false)]
 	[InlineData(0, 1, false)]
 	[InlineData(99, 1, false)]
-	[InlineData(100, 2, true)]
-	[InlineData(100000, 2, true)]
+	[InlineData(100, 2, false)]
+	[InlineData(300, 2, true)]
 	public void HonorRankByPoints(int points, int rank, bool isMax)
 	{
 		Assert.Equal(rank, Tables().GetDesignHonorByPoint(points)._index);
@@ -56,7 +56,7 @@ public class TableTests
 
 	[Theory]
 	[InlineData("AUCTION_MAXSALEGOLD", "1000000")]
-	[InlineData("AGIT_FACILITYBUILDRATE", "100,100,100")]
+	[InlineData("AGIT_FACILITYBUILDRATE", "0.5,0.3,0.2")]
 	[InlineData("auction_maxsalegold", "")]
 	[InlineData("NO_SUCH_CONFIG", "")]
 	public void GameConfigByExactName(string name, string value)

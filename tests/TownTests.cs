@@ -339,4 +339,265 @@ public class TownTests
 		Assert.Equal(UIBasicSprite.Flip.Horizontally, System.Linq.Enumerable.First(EngineLoop.AllObjects(), g => PathOf(g.transform).EndsWith("FacilityPosition/1/1/Icon")).GetComponent<UISprite>().flip);
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>
+	/// StatInfo opens the town stats on the facility tab: the inn's supply against the visitors'
+	/// demand and the expected income (the matched 10 times getMoney 500 over REPORT_GOLDBALANCE);
+	/// VisitorTob lists the adventurers with their numbers and the facilities they use.
+	/// </summary>
+	[Fact]
+	public void SeeTheTownStats()
+	{
+		Play.Serve(TownList("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}"),
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21}]}"),
+			("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1390}]}"));
+		EnterTown();
+		Assert.True(Host.Click("UI/StatInfo"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("Inn", Label("ManageRoot/ScrollView/Grid/Prefab_FacilityProvideGraph/FacilityLabel"));
+		Assert.Equal("Income 5000", Label("Income/NowProfit"));
+		Assert.True(Host.Click("VisitorTob/Off"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("4", Label("VisitorInfoSet/Prefab_VisitorInfoSet/Count"));
+		Assert.Equal("Inn", Label("VisitorInfoSet/Prefab_VisitorInfoSet/FacilitySet/1/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Character lists the characters for the town's places (town 1: one); a picked character fills
+	/// the place and Close sends deployTown with it: the reply's slots stand. Closing unchanged sends nothing.
+	/// </summary>
+	[Fact]
+	public void AssignTownCharacters()
+	{
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_characterId\":1204,\"_grade\":2,\"_level\":1}]}"),
+			("content/world/deployTown.json", "{\"_result\":0,\"_townId\":1,\"_charList\":[31],\"_data\":{\"_townId\":1,\"_charSlot1\":31}}"));
+		EnterTown();
+		Assert.True(Host.Click("UI/Character"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("0/1", Label("EffectDesc/CountLabel"));
+		Assert.True(Host.Click("TownCharacter/CharaterRoot/Prefab_CharacterListBot/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("1/1", Label("EffectDesc/CountLabel"));
+		Assert.True(Host.Click("TownCharacter/Close"));
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(31, Global.Instance.GetInventory().GetTownState()._charSlot1);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// In editor mode the facility menu's move_circle offers every slot; a picked slot sends moveFacility
+	/// and the reply's facility stands there, its old slot empty.
+	/// </summary>
+	[Fact]
+	public void MoveAFacility()
+	{
+		Play.Serve(TownList("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}"),
+			("content/town/moveFacility.json", "{\"_result\":0,\"_afterData\":{\"_idx\":11,\"_slot\":3,\"_facilityId\":1,\"_level\":1}}"));
+		EnterTown();
+		Assert.True(Host.Click("EditorMode/Off"));
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Menu/move_circle"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("FacilityPosition/3/PosSelect/Base/Select"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(11, Global.Instance.GetInventory().GetTownFacility((short)3)._idx);
+		Assert.Equal("Inn", Label("FacilityPosition/3/3/Name"));
+		Assert.Contains("FacilityPosition/1/Empty", Host.Show());
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>Two new candidates (slots 1 and 2) with the roster's next refresh an hour on.</summary>
+	static string NewRoster()
+	{
+		return "\"_updateTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9)) + ",\"_charList\":[{\"_slot\":1,\"_charId\":1201,\"_charGrade\":2},{\"_slot\":2,\"_charId\":1201,\"_charGrade\":2}]";
+	}
+
+	/// <summary>
+	/// Refrash asks to pay PUB_RESETPRICE gems; Ok with the gems sends changePub and the reply's
+	/// roster and gems stand; without them the not-enough box shows and the roster stays.
+	/// </summary>
+	[Theory]
+	[InlineData(100, 2)]
+	[InlineData(0, 1)]
+	public void RefreshThePubForGems(int cash, int candidates)
+	{
+		Play.Serve(Pub()[0], Pub()[1], ("content/world/changePub.json", "{\"_result\":0,\"_useCash\":true,\"_cash\":99," + NewRoster() + "}"));
+		EnterTown();
+		Global.Instance._GameData._cash = cash;
+		Global.Instance._GameData._eventCash = 0;
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Pub/Refrash"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(candidates, Global.Instance.GetInventory().GetPubCharacterList().Count);
+		Assert.Equal(cash == 0 ? 0 : 99, Global.Instance._GameData._cash);
+		Assert.Equal(cash == 0, Host.Show().Contains("MsgBox"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Within an hour of the next refresh Ads shows; a watched ad sends playAds (type 5) and the reply's roster stands.</summary>
+	[Fact]
+	public void RefreshThePubByAnAd()
+	{
+		Play.Serve(Pub()[0], Pub()[1], ("content/ads/playAds.json", "{\"_result\":0,\"_type\":5," + NewRoster() + "}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(2);
+		Assert.True(Host.Click("Pub/Ads"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(2, Global.Instance.GetInventory().GetPubCharacterList().Count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// With a slot bought, the merchant's Ads refreshes the stock: playAds (type 4) clears every sold
+	/// mark. Leave, Yes sends the merchant away: its gone stock closes the store and hides Seller.
+	/// </summary>
+	[Fact]
+	public void RefreshTheMerchantByAnAdThenSendItAway()
+	{
+		Play.Serve(("content/item/getGeneralStore.json", "{\"_result\":0,\"_generalStoreData\":" + Store(true) + "}"),
+			("content/ads/playAds.json", "{\"_result\":0,\"_type\":4}"));
+		Play.StartGame();
+		WebConnector.Instance.Add<WWWGetGeneralStore>().Req();
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Seller"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("GeneralStore/Ads"));
+		EngineLoop.RunSeconds(3);
+		Assert.False(Global.Instance.GetInventory()._generalStore._isGeneralStore1);
+		string gone = "{\"_strStartTime\":\"2000-01-01 00:00:00\",\"_strEndTime\":\"2000-01-01 00:00:00\"}";
+		Play.Serve(("content/item/getGeneralStore.json", "{\"_result\":0,\"_generalStoreData\":" + gone + "}"));
+		Assert.True(Host.Click("GeneralStore/Leave"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.DoesNotContain("popup: ", Host.Show());
+		Assert.False(Host.Click("Seller"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// A tap on the smithy (a production facility) opens its production list; the first production
+	/// needs industry 2: learned, MakeItemBtn sends productionTown and the reply's items and gold
+	/// apply; not learned, its name shows red and nothing is sent.
+	/// </summary>
+	[Theory]
+	[InlineData(1, 1)]
+	[InlineData(0, 0)]
+	public void CraftNeedsItsIndustry(int learned, int made)
+	{
+		Play.Serve(TownList("{\"_idx\":16,\"_slot\":1,\"_facilityId\":6,\"_level\":1}"),
+			("content/industry/getIndustry.json", "{\"_result\":0,\"_listData\":[{\"_industryIdx\":2,\"_isEnable\":" + learned + ",\"_level\":1}]}"),
+			("content/world/productionTown.json", "{\"_result\":0,\"_productionId\":3,\"_gold\":9000,\"_itemList\":[{\"_idx\":51,\"_designId\":1301,\"_count\":1}]}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(learned == 1 ? "Industry 1" : "[ff0000]Industry 1[-]", Label("Facility/Infomation/On/Condition/Label"));
+		Assert.True(Host.Click("Facility/MakeItemBtn"));
+		EngineLoop.RunSeconds(3);
+		Dump();
+		Assert.Equal(made, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Equal(made == 1 ? 9000 : 10000, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// A tap on the shrine (a special facility with a reward every 2 turns, 1 turn gone) opens its
+	/// special info with the turns left; Demolish, Yes sends destoryFacility and its slot is empty.
+	/// </summary>
+	[Fact]
+	public void SpecialFacilityInfoAndDemolish()
+	{
+		Play.Serve(TownList("{\"_idx\":13,\"_slot\":1,\"_facilityId\":3,\"_level\":1,\"_period\":1}"),
+			("content/town/destoryFacility.json", "{\"_result\":0,\"_data\":{\"_idx\":13,\"_slot\":1,\"_facilityId\":3,\"_level\":1}}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal("A reward every 2 turns", Label("RewardItemFacility/TurnLabel"));
+		Assert.Equal("1 / 2 turns left", Label("RewardItemFacility/ProgressLabel"));
+		Assert.True(Host.Click("FacilityInfo_Special/Demolish"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(0, Global.Instance.GetInventory().GetTownCount());
+		Assert.Contains("FacilityPosition/1/Empty", Host.Show());
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// The town marker on the world map totals the facility income with its bonuses (the inn's 5000,
+	/// and with industry 3 learned, TownFacility 11500 for facility 1: +15%) and the visitors.
+	/// </summary>
+	[Theory]
+	[InlineData(0, "5000")]
+	[InlineData(1, "5750")]
+	public void TownMarkerTotalsIncomeAndVisitors(int learned, string income)
+	{
+		Play.Serve(TownList("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}"),
+			("content/industry/getIndustry.json", "{\"_result\":0,\"_listData\":[{\"_industryIdx\":3,\"_isEnable\":" + learned + ",\"_level\":1}]}"),
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21}]}"),
+			("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1390}]}"));
+		Play.StartGame();
+		Assert.Equal(income, Label("World/Town/Income/Income/label"));
+		Assert.Equal("4 visitors", Label("World/Town/Income/Visitor/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// The forge's production takes a sword; with an enchanted and a plain sword owned, MakeItemBtn
+	/// asks which sword to use (PopupItemUpgradeSelect); the plain one picked, Select sends
+	/// productionTown with its idx and the reply's items apply.
+	/// </summary>
+	[Fact]
+	public void CraftAsksWhichEquipmentToUse()
+	{
+		Play.Serve(TownList("{\"_idx\":17,\"_slot\":1,\"_facilityId\":7,\"_level\":1}"),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":20001,\"_count\":1,\"_enchantLevel\":1},{\"_idx\":42,\"_designId\":20001,\"_count\":1}]}"),
+			("content/world/productionTown.json", "{\"_result\":0,\"_productionId\":4,\"_gold\":10000,\"_itemList\":[{\"_idx\":51,\"_designId\":1301,\"_count\":1},{\"_idx\":42,\"_designId\":20001,\"_count\":0}]}"));
+		EnterTown();
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Facility/MakeItemBtn"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("+1", Label("ItemUpgrade_Select/InventoryRoot/PositionList/ItemList/ScrollView/Col/0/0/On/UpgradeCount"));
+		Assert.True(Host.Click("ItemUpgrade_Select/InventoryRoot/PositionList/ItemList/ScrollView/Col/0/1"));
+		EngineLoop.RunSeconds(1);
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { Assert.True(Host.Click("ItemUpgrade_Select/Select")); EngineLoop.RunSeconds(3); }
+		finally { System.Console.SetOut(console); }
+		string body = System.Linq.Enumerable.First(log.ToString().Split('\n'), l => l.StartsWith("POST /content/world/productionTown/"));
+		Assert.Contains("\"_materialEquipItemIdxList\":[42]", body);
+		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// The facility shop's Construct checks before offering a slot: the price (1000 gold for the
+	/// inn, CheckConsumeFacilityShop), the inn's build limit (2) and the town's room (4 facilities).
+	/// </summary>
+	[Theory]
+	[InlineData(10000, 0, true)]
+	[InlineData(999, 0, false)]
+	[InlineData(10000, 2, false)]
+	[InlineData(10000, 4, false)]
+	public void ConstructChecksPriceLimitAndRoom(long gold, int built, bool offered)
+	{
+		string town = "";
+		for (int slot = 1; slot <= built; slot++)
+			town += (slot > 1 ? "," : "") + "{\"_idx\":" + (10 + slot) + ",\"_slot\":" + slot + ",\"_facilityId\":" + (slot <= 2 ? 1 : 5 + slot / 4) + ",\"_level\":1}";
+		Play.Serve(TownList(town));
+		EnterTown();
+		Global.Instance._GameData._gold = gold;
+		Assert.True(Host.Click("Build"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Construct"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(offered, Host.Show().Contains("PosSelect"));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

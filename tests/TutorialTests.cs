@@ -66,4 +66,21 @@ public class TutorialTests
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet));
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>On the shipped data, the first world tutorial once finished stays finished when the world is entered again.</summary>
+	[Fact]
+	public void FinishedFirstWorldTutorialDoesNotReplay()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Assert.True(Host.Click("TutorialObject/Next"));
+		EngineLoop.RunSeconds(1);
+		Host.Click("TutorialRewardGet/Close");
+
+		SceneDirector.ChangeScene("World");
+		EngineLoop.RunSeconds(3);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.FirstWorld));
+		Assert.False(Tutorial.IsTutorial());
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

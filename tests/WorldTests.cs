@@ -321,4 +321,22 @@ public class WorldTests
 		Assert.True(Scheduler.Instance.getActive());
 		Assert.Equal(2f, Scheduler.Instance._data._boost);
 	}
+	/// <summary>A union notice raised outside the world waits in GameData and shows on entering it; GotoUnion opens the union popup.</summary>
+	[Fact]
+	public void UnionNoticeWaitsForTheWorldAndGoesToTheUnion()
+	{
+		Play.Serve(("content/account/getTutorial.json", TutorialsDone));
+		Play.StartGame(0);
+		QuickNotice.AddUnion(1, 1);
+		Assert.Single(Global.Instance._GameData._unionNotiDataList);
+
+		for (int i = 0; i < 300 && Play.Label("Prefab_UnionQuickNotice/Root/Desc") == null; i++)
+			EngineLoop.RunSeconds(0.1f);
+		Assert.Equal(TableManager.String(90308), Play.Label("Prefab_UnionQuickNotice/Root/Desc"));
+		Assert.Empty(Global.Instance._GameData._unionNotiDataList);
+		Assert.True(Host.Click("Prefab_UnionQuickNotice/GotoUnion"));
+		EngineLoop.RunSeconds(1);
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.Union_New));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

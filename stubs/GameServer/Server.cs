@@ -2,17 +2,22 @@
 // (the connect config is made here and points back at this server; other files come from the data
 // folder). POST answers each API request with the JSON file for its path in the data folder, e.g.
 // POST /content/item/useItem/ -> data/content/item/useItem.json, or {"_result":0} when there is
-// none. Every request's method, path and body is printed.
+// none; that plain success gives back the subject ids the request sent (Echoed). Every request's
+// method, path and body is printed.
 using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace GameServer
 {
 	public class Server
 	{
+		/// <summary>Fields a request names its subject by, which its reply gives back (the finished tutorial group).</summary>
+		static readonly string[] Echoed = { "_tutorialGroup" };
+
 		HttpListener _listener;
 		string _dataFolder;
 
@@ -59,7 +64,7 @@ namespace GameServer
 			if (request.HttpMethod == "POST")
 			{
 				string file = DataFile(path.Trim('/') + ".json");
-				reply = File.Exists(file) ? File.ReadAllText(file) : "{\"_result\":0}";
+				reply = File.Exists(file) ? File.ReadAllText(file) : Success(body);
 			}
 			else if (path == "/")
 				reply = "ok";
@@ -78,6 +83,21 @@ namespace GameServer
 			context.Response.ContentLength64 = bytes.Length;
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			context.Response.Close();
+		}
+
+		/// <summary>A plain success, with the Echoed fields of the request's JSON body.</summary>
+		static string Success(string body)
+		{
+			StringBuilder reply = new StringBuilder("{\"_result\":0");
+			try
+			{
+				JsonElement sent = JsonDocument.Parse(body).RootElement;
+				foreach (string name in Echoed)
+					if (sent.ValueKind == JsonValueKind.Object && sent.TryGetProperty(name, out JsonElement value))
+						reply.Append(",\"" + name + "\":" + value.GetRawText());
+			}
+			catch (JsonException) { }
+			return reply.Append('}').ToString();
 		}
 
 		/// <summary>The file for a request path, kept inside the data folder.</summary>

@@ -1,0 +1,75 @@
+using UnityEngine;
+using Xunit;
+using static Play;
+
+/// <summary>
+/// Camps and building on a region (issue 15: A19, A20).
+/// </summary>
+public class CampTests
+{
+	const string Camp = "{\"_campIdx\":5,\"_campId\":1,\"_worldId\":2,\"_level\":1,\"_endTimeDouble\":4102444800000}";
+	const string Suppressor = "{\"_idx\":9,\"_suppressorId\":1,\"_worldId\":2,\"_stabilityPoint\":0,\"_stabilityPointLimit\":3,\"_stabilityLevel\":0}";
+
+	/// <summary>PopupSearch Camp opens PopupCampShop on region 2 (intimacy enough); Construct on the camp tab builds camp 1 (constructCamp) and shows PopupCampInfo after the effect; on the ETC tab it builds a suppressor (constructSuppressor) and shows PopupSuppressor. The reply's gold is applied.</summary>
+	[Theory]
+	[InlineData("TabCamp/On", "CampInfo/CampIconPosition/Camp/CampIcon/Name", "WorldCamp 1")]
+	[InlineData("TabETC/Off", "Suppressor/AreaInfo/Stability/Label", "0 / 3")]
+	public void BuildOnARegion(string tab, string label, string text)
+	{
+		Play.Serve(
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_intimacy\":40}]}"),
+			("content/camp/constructCamp.json", "{\"_result\":0,\"_gold\":500,\"_camp\":" + Camp + "}"),
+			("content/suppressor/constructSuppressor.json", "{\"_result\":0,\"_gold\":500,\"_data\":" + Suppressor + ",\"_worldData\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_intimacy\":40,\"_suppressorIdx\":9}}"));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("Search");
+		Host.Click("Area2");
+		Assert.True(Host.Click("Search/Camp"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("CampShop/" + tab));
+		Assert.True(Host.Click("CampShop/Construct"));
+		EngineLoop.RunSeconds(5);
+		Assert.Equal(500, Global.Instance._GameData._gold);
+		Assert.Equal(text, Label(label));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.CampShop));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>CheckConsumeCampLevelUp on level 2 of camp 1 (5 of item 51 and 100 gold; PopupCampUpgrade, its only user, has no opener): the first short slot decides.</summary>
+	[Theory]
+	[InlineData(5, 9999, CheckConsume.eResult.result_Completed)]
+	[InlineData(4, 9999, CheckConsume.eResult.result_require_Item)]
+	[InlineData(5, 50, CheckConsume.eResult.result_require_Gold)]
+	public void CampLevelUpCost(int stock, long gold, CheckConsume.eResult result)
+	{
+		Play.Serve(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":" + stock + "}]}"));
+		Play.StartGame();
+		Global.Instance._GameData._gold = gold;
+		CheckConsumeCampLevelUp cost = new GameObject("Cost").AddComponent<CheckConsumeCampLevelUp>();
+		cost.init(TableManager.Instance.GetDesignWorldCampLevel(1, 2), null);
+		Assert.Equal(result, cost.check());
+	}
+
+	/// <summary>A camp past its end time holding 2 finds shows them on its RewardStack; tapping it collects the report (reportCamp2): the finds join the bag and PopupCampReport lists them, the count red as it fills the level's hold (1); OK removes the spent camp (demolishCamp).</summary>
+	[Fact]
+	public void CollectACampReport()
+	{
+		const string Ended = "{\"_campIdx\":5,\"_campId\":1,\"_worldId\":2,\"_level\":1,\"_itemCount\":2,\"_endTimeDouble\":1000}";
+		Play.Serve(
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_campId\":5}]}"),
+			("content/camp/getInfoCamp.json", "{\"_result\":0,\"_camp\":" + Ended + "}"),
+			("content/camp/reportCamp2.json", "{\"_result\":0,\"_camp\":" + Ended.Replace("\"_itemCount\":2", "\"_itemCount\":0") + ",\"_resultCount\":2,\"_resultItemList\":[{\"_designId\":51,\"_count\":2}],\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":2}],\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_campId\":5}}"),
+			("content/camp/demolishCamp.json", "{\"_result\":0,\"_camp\":" + Ended + "}"));
+		Play.StartGame();
+		Assert.Equal("2", Label("Area2/EtcPosition/Etc/Camp/CampIcon/RewardStack/Label"));
+		Assert.True(Host.Click("Area2/EtcPosition/Etc/Camp/CampIcon/RewardStack"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(2, Global.Instance.GetInventory().GetItemFromItemId(51)._count);
+		Assert.Equal("[FF0000]2[-]", Label("CampReport/Count"));
+		Assert.Single(PopupManager.Instance.GetPopup(PopupManager.PopupType.CampReport).transform.Find("Reward/ItemList/Grid").GetComponentsInChildren<ItemCard>());
+		Assert.True(Host.Click("CampReport/OK"));
+		EngineLoop.RunSeconds(2);
+		Assert.Null(Global.Instance.GetInventory().GetWorldCamp(2));
+		Assert.Empty(EngineLoop.Errors);
+	}
+}

@@ -1,0 +1,107 @@
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>
+/// Fortresses of the other world (A35): opened from their tile, then abandoned, helped by a
+/// bought siege, or attacked stage by stage.
+/// </summary>
+public class FortressTests
+{
+	readonly ITestOutputHelper _out;
+	public FortressTests(ITestOutputHelper output) { _out = output; }
+
+	const string Popup = "PopupRoot/Popup_Fortress_Parent/Fortress/";
+
+	static string Limit() { return ((long)(System.DateTime.UtcNow.AddHours(9).AddMinutes(150) - new System.DateTime(1970, 1, 1)).TotalMilliseconds).ToString(); }
+
+	static string Fort(string extra = "")
+	{
+		return "{\"_fortIdx\":21,\"_fortId\":1,\"_worldId\":1,\"_cityId\":1,\"_tileIdx\":11,\"_tileId\":1,\"_stageLevel\":2,\"_state\":1,\"_timeLimitDouble\":" + Limit() + extra + "}";
+	}
+
+	static Transform Root() { return GameObject.Find("Root").transform; }
+
+	void Dump()
+	{
+		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
+		_out.WriteLine(Host.Show());
+	}
+
+	/// <summary>Enters world 1 with fortress 21 on tile 1 and opens it from the tile.</summary>
+	static void OpenFortress(params (string, string)[] replies)
+	{
+		var files = new System.Collections.Generic.List<(string, string)> {
+			("content/otherworld/GetTile.json", OtherWorldTests.Tiles(",\"_fortIdx\":21,\"_fortId\":1,\"_fortLimitDouble\":" + Limit())),
+			("content/otherworld/getFortress.json", "{\"_result\":0,\"_fortressDataList\":[" + Fort() + "]}") };
+		files.AddRange(replies);
+		OtherWorldTests.Enter(files.ToArray());
+		Assert.True(Host.Click("Tile1/FortressObj/Fortress"));
+		EngineLoop.RunSeconds(1);
+	}
+
+	[Fact]
+	public void CancelAbandonsTheFortressAndClosesItsPopup()
+	{
+		OpenFortress(("content/otherworld/cancelFortress.json", "{\"_result\":0,\"_tileData\":{\"_idx\":11,\"_worldId\":1,\"_cityId\":1,\"_tileId\":1,\"_state\":1}}"));
+		Assert.True(Host.Click("Fortress/Cancel"));
+		Assert.True(Host.Click("MsgBox_Two/Yes"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Null(Global.Instance.GetInventory().GetFortress(21));
+		Assert.Null(PopupManager.Instance.GetPopupScript<PopupFortress>(PopupManager.PopupType.Fortress));
+		Assert.Equal(0, Global.Instance.GetInventory().GetOtherWorldTile(1)._fortIdx);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void BoughtSiegeShowsTheSiegeInsteadOfTheBuyButton()
+	{
+		OpenFortress(("content/otherworld/setFortressSiegeState.json", "{\"_result\":0,\"_fortressData\":" + Fort(",\"_isSiege\":true") + "}"));
+		Assert.True(Root().Find(Popup + "CatchMonsterBtn").gameObject.activeSelf);
+		Assert.True(Host.Click("Fortress/CatchMonsterBtn"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.True(Global.Instance.GetInventory().GetFortress(21)._isSiege);
+		Assert.False(Root().Find(Popup + "CatchMonsterBtn").gameObject.activeSelf);
+		Assert.True(Root().Find(Popup + "CatchMonsterUI").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A fortress stage (or its boss, in the boss popup) is fought with a registered character and
+	/// the lord; the last stage ends the fortress, and back on the map its rewards are shown.
+	/// </summary>
+	[Theory]
+	[InlineData(false, 16, "OtherWorldBattle", "BattleStart")]
+	[InlineData(true, 17, "OtherWorldBattle_Boss", "Occupy")]
+	public void LastStageWonEndsTheFortressAndShowsItsRewards(bool boss, int battleType, string popup, string start)
+	{
+		OpenFortress(("content/otherworld/getFortress.json", "{\"_result\":0,\"_fortressDataList\":[" + Fort(",\"_isBoss\":" + (boss ? "true" : "false") + ",\"_fortressMonsterList\":[{\"_monsterId\":1301,\"_monsterHp\":300}]") + "]}"),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/otherworld/getOtherTown.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_lordData\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":1},\"_registrationData\":{\"_registrationIdx\":4,\"_registrationId\":1,\"_level\":1,\"_characterList\":[11]}}"),
+			("content/otherworld/getRegistration.json", "{\"_result\":0,\"_registrationParam\":[{\"_worldId\":1,\"_cityId\":1,\"_registrationData\":{\"_registrationIdx\":4,\"_registrationId\":1,\"_level\":1,\"_characterList\":[11]}}]}"),
+			("content/otherbattle/battleFortress.json", "{\"_result\":0,\"_battleType\":" + battleType + ",\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_worldId\":1,\"_tileId\":1,\"_fortressIdx\":21,\"_fortressId\":1,\"_gold\":12000,"
+				+ "\"_rewardList\":[{\"_itemId\":2,\"_itemCount\":10}],\"_fortressData\":{\"_fortIdx\":21,\"_state\":2},\"_charIdxList\":[11],"
+				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}"));
+		Assert.True(Host.Click("Fortress/Occupy"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("Stage 2", Play.Label(popup + "/StageLabel"));
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click(popup + "/" + start));
+		EngineLoop.RunSeconds(20);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal((Battle.BattleType)battleType, Global.Instance._battleData._battleType);
+		Assert.True(Host.Click("BattleResult/Close"));
+		EngineLoop.RunSeconds(5);
+		Dump();
+		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
+		Assert.Equal(1, Global.Instance._GameData._fortressNeutralizationID);
+		Assert.Equal(12000, Global.Instance._GameData._gold);
+		Assert.Equal("11", Option.GetOption("BattleOtherWorldCharList1", ""));
+		Assert.Equal(1, Root().Find("PopupRoot/Popup_FortressBattleReward_Parent/FortressBattleReward/Reward/Grid").childCount);
+		Assert.Empty(EngineLoop.Errors);
+	}
+}

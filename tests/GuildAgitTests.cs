@@ -1,0 +1,206 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+using static Play;
+
+/// <summary>The guild base (issue 17: A27): the hall office, its level-up, facilities and their support.</summary>
+public class GuildAgitTests
+{
+	readonly ITestOutputHelper _out;
+	public GuildAgitTests(ITestOutputHelper output) { _out = output; }
+
+	/// <summary>Enters the own guild's base (level 101, 100 points) as its master, with the given files served.</summary>
+	void EnterAgit(params (string, string)[] files)
+	{
+		Play.Serve(files.Concat(new[] { ("content/guild/getGuildId.json", "{\"_result\":0,\"_guildId\":5,\"_guildName\":\"Wolves\"}"),
+			("content/guild/AgitGet.json", "{\"_result\":0,\"_position\":3,\"_data\":{\"_guildId\":5,\"_level\":101,\"_point\":100,\"_colorsLook\":1,\"_colorsPattern\":2,\"_colorsCOA\":3,\"_colorsCnt\":1},\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":1340}}") }).ToArray());
+		Play.StartGame();
+		Global.Instance._GameData._guildId = 5;
+		Assert.True(Host.Click("Menus/Guild"));
+		Assert.True(Host.Click("Agit"));
+		EngineLoop.RunSeconds(3f);
+		Assert.Equal("GuildAgit", EngineLoop.ActiveScene);
+	}
+
+	void Dump()
+	{
+		foreach (var e in EngineLoop.Errors) _out.WriteLine((e.InnerException ?? e).ToString());
+		_out.WriteLine(Host.Show());
+	}
+
+	/// <summary>
+	/// The hall office opens from the hall; its LevelUP shows the next level's cost (500 medals),
+	/// whose LevelUP extends the base: the reply's level and medals are stored and shown.
+	/// </summary>
+	[Fact]
+	public void MasterLevelsUpTheBase()
+	{
+		EnterAgit(("content/guild/AgitExtend.json", "{\"_result\":0,\"_data\":{\"_guildId\":5,\"_level\":102,\"_point\":100},\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":840}}"));
+		Assert.True(Host.Click("GuildAgitFacility"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("Wolves", Label("GuildAgitOffice/GuildName/NameLabel"));
+		Assert.True(Host.Click("GuildAgitOffice/LevelUP"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("3", Label("GuildAgitLevelUp/LevelUpInfo/TopInfo/Land/After"));
+		Assert.True(Host.Click("GuildAgitLevelUp/LevelUP"));
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(102, Global.Instance._GameData._agit._data._level);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitLevelUp));
+		Assert.Equal("840", Label("GuildAgitOffice/Medal/Count"));
+		Assert.Equal("840", Label("AgitTopInfo/Medal/Count"));
+	}
+
+	/// <summary>The base's next level (102) costs 500 guild medals: the check passes from 500 accumulated medals on.</summary>
+	[Theory]
+	[InlineData(499, CheckConsume.eResult.result_require_Item)]
+	[InlineData(500, CheckConsume.eResult.result_Completed)]
+	public void LevelUpNeedsTheGuildsMedals(int medals, CheckConsume.eResult result)
+	{
+		Play.Serve();
+		Play.StartGame();
+		Global.Instance._GameData._agit._dataGuild._accumMedal = medals;
+		CheckConsumeGuildAgitLevelUp check = new GameObject("ConsumeCondition").AddComponent<CheckConsumeGuildAgitLevelUp>();
+		check.init(TableManager.Instance.GetTown(102), null);
+		Assert.Equal(result, check.check());
+	}
+
+	/// <summary>
+	/// The master taps an empty place of the base, picks the facility in the shop and constructs it:
+	/// the built facility (under construction, 2 of 5 works: 20%) stands in that place and the medals are paid.
+	/// </summary>
+	[Fact]
+	public void MasterBuildsAFacilityOnAnEmptyPlace()
+	{
+		EnterAgit(("content/guild/AgitFacilityBuild.json", "{\"_result\":0,\"_data\":{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":1,\"_workCnt\":2,\"_workMax\":5},\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":1339}}"));
+		Assert.True(Host.Click("FacilityPosition/1/Empty/Base/Select"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("AgitFacility 1", Label("GuildAgitFacilityShop/FacilityInfo/Name/Label"));
+		Assert.True(Host.Click("GuildAgitFacilityShop/Construct"));
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(1, Global.Instance._GameData._agit.GetFacilityCount(1));
+		Assert.Equal("AgitFacility 1", Label("FacilityPosition/1/1/Name"));
+		Assert.Equal("20%", Label("FacilityPosition/1/1/NowMaking/Progress/Label"));
+		Assert.Equal("1,339", Label("AgitTopInfo/Medal/Count"));
+	}
+
+	/// <summary>
+	/// A facility's build progress: the work, equipment and material support, each as its share of
+	/// the need weighted by AGIT_FACILITYBUILDRATE (0.5, 0.3, 0.2); materials count as their totals.
+	/// </summary>
+	[Theory]
+	[InlineData(0, 0, 0, 0, 0f)]
+	[InlineData(5, 0, 0, 0, 0.5f)]
+	[InlineData(5, 4, 0, 0, 0.8f)]
+	[InlineData(0, 0, 3, 7, 0.1f)]
+	[InlineData(5, 4, 10, 10, 1f)]
+	public void BuildProgressWeighsTheSupport(int work, int equip, int mat1, int mat2, float percent)
+	{
+		Play.Serve();
+		Play.StartGame();
+		AgitFacilityPramOutPutData data = new AgitFacilityPramOutPutData { _idx = 31, _slot = 1, _workCnt = work, _workMax = 5, _equipCnt = equip, _equipMax = 4 };
+		data._matCnt.AddRange(new[] { mat1, mat2 });
+		data._matMax.AddRange(new[] { 10, 10 });
+		Global.Instance._GameData._agit.SetAgitInfo(data);
+		Assert.Equal(percent, Global.Instance._GameData._agit.GetFacilityBuildPercent(1), 4);
+	}
+
+	/// <summary>
+	/// The master picks another emblem look in the office's EmblemChange and pays its price (the
+	/// second change: 100 medals) in the confirmation; the base keeps the reply's emblem and medals.
+	/// </summary>
+	[Fact]
+	public void MasterChangesTheEmblem()
+	{
+		EnterAgit(("content/guild/AgitColorsChange.json", "{\"_result\":0,\"_data\":{\"_guildId\":5,\"_level\":101,\"_colorsLook\":4,\"_colorsPattern\":2,\"_colorsCOA\":3,\"_colorsCnt\":2},\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":1240}}"));
+		Assert.True(Host.Click("GuildAgitFacility"));
+		Assert.True(Host.Click("GuildAgitOffice/EmblemChange"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("100", Label("GuildAgitEmblemChange/Cost/Count"));
+		Assert.True(Host.Click("LookChange/ItemScrollView/Grid/4/Image"));
+		Assert.True(Host.Click("GuildAgitEmblemChange/OK"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(4, Global.Instance._GameData._agit._data._colorsLook);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitEmblemChange));
+		Assert.Equal("1,240", Label("AgitTopInfo/Medal/Count"));
+	}
+
+	/// <summary>Now on the server's clock (UTC+9) plus the given hours, in ms since 1970.</summary>
+	static long Time(double hours) { return (long)(System.DateTime.UtcNow.AddHours(9 + hours) - new System.DateTime(1970, 1, 1)).TotalMilliseconds; }
+
+	/// <summary>
+	/// A facility under construction in place 1; its support counts and time limit (expired or not).
+	/// </summary>
+	static string Facility(double limitHours)
+	{
+		return "{\"_idx\":31,\"_guildId\":5,\"_facilityId\":2,\"_slot\":1,\"_workCnt\":5,\"_workMax\":5,\"_equipCnt\":1,\"_equipMax\":4,\"_matCnt\":[3,10],\"_matMax\":[10,10],\"_timeLimitDouble\":" + Time(limitHours) + "}";
+	}
+
+	/// <summary>
+	/// Tapping a facility under construction opens it with its progress and support counts; the
+	/// master removes it with Delete and the confirmation, and the place is empty again.
+	/// </summary>
+	[Fact]
+	public void MasterOpensAndRemovesAFacility()
+	{
+		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + Facility(24) + "]}"),
+			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + Facility(24) + "}"));
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Equal("AgitFacility 1", Label("GuildAgitFacility/TopInfo/Label"));
+		Assert.Equal("70%", Label("GuildAgitFacility/FacilityInfo/Point/Label"));
+		Assert.Equal("1/4", Label("GuildAgitFacility/EquipmentSupport/CountLabel"));
+		Assert.Equal("1/2", Label("GuildAgitFacility/MaterialSupport/CountLabel"));
+		Assert.True(Host.Click("GuildAgitFacility/Delete"));
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(0, Global.Instance._GameData._agit.GetFacilityCount(-1));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitFacility));
+		Assert.NotNull(GameObject.Find("Root").transform.Find("Prefab_GuildAgitScene/BackgroundRoot/Agit/FacilityPosition/1/Empty"));
+	}
+
+	/// <summary>A facility past its time limit is removed when the master taps it, without opening it.</summary>
+	[Fact]
+	public void ExpiredFacilityIsRemovedOnTap()
+	{
+		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + Facility(-1) + "]}"));
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitFacility));
+		Assert.Equal(0, Global.Instance._GameData._agit.GetFacilityCount(-1));
+	}
+
+	static string SupportRanking(string name, int point)
+	{
+		return "{\"_result\":0,\"_ranking\":[{\"_rank\":1,\"_userId\":7,\"_userName\":\"" + name + "\",\"_point\":" + point + "}]}";
+	}
+
+	/// <summary>Ranking lists this week's supporters of the base; the last-week tab asks for and lists the week before.</summary>
+	[Fact]
+	public void SupportRankingOfThisAndLastWeek()
+	{
+		EnterAgit(("content/rank/GetAgitFacilityBuildSupportRanking.json", SupportRanking("Ann", 1200)));
+		PopupGuildFacilitySupportRanking.ResetUpdate();
+		Assert.True(Host.Click("AgitMenus/Ranking"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Equal("Ann", Label("ScrollView/Grid/SupportRankingPrefab/Name"));
+		Assert.Equal("1,200 pt", Label("ScrollView/Grid/SupportRankingPrefab/Contribution"));
+		Play.Serve(("content/rank/GetAgitFacilityBuildSupportRanking.json", SupportRanking("Bob", 300)));
+		Assert.True(Host.Click("TabLastWeekRanking/Off"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("Bob", Label("ScrollView/Grid/SupportRankingPrefab/Name"));
+		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildFacilitySupportRanking_Parent/GuildFacilitySupportRanking/TabLastWeekRanking/On").gameObject.activeSelf);
+	}
+}

@@ -1,0 +1,252 @@
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>
+/// The other-world town (A36): its overview, lord, registration hall and trade center, and the
+/// guard posts on the map.
+/// </summary>
+public class OtherWorldTownTests
+{
+	readonly ITestOutputHelper _out;
+	public OtherWorldTownTests(ITestOutputHelper output) { _out = output; }
+
+	const string Town = "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_lordData\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":2},"
+		+ "\"_registrationData\":{\"_registrationIdx\":4,\"_registrationId\":1,\"_level\":1,\"_characterList\":[11]},\"_tradeCenterData\":{\"_idx\":5,\"_id\":51,\"_level\":1,\"_remainTradeCount\":3,\"_remainTradeUpdateTimeDouble\":%NOW%}}";
+
+	static string Ms(System.DateTime t) { return ((long)(t - new System.DateTime(1970, 1, 1)).TotalMilliseconds).ToString(); }
+
+	void Dump()
+	{
+		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
+		_out.WriteLine(Host.Show());
+	}
+
+	/// <summary>Enters world 1 with the test's town reply and opens the town from its marker.</summary>
+	static void OpenTown(string town, params (string, string)[] replies)
+	{
+		var files = new System.Collections.Generic.List<(string, string)> { ("content/otherworld/GetTile.json", OtherWorldTests.Tiles("")),
+			("content/otherworld/getOtherTown.json", town.Replace("%NOW%", Ms(System.DateTime.UtcNow.AddHours(9)))) };
+		files.AddRange(replies);
+		OtherWorldTests.Enter(files.ToArray());
+		Assert.True(Host.Click("World/Town"));
+		EngineLoop.RunSeconds(1);
+	}
+
+	/// <summary>The town shows its lord, registration use and trades left; trades last fetched before today (UTC+9) are refilled to the trade center's daily count.</summary>
+	[Theory]
+	[InlineData(0, "Trades 3")]
+	[InlineData(1, "Trades 5")]
+	public void TownShowsLordLevelRegistrationUseAndTradesLeft(int daysAgo, string trades)
+	{
+		OpenTown(Town.Replace("%NOW%", Ms(System.DateTime.UtcNow.AddHours(9).AddDays(-daysAgo))));
+		Dump();
+		Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._lordData._level);
+		Assert.Equal("Lv.2", Play.Label("OtherWorldTown_Keibeon/Menu/Lord/Lv"));
+		Assert.Equal("1/10", Play.Label("OtherWorldTown_Keibeon/Menu/Registration/Count"));
+		Assert.Equal(trades, Play.Label("OtherWorldTown_Keibeon/Menu/TradeCenter/Count"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>GetTile with one guard post of world 1 on tile 2.</summary>
+	static readonly string TilesWithPost = OtherWorldTests.Tiles("").Replace("\"_list\"", "\"_guardpost\":{\"_idx\":31,\"_worldId\":1,\"_cityId\":1,\"_tileId\":2,\"_guardpostId\":1,\"_guardpostLevel\":1},\"_list\"");
+
+	/// <summary>The lord is levelled up from its info popup for 500 gold; the town shows the new level.</summary>
+	[Fact]
+	public void LordLevelsUpFromItsInfoPopup()
+	{
+		OpenTown(Town.Replace("\"_lordId\":1,\"_level\":2", "\"_lordId\":1,\"_level\":1"), ("content/otherworld/GetTile.json", TilesWithPost),
+			("content/otherworld/upgradeLordLevel.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_lordId\":1,\"_data\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":2},\"_itemList\":[{\"_designId\":1,\"_count\":9500}]}"));
+		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Lord"));
+		Assert.Equal("1", Play.Label("LordInfo/Info/Stat/LV/LVLabel"));
+		Assert.True(Host.Click("LordInfo/Info/Stat/Upgrade"));
+		Assert.True(Host.Click("LordLVUP/LVUP"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._lordData._level);
+		Assert.Equal("2", Play.Label("LordInfo/Info/Stat/LV/LVLabel"));
+		Assert.Equal("Lv.2", Play.Label("OtherWorldTown_Keibeon/Menu/Lord/Lv"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The lord's next level needs its table row, as many guard posts in the world as the row asks
+	/// (level 3: two) and its items (500 gold, CheckConsumeLordLevelUp); else a notice and no request.
+	/// </summary>
+	[Theory]
+	[InlineData(2, 10000, "More guard posts needed")]
+	[InlineData(3, 10000, "No further level up")]
+	[InlineData(1, 499, "Level up conditions not met")]
+	public void LordLevelUpIsRefused(int level, long gold, string notice)
+	{
+		OpenTown(Town.Replace("\"_lordId\":1,\"_level\":2", "\"_lordId\":1,\"_level\":" + level), ("content/otherworld/GetTile.json", TilesWithPost));
+		Global.Instance._GameData._gold = gold;
+		Host.Click("OtherWorldTown_Keibeon/Menu/Lord");
+		Host.Click("LordInfo/Info/Stat/Upgrade");
+		Host.Click("LordLVUP/LVUP");
+		EngineLoop.Step();
+		Dump();
+		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
+		Assert.Equal(level, Global.Instance.GetInventory().GetOtherTownParam()._lordData._level);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Opens the trade center from the town with the test's trade-center state.</summary>
+	static void OpenTradeCenter(string tradeCenter, params (string, string)[] replies)
+	{
+		OpenTown(Town.Replace("\"_remainTradeCount\":3", tradeCenter), replies);
+		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/TradeCenter"));
+	}
+
+	/// <summary>Taps Plus N times, a second apart (a tapped button stays locked for a moment).</summary>
+	static void Plus(int times)
+	{
+		for (int i = 0; i < times; i++) { Host.Click("CountSlider/Plus"); EngineLoop.RunSeconds(1); }
+	}
+
+	/// <summary>Three of the first good are bought (1,000 gold each); the reply's goods, gold and trades left are applied.</summary>
+	[Fact]
+	public void TradeCenterBuysTheChosenCount()
+	{
+		OpenTradeCenter("\"_remainTradeCount\":3", ("content/otherworld/buyTradeCenter.json", "{\"_result\":0,\"_worldId\":1,\"_gold\":7000,\"_remainTradeCount\":0,\"_remainTradeUpdateTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9)) + ","
+			+ "\"_strItemTypeList\":\"51\",\"_strItemCountList\":\"1\",\"_itemList\":[{\"_idx\":901,\"_designId\":1301,\"_count\":3}],\"_tradeItem\":{\"_designId\":1301,\"_count\":3}}"));
+		Assert.Equal("Trades left 3", Play.Label("OtherWorldTradeCenter/ItemList/Count"));
+		Plus(2);
+		Assert.Equal("x3", Play.Label("CountSlider/Label"));
+		Assert.True(Host.Click("OtherWorldTradeCenter/MakeItemBtn"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(7000, Global.Instance._GameData._gold);
+		Assert.Equal(3, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Equal("Trades 0", Play.Label("OtherWorldTown_Keibeon/Menu/TradeCenter/Count"));
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupMailGet>(PopupManager.PopupType.MailGet));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The count is capped by the trades left, the good's limit (4) and its stock in the trade
+	/// history; the price of the whole count must be held (CheckConsumeTradeCenter), else no request.
+	/// </summary>
+	[Theory]
+	[InlineData("\"_remainTradeCount\":5", 10000, "x4", true)]
+	[InlineData("\"_remainTradeCount\":2", 10000, "x2", true)]
+	[InlineData("\"_remainTradeCount\":5,\"_strItemTypeList\":\"51\",\"_strItemCountList\":\"1\"", 10000, "x1", true)]
+	[InlineData("\"_remainTradeCount\":5", 3999, "x4", false)]
+	public void TradeCountIsCappedAndPaidInFull(string tradeCenter, long gold, string count, bool bought)
+	{
+		OpenTradeCenter(tradeCenter, ("content/otherworld/buyTradeCenter.json", "{\"_result\":0,\"_gold\":1,\"_remainTradeCount\":1}"));
+		Global.Instance._GameData._gold = gold;
+		Plus(5);
+		Assert.Equal(count, Play.Label("CountSlider/Label"));
+		Host.Click("OtherWorldTradeCenter/MakeItemBtn");
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(bought, Global.Instance._GameData._gold == 1);
+		Assert.Equal(bought ? null : "Not enough materials.", Play.Label("MsgBox_One/Msg"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	const string Post = "{\"_idx\":31,\"_worldId\":1,\"_cityId\":1,\"_tileId\":3,\"_guardpostId\":2,\"_guardpostLevel\":1,\"_explorePoint\":40}";
+
+	/// <summary>Enters world 1 with guard post 31 on tile 3 and opens it from its tile.</summary>
+	static void OpenWatchHouse(params (string, string)[] replies)
+	{
+		var files = new System.Collections.Generic.List<(string, string)> { ("content/otherworld/GetTile.json", OtherWorldTests.Tiles("").Replace("\"_list\":[", "\"_guardpost\":" + Post
+			+ ",\"_list\":[{\"_idx\":13,\"_worldId\":1,\"_cityId\":1,\"_tileId\":3,\"_state\":1,\"_guardpostIdx\":31},")) };
+		files.AddRange(replies);
+		OtherWorldTests.Enter(files.ToArray());
+		Assert.True(Host.Click("Tile3/GuardPostObj/Watchhouse"));
+		EngineLoop.RunSeconds(1);
+	}
+
+	/// <summary>The guard post shows its level, its area's tiles and its exploration; an upgrade for 2,000 gold raises its level.</summary>
+	[Fact]
+	public void WatchHouseShowsItsAreaAndUpgrades()
+	{
+		OpenWatchHouse(("content/otherworld/UpgradeGuardpost.json", "{\"_result\":0,\"_data\":" + Post.Replace("\"_guardpostLevel\":1", "\"_guardpostLevel\":2") + ",\"_itemList\":[{\"_designId\":1,\"_count\":8000}]}"));
+		Assert.Equal("Lv1. GuardPost 1", Play.Label("WatchHouse/WatchHouseCardPosition/WatchHouse/Name"));
+		Assert.Equal("OtherWorldTile 1", Play.Label("AreaPosition/1/Area1/On/Name"));
+		Assert.Equal("40/100", Play.Label("Search/GuageLabel"));
+		Assert.True(Host.Click("WatchHouse/Upgrade"));
+		Assert.Equal("Explore 15", Play.Label("WatchHouseUpgrade/Normal/UpgradeBenefit/After/Label1"));
+		Assert.True(Host.Click("WatchHouseUpgrade/Upgrade"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(2, Global.Instance.GetInventory().GetGuardPost(31)._guardpostLevel);
+		Assert.Equal("Lv2. GuardPost 1", Play.Label("WatchHouse/WatchHouseCardPosition/WatchHouse/Name"));
+		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_WatchHouseUpgrade_Parent/WatchHouseUpgrade/MaxLevel").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A guard post upgrade needs the next level's row (else "max level") and its 2,000 gold (CheckConsumeWatchHouseUpgrade).</summary>
+	[Theory]
+	[InlineData(1, 1999, "Level up conditions not met")]
+	[InlineData(2, 10000, "Max level")]
+	public void WatchHouseUpgradeIsRefused(int level, long gold, string notice)
+	{
+		OpenWatchHouse(("content/otherworld/GetTile.json", OtherWorldTests.Tiles("").Replace("\"_list\":[", "\"_guardpost\":" + Post.Replace("\"_guardpostLevel\":1", "\"_guardpostLevel\":" + level)
+			+ ",\"_list\":[{\"_idx\":13,\"_worldId\":1,\"_cityId\":1,\"_tileId\":3,\"_state\":1,\"_guardpostIdx\":31},")));
+		Global.Instance._GameData._gold = gold;
+		Host.Click("WatchHouse/Upgrade");
+		Host.Click("WatchHouseUpgrade/Upgrade");
+		EngineLoop.Step();
+		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
+		Assert.Equal(level, Global.Instance.GetInventory().GetGuardPost(31)._guardpostLevel);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Characters picked in the registration hall are sent when it closes; the reply's list becomes the city's registration.</summary>
+	[Fact]
+	public void RegistrationIsSentOnClose()
+	{
+		OpenTown(Town.Replace("\"_characterList\":[11]", "\"_characterList\":[]"),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/otherworld/deployRegistration.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_characterList\":[11]}"));
+		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Registration"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("OtherWorldRegistration/Close"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(new long[] { 11 }, Global.Instance.GetInventory().GetOtherTownParam()._registrationData._characterList);
+		Assert.Equal(new long[] { 11 }, Global.Instance.GetInventory().GetRegistration(1)._registrationData._characterList);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.OtherWorldRegistration));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The trade count is reset to the level's daily count for gems; a full count needs no reset.</summary>
+	[Theory]
+	[InlineData(0, "Trades left 5", null)]
+	[InlineData(5, "Trades left 5", "Trades are already full")]
+	public void TradeCountIsResetForGems(int left, string shown, string notice)
+	{
+		OpenTradeCenter("\"_remainTradeCount\":" + left, ("content/otherworld/InitTradeCenter.json", "{\"_result\":0,\"_remainTradeCount\":5,\"_remainTradeUpdateTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9)) + "}"));
+		Assert.True(Host.Click("OtherWorldTradeCenter/Reset"));
+		EngineLoop.Step();
+		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
+		Host.Click("BuySell/Ok");
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(shown, Play.Label("OtherWorldTradeCenter/ItemList/Count"));
+		Assert.Equal(5, Global.Instance.GetInventory().GetOtherTownParam()._tradeCenterData._remainTradeCount);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The trade center is upgraded for 2,000 gold: level 2 shows its daily count and unlocks its goods.</summary>
+	[Fact]
+	public void TradeCenterUpgrades()
+	{
+		OpenTradeCenter("\"_remainTradeCount\":3", ("content/otherworld/upgradeTradeCenter.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_level\":2,\"_remainTradeCount\":6,\"_itemList\":[{\"_designId\":1,\"_count\":8000}]}"));
+		Assert.True(Host.Click("OtherWorldTradeCenter/Upgrade"));
+		Assert.Equal("6 trades a day", Play.Label("OtherWorldTradeCenterUpgrade/Normal/UpgradeBenefit/StaticLabel1"));
+		Assert.Equal(1, GameObject.Find("Root").transform.Find("PopupRoot/Popup_OtherWorldTradeCenterUpgrade_Parent/OtherWorldTradeCenterUpgrade/Normal/UpgradeBenefit/ItemPosition").childCount);
+		Assert.True(Host.Click("OtherWorldTradeCenterUpgrade/Upgrade"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._tradeCenterData._level);
+		Assert.Equal("2", Play.Label("OtherWorldTradeCenter/TopInfo/Level/Label"));
+		Assert.Equal("Trades 6", Play.Label("OtherWorldTown_Keibeon/Menu/TradeCenter/Count"));
+		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_OtherWorldTradeCenterUpgrade_Parent/OtherWorldTradeCenterUpgrade/MaxLevel").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+}
