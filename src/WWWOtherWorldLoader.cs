@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Loader for the other-world scene: the tiles, guard post and city of the world being entered,
-/// its fortresses, then its town (lord, registration, trade center).
+/// its fortresses, then its town (lord, registration, trade center) and its fallen characters' wait times.
 /// </summary>
 public class WWWOtherWorldLoader : WWWLoader {
 
@@ -26,5 +26,6 @@ public class WWWOtherWorldLoader : WWWLoader {
 		_LoadDataList.Add(gameObject.AddComponent<WWWGetTile>());
 		_LoadDataList.Add(gameObject.AddComponent<WWWGetFortress>());
 		_LoadDataList.Add(gameObject.AddComponent<WWWGetOtherTown>());
+		_LoadDataList.Add(gameObject.AddComponent<WWWGetWaitBattleTime>());
 	}
 }

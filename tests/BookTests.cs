@@ -143,6 +143,52 @@ public class BookTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// The dungeon book's LevelUpInfo lists every level of the shown dungeon with its stats grown by level and the
+	/// items each level-up needs (a level with no extend row shows Nothing); RevolutionInfo opens the remodel tree in
+	/// book mode (Back instead of Change).
+	/// </summary>
+	[Fact]
+	public void DungeonBookShowsLevelUpAndRemodelInfo()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click("Grid_Bottom/DungeonBook");
+		const string cards = "PopupRoot/Popup_BookDungeon_Parent/BookDungeon/PositionList/Prefab_BookDungeonList/ScrollView/Col";
+		System.Reflection.FieldInfo selected = typeof(PopupBookDungeon).GetField("_selectedDungeonId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		DesignDungeon shown = null;
+		Func<DesignDungeon, bool> costs = d => Enumerable.Range(0, d.GetDesignDungeonGrade()._maxExtend + 1).Any(n => d.GetDesignDungeonExtend(n)?._needItemList.Count > 0);
+		Transform col = Find(cards);
+		foreach (Transform card in Enumerable.Range(0, col.childCount).SelectMany(r => Enumerable.Range(0, col.GetChild(r).childCount).Select(i => col.GetChild(r).GetChild(i))).ToArray())
+		{
+			if (shown != null && costs(shown)) break;
+			card.gameObject.SendMessage("OnClick");
+			shown = TableManager.Instance.GetDungeon((int)selected.GetValue(PopupManager.Instance.GetPopupScript<PopupBookDungeon>(PopupManager.PopupType.BookDungeon)));
+		}
+		Assert.True(costs(shown));
+		Click("BookDungeon/LevelUpInfo");
+		Transform grid = Find("PopupRoot/Popup_BookDungeonLevelUp_Parent/BookDungeonLevelUp/ScrollView/Grid");
+		int max = shown.GetDesignDungeonGrade()._maxExtend;
+		Assert.Equal(max + 1, grid.childCount);
+		for (int n = 0; n <= max; n++)
+		{
+			Transform row = grid.GetChild(n);
+			Assert.Equal("Lv. " + n + "/" + max, row.Find("DungeonStat/Level").GetComponent<UILabel>().text);
+			Assert.Equal((shown._size + shown._growSize * n).ToString(), row.Find("DungeonStat/Size").GetComponent<UILabel>().text);
+			DesignDungeonExtend extend = shown.GetDesignDungeonExtend(n);
+			Assert.Equal(extend == null, row.Find("ConsumeCondition/Nothing").gameObject.activeSelf);
+			if (extend != null)
+				Assert.Equal(extend._needItemList.First().Value, (row.Find("ConsumeCondition/ItemSet/1/ItemCard").GetComponent<ItemCard>()._data as Item)._count);
+		}
+		Click("BookDungeonLevelUp/Close");
+		Click("BookDungeon/RevolutionInfo");
+		Transform remodel = Find("PopupRoot/Popup_DungeonRemodel_Parent/DungeonRemodel");
+		Assert.True(remodel.Find("Back").gameObject.activeSelf);
+		Assert.False(remodel.Find("Change").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>The fortress book lists the album fortresses by element (no Special tab) and describes the first with its visitors.</summary>
 	[Fact]
 	public void FortressBookDescribesAFortressAndItsVisitors()
@@ -228,6 +274,30 @@ public class BookTests
 		EngineLoop.RunSeconds(20);
 		Assert.IsType<WorldScene>(SceneDirector.GetCurScene());
 		Assert.Null(Global.Instance.GetInventory().GetItemData(88));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// MissionComplete (and its no-reward twin) sends the typed mission group; the reply completes every mission of
+	/// the group locally (progress at its goal), claimable only when a reward was asked for.
+	/// </summary>
+	[Theory]
+	[InlineData("MissionComplete", true)]
+	[InlineData("MissionCompleteNoReward", false)]
+	public void DeveloperPanelCompletesAMissionGroup(string button, bool reward)
+	{
+		Play.Serve(("test/missionReset.json", "{\"_result\":0,\"_isTestComplete\":true,\"_missionID\":1}"));
+		Play.StartGame();
+		OpenPanel(true);
+		Click("DevelopTest/" + button);
+		Assert.True(Host.Type("DevelopTestInput/Input", "1"));
+		Click("DevelopTestInput/OK");
+		foreach (DesignMission design in TableManager.Instance.GetMissionGroup(1).GetAllMissionList().Values)
+		{
+			Mission mission = Global.Instance.GetInventory().GetMission(design._id);
+			Assert.Equal(design._missionValue, mission._curValue);
+			Assert.Equal(reward, mission._isReward);
+		}
 		Assert.Empty(EngineLoop.Errors);
 	}
 

@@ -72,4 +72,30 @@ public class CampTests
 		Assert.Null(Global.Instance.GetInventory().GetWorldCamp(2));
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>The camp's character card opens PopupCampCharacter; character 102 (Mobility+Lucky+Search 6 with its grade) picked and Setting send changeCharacterCamp for camp 1 (needs 1), the reply placing it and closing the view; camp 2 (needs 99) shows the sum red and sends nothing.</summary>
+	[Theory]
+	[InlineData(1, "6", 102)]
+	[InlineData(2, "[FF0000]6", 0)]
+	public void AssignACampCharacter(int campId, string sum, long placed)
+	{
+		string camp = Camp.Replace("\"_campId\":1", "\"_campId\":" + campId);
+		string placedReply = "{\"_result\":0,\"_camp\":" + camp.Replace("\"_level\"", "\"_characterIdx\":102,\"_level\"") + ",\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_campId\":5}}";
+		Play.Serve(
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_campId\":5}]}"),
+			("content/camp/getInfoCamp.json", "{\"_result\":0,\"_camp\":" + camp + "}"),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":102,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}"),
+			("content/camp/changeCharacterCamp.json", placedReply),
+			("content/camp/calcCamp.json", placedReply));
+		Play.StartGame();
+		Assert.True(Host.Click("Area2/EtcPosition/Etc/Camp/CampIcon"));
+		Assert.True(Host.Click("CampInfo/CharacterCard/Prefab_CharacterCard"));
+		CharacterCard card = System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 102);
+		card.gameObject.SendMessage("OnClick");
+		Assert.Equal(sum, Label("CampCharacter/Character/StaticLabel4/Stat3"));
+		Assert.True(Host.Click("CampCharacter/Setting"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(placed, Global.Instance.GetInventory().GetWorldCamp(2)._characterIdx);
+		Assert.Equal(placed == 0, PopupManager.Instance.GetPopup(PopupManager.PopupType.CampCharacter) != null);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

@@ -463,4 +463,54 @@ public class CharacterTests
 		Assert.Equal(0, town._charSlot2);
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>Tapping the location link of a working character goes where it works: the town scene or its dungeon's popup.</summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void LocationLinkGoesWhereTheCharacterWorks(bool inTown)
+	{
+		Play.Serve(("content/character/getCharacter.json", TwoCharacters),
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21}]}"),
+			("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1301,\"_charSlot1\":" + (inTown ? 0 : 12) + "}]}"));
+		Play.StartGame();
+		if (inTown)
+			Global.Instance.GetInventory()._townState._charSlot1 = 12;
+		Host.Click("Control");
+		Host.Click("Inventory");
+		EngineLoop.RunSeconds(1f);
+
+		PopupManager.Instance.GetPopup(PopupManager.PopupType.CharacterInfo).transform.Find("Info/TopLabel/Location").SendMessage("OnClick");
+		EngineLoop.RunSeconds(3f);
+
+		if (inTown)
+			Assert.Equal("Town", EngineLoop.ActiveScene);
+		else
+			Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDungeon>(PopupManager.PopupType.Dungeon));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>A rank that asks for a monster opens the monster picker; the picked monster is spent on the promotion.</summary>
+	[Fact]
+	public void HonorVestiturePromotionSpendsTheMaterialMonster()
+	{
+		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5}]}"),
+			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1201,\"_conditionId\":1}]}"),
+			("content/character/honorVestiture.json", "{\"_result\":0,\"_afterLevel\":1}"));
+		Assert.True(Host.Click("CharacterInfo/HonorVestiture"));
+		EngineLoop.RunSeconds(1f);
+
+		Assert.True(Host.Click("ScrollView/Grid/Default"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("NoSelect"));
+		EngineLoop.RunSeconds(1f);
+		string name = TableManager.String(TableManager.Instance.GetMonster(1201)._name);
+		Assert.Equal("LV.1 " + name, Play.Label("HonorVestitureStuffMonster/Info/TopLabel/Name"));
+		Assert.True(Host.Click("HonorVestitureStuffMonster/OK"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("HonorVestiturePromotion/Promotion"));
+		EngineLoop.RunSeconds(2f);
+
+		Assert.Null(Global.Instance.GetInventory().GetMonsterData(21));
+		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12).GetHonorVestitureLevel(DesignOtherWorld.WorldID.Default));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

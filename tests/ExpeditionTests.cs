@@ -34,7 +34,6 @@ public class ExpeditionTests
 			("content/Expedition/ExpeditionQuickSettingGet.json", "{\"_result\":0,\"_dungeonId\":[1301,1302]}"),
 			("content/Expedition/ExpeditionQuickSettingChange.json", "{\"_result\":0,\"_dungeonId\":[1301,0,0]}"));
 		Play.StartGame();
-		WebConnector.Instance.Add<WWWExpeditionQuickSettingGet>().Req();
 		Assert.True(Host.Click("Background/ExpeditionChange"));
 		EngineLoop.RunSeconds(5);
 		Assert.True(Global.Instance._GameData._isQuickExpedition);
@@ -51,6 +50,35 @@ public class ExpeditionTests
 		EngineLoop.RunSeconds(1);
 		Assert.Equal(new[] { 1301, 0, 0 }, Global.Instance._GameData._lstExpeditionQuickDungeonId);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionQuickSetting));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>In quick mode QuickExpedition warns first; Check stores the "don't warn" option and Yes runs it (ExpeditionQuick): action points and items applied, then the schedule's 2 new turns end in the effect that opens PopupExpeditionReport on the reply's reward, dungeon and opponent.</summary>
+	[Fact]
+	public void RunAQuickExpedition()
+	{
+		var tutorial = ("content/account/getTutorial.json", "{\"_result\":0,\"_tutorialData\":[43]}");
+		Play.Serve(tutorial);
+		Play.StartGame();
+		Global.Instance._GameData._actionPoint = 5;
+		Host.Click("Background/ExpeditionChange");
+		EngineLoop.RunSeconds(5);
+		Assert.True(Host.Click("Background/QuickExpedition"));
+		Assert.True(Host.Click("ExpeditionQuickWarning/Check"));
+		Play.Serve(tutorial, ("content/Expedition/ExpeditionQuick.json", "{\"_result\":0,\"_actionPoint\":4,\"_dungeonId\":1301,\"_userName\":\"Rival\",\"_honorPoint\":150,\"_rewardList\":[{\"_itemId\":51,\"_itemCount\":3}],\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":3}]}"),
+			("content/schedule/schedule.json", "{\"_result\":0,\"_year\":1,\"_cycle\":1,\"_month\":1,\"_turn\":2,\"_totalTurn\":3,\"_boost\":1,\"_addTurn\":2}"));
+		Assert.True(Host.Click("ExpeditionQuickWarning/Yes"));
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(1, Option.GetOption(Option.OptionType.ExpeditionQuickWarning, 0));
+		Assert.Equal(4, Global.Instance._GameData._actionPoint);
+		Assert.Equal(3, Global.Instance.GetInventory().GetItemFromItemId(51)._count);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionQuickWarning));
+		Assert.Equal("2 turns passed", Label("ExpeditionReport/Info/TurnLabel"));
+		Assert.Equal("World of Rival", Label("ExpeditionReport/Info/VisitDungeon/Name/Label"));
+		Assert.Equal("Honor 2 honor subName", Label("ExpeditionReport/Info/VisitDungeon/Level/Label"));
+		Assert.Single(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionReport).GetComponentsInChildren<ItemCard>());
+		Assert.True(Host.Click("ExpeditionReport/OK"));
+		EngineLoop.RunSeconds(1);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionReport));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -203,4 +203,132 @@ public class GuildAgitTests
 		Assert.Equal("Bob", Label("ScrollView/Grid/SupportRankingPrefab/Name"));
 		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildFacilitySupportRanking_Parent/GuildFacilitySupportRanking/TabLastWeekRanking/On").gameObject.activeSelf);
 	}
+
+	/// <summary>
+	/// MaterialSupport's GoSupportBtn lists the facility's build items (3 of 10 given); LevelUP offers the owned
+	/// materials of that grade and type, the divide popup stages all 6 owned (of the 7 still needed) and Fuel
+	/// donates them: the reply's progress is shown and the materials leave the inventory.
+	/// </summary>
+	[Fact]
+	public void MemberDonatesMaterials()
+	{
+		string after = Facility(24).Replace("[3,10]", "[9,10]");
+		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + Facility(24) + "]}"),
+			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + Facility(24) + "}"),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":1201,\"_count\":6}]}"),
+			("content/guild/AgitFacilityBuildSupport.json", "{\"_result\":0,\"_data\":" + after + ",\"_dataSupport\":{\"_lastSupportType\":3,\"_supportCnt\":1},\"_itemList\":[{\"_idx\":41,\"_designId\":1201,\"_count\":0}]}"));
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("MaterialSupport/GoSupportBtn"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("3/10", Label("GuildFacilityMaterialSupport/ItemInfo/1/Count/Label"));
+		Assert.True(Host.Click("ItemInfo/1/LevelUP"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("Still needed: 3/10", Label("GuildAgitFuel/Info/TopLabel/RemainCountLabel"));
+		Assert.True(Host.Click("ResourceList/Grid/Prefab_ItemCard"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Click("ItemDivide/OK"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("6/7", Label("GuildAgitFuel/Info/TopLabel/AmountLabel"));
+		Assert.True(Host.Click("GuildAgitFuel/Fuel"));
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildFacilityMaterialSupport));
+		Assert.Equal("76%", Label("GuildAgitFacility/FacilityInfo/Point/Label"));
+		Assert.Null(Global.Instance.GetInventory().GetItemFromItemId(1201));
+	}
+
+	/// <summary>
+	/// In editor mode the master's tap on a facility opens its menu: move_circle and a tap on the free place 2
+	/// move it there; flip_circle turns it around (direction 1, the icon mirrored).
+	/// </summary>
+	[Fact]
+	public void MasterMovesAndFlipsAFacilityInEditorMode()
+	{
+		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + Facility(24) + "]}"));
+		Assert.True(Host.Click("EditorMode/Off"));
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		Assert.True(Host.Click("FacilityPosition/1/1/Menu/move_circle"));
+		Assert.True(Host.Click("FacilityPosition/2/PosSelect/Base/Select"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(31, Global.Instance._GameData._agit.GetFacility(2)._idx);
+		Assert.Equal("AgitFacility 1", Label("FacilityPosition/2/2/Name"));
+		Assert.True(Host.Click("FacilityPosition/2/2"));
+		Assert.True(Host.Click("FacilityPosition/2/2/Menu/flip_circle"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(1, Global.Instance._GameData._agit.GetFacility(2)._direction);
+		Assert.Equal(UIBasicSprite.Flip.Horizontally, GameObject.Find("Root").transform.Find("Prefab_GuildAgitScene/BackgroundRoot/Agit/FacilityPosition/2/2/Icon").GetComponent<UISprite>().flip);
+	}
+
+	/// <summary>Buff counts and lists the skills of the base's active facilities (facility 1: skill 1) and describes the first.</summary>
+	[Fact]
+	public void BuffListShowsTheActiveFacilitiesSkills()
+	{
+		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":1,\"_isActive\":true,\"_timeActiveDouble\":" + Time(24) + "}]}"));
+		Assert.Equal("1", Label("AgitTopInfo/Buff/Label"));
+		Assert.True(Host.Click("AgitTopInfo/Buff"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("0", GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildAgitBuffList_Parent/GuildAgitBuffList/Info/SkillList/Grid").GetChild(0).name);
+		Assert.Equal("skill fightFunctionDescription", Label("GuildAgitBuffList/Info/Skill/SkillDesc"));
+	}
+
+	/// <summary>
+	/// CharacterSupport's GoSupportBtn lists the characters; the chosen one (stats over the need) is sent to work
+	/// after Setting and the confirmation (its cooldown shown): the reply's work count is shown and the character
+	/// is kept busy for the facility.
+	/// </summary>
+	[Fact]
+	public void MemberSendsACharacterToWork()
+	{
+		string before = Facility(24).Replace("\"_workCnt\":5", "\"_workCnt\":2");
+		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + before + "]}"),
+			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + before + "}"),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"),
+			("content/guild/AgitFacilityBuildSupport.json", "{\"_result\":0,\"_data\":" + before.Replace("\"_workCnt\":2", "\"_workCnt\":3") + ",\"_dataSupport\":{\"_charIdx\":11,\"_lastSupportType\":1,\"_supportCnt\":1,\"_timeSupportDouble\":" + Time(1) + "}}"));
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("CharacterSupport/GoSupportBtn"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Click("CharacterList/ScrollView/Col/0/0"));
+		Assert.True(Host.Click("GuildAgitFacilityCharacter/Setting"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("Rest 1 min (1)", Label("GuildAgitFacilityConfirm/Msg"));
+		Assert.True(Host.Click("GuildAgitFacilityConfirm/Yes"));
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitFacilityCharacter));
+		Assert.Equal(11, Global.Instance._GameData._agit._facilityBuildSupporterCharacterList[31]);
+		Assert.Equal("3/5", Label("GuildAgitFacility/CharacterSupport/CountLabel"));
+	}
+
+	/// <summary>
+	/// EquipmentSupport's GoSupportBtn lists the owned equipment of the facility's grade and type, the first
+	/// chosen; Sell_Auction and the confirmation donate it: the reply's count is shown, the item leaves the bag.
+	/// </summary>
+	[Fact]
+	public void MemberDonatesEquipment()
+	{
+		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + Facility(24) + "]}"),
+			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + Facility(24) + "}"),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":61,\"_designId\":1203,\"_count\":1}]}"),
+			("content/guild/AgitFacilityBuildSupport.json", "{\"_result\":0,\"_data\":" + Facility(24).Replace("\"_equipCnt\":1", "\"_equipCnt\":2") + ",\"_dataSupport\":{\"_lastSupportType\":2,\"_supportCnt\":1},\"_itemList\":[{\"_idx\":61,\"_designId\":1203,\"_count\":0}]}"));
+		Assert.True(Host.Click("FacilityPosition/1/1"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("EquipmentSupport/GoSupportBtn"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Click("ItemInfo/Sell_Auction"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("Rest 1 min", Label("GuildAgitFacilityConfirm/Msg"));
+		Assert.True(Host.Click("GuildAgitFacilityConfirm/Yes"));
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("2/4", Label("GuildAgitFacility/EquipmentSupport/CountLabel"));
+		Assert.Null(Global.Instance.GetInventory().GetItemFromItemId(1203));
+	}
 }

@@ -142,4 +142,74 @@ public class GuildBossTests
 		Assert.Equal("Ann", Label("GuildBossHistory/IsInfo/RankingInfo/1/Name"));
 		Assert.Equal("10", Label("GuildBossHistory/IsInfo/RankingInfo/3/Deal"));
 	}
+
+	/// <summary>When the boss tab's next answer has a higher boss level (2 after 1), the killed boss and the next one are shown; OK closes it.</summary>
+	[Fact]
+	public void KilledBossShowsTheNextBoss()
+	{
+		OpenBossTab("\"_state\":2,\"_hp\":10", 0);
+		Play.Serve(("content/guild/getGuildTabList.json", "{\"_result\":0,\"_tab\":2,\"_newBossAP\":3,\"_newBossAPTimeDouble\":" + Now() + ",\"_newBossSchedule\":{\"_guildId\":5,\"_schedule\":2,\"_bossId\":1501,\"_lv\":2,\"_state\":1,\"_rage\":0}}"));
+		Assert.True(Host.Click("ChattingBoss/Boss"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		PopupGuildBossKillNew popup = PopupManager.Instance.GetPopupScript<PopupGuildBossKillNew>(PopupManager.PopupType.GuildBossKill_New);
+		Monster next = (Monster)popup.transform.Find("NextMonsterCard").GetComponentInChildren<MonsterCard>()._data;
+		Assert.Equal((1501, 2), (next._designId, (int)next._enchantLevel));
+		Assert.Equal(1, ((Monster)popup.transform.Find("MonsterCard").GetComponentInChildren<MonsterCard>()._data)._enchantLevel);
+		Assert.True(Host.Click("GuildBossKill_New/OK"));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildBossKill_New));
+	}
+
+	/// <summary>RageGauge lists the schedule's rage steps: the summon minimum, then each division with its effect.</summary>
+	[Fact]
+	public void RagePointListsTheRageSteps()
+	{
+		OpenBossTab("\"_state\":1,\"_rage\":120,\"_rageMin\":30", 30);
+		Assert.True(Host.Click("RageInfo/RageGauge"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("From 30 rage: +0\nFrom 40 rage: +1\nFrom 120 rage: +2", Label("GuildRagePoint/Msg"));
+	}
+
+	/// <summary>
+	/// RewardBtn shows the schedule's reward table in its seven grids: guild, battle, rage, ranks 1-3 (by item
+	/// type, the higher grade first) and the fixed item 206.
+	/// </summary>
+	[Fact]
+	public void CurrentRewardShowsTheSchedulesTable()
+	{
+		OpenBossTab("\"_schedule\":3,\"_state\":1,\"_rage\":0", 0);
+		Assert.True(Host.Click("Boss/RewardBtn"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Empty(EngineLoop.Errors);
+		Transform root = PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildBoss_CurrentReward).transform.Find("GuideRoot/RankingRewardItem");
+		Assert.Equal(new[] { 2, 1, 1, 3, 1, 1, 1 }, Enumerable.Range(0, 7).Select(i => root.GetChild(i).Find("ScrollView/Grid").childCount));
+		Assert.Equal(new[] { 52, 1, 1201 }, root.GetChild(3).Find("ScrollView/Grid").GetComponentsInChildren<ItemCard>().Select(c => c._data._designId));
+		Assert.Equal(206, root.GetChild(6).GetComponentInChildren<ItemCard>()._data._designId);
+	}
+
+	/// <summary>
+	/// BattleRecordBtn shows the player's first boss fight: the boss's level and figures, a row per fighter with
+	/// bars against the largest figure; Up pages to the next fight, and Down back.
+	/// </summary>
+	[Fact]
+	public void BattleRecordPagesThroughTheFights()
+	{
+		OpenBossTab("\"_state\":2,\"_hp\":3000", 0, ("content/guild/GetGuildNewBossBattleRecord.json",
+			"{\"_result\":0,\"_list\":[{\"_char1\":1101,\"_char1Atk\":500,\"_char1Dam\":200,\"_char1Heal\":1000,\"_boss\":1501,\"_lv\":1,\"_bossAtk\":200,\"_bossDam\":500,\"_attackPoint\":7}," +
+			"{\"_char1\":1101,\"_char1Atk\":900,\"_boss\":1501,\"_lv\":2,\"_bossAtk\":0,\"_bossDam\":900,\"_attackPoint\":9}]}"));
+		Assert.True(Host.Click("Boss/BattleRecordBtn"));
+		EngineLoop.RunSeconds(1f);
+		Assert.Empty(EngineLoop.Errors);
+		const string Meter = "GuildBoss_BattleResult_DamageMeter/";
+		Assert.Equal("1", Label(Meter + "RightInfo/BossLv"));
+		Assert.Equal("500", Label(Meter + "LeftInfo/Grid/1101/Slider1/Thumb/Label"));
+		Assert.Equal(0.5f, PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildBoss_BattleResult_DamageMeter).transform.Find("LeftInfo/Grid/1101/Slider1").GetComponent<UISlider>().value);
+		Assert.False(Host.Click(Meter + "RightInfo/Condition/Down"));
+		Assert.True(Host.Click(Meter + "RightInfo/Condition/Up"));
+		Assert.Equal("2", Label(Meter + "RightInfo/BossLv"));
+		Assert.Equal("9", Label(Meter + "RightInfo/BottomTxt/Point"));
+		Assert.False(Host.Click(Meter + "RightInfo/Condition/Up"));
+		Assert.True(Host.Click(Meter + "RightInfo/Condition/Down"));
+		Assert.Equal("1", Label(Meter + "RightInfo/BossLv"));
+	}
 }

@@ -310,4 +310,18 @@ public class GuildTests
 		Assert.Equal("Lions", Label("Prefab_GuildAgitScene/UI/AgitTopInfo/GuildName/Label"));
 		Assert.False(GameObject.Find("Root").transform.Find("Prefab_GuildAgitScene/UI/AgitMenus").gameObject.activeSelf);
 	}
+
+	/// <summary>A member's menu Friends sends that member a friend request; the request is kept as sent.</summary>
+	[Fact]
+	public void MemberMenuBefriendsAMember()
+	{
+		OpenDetail(1, ("content/guild/getGuildMemberList.json", Members(Member(1, "Guest", 1), Member(7, "Ann", 1))),
+			("content/friends/requestFriends.json", "{\"_result\":0,\"_list\":[{\"_otherUserId\":7}]}"));
+		Click("Grid/7/MenuBtn");
+		Click("Grid/7/MenuList/Friends");
+		EngineLoop.RunSeconds(1f);
+		Dump();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.NotNull(Global.Instance._friendsManager.GetFriendsData(FriendsManager.eFriendsType.request, 7));
+	}
 }

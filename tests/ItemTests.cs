@@ -186,4 +186,31 @@ public class ItemTests
 		Assert.True(PopupManager.Instance.GetPopup(PopupManager.PopupType.ShopConfirm) != null || PopupManager.Instance.GetPopup(PopupManager.PopupType.QuickShopList) != null);
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>The awakening picker's Equip tab lists the battle characters; a slot of the first one is picked and awakened in place.</summary>
+	[Fact]
+	public void AwakeningAnEquippedItemPicksItFromTheCharactersSlot()
+	{
+		PopupItemUpgrade upgrade = OpenUpgrade(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1201,\"_grade\":1,\"_level\":1,\"_itemSlot2\":{\"_designId\":1203,\"_count\":1}}]}"),
+			("content/item/magicItem.json", "{\"_result\":0,\"_targetCharacterIdx\":11,\"_targetCharacterEquipSlot\":2,\"_magicId\":5,\"_magicClientId\":1,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":3}]}"));
+		Host.Click("Tab/Enchant/Tab");
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("EnchantRoot/MainItem/ItemCard/Prefab_ItemCard"));
+		EngineLoop.RunSeconds(1f);
+		Assert.True(Host.Click("Tab/Equip/Tab"));
+		Assert.True(Host.Click("EquipRoot/Item/Grid/1"));
+		Assert.True(Host.Click("ItemUpgrade_Select/Select"));
+		EngineLoop.RunSeconds(1f);
+
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		Assert.True(Host.Click("EnchantGo"));
+		EngineLoop.RunSeconds(3f);
+		System.Console.SetOut(console);
+
+		Assert.Contains("\"_targetItemIdx\":0,\"_targetItemId\":1203,", log.ToString());
+		Assert.Contains("\"_targetCharacterIdx\":11,\"_targetCharacterId\":1201,\"_targetCharacterEquipSlot\":2", log.ToString());
+		Assert.Equal(5, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(11)._itemSlot2._magicId);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

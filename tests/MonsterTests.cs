@@ -201,4 +201,16 @@ public class MonsterTests
 
 		Assert.Equal(new long[] { 42, 43, 41 }, Global.Instance.GetInventory().getMonsterList().Select(m => m._idx));
 	}
+	/// <summary>The turn reply asks for the week's popular monsters when the stored week is not this one, and keeps the list.</summary>
+	[Fact]
+	public void TurnOfANewWeekLoadsThePopularMonsters()
+	{
+		Play.Serve(("content/monster/getPopularMonster.json", "{\"_result\":0,\"_woy\":7,\"_listData\":[1201]}"));
+		Play.StartGame();
+
+		Assert.True(Global.Instance.GetInventory().isPopularMonster(1201));
+		Assert.False(Global.Instance.GetInventory().isPopularMonster(1202));
+		Assert.Equal(7, Global.Instance.GetInventory()._woy);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

@@ -127,15 +127,17 @@ public class OtherWorldTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	const string Users = "[{\"_userId\":1,\"_slot\":0,\"_charIdx\":11,\"_charStat\":50,\"_remainCount\":2},{\"_userId\":2,\"_slot\":1,\"_charIdx\":12,\"_charStat\":30,\"_remainCount\":1}]";
+	internal const string Users = "[{\"_userId\":1,\"_slot\":0,\"_charIdx\":11,\"_charStat\":50,\"_remainCount\":2},{\"_userId\":2,\"_slot\":1,\"_charIdx\":12,\"_charStat\":30,\"_remainCount\":1}]";
 
-	/// <summary>Sanctum 41 (1 of 5 runs made, 100 gold a run) on tile 1 with the player in slot 0, opened from its card.</summary>
-	static void OpenSanctum(string users, params (string, string)[] replies)
+	/// <summary>Sanctum 41 (1 of 5 runs made, 100 gold a run; design 2, or 3 with its turning axis and room for 3) on tile 1 with the player in slot 0, opened from its card.</summary>
+	internal static void OpenSanctum(string users, params (string, string)[] replies) { OpenSanctum(2, users, replies); }
+
+	internal static void OpenSanctum(int design, string users, params (string, string)[] replies)
 	{
-		var files = new List<(string, string)> { ("content/otherworld/GetTile.json", Tiles(",\"_newEssenceIdx\":41,\"_newEssenceId\":2")),
-			("content/newEssence/getNewEssence.json", "{\"_result\":0,\"_essenceDataList\":[{\"_idx\":41,\"_essenceId\":2,\"_makeCount\":1,\"_needStatType\":1,\"_materialItemType\":1,\"_materialItemValue\":100,\"_makeItemType\":1301,"
+		var files = new List<(string, string)> { ("content/otherworld/GetTile.json", Tiles(",\"_newEssenceIdx\":41,\"_newEssenceId\":" + design)),
+			("content/newEssence/getNewEssence.json", "{\"_result\":0,\"_essenceDataList\":[{\"_idx\":41,\"_essenceId\":" + design + ",\"_makeCount\":1,\"_needStatType\":1,\"_materialItemType\":1,\"_materialItemValue\":100,\"_makeItemType\":1301,"
 				+ "\"_lastProduceTimeDouble\":" + ((long)(System.DateTime.UtcNow.AddHours(9).AddMinutes(-20) - new System.DateTime(1970, 1, 1)).TotalMilliseconds) + ",\"_userList\":" + users + "}]}"),
-			("content/newEssence/getNewEssenceDetail.json", "{\"_result\":0,\"_newEssenceIdx\":41,\"_newEssenceId\":2,\"_userList\":" + users.Replace("\"_charIdx\":12,", "\"_charIdx\":12,\"_userName\":\"B\",\"_character\":{\"_idx\":12,\"_designId\":1101},") + "}") };
+			("content/newEssence/getNewEssenceDetail.json", "{\"_result\":0,\"_newEssenceIdx\":41,\"_newEssenceId\":" + design + ",\"_userList\":" + users.Replace("\"_charIdx\":12,", "\"_charIdx\":12,\"_userName\":\"B\",\"_character\":{\"_idx\":12,\"_designId\":1101},") + "}") };
 		files.AddRange(replies);
 		Enter(files.ToArray());
 		Assert.True(Host.Click("Tile1/SanctumObj/Sanctum"));
@@ -196,6 +198,38 @@ public class OtherWorldTests
 		EngineLoop.Step();
 		Assert.Equal("Sanctum is full", Play.Label("Prefab_InstanceMsg/Msg"));
 		Assert.False(Global.Instance.GetInventory().GetNewEssence(41)._isClosed);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A monster tile (tile 4, guarded by monster 1301) is opened by a won battle with a picked
+	/// character: the reply's tile replaces it and the team is kept for the world's next battle.
+	/// </summary>
+	[Fact]
+	public void MonsterTileIsOpenedByAWonBattle()
+	{
+		Enter(("content/otherworld/GetTile.json", Tiles("").Replace("\"_list\":[", "\"_list\":[{\"_idx\":14,\"_worldId\":1,\"_cityId\":1,\"_tileId\":4,\"_state\":2},")),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/otherworld/getOtherTown.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_lordData\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":1},\"_registrationData\":{\"_registrationIdx\":4,\"_registrationId\":1,\"_level\":1,\"_characterList\":[11]}}"),
+			("content/otherworld/getRegistration.json", "{\"_result\":0,\"_registrationParam\":[{\"_worldId\":1,\"_cityId\":1,\"_registrationData\":{\"_registrationIdx\":4,\"_registrationId\":1,\"_level\":1,\"_characterList\":[11]}}]}"),
+			("content/otherbattle/battleOtherOpenRegion.json", "{\"_result\":0,\"_battleType\":15,\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_worldId\":1,\"_cityId\":1,\"_tileIdx\":14,\"_tileId\":4,\"_gold\":11000,"
+				+ "\"_tileResultParam\":{\"_idx\":14,\"_worldId\":1,\"_cityId\":1,\"_tileId\":4,\"_state\":1},\"_charIdxList\":[11],"
+				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}"));
+		Assert.True(Host.Click("Tile4/MonsterObj/Monster"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("OtherWorldBattle/BattleStart"));
+		EngineLoop.RunSeconds(20);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal(1, Global.Instance.GetInventory().GetOtherWorldTile(4)._state);
+		Assert.Equal(4, Global.Instance._GameData._worldOpenRegionID);
+		Assert.True(Host.Click("BattleResult/Close"));
+		EngineLoop.RunSeconds(5);
+		Dump();
+		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
+		Assert.Equal(11000, Global.Instance._GameData._gold);
+		Assert.Equal("11", Option.GetOption("BattleOtherWorldCharList1", ""));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

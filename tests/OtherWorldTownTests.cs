@@ -249,4 +249,72 @@ public class OtherWorldTownTests
 		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_OtherWorldTradeCenterUpgrade_Parent/OtherWorldTradeCenterUpgrade/MaxLevel").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	/// <summary>
+	/// Picking the lord's skill card 6 takes active slot 1 (cards n and n+5 share a slot); the pick
+	/// is sent when the lord popup closes and the reply's lord kept. Closing without a change sends nothing.
+	/// </summary>
+	[Theory]
+	[InlineData(true, 0)]
+	[InlineData(false, 1)]
+	public void LordActiveSkillsAreSentOnClose(bool pick, int active1)
+	{
+		OpenTown(Town.Replace("\"_level\":2}", "\"_level\":2,\"_activeSkillId1\":1}"),
+			("content/otherworld/changeActiveSkillLord.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_data\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":2,\"_activeSkillId1\":0}}"));
+		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Lord"));
+		if (pick) Assert.True(Host.Click("LordInfo/Info/Skill/Grid/6"));
+		Assert.True(Host.Click("LordInfo/Close"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(active1, Global.Instance.GetInventory().GetOtherTownParam()._lordData._activeSkillId1);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.LordInfo));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Registered characters that fell in this world (wait times loaded with the map) are revived
+	/// for gems: their wait times are cleared. With none waiting, no purchase is offered.
+	/// </summary>
+	[Theory]
+	[InlineData(30, null)]
+	[InlineData(-30, "No character to revive")]
+	public void FallenRegisteredCharactersAreRevivedForGems(int minutesLeft, string notice)
+	{
+		OpenTown(Town, ("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/otherworld/getWaitBattleTIme.json", "{\"_result\":0,\"_waitBattleTimeList\":[{\"_characterIdx\":11,\"_limitTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9).AddMinutes(minutesLeft)) + "}]}"),
+			("content/otherworld/InitWaitBattleTIme.json", "{\"_result\":0,\"_itemList\":[{\"_designId\":9,\"_count\":99}]}"));
+		Global.Instance._GameData._cash = 100;
+		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Registration"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("OtherWorldRegistration/Revive"));
+		EngineLoop.Step();
+		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
+		Host.Click("BuySell/Ok");
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.False(Global.Instance.GetInventory().ExistwWaitBattleTime());
+		Assert.Equal(notice == null ? 99 : 100, Global.Instance._GameData._cash);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The registration hall is upgraded for 2,000 gold (CheckConsumeFacilityUpgrade): level 2 holds 12 characters and revives sooner.</summary>
+	[Fact]
+	public void RegistrationHallUpgrades()
+	{
+		OpenTown(Town.Replace("\"_registrationId\":1", "\"_registrationId\":61"), ("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/otherworld/upgradeRegistration.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_level\":2,\"_itemList\":[{\"_designId\":1,\"_count\":8000}]}"));
+		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Registration"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("OtherWorldRegistration/Upgrade"));
+		Assert.Equal("Revive in 1.5 h", Play.Label("OtherWorldRegistrationUpgrade/Normal/UpgradeBenefit/Now/Label2"));
+		Assert.Equal("12 slots", Play.Label("OtherWorldRegistrationUpgrade/Normal/UpgradeBenefit/After/Label1"));
+		Assert.True(Host.Click("OtherWorldRegistrationUpgrade/Upgrade"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._registrationData._level);
+		Assert.Equal(8000, Global.Instance._GameData._gold);
+		Assert.Equal("1/12", Play.Label("OtherWorldTown_Keibeon/Menu/Registration/Count"));
+		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_OtherWorldRegistrationUpgrade_Parent/OtherWorldRegistrationUpgrade/MaxLevel").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

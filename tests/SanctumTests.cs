@@ -22,9 +22,9 @@ public class SanctumTests
 			+ "{\"_userId\":8,\"_slot\":2,\"_charIdx\":902,\"_character\":{\"_idx\":902,\"_designId\":1302,\"_grade\":1,\"_level\":1}}]}";
 	}
 
-	static void OpenSanctum(int stock)
+	static void OpenSanctum(int stock, params (string, string)[] more)
 	{
-		Play.Serve(
+		Play.Serve(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new[] {
 			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_eventEssenceIdx\":41}]}"),
 			("content/eventEssence/getEventEssence.json", "{\"_result\":0,\"_eventEssenceDataList\":[" + Essence(1) + "]}"),
 			("content/eventEssence/calcEventEssence.json", "{\"_result\":0,\"_essenceData\":" + Essence(1) + "}"),
@@ -32,7 +32,7 @@ public class SanctumTests
 			("content/eventEssence/attendEventEssence.json", Detail(4).Replace("\"_result\":0,", "\"_result\":0,\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":" + (stock - 6) + "}],")),
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":" + stock + "}]}"),
 			("content/eventEssence/deployEventEssence.json", Detail(1, 103)),
-			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":102,\"_characterId\":1301,\"_grade\":1,\"_level\":1},{\"_idx\":103,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"));
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":102,\"_characterId\":1301,\"_grade\":1,\"_level\":1},{\"_idx\":103,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}")}, more)));
 		Play.StartGame();
 		Assert.True(Host.Click("Area2/DungeonPosition/SanctumObj/Sanctum"));
 		EngineLoop.RunSeconds(1);
@@ -85,6 +85,42 @@ public class SanctumTests
 		EngineLoop.RunSeconds(1);
 		Assert.Equal(103, Global.Instance.GetInventory().GetEventEssence(41).GetEventEssenceUser(1)._charIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.EventSanctumCharacter));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Block offers the lock for design 2's blockade (10 gems) in PopupBuySell; Ok refuses while the shares are taken (3 users; the check reads newEssenceProduction 2's maxCurrentShare, 2), else sends lockEventEssence and the closed site hides Block.</summary>
+	[Theory]
+	[InlineData(true, false)]
+	[InlineData(false, true)]
+	public void LockASanctum(bool full, bool locked)
+	{
+		string others = ",{\"_userId\":7,\"_slot\":1,\"_charIdx\":901,\"_charStat\":30,\"_remainCount\":1},{\"_userId\":8,\"_slot\":2,\"_charIdx\":902,\"_charStat\":10,\"_remainCount\":1}";
+		string one = Essence(1).Replace(others, "");
+		string site = full ? Essence(1) : one;
+		OpenSanctum(10, ("content/eventEssence/getEventEssenceDetail.json", full ? Detail(1) : Detail(1).Replace(others, "")),
+			("content/eventEssence/getEventEssence.json", "{\"_result\":0,\"_eventEssenceDataList\":[" + site + "]}"),
+			("content/eventEssence/calcEventEssence.json", "{\"_result\":0,\"_essenceData\":" + site + "}"),
+			("content/eventEssence/lockEventEssence.json", "{\"_result\":0,\"_essenceData\":" + one.Replace("\"_essenceState\":1", "\"_essenceState\":1,\"_isClosed\":true") + "}"));
+		Global.Instance._GameData._cash = 100;
+		Assert.True(Host.Click("EventSanctum/Block"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(locked, Global.Instance.GetInventory().GetEventEssence(41)._isClosed);
+		Assert.Equal(!locked, Host.Click("EventSanctum/Block"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Cancel asks first; Yes closes the site (closeEventEssence): it leaves the inventory and region 2, and the view closes.</summary>
+	[Fact]
+	public void CloseASanctum()
+	{
+		OpenSanctum(10, ("content/eventEssence/closeEventEssence.json", "{\"_result\":0,\"_worldId\":2}"));
+		Assert.True(Host.Click("EventSanctum/Cancel"));
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(1);
+		Assert.Null(Global.Instance.GetInventory().GetEventEssence(41));
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._eventEssenceIdx);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.EventSanctum));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

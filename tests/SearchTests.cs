@@ -496,8 +496,7 @@ public class SearchTests
 
 	/// <summary>
 	/// GlobalMenu FastSearch opens PopupFastSearch over the map with a card for each idle explorer (a Profession job,
-	/// neither deployed nor exploring) and the exploring count; Close brings the menu back. (The drag onto a region
-	/// needs touch input and trigger physics, which the engine stand-in does not play.)
+	/// neither deployed nor exploring) and the exploring count; Close brings the menu back (the drag: FastSearchTests).
 	/// </summary>
 	[Fact]
 	public void FastSearchListsIdleExplorers()
@@ -547,6 +546,38 @@ public class SearchTests
 		EngineLoop.RunSeconds(2);
 		Assert.Null(Global.Instance.GetInventory().GetMonsterData(42));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchReportSkipResult));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A locked region that an explored one opens (world 3 opens 4) shows its gate monsters on the search map;
+	/// SelectCharacter starts the Battle_Open_Region battle and the won battle's reply opens the region.
+	/// </summary>
+	[Fact]
+	public void UnlockARegionByItsGateBattle()
+	{
+		string reply = "{\"_result\":0,\"_battleType\":9,\"_win\":1,\"_player1\":1,\"_player2\":1301,\"_startFightRandomSeed\":7,\"_worldId\":4,\"_gold\":10500,\"_cash\":100,\"_charIdxList\":[11],"
+			+ "\"_data\":{\"_idx\":4,\"_worldId\":4,\"_state\":4},"
+			+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+			+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}";
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":3,\"_worldId\":3,\"_state\":4}]}"),
+			("content/battle/battleOpenRegion.json", reply));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("Search");
+		Assert.True(Host.Click("Area4"));
+		Dump();
+		Assert.Equal("Slime[-]", Label("Monster/Grid/Monster1/CardObj/On/Name"));
+		Assert.True(Host.Click("Search/SelectCharacter"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/Occupy"));
+		EngineLoop.RunSeconds(10);
+		Dump();
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal(4, Global.Instance.GetInventory().GetWorld(4)._state);
+		Assert.Equal(10500, Global.Instance._GameData._gold);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -568,4 +568,69 @@ public class ShopTests
 		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(70003));
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	/// <summary>
+	/// Choose-one character and monster boxes in the mailbox: the character box (70004, job type Search) lists only the
+	/// Search characters and refuses another job filter; the monster box (70005) lists the album monsters of the
+	/// first fight type. Choose sends recvStorage with the picked design and the unit the server gives joins the
+	/// inventory.
+	/// </summary>
+	[Theory]
+	[InlineData(70004, "CharacterChooseGet/CharacterList/ScrollView/Col/0/", "_characterList\":[{\"_idx\":77,\"_characterId\":{0},\"_grade\":1,\"_level\":1}]")]
+	[InlineData(70005, "MonsterChooseGet/PositionList/Prefab_BookMonsterList/ScrollView/Col/0/", "_monsterList\":[{\"_idx\":77,\"_monsterId\":{0},\"_strFirstMetTime\":\"2026-01-01 00:00:00\"}]")]
+	public void MailChooseBoxGivesThePickedUnit(int box, string cards, string given)
+	{
+		Play.Serve(("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1}"),
+			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_listData\":[{\"_idx\":1,\"_itemId\":" + box + ",\"_count\":1,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}]}"));
+		Play.StartGame();
+		Click("Menus/Mail");
+		Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
+		Transform row = UnityEngine.GameObject.Find("Root").transform.Find("PopupRoot/Popup_" + cards.Split('/')[0] + "_Parent/" + cards + "0").parent;
+		int shown = Enumerable.Range(0, row.parent.childCount).Sum(r => Enumerable.Range(0, row.parent.GetChild(r).childCount).Count(i => row.parent.GetChild(r).GetChild(i).gameObject.activeSelf));
+		if (box == 70004)
+		{
+			Assert.Equal(TableManager.Instance.GetDesignCharacter().Values.Count(c => c._isAlbum && TableManager.Instance.GetDesignCharacterJob(c._job)._type == (int)CharacterJob.Type.SEARCH), shown);
+			Click("Filter/Battle");
+			Assert.Equal(shown, Enumerable.Range(0, row.childCount).Count(i => row.GetChild(i).gameObject.activeSelf));
+		}
+		else
+			Assert.Equal(TableManager.Instance.GetMonsterListFromAlbum().Count(m => m._fightType == 1), shown);
+		Click(cards + "1");
+		int picked = row.Find("1").GetComponent<BaseCard>()._data._designId;
+		Play.Serve(("content/Storage/recvStorage.json", "{\"_result\":0,\"" + given.Replace("{0}", picked.ToString()) + "}"));
+
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { Click(cards.Split('/')[0] + "/Choose"); EngineLoop.RunSeconds(2); }
+		finally { System.Console.SetOut(console); }
+
+		Assert.Contains("\"_chooseID\":" + picked + ",", log.ToString().Split('\n').First(l => l.StartsWith("POST /content/Storage/recvStorage/")));
+		Assert.Equal(picked, box == 70004 ? Global.Instance.GetInventory().GetCharacterDataOnlyOwner(77)._designId : Global.Instance.GetInventory().GetMonsterDataOnlyOwner(77)._designId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Entering the shop refetches the login event and the monthly passes (the last logout lies days back, so
+	/// both checks ask) and the mail count: replies changed after the start reach the
+	/// inventory.
+	/// </summary>
+	[Fact]
+	public void ShopEntryRefreshesLoginEventMonthlyAndMailCount()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Play.Serve(("content/loginEvent/getLoginEvent.json", "{\"_result\":0,\"_loginEventID\":2,\"_listData\":[{\"_day\":1,\"_checkDay\":true}]}"),
+			("content/Monthly/getMonthly.json", "{\"_result\":0,\"_listData\":[{\"_shopID\":4,\"_startTimeDouble\":1}]}"),
+			("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":7,\"_normalStorageLastIdx\":7}"));
+		Click("Menus/Shop");
+		Click("SubMenus/Shop/Normal");
+		EngineLoop.RunSeconds(3);
+		Inventory inventory = Global.Instance.GetInventory();
+		Assert.Equal(2, inventory._loginEventID);
+		Assert.True(inventory._monthlyDataList.ContainsKey(4));
+		inventory.getCurrentStorageCount(out int normal, out _, out _);
+		Assert.Equal(7, normal);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

@@ -182,4 +182,26 @@ public class SupplierTests
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Supplier));
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	/// <summary>Buff's Change opens PopupSupplierBuff on site design 2's skills (1, 1201) with the current one (1) picked; card 1201 and OK send changeEssenceSkill: the reply's skill goes to the owned site and the view closes.</summary>
+	[Fact]
+	public void ChooseASupplierBuff()
+	{
+		Play.Serve(Owned[0], (Owned[1].Item1, Owned[1].Item2.Replace("\"_essenceId\":1", "\"_essenceId\":2").Replace("\"_defSkill\":0", "\"_defSkill\":1")), Owned[2],
+			("content/essence/changeEssenceSkill.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_essenceId\":2,\"_defSkill\":1201}"));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Supplier");
+		EngineLoop.RunSeconds(1);
+		Host.Click("MoveSupplier");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Supplier/CharacterInfo/Buff/Change"));
+		Assert.Equal(2, PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierBuff).GetComponentsInChildren<SkillCard>().Length);
+		Assert.True(Host.Click("SupplierBuff/IconPosition/Grid/1201"));
+		Assert.True(Host.Click("SupplierBuff/OK"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(1201, Global.Instance.GetInventory().GetEssence(31)._owner._defSkill);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierBuff));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

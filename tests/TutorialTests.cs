@@ -83,4 +83,21 @@ public class TutorialTests
 		Assert.False(Tutorial.IsTutorial());
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>A popup's guide button with its reward unclaimed shows the gem icon, opens the guide and claims the reward: the server's balances and the reward popup.</summary>
+	[Fact]
+	public void GuideButtonOpensTheGuideAndClaimsItsReward()
+	{
+		OtherWorldTests.OpenSanctum(OtherWorldTests.Users, ("content/account/guideReward.json", "{\"_result\":0,\"_guideID\":18,\"_gold\":5000,\"_cash\":60}"));
+		Assert.Equal("resourceicon-gem", GameObject.Find("Guide").GetComponent<UIButton>().normalSprite);
+
+		Assert.True(Host.Click("Sanctum/Title/Guide"));
+		EngineLoop.RunSeconds(1);
+
+		Assert.Equal("Characters sent to a sanctum share each run's output.", Play.Label("PopupGuide/Msg"));
+		Assert.True(Global.Instance.GetInventory().IsRewardGuide(18));
+		Assert.Equal(5000, Global.Instance._GameData._gold);
+		Assert.Equal(60, Global.Instance._GameData._cash);
+		Assert.Equal(10, (PopupManager.Instance.GetPopup(PopupManager.PopupType.MailGet).GetComponentInChildren<ItemCard>()._data as Item)._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

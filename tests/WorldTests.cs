@@ -339,4 +339,49 @@ public class WorldTests
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.Union_New));
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>LeaderView on a friend's row of the battle's friend list fetches the friend's showcase unit and shows it in the card tooltip.</summary>
+	[Fact]
+	public void LeaderViewShowsTheFriendsShowcaseUnit()
+	{
+		Global.Instance._friendsManager = new FriendsManager();
+		Play.Serve(("content/friends/getFriendsList.json", "{\"_result\":0,\"_list\":[{\"_otherUserId\":7,\"_strCreateTime\":\"2026-01-02 00:00:00\"}],"
+				+ "\"_leaderList\":[{\"_userId\":7,\"_userName\":\"Bo\",\"_characterIdx\":55,\"_characterId\":1,\"_strChangeTime\":\"2026-01-01 00:00:00\"}]}"),
+			("content/leader/getLeaderObject.json", "{\"_result\":0,\"_leaderInfo\":{\"_userId\":7,\"_userName\":\"Bo\",\"_characterIdx\":55,\"_characterId\":1,\"_strChangeTime\":\"2026-01-01 00:00:00\"},\"_leaderObject\":{\"_characterData\":{\"_idx\":55,\"_designId\":1,\"_grade\":1,\"_level\":3}}}"));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle).InitPopup(2, new List<int> { 1302 }, Battle.BattleType.Battle_Catch_Monster, 0, 1302);
+		EngineLoop.RunSeconds(1);
+		Host.Click("FriendJoinBtn/FriendJoin");
+		EngineLoop.RunSeconds(1);
+
+		Assert.True(Host.Click("LeaderView"));
+		EngineLoop.RunSeconds(1);
+
+		Assert.Equal("LV.3 " + TableManager.String(TableManager.Instance.GetDesignCharacter(1)._name), Play.Label("Info/TopLabel/Name"));
+		Assert.Equal(55, Global.Instance._friendsManager.getLeaderObjectByGettingTime(7)._characterData._idx);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>Above the Help rank the menu shows the banner: it slides closed by itself after 30 s, and the arrow slides it open again.</summary>
+	[Fact]
+	public void BannerClosesAfterThirtySecondsAndTheArrowReopensIt()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Assert.False(Find("GlobalMenu/Background/Banner").activeSelf);
+		Global.Instance._GameData._honorPoint = 100;
+		SceneDirector.ChangeScene("World");
+		EngineLoop.RunSeconds(3);
+		Transform menu = Find("GlobalMenu/Background/Banner/BannerMenu").transform;
+		Assert.True(menu.Find("Arrow1").gameObject.activeSelf);
+
+		EngineLoop.RunSeconds(28);
+		Assert.Equal(GameData.BannerState.Close, Global.Instance._GameData._isBannerShow);
+		Assert.Equal(-230f, menu.localPosition.x);
+		Assert.True(Host.Click("BannerMenu/Arrow2"));
+		EngineLoop.RunSeconds(2);
+
+		Assert.Equal(0f, menu.localPosition.x);
+		Assert.True(menu.Find("Arrow1").gameObject.activeSelf);
+		Assert.False(menu.Find("Arrow2").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

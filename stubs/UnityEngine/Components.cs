@@ -1,5 +1,6 @@
 // Stand-in for Unity's built-in components and art assets (UnityEngine): colliders, rigidbody,
-// renderers, particles, Animation (clips of zero length: never left playing), AudioSource, Camera,
+// renderers, particles, Animation (clips of zero length: a one-shot ends at once, a looping clip plays
+// until stopped), AudioSource, Camera,
 // and blank textures, materials, shaders, sprites and clips, so nothing fails for want of art.
 using System.Collections.Generic;
 
@@ -26,7 +27,11 @@ namespace UnityEngine
 	}
 	public class Sprite : Object { }
 	public class AudioClip : Object { }
-	public class AnimationClip : Object { }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public class AnimationClip : Object
+	{
+		public WrapMode wrapMode { get; set; }
+	}
 
 	public class Collider : Component
 	{
@@ -87,15 +92,30 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationClip> _clips = new Dictionary<string, AnimationClip>();
+		string _playing;
+		/// <summary>The default clip (set in the editor), playable under its own name.</summary>
 		public AnimationClip clip { get; set; }
-		/// <summary>Clips have no length here, so an animation is over as soon as it starts.</summary>
-		public bool isPlaying { get { return false; } }
-		public bool IsPlaying(string name) { return false; }
-		public bool Play() { return true; }
-		public bool Play(string animation) { return true; }
-		public void Stop() { }
+		/// <summary>Wrap mode for clips that leave theirs at Default.</summary>
+		public WrapMode wrapMode { get; set; }
+		/// <summary>Clips have no length here: a one-shot is over as soon as it starts, a looping clip plays until stopped.</summary>
+		public bool isPlaying { get { return _playing != null; } }
+		public bool IsPlaying(string name) { return _playing != null && _playing == name; }
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string animation)
+		{
+			AnimationClip c = GetClip(animation);
+			if (c == null) return false;
+			WrapMode mode = c.wrapMode != WrapMode.Default ? c.wrapMode : wrapMode;
+			_playing = mode == WrapMode.Loop || mode == WrapMode.PingPong ? animation : null;
+			return true;
+		}
+		public void Stop() { _playing = null; }
 		public void AddClip(AnimationClip clip, string newName) { _clips[newName] = clip; }
-		public AnimationClip GetClip(string name) { return _clips.TryGetValue(name, out AnimationClip c) ? c : null; }
+		public AnimationClip GetClip(string name)
+		{
+			if (_clips.TryGetValue(name, out AnimationClip c)) return c;
+			return clip != null && clip.name == name ? clip : null;
+		}
 	}
 
 	public class AudioSource : Behaviour

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop (UnityEngine): the one public entry for the host and the tests.
-// Frames advance simulated time by a fixed step; each frame runs Start, Update, Invoke, coroutines,
+// Frames advance simulated time by a fixed step; each frame runs Start, trigger events, Update, Invoke, coroutines,
 // LateUpdate, end-of-frame coroutines, pending Destroy and a pending scene load, in that order.
 using System;
 using System.Collections;
@@ -63,7 +63,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in _objects.ToArray()) DestroyNow(go);
 			_objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _destroyQueue.Clear();
-			_pendingScene = null; _activeScene = ""; Errors.Clear();
+			_pendingScene = null; _activeScene = ""; Errors.Clear(); _overlaps.Clear(); Input.Touches.Clear();
 			Time.Reset();
 			Random.InitState(0);
 			PlayerPrefs.DeleteAll();
@@ -108,6 +108,7 @@ namespace UnityEngine
 					}
 				if (!any) break;
 			}
+			Triggers();
 			CallAll("Update");
 
 			foreach (InvokeEntry e in _invokes.ToArray())
@@ -134,6 +135,40 @@ namespace UnityEngine
 			foreach (Object o in doomed) DestroyNow(o);
 
 			if (_pendingScene != null) LoadScene(_pendingScene);
+		}
+
+		static HashSet<(Collider, Collider)> _overlaps = new HashSet<(Collider, Collider)>();
+
+		/// <summary>
+		/// The physics step, trigger events only: a collider on a Rigidbody's object (or below it) and another
+		/// collider, one of them isTrigger, whose bounds meet get OnTriggerEnter(other) on both objects when they start
+		/// to meet and OnTriggerExit(other) when they part.
+		/// </summary>
+		static void Triggers()
+		{
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			List<Collider> bodies = new List<Collider>();
+			foreach (GameObject go in _objects.ToArray())
+				if (go.activeInHierarchy && go.GetComponent<Rigidbody>() != null)
+					foreach (Collider c in go.GetComponentsInChildren<Collider>()) if (c.enabled) bodies.Add(c);
+			if (bodies.Count > 0 || _overlaps.Count > 0)
+				foreach (GameObject go in AllObjects())
+					if (go.activeInHierarchy)
+						foreach (Collider other in go.GetComponents<Collider>())
+							foreach (Collider body in bodies)
+								if (other.enabled && other != body && (body.isTrigger || other.isTrigger) && !now.Contains((other, body))
+									&& body.GetComponentInParent<Rigidbody>() != other.GetComponentInParent<Rigidbody>() && body.bounds.Intersects(other.bounds))
+									now.Add((body, other));
+			foreach ((Collider a, Collider b) in now)
+				if (!_overlaps.Contains((a, b)) && !_overlaps.Contains((b, a))) SendPair(a, b, "OnTriggerEnter");
+			foreach ((Collider a, Collider b) in _overlaps)
+				if (!now.Contains((a, b)) && !now.Contains((b, a)) && !a.gameObject._destroyed && !b.gameObject._destroyed) SendPair(a, b, "OnTriggerExit");
+			_overlaps = now;
+		}
+		static void SendPair(Collider a, Collider b, string message)
+		{
+			a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
+			b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
 		}
 
 		static void CallAll(string method)

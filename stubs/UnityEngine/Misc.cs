@@ -1,5 +1,5 @@
 // Stand-in for Unity's platform and device side (UnityEngine): Application (a desktop player), Screen,
-// Input (no touches), Debug (console, switchable), SystemInfo, and their enums.
+// Input (the touches a test sets), Debug (console, switchable), SystemInfo, and their enums.
 using System;
 using System.Globalization;
 using System.IO;
@@ -71,11 +71,13 @@ namespace UnityEngine
 	}
 	public enum KeyCode { E = 101, W = 119 }
 
-	/// <summary>No touch screen, mouse or keyboard input reaches the game here.</summary>
+	/// <summary>Touches are the ones a test puts in Touches (none by default); no mouse or keyboard input reaches the game.</summary>
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		/// <summary>The fingers on the screen now, first one first; EngineLoop.Reset lifts them all.</summary>
+		public static readonly System.Collections.Generic.List<Touch> Touches = new System.Collections.Generic.List<Touch>();
+		public static int touchCount { get { return Touches.Count; } }
+		public static Touch GetTouch(int index) { return Touches[index]; }
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool GetMouseButton(int button) { return false; }
