@@ -102,6 +102,7 @@ public class WWWExpeditionGetDungeon : WWWData
                 if (monsterclient == null)
                 {
                     monsterclient = new Monster();
+                    monsterclient._idx = monsterData._idx;
                     Global.Instance._GameData._expeditionInfo.AddMonster(monsterclient);
                 }
 

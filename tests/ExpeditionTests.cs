@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -79,6 +80,50 @@ public class ExpeditionTests
 		Assert.True(Host.Click("ExpeditionReport/OK"));
 		EngineLoop.RunSeconds(1);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionReport));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>The visited world's dungeon list (dungeon 7: design 1301, style 4 of size 10) picks the first card; MoveDungeon fetches it (ExpeditionGetDungeon: monster 31 in slot 1) and opens PopupExpeditionDungeon; Ready opens PopupBattle for it, character 11 is picked and ExpeditionStart sends battleExpedition; the battle plays back, its result's Close returns to World, which leaves visit mode with a schedule whose reply opens PopupExpeditionBattleResult on the battle's rewards (a win).</summary>
+	[Fact]
+	public void ExpeditionDungeonBattleAndItsResult()
+	{
+		var files = new List<(string, string)> { ("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/battle/battleExpedition.json", "{\"_result\":0,\"_battleType\":11,\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_dungeonIdx\":7,\"_actionPoint\":4,\"_charIdxList\":[11],"
+				+ "\"_rewardList\":[{\"_itemId\":51,\"_itemCount\":3}],\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":3}],"
+				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":31,\"_designId\":1101}}]}"),
+			("content/Expedition/ExpeditionGetDungeon.json", "{\"_result\":0,\"_isExists\":true,\"_dungeonIdx\":7,\"_dungeonId\":1301,\"_monster1\":{\"_idx\":31,\"_monsterId\":1101,\"_conditionId\":1}}") };
+		Play.Serve(files.ToArray());
+		Play.StartGame();
+		files.Add(("content/schedule/schedule.json", "{\"_result\":0,\"_year\":1,\"_cycle\":1,\"_month\":1,\"_turn\":2,\"_totalTurn\":3,\"_boost\":1,\"_addTurn\":2}"));
+		Play.Serve(files.ToArray());
+		Global.Instance._GameData._actionPoint = 5;
+		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
+		visit._isExpedition = true;
+		visit.AddDungeon(new Dungeon { _idx = 7, _dungeonId = 1301 });
+		PopupManager.Instance.Show<PopupExpeditionDungeonList>(PopupManager.PopupType.ExpeditionDungeonList, Define.PopupAnimation.Open, true).InitPopup();
+		Assert.Equal("4/10 DungeonState 1", Label("ExpeditionDungeonList/ScrollView/Grid/7/Demand"));
+		Assert.True(Host.Click("ExpeditionDungeonList/MoveDungeon"));
+		EngineLoop.RunSeconds(1);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionDungeonList));
+		Assert.Equal("Difficulty DungeonState 1", Label("ExpeditionDungeon/State/State/State"));
+		Assert.True(Host.Click("ExpeditionDungeon/Ready"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/ExpeditionStart"));
+		EngineLoop.RunSeconds(20);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal(new List<long> { 31 }, ((WWWBattleExpedition)Global.Instance._battleWWWData)._inputParam._enemyMonsterIDList);
+		Assert.True(Host.Click("BattleResult/Close"));
+		EngineLoop.RunSeconds(5);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.False(visit._isExpedition);
+		Assert.Equal(4, Global.Instance._GameData._actionPoint);
+		Assert.Equal(3, Global.Instance.GetInventory().GetItemFromItemId(51)._count);
+		Assert.Equal("2 turns passed", Label("ExpeditionBattleResult/TurnLabel"));
+		Assert.NotNull(Label("ExpeditionBattleResult/WinLabel"));
+		Assert.Single(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionBattleResult).GetComponentsInChildren<ItemCard>());
+		Assert.True(Host.Click("ExpeditionBattleResult/Close"));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionBattleResult));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

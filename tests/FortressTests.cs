@@ -78,14 +78,50 @@ public class FortressTests
 	[InlineData(true, 17, "OtherWorldBattle_Boss", "Occupy")]
 	public void LastStageWonEndsTheFortressAndShowsItsRewards(bool boss, int battleType, string popup, string start)
 	{
-		OpenFortress(("content/otherworld/getFortress.json", "{\"_result\":0,\"_fortressDataList\":[" + Fort(",\"_isBoss\":" + (boss ? "true" : "false") + ",\"_fortressMonsterList\":[{\"_monsterId\":1301,\"_monsterHp\":300}]") + "]}"),
+		WinLastStage(boss, battleType, popup, start, "");
+		Dump();
+		Assert.Equal(1, Global.Instance._GameData._fortressNeutralizationID);
+		Assert.Equal(12000, Global.Instance._GameData._gold);
+		Assert.Equal("11", Option.GetOption("BattleOtherWorldCharList1", ""));
+		Assert.Equal(1, Root().Find("PopupRoot/Popup_FortressBattleReward_Parent/FortressBattleReward/Reward/Grid").childCount);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Monsters caught in the won stage are shown back on the map before the rewards; Sell, confirmed,
+	/// sells them all (sellMonster) and the rewards follow.
+	/// </summary>
+	[Fact]
+	public void CaughtFortressMonstersAreSold()
+	{
+		WinLastStage(false, 16, "OtherWorldBattle", "BattleStart", ",\"_listMonData\":[{\"_idx\":41,\"_monsterId\":1301}]",
+			("content/monster/sellMonster.json", "{\"_result\":0,\"_listData\":[41]}"));
+		Assert.Equal(1, Root().Find("PopupRoot/Popup_FortressGetMonster_Parent/FortressGetMonster/Reward/Grid").childCount);
+		Assert.NotNull(Global.Instance.GetInventory().GetMonsterData(41));
+		Assert.True(Host.Click("FortressGetMonster/Sell"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Null(Global.Instance.GetInventory().GetMonsterData(41));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FortressGetMonster));
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.FortressBattleReward));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Wins the last stage (or boss) of fortress 21 with character 11 and returns to the map.</summary>
+	static void WinLastStage(bool boss, int battleType, string popup, string start, string caught, params (string, string)[] replies)
+	{
+		var files = new System.Collections.Generic.List<(string, string)> {
+			("content/otherworld/getFortress.json", "{\"_result\":0,\"_fortressDataList\":[" + Fort(",\"_isBoss\":" + (boss ? "true" : "false") + ",\"_fortressMonsterList\":[{\"_monsterId\":1301,\"_monsterHp\":300}]") + "]}"),
 			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
 			("content/otherworld/getOtherTown.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_lordData\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":1},\"_registrationData\":{\"_registrationIdx\":4,\"_registrationId\":1,\"_level\":1,\"_characterList\":[11]}}"),
 			("content/otherworld/getRegistration.json", "{\"_result\":0,\"_registrationParam\":[{\"_worldId\":1,\"_cityId\":1,\"_registrationData\":{\"_registrationIdx\":4,\"_registrationId\":1,\"_level\":1,\"_characterList\":[11]}}]}"),
 			("content/otherbattle/battleFortress.json", "{\"_result\":0,\"_battleType\":" + battleType + ",\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_worldId\":1,\"_tileId\":1,\"_fortressIdx\":21,\"_fortressId\":1,\"_gold\":12000,"
 				+ "\"_rewardList\":[{\"_itemId\":2,\"_itemCount\":10}],\"_fortressData\":{\"_fortIdx\":21,\"_state\":2},\"_charIdxList\":[11],"
 				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
-				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}"));
+				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]" + caught + "}") };
+		files.AddRange(replies);
+		OpenFortress(files.ToArray());
 		Assert.True(Host.Click("Fortress/Occupy"));
 		EngineLoop.RunSeconds(1);
 		Assert.Equal("Stage 2", Play.Label(popup + "/StageLabel"));
@@ -96,12 +132,6 @@ public class FortressTests
 		Assert.Equal((Battle.BattleType)battleType, Global.Instance._battleData._battleType);
 		Assert.True(Host.Click("BattleResult/Close"));
 		EngineLoop.RunSeconds(5);
-		Dump();
 		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
-		Assert.Equal(1, Global.Instance._GameData._fortressNeutralizationID);
-		Assert.Equal(12000, Global.Instance._GameData._gold);
-		Assert.Equal("11", Option.GetOption("BattleOtherWorldCharList1", ""));
-		Assert.Equal(1, Root().Find("PopupRoot/Popup_FortressBattleReward_Parent/FortressBattleReward/Reward/Grid").childCount);
-		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -54,6 +54,44 @@ public class LoginTests
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>
+	/// Login first reads the environment config from the server (here a store notice); one that cannot be
+	/// read is tried again 20 times, then PopupCheckNet sends the player back to Login without logging in.
+	/// </summary>
+	[Theory]
+	[InlineData("<Root><Config Environment=\"IAP_BLOCK_MSG\" Value=\"Closed\"/></Root>", "Closed", 1)]
+	[InlineData("<Root>", "", 0)]
+	public void EnvironmentConfigIsReadBeforeTheLogin(string xml, string notice, int userId)
+	{
+		Play.Serve(("config/environment.xml", xml));
+		Play.StartGame();
+
+		Assert.Equal(notice, Global.Instance.GetEnvironmentConfig("IAP_BLOCK_MSG"));
+		Assert.Equal(userId, Global.Instance._GameData._userId);
+		Assert.Equal(userId == 0, PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>A first run stops at the terms popup; ticking both terms stores them and logs in to World.</summary>
+	[Fact]
+	public void FirstRunAcceptsTheTermsThenLogsIn()
+	{
+		Play.Serve();
+		Play.DropSingletons();
+		EngineLoop.Reset();
+		Debug.unityLogger.logEnabled = false;
+		Option.SetOption(Option.OptionType.ServicesPolicy, "0");
+		Host.Start();
+		EngineLoop.RunSeconds(10);
+		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.LicenceAgreement));
+		Assert.Equal(0, Global.Instance._GameData._userId);
+
+		Assert.True(Host.Click("LeftButton"));
+		Assert.True(Host.Click("RightButton"));
+		EngineLoop.RunSeconds(15);
+		Assert.Equal("1", Option.GetOption(Option.OptionType.ServicesPolicy, "0"));
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Empty(EngineLoop.Errors);
+	}
 	/// <summary>Going to the background during a battle pauses it under PopupGamePause; Close resumes it.</summary>
 	[Fact]
 	public void BattlePausesInTheBackgroundUntilClosed()

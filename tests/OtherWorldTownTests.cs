@@ -317,4 +317,45 @@ public class OtherWorldTownTests
 		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_OtherWorldRegistrationUpgrade_Parent/OtherWorldRegistrationUpgrade/MaxLevel").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>Opens the lord's skill enchant from the lord info popup of the town.</summary>
+	static void OpenLordSkillEnchant(string town, params (string, string)[] replies)
+	{
+		OpenTown(town, replies);
+		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Lord"));
+		Assert.True(Host.Click("LordInfo/Info/Skill/Upgrade"));
+	}
+
+	/// <summary>The lord's first skill is raised for 300 gold; the reply's lord and gold are applied, the raised skill shown at max level.</summary>
+	[Fact]
+	public void LordSkillLevelsUp()
+	{
+		OpenLordSkillEnchant(Town, ("content/otherworld/upgradeLordSkill.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_lordIdx\":3,\"_lordId\":1,"
+			+ "\"_data\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":2,\"_skillLevel1\":1},\"_itemList\":[{\"_designId\":1,\"_count\":9700}]}"));
+		Assert.Equal("Lv.1", Play.Label("LordSkillEnchant/SkillEnchantInfo/BottomInfo/SkillLevel"));
+		Assert.True(Host.Click("LordSkillEnchant/SkillEnchant"));
+		EngineLoop.RunSeconds(2);
+		Dump();
+		Assert.Equal(1, Global.Instance.GetInventory().GetOtherTownParam()._lordData._skillLevel1);
+		Assert.Equal(9700, Global.Instance._GameData._gold);
+		Assert.Equal("Lv.2", Play.Label("LordSkillEnchant/SkillEnchantInfo/BottomInfo/SkillLevel"));
+		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_LordSkillEnchant_Parent/LordSkillEnchant/SkillEnchantInfo/BottomInfo/MaxLevel").gameObject.activeSelf);
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_SkillEnchant));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A lord skill at its last table level, or short of the next level's items (CheckConsumeEnchantSkill), is not raised.</summary>
+	[Theory]
+	[InlineData(1, 10000, "Already at max level")]
+	[InlineData(0, 299, "Not enough materials.")]
+	public void LordSkillLevelUpIsRefused(int skillLevel, long gold, string notice)
+	{
+		OpenLordSkillEnchant(Town.Replace("\"_level\":2}", "\"_level\":2,\"_skillLevel1\":" + skillLevel + "}"));
+		Global.Instance._GameData._gold = gold;
+		Host.Click("LordSkillEnchant/SkillEnchant");
+		EngineLoop.Step();
+		Dump();
+		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_SkillEnchant));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

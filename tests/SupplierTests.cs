@@ -110,7 +110,7 @@ public class SupplierTests
 		Assert.True(Host.Click("SupplierCharacter/Setting"));
 		EngineLoop.RunSeconds(2);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierCharacter));
-		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.Supplier));
+		Assert.Equal(1, Global.Instance.GetInventory().GetEssence(31)._owner._userId);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -202,6 +202,57 @@ public class SupplierTests
 		EngineLoop.RunSeconds(1);
 		Assert.Equal(1201, Global.Instance.GetInventory().GetEssence(31)._owner._defSkill);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierBuff));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Another player's site (owner 5, 100 kept) opens PopupSupplierOccupy from the map; Occupy opens PopupBattle on it (entry cost: 1 gold), character 101 is picked and Occupy sends battleOccupyEssence: the reply's gold and the won site's take are applied, the battle plays back and its result's Close returns to World, where PopupSupplierGet notes the capture and, its animation over, fetches the site, now the player's (getEssence).</summary>
+	[Fact]
+	public void CaptureASupplierSiteByBattle()
+	{
+		Play.Serve(Owned[0], Owned[2],
+			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_userId\":1,\"_defSkill\":0", "\"_userId\":5,\"_userName\":\"Rival\",\"_defSkill\":0,\"_manager\":{\"_getEssence\":100}")),
+			("content/battle/battleOccupyEssence.json", "{\"_result\":0,\"_battleType\":2,\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_worldIdx\":2,\"_worldId\":2,\"_gold\":10100,\"_getEssence\":30,\"_charIdxList\":[101],"
+				+ "\"_essence\":{\"_idx\":31,\"_essenceId\":1},\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findEssenceIdx\":31},"
+				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":101,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1101}}]}"));
+		Play.StartGame();
+		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("Owner Rival", Label("SupplierOccupy/SupplierInfo/Owner"));
+		Assert.Equal("100", Label("SupplierOccupy/EssenceInfo/OccupyResource/Label"));
+		Assert.True(Host.Click("SupplierOccupy/Occupy"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/Occupy"));
+		EngineLoop.RunSeconds(20);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal(10100, Global.Instance._GameData._gold);
+		Assert.Equal(30, Global.Instance._GameData._occupyEssenceCount);
+		Play.Serve(Owned);
+		Assert.True(Host.Click("BattleResult/Close"));
+		EngineLoop.RunSeconds(5);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierGet));
+		Assert.Equal(1, Global.Instance.GetInventory().GetEssence(31)._owner._userId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The owned site's badges on the map: Win (2 defences won) collects the defence reward (getEssenceDefence: its gold applied), Lose (an offense lost) sees the result (getEssenceOffense); either clears the site's count and the badge.</summary>
+	[Theory]
+	[InlineData("Win", "_getDefence", "getEssenceDefence", ",\"_defenceCount\":2,\"_defenceGold\":2000,\"_gold\":12000")]
+	[InlineData("Lose", "_getOffense", "getEssenceOffense", ",\"_offenseCount\":1")]
+	public void SupplierDefenceAndOffenseResults(string badge, string field, string request, string reply)
+	{
+		Play.Serve(Owned[0], Owned[2],
+			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"" + field + "\":2")),
+			("content/essence/" + request + ".json", "{\"_result\":0,\"_essenceIdx\":31" + reply + "}"));
+		Play.StartGame();
+		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier/" + badge));
+		EngineLoop.RunSeconds(1);
+		EssenceOwner owner = Global.Instance.GetInventory().GetEssence(31)._owner;
+		Assert.Equal(0, owner._getDefence + owner._getOffense);
+		Assert.Equal(badge == "Win" ? 12000 : 10000, Global.Instance._GameData._gold);
+		Assert.False(Host.Click("Area2/DungeonPosition/Essence/Supplier/" + badge));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }
