@@ -1596,16 +1596,7 @@ public partial class TableManager
 			Temp._desc = UtilXml.GetAttrVal_I(node, "desc");
 			Temp._monsterID = UtilXml.GetAttrVal_I(node, "monsterID");
 			ReadPairs(Temp._rewardList, UtilXml.GetAttrVal_S(node, "rewardType"), UtilXml.GetAttrVal_S(node, "rewardValue"));
-			List<int> randomIds = ToList(UtilXml.GetAttrVal_S(node, "randomRewardType")), randomCounts = ToList(UtilXml.GetAttrVal_S(node, "randomRewardValue")), randomSeeds = ToList(UtilXml.GetAttrVal_S(node, "randomRewardSeed"));
-			for (int i = 0; i < randomIds.Count && i < randomCounts.Count && i < randomSeeds.Count; i++)
-			{
-				DesignCubeRandomReward reward = new DesignCubeRandomReward();
-				reward._itemId = randomIds[i];
-				reward._itemCount = randomCounts[i];
-				reward._seed = randomSeeds[i];
-				Temp._randomRewardList.Add(reward);
-				Temp._sumSeed += reward._seed;
-			}
+			Temp._sumSeed += ReadCubeRandomRewards(Temp._randomRewardList, node);
 			_dicDesignCube.Add(Temp._id, Temp);
 			DesignCube._cubeMaxLevel = (short)Math.Max(DesignCube._cubeMaxLevel, Temp._level);
 			foreach (int itemId in Temp._rewardList.Keys) { AddToMap(_dicDesignCubeFromItemIdToCubeList, itemId, Temp._id, Temp); }
@@ -1648,16 +1639,7 @@ public partial class TableManager
 			Temp._winRewardValue = UtilXml.GetAttrVal_I(node, "winRewardValue");
 			ReadPairs(Temp._rewardList, UtilXml.GetAttrVal_S(node, "rewardType"), UtilXml.GetAttrVal_S(node, "rewardValue"));
 			ReadPairs(Temp._winRewardCharacter, UtilXml.GetAttrVal_S(node, "winRewardCharacter"), UtilXml.GetAttrVal_S(node, "winRewardBonusValue"));
-			List<int> randomIds = ToList(UtilXml.GetAttrVal_S(node, "randomRewardType")), randomCounts = ToList(UtilXml.GetAttrVal_S(node, "randomRewardValue")), randomSeeds = ToList(UtilXml.GetAttrVal_S(node, "randomRewardSeed"));
-			for (int i = 0; i < randomIds.Count && i < randomCounts.Count && i < randomSeeds.Count; i++)
-			{
-				DesignCubeRandomReward reward = new DesignCubeRandomReward();
-				reward._itemId = randomIds[i];
-				reward._itemCount = randomCounts[i];
-				reward._seed = randomSeeds[i];
-				Temp._randomRewardList.Add(reward);
-				Temp._sumSeed += reward._seed;
-			}
+			Temp._sumSeed += ReadCubeRandomRewards(Temp._randomRewardList, node);
 			_dicDesignEventCube.Add(Temp._id, Temp);
 			DesignEventCube._cubeMaxLevel = (short)Math.Max(DesignEventCube._cubeMaxLevel, Temp._level);
 			foreach (int itemId in Temp._rewardList.Keys) { AddToMap(_dicDesignCubeFromItemIdToEventCubeList, itemId, Temp._id, Temp); }

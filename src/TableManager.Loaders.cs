@@ -50,6 +50,43 @@ public partial class TableManager
 	}
 
 	/// <summary>
+	/// One row of the explore tables (exploreItem, exploreMonster, exploreDungeon, exploreSpecialDungeon).
+	/// </summary>
+	private static DesignExplore ReadExplore(XmlNode node)
+	{
+		DesignExplore Temp = new DesignExplore();
+		Temp._type = UtilXml.GetAttrVal_I(node, "type");
+		Temp._eventType = UtilXml.GetAttrVal_I(node, "eventType");
+		Temp._id = UtilXml.GetAttrVal_I(node, "id");
+		Temp._count = UtilXml.GetAttrVal_I(node, "count");
+		Temp._timeLimit = UtilXml.GetAttrVal_I(node, "timeLimit");
+		Temp._exploreIntimacyID = UtilXml.GetAttrVal_I(node, "exploreIntimacyID");
+		ReadList(Temp._seedList, UtilXml.GetAttrVal_S(node, "seed"), int.Parse);
+		Temp._seedCamp = UtilXml.GetAttrVal_I(node, "seedCamp");
+		return Temp;
+	}
+
+	/// <summary>
+	/// A cube's random rewards from the parallel lists randomRewardType, randomRewardValue and
+	/// randomRewardSeed; returns the sum of their seeds.
+	/// </summary>
+	private static int ReadCubeRandomRewards(List<DesignCubeRandomReward> list, XmlNode node)
+	{
+		int sumSeed = 0;
+		List<int> randomIds = ToList(UtilXml.GetAttrVal_S(node, "randomRewardType")), randomCounts = ToList(UtilXml.GetAttrVal_S(node, "randomRewardValue")), randomSeeds = ToList(UtilXml.GetAttrVal_S(node, "randomRewardSeed"));
+		for (int i = 0; i < randomIds.Count && i < randomCounts.Count && i < randomSeeds.Count; i++)
+		{
+			DesignCubeRandomReward reward = new DesignCubeRandomReward();
+			reward._itemId = randomIds[i];
+			reward._itemCount = randomCounts[i];
+			reward._seed = randomSeeds[i];
+			list.Add(reward);
+			sumSeed += reward._seed;
+		}
+		return sumSeed;
+	}
+
+	/// <summary>
 	/// Skill functions from the parallel lists functionType, functionCondition and functionValue.
 	/// </summary>
 	private static void ReadFunctionList(List<DesignSkillFunction> list, XmlNode node)
@@ -1543,15 +1580,7 @@ public partial class TableManager
 		_dicDesignExploreItemFromItemIdToWorldList.Clear();
 		foreach (XmlNode node in rootNode.ChildNodes)
 		{
-			DesignExplore Temp = new DesignExplore();
-			Temp._type = UtilXml.GetAttrVal_I(node, "type");
-			Temp._eventType = UtilXml.GetAttrVal_I(node, "eventType");
-			Temp._id = UtilXml.GetAttrVal_I(node, "id");
-			Temp._count = UtilXml.GetAttrVal_I(node, "count");
-			Temp._timeLimit = UtilXml.GetAttrVal_I(node, "timeLimit");
-			Temp._exploreIntimacyID = UtilXml.GetAttrVal_I(node, "exploreIntimacyID");
-			ReadList(Temp._seedList, UtilXml.GetAttrVal_S(node, "seed"), int.Parse);
-			Temp._seedCamp = UtilXml.GetAttrVal_I(node, "seedCamp");
+			DesignExplore Temp = ReadExplore(node);
 			_dicDesignExploreItem.Add(Temp);
 			// A target is found in every world that offers the explore type.
 			Dictionary<int, DesignWorld> worlds = null;
@@ -1578,15 +1607,7 @@ public partial class TableManager
 		_dicDesignExploreMonsterFallenEventList.Clear();
 		foreach (XmlNode node in rootNode.ChildNodes)
 		{
-			DesignExplore Temp = new DesignExplore();
-			Temp._type = UtilXml.GetAttrVal_I(node, "type");
-			Temp._eventType = UtilXml.GetAttrVal_I(node, "eventType");
-			Temp._id = UtilXml.GetAttrVal_I(node, "id");
-			Temp._count = UtilXml.GetAttrVal_I(node, "count");
-			Temp._timeLimit = UtilXml.GetAttrVal_I(node, "timeLimit");
-			Temp._exploreIntimacyID = UtilXml.GetAttrVal_I(node, "exploreIntimacyID");
-			ReadList(Temp._seedList, UtilXml.GetAttrVal_S(node, "seed"), int.Parse);
-			Temp._seedCamp = UtilXml.GetAttrVal_I(node, "seedCamp");
+			DesignExplore Temp = ReadExplore(node);
 			_dicDesignExploreMonster.Add(Temp);
 			// A target is found in every world that offers the explore type.
 			Dictionary<int, DesignWorld> worlds = null;
@@ -1615,15 +1636,7 @@ public partial class TableManager
 		_dicDesignExploreDungeonFallenEventList.Clear();
 		foreach (XmlNode node in rootNode.ChildNodes)
 		{
-			DesignExplore Temp = new DesignExplore();
-			Temp._type = UtilXml.GetAttrVal_I(node, "type");
-			Temp._eventType = UtilXml.GetAttrVal_I(node, "eventType");
-			Temp._id = UtilXml.GetAttrVal_I(node, "id");
-			Temp._count = UtilXml.GetAttrVal_I(node, "count");
-			Temp._timeLimit = UtilXml.GetAttrVal_I(node, "timeLimit");
-			Temp._exploreIntimacyID = UtilXml.GetAttrVal_I(node, "exploreIntimacyID");
-			ReadList(Temp._seedList, UtilXml.GetAttrVal_S(node, "seed"), int.Parse);
-			Temp._seedCamp = UtilXml.GetAttrVal_I(node, "seedCamp");
+			DesignExplore Temp = ReadExplore(node);
 			_dicDesignExploreDungeon.Add(Temp);
 			// A target is found in every world that offers the explore type.
 			Dictionary<int, DesignWorld> worlds = null;
@@ -1651,15 +1664,7 @@ public partial class TableManager
 		_dicDesignExploreSpecialDungeonFromDungeonIdToWorldList.Clear();
 		foreach (XmlNode node in rootNode.ChildNodes)
 		{
-			DesignExplore Temp = new DesignExplore();
-			Temp._type = UtilXml.GetAttrVal_I(node, "type");
-			Temp._eventType = UtilXml.GetAttrVal_I(node, "eventType");
-			Temp._id = UtilXml.GetAttrVal_I(node, "id");
-			Temp._count = UtilXml.GetAttrVal_I(node, "count");
-			Temp._timeLimit = UtilXml.GetAttrVal_I(node, "timeLimit");
-			Temp._exploreIntimacyID = UtilXml.GetAttrVal_I(node, "exploreIntimacyID");
-			ReadList(Temp._seedList, UtilXml.GetAttrVal_S(node, "seed"), int.Parse);
-			Temp._seedCamp = UtilXml.GetAttrVal_I(node, "seedCamp");
+			DesignExplore Temp = ReadExplore(node);
 			_dicDesignExploreSpecialDungeon.Add(Temp);
 			// A target is found in every world that offers the explore type.
 			Dictionary<int, DesignWorld> worlds = null;
