@@ -91,6 +91,7 @@ public static class Host
 
 	static void Main(string[] args)
 	{
+		if (args.Length > 0) Application.platform = Enum.Parse<RuntimePlatform>(args[0]);
 		Start();
 		EngineLoop.RunSeconds(10f);
 		string line;

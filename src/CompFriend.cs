@@ -251,7 +251,7 @@ public class CompFriend : MonoBehaviour
             UIGrid NameGrid = Facebook.Find("NameGrid").GetComponent<UIGrid>();
 
             label = NameGrid.transform.Find("Name").GetComponent<UILabel>();
-            label.text = _leaderInfo._userName;
+            label.text = _facebookData._userName;
             DesignTitle title = TableManager.Instance.GetTitle(_facebookData._titleId);
             label = NameGrid.transform.Find("TitleName").GetComponent<UILabel>();
             if (title != null)

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
+using Facebook.Unity;
 using UnityEngine;
 
 /// <summary>
-/// Facebook sign-in and the list of friends who play the game. No Facebook SDK is present on this
-/// platform, so a login always reports LOGIN_FAIL and the callers fall back to their other logins.
+/// Facebook sign-in through the Facebook SDK and the list of friends who play the game. A cancelled
+/// login reports LOGIN_FAIL and the callers fall back to their other logins.
 /// </summary>
 public class FacebookManager : MonoBehaviour
 {
@@ -69,11 +70,11 @@ public class FacebookManager : MonoBehaviour
 	private LoginManager.LoginDelegate _delegate;
 
 	/// <summary>
-	/// A saved access token would log in without asking; none is ever saved here.
+	/// A saved access token logs in without asking.
 	/// </summary>
 	public bool HasToken()
 	{
-		return false;
+		return FB.IsLoggedIn;
 	}
 
 	/// <summary>
@@ -83,17 +84,25 @@ public class FacebookManager : MonoBehaviour
 	{
 		_delegate = del;
 
-		Log.Normal("FacebookManager.Login : Facebook is not available");
-		Invoke("NotAvailableLogin", 0.1f);
+		FB.LogInWithReadPermissions(new List<string> { "public_profile", "user_friends" }, OnLogin);
 	}
 
-	private void NotAvailableLogin()
+	private void OnLogin(ILoginResult result)
+	{
+		_isLogin = !result.Cancelled;
+		_userId = _isLogin ? AccessToken.CurrentAccessToken.UserId : string.Empty;
+		Log.Normal("FacebookManager.Login : " + (_isLogin ? _userId : "cancelled"));
+
+		Invoke("LoginResult", 0.1f);
+	}
+
+	private void LoginResult()
 	{
 		LoginManager.LoginDelegate del = _delegate;
 		_delegate = null;
 
 		if (del != null)
-			del(ConnectParamInput.LoginType.Facebook, LoginManager.LOGIN_STATE.LOGIN_FAIL);
+			del(ConnectParamInput.LoginType.Facebook, _isLogin ? LoginManager.LOGIN_STATE.LOGIN_SUCCESS : LoginManager.LOGIN_STATE.LOGIN_FAIL);
 	}
 
 	/// <summary>
@@ -104,23 +113,50 @@ public class FacebookManager : MonoBehaviour
 	{
 		Log.Normal("FacebookManager.Logout " + isForce);
 
+		FB.LogOut();
 		_isLogin = false;
 		_userId = string.Empty;
 		_appFriendList.Clear();
 		_refreshFriendsInfoTime = 0f;
 	}
 
+	private void Update()
+	{
+		_refreshFriendsInfoTime -= Time.deltaTime;
+	}
+
 	/// <summary>
-	/// Reloads the app friends from Facebook; without a session it fails and the list stays as it is.
+	/// Reloads the app friends (Facebook friends who play the game) from the Graph API, their game
+	/// records to be fetched again; the next reload is due in RefreshFriendsInterval seconds. On a
+	/// failure the list stays as it is.
 	/// </summary>
 	public void RefreshFriendList(RefreshFriendListDelegate del)
 	{
-		del(_isLogin);
+		FB.API("/me/friends?fields=id,name", HttpMethod.GET, result =>
+		{
+			bool success = result.Error == null;
+			if (success)
+			{
+				_appFriendList.Clear();
+				foreach (object entry in (List<object>)result.ResultDictionary["data"])
+				{
+					IDictionary<string, object> data = (IDictionary<string, object>)entry;
+					_appFriendList.Add(new Friend { _userKey = (string)data["id"], _nickname = (string)data["name"] });
+				}
+				_refreshFriendsInfoTime = RefreshFriendsInterval;
+			}
+			del(success);
+		});
 	}
 
+	private const float RefreshFriendsInterval = 600f;
+
+	/// <summary>
+	/// Opens Facebook's invite dialog with the game's home page link.
+	/// </summary>
 	public void RequestFriendInvite()
 	{
-		Log.Normal("FacebookManager.RequestFriendInvite : Facebook is not available");
+		FB.Mobile.AppInvite(new Uri(TableManager.Instance.GetGameConfig("LINK_GAMEHOME")));
 	}
 
 	public int GetAppFriendCount()

@@ -21,6 +21,7 @@ public class OtherWorldScene : SceneBase
 		GetFortressMonster,
 		OpenFortress,
 		UnionQuickNotice,
+		FortressNeutralization,
 	};
 	
 	/// <summary>
@@ -229,11 +230,16 @@ public class OtherWorldScene : SceneBase
 			InstanceMsg.Instance.AddMsg(Global.Instance._GameData._worldMapTopInstanceMsg, InstanceMsg.Position.Top);
 			Global.Instance._GameData._worldMapTopInstanceMsg = 0;
 		}
-		// This order is the order the notices show in: honour, fortress monster, fortress reward,
-		// new event, union notice, region open, fortress open.
+		// This order is the order the notices show in: honour, fortress neutralized, fortress monster,
+		// fortress reward, new event, union notice, region open, fortress open.
 		if (Global.Instance._GameData._isHonorChange)
 		{
 			_effectList.Add(ShowEffect.HonorChange);
+		}
+		
+		if (Global.Instance._GameData._fortressNeutralizationID > 0)
+		{
+			_effectList.Add(ShowEffect.FortressNeutralization);
 		}
 		
 		if (Global.Instance._GameData._fortressGetMonsterList.Count > 0)
@@ -344,6 +350,10 @@ public class OtherWorldScene : SceneBase
 			Global.Instance._GameData._isFirstHonorUp = false;
 			
 			Global.Instance._GameData._isHonorChange = false;
+			break;
+		case ShowEffect.FortressNeutralization:
+			PopupFXFortressNeutralization neutralization = PopupManager.Instance.Show<PopupFXFortressNeutralization>(PopupManager.PopupType.FX_Fortress_Neutralization, Define.PopupAnimation.Open, true);
+			neutralization.InitPopup();
 			break;
 		case ShowEffect.GetFortressMonster:
 			PopupFortressGetMonster monster = PopupManager.Instance.Show<PopupFortressGetMonster>(PopupManager.PopupType.FortressGetMonster, Define.PopupAnimation.Open, true);

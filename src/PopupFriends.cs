@@ -56,6 +56,7 @@ public class PopupFriends : PopupBase
 	void Update()
 	{
 		_refreshTime -= Time.deltaTime;
+		Global.Instance._friendsManager._refreshRecommendTime -= Time.deltaTime;
 
 		if(_refreshTime <= 0f) {
 			UpdateTime();

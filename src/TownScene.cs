@@ -78,6 +78,22 @@ public class TownScene : SceneBase
 
 		SceneDirector.BuildButtonMessage(_townRoot, this, "Message");
 
+		// Back from an income-ranking visit (GlobalFriendMenu): the visit ends here, as WorldScene
+		// ends the others, and the ranking opens again.
+		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
+		if (visit._isExpeditionChange)
+		{
+			visit._isExpeditionExit = false;
+			visit._isExpeditionChange = false;
+			visit._isExpedition = false;
+			WebConnector.Instance.SendSchedule();
+		}
+		if (Global.Instance._GameData._isOtherWorldFromIncomeRanking)
+		{
+			Global.Instance._GameData._isOtherWorldFromIncomeRanking = false;
+			PopupManager.Instance.Show<PopupIncomeRanking>(PopupManager.PopupType.IncomeRanking, Define.PopupAnimation.Open, true).InitPopup();
+		}
+
 		UpdateFacilityList();
 		UpdateTownInfo();
 		UpdateExtendAble();

@@ -1,10 +1,13 @@
 using System;
 using System.IO;
+using Facebook.Unity;
 using UnityEngine;
+using VoxelBusters.NativePlugins;
 using Xunit;
 
 /// <summary>
-/// The account (A01): a new account without a name picks its first nickname before the world.
+/// The account (A01): a new account without a name picks its first nickname before the world; a guest
+/// on a phone links its account to Facebook, Google or Game Center.
 /// </summary>
 public class AccountTests
 {
@@ -64,6 +67,221 @@ public class AccountTests
 
 		Assert.Equal(stays, PopupManager.Instance.GetPopup(PopupManager.PopupType.AccountMovePWInput) != null);
 		Assert.Equal(newGuest, guest != Global.GuestID);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Runs body on a phone whose sign-in dialogs pick the given account, then puts the desktop player back.</summary>
+	static void OnPhone(RuntimePlatform platform, string account, Action body)
+	{
+		Application.platform = platform;
+		LocalUser.Account = account;
+		FB.Account = account;
+		try
+		{
+			body();
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			LocalUser.Account = null;
+			FB.Account = null;
+			NPBinding.GameServices.LocalUser.SignOut((success, error) => { });
+			FacebookManager.Instance.Logout(true);
+		}
+	}
+
+	/// <summary>The start, then the first world tutorial ended; on Android a guest is then warned to link the account.</summary>
+	static void StartAndEndTheTutorial()
+	{
+		Play.StartGame();
+		Host.Click("TutorialObject/Next");
+		EngineLoop.RunSeconds(1);
+		Host.Click("TutorialRewardGet/Close");
+		EngineLoop.RunSeconds(1);
+	}
+
+	static string Message(string box)
+	{
+		return PopupManager.Instance.transform.Find(box + "/Msg").GetComponent<UILabel>().text;
+	}
+
+	/// <summary>
+	/// Android warns a guest and opens the options; there (or on iPhone) a platform button signs in and
+	/// links the account on the server; the button then offers the logout, or on iPhone is gone.
+	/// </summary>
+	[Theory]
+	[InlineData(RuntimePlatform.Android, "GoogleLogin", ConnectParamInput.LoginType.GooglePlay, "Google log out")]
+	[InlineData(RuntimePlatform.Android, "FacebookLogin", ConnectParamInput.LoginType.Facebook, "Facebook log out")]
+	[InlineData(RuntimePlatform.IPhonePlayer, "AppleLogin", ConnectParamInput.LoginType.GameCenter, null)]
+	public void GuestLinksItsAccountOnAPhone(RuntimePlatform platform, string button, ConnectParamInput.LoginType type, string label)
+	{
+		OnPhone(platform, "acc-1", () =>
+		{
+			Play.Serve();
+			StartAndEndTheTutorial();
+			if (platform == RuntimePlatform.Android)
+			{
+				Assert.Equal("Play as guest?", Play.Label("GuestLogin/Msg"));
+				Assert.True(Host.Click("GuestLogin/Yes"));
+				EngineLoop.RunSeconds(0.5f);
+			}
+			else
+				OptionTests.OpenOption();
+			Assert.True(Host.Click("Option/" + button));
+			EngineLoop.RunSeconds(2);
+
+			Assert.Equal(type, Global.Instance._intergrationType);
+			Assert.Equal("acc-1", Global.Instance._intergrationID);
+			Assert.Equal("Account linked", Message("MsgBox_One"));
+			Assert.Equal(type == ConnectParamInput.LoginType.Facebook ? "" : "acc-1", GameServicesManager.LoginID);
+			Assert.Equal(label, Play.Label("Option/" + button + "/Label"));
+			Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.PlatformLogin));
+			Assert.Empty(EngineLoop.Errors);
+		});
+	}
+
+	/// <summary>
+	/// A Google account already tied to another player: Yes takes that player's guest id and logs in
+	/// again from Title with the Google account.
+	/// </summary>
+	[Fact]
+	public void LinkingAnAccountOfAnotherPlayerSwitchesToIt()
+	{
+		OnPhone(RuntimePlatform.Android, "acc-1", () =>
+		{
+			Play.Serve(("content/account/intergration.json", "{\"_result\":4,\"_baseKey\":\"guest-2\"}"));
+			StartAndEndTheTutorial();
+			Host.Click("GuestLogin/Yes");
+			EngineLoop.RunSeconds(0.5f);
+			Assert.True(Host.Click("Option/GoogleLogin"));
+			EngineLoop.RunSeconds(2);
+			Assert.Equal(TableManager.String(54811), Message("MsgBox_Two"));
+
+			Assert.True(Host.Click("MsgBox_Two/Yes"));
+			EngineLoop.RunSeconds(20);
+			Assert.Equal("guest-2", Global.GuestID);
+			Assert.Equal("acc-1", Global.LastLoginID);
+			Assert.Equal(ConnectParamInput.LoginType.GooglePlay, Global.Instance._loginType);
+			Assert.Equal("World", EngineLoop.ActiveScene);
+			Assert.Empty(EngineLoop.Errors);
+		});
+	}
+
+	/// <summary>The world menu's Google button signs in on Android and links the account; its menu then shows the achievements and offers the sign-out.</summary>
+	[Fact]
+	public void WorldMenuGoogleSignsInAndOut()
+	{
+		OnPhone(RuntimePlatform.Android, "acc-1", () =>
+		{
+			Play.Serve();
+			StartAndEndTheTutorial();
+			Assert.True(Host.Click("GuestLogin/Close"));
+			GameObject.Find("Google").SendMessage("OnPress", false);
+			Assert.True(Host.Click("Google/Menu/Sign"));
+			EngineLoop.RunSeconds(2);
+
+			Assert.Equal("acc-1", GameServicesManager.LoginID);
+			Assert.Equal("Account linked", Message("MsgBox_One"));
+			Assert.Null(GameObject.Find("Sign"));
+			StringWriter log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			Assert.True(Host.Click("Google/Menu/Achievement"));
+			Console.SetOut(console);
+			Assert.Equal("[GameServices] ShowAchievementsUI", log.ToString().Trim());
+
+			Assert.True(Host.Click("Google/Menu/SignOut"));
+			EngineLoop.RunSeconds(1);
+			Assert.Equal("", GameServicesManager.LoginID);
+			Assert.False(NPBinding.GameServices.LocalUser.IsAuthenticated);
+			Assert.NotNull(GameObject.Find("Sign"));
+			Assert.Empty(EngineLoop.Errors);
+		});
+	}
+
+	/// <summary>A cancelled sign-in closes the wait, links nothing and says so.</summary>
+	[Fact]
+	public void CancelledSignInLinksNothing()
+	{
+		OnPhone(RuntimePlatform.IPhonePlayer, null, () =>
+		{
+			Play.Serve();
+			Play.StartGame();
+			OptionTests.OpenOption();
+			Assert.True(Host.Click("Option/AppleLogin"));
+			EngineLoop.RunSeconds(2);
+
+			Assert.Equal("Sign-in failed", Message("MsgBox_One"));
+			Assert.Null(Global.Instance._intergrationID);
+			Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.PlatformLogin));
+			Assert.Empty(EngineLoop.Errors);
+		});
+	}
+
+	/// <summary>On a phone the friends' Facebook tab logs in to Facebook and links the account; the tab then offers the invite.</summary>
+	[Fact]
+	public void FriendsFacebookTabLinksTheAccount()
+	{
+		OnPhone(RuntimePlatform.IPhonePlayer, "acc-1", () =>
+		{
+			Play.Serve();
+			Play.StartGame();
+			Assert.True(Host.Click("Menus/Friends"));
+			EngineLoop.RunSeconds(1);
+			Assert.True(Host.Click("TabFacebook/Off"));
+			Assert.True(Host.Click("NotConnectFacebook/FacebookLogin"));
+			EngineLoop.RunSeconds(2);
+
+			Assert.Equal("acc-1", Global.Instance._intergrationID);
+			Assert.Equal("Account linked", Message("MsgBox_One"));
+			Assert.Null(GameObject.Find("NotConnectFacebook"));
+			Assert.True(GameObject.Find("Invite").GetComponent<UIButton>().isEnabled);
+			Assert.Empty(EngineLoop.Errors);
+		});
+	}
+
+	/// <summary>
+	/// Export: a transfer password of 8 letters or digits, typed twice, is set on the server and shown
+	/// with the user code, which Copy puts on the clipboard; a mistyped confirmation sends nothing.
+	/// </summary>
+	[Theory]
+	[InlineData("abcd1234", "Password: ABCD1234")]
+	[InlineData("abcd1235", "No password set")]
+	public void AccountPasswordIsSetForTheMove(string confirm, string shown)
+	{
+		Play.Serve();
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupAccountMove>(PopupManager.PopupType.AccountMove).InitPopup();
+
+		Host.Type("AccountMove/BottomInfo/PWSetup/Input", "abcd1234");
+		Host.Type("AccountMove/BottomInfo/PWConfirm/Input", confirm);
+		Assert.True(Host.Click("AccountMove/SetupBtn"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(shown, Play.Label("AccountMove/TopInfo/PWLabel"));
+		Host.Click("MsgBox_One/Yes");
+		Assert.True(Host.Click("AccountMove/Copy"));
+		Assert.Equal("User code: " + Global.Instance._GameData._userInfo._userCode + "\n" + shown, UniClipboard.GetText());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Import: a user code and password the server accepts give its account's key, which the game starts again with as the guest.</summary>
+	[Fact]
+	public void AccountIsImportedWithCodeAndPassword()
+	{
+		Play.Serve(("content/account/AccountMove.json", "{\"_result\":0,\"_baseKey\":\"guest-9\"}"));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupAccountMoveInput>(PopupManager.PopupType.AccountMoveInput).InitPopup();
+
+		Host.Type("AccountMoveInput/BottomInfo/PWSetup/Input", "ab12cd34");
+		Host.Type("AccountMoveInput/BottomInfo/PWConfirm/Input", "pass1234");
+		Assert.True(Host.Click("AccountMoveInput/AccountMoveBtn"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("MsgBox_One/Yes"));
+		EngineLoop.RunSeconds(20);
+
+		Assert.Equal("guest-9", Global.GuestID);
+		Assert.Equal("guest-9", Global.LastLoginID);
+		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

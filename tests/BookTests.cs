@@ -51,6 +51,36 @@ public class BookTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>The main menu's Help opens the help page in the web view over the menu; Option opens the options in its place.</summary>
+	[Theory]
+	[InlineData("Grid_Top/Help", PopupManager.PopupType.WebView, true)]
+	[InlineData("Grid_Top/Option", PopupManager.PopupType.Option, false)]
+	public void MainMenuOpensHelpOverItAndOptionsInstead(string button, PopupManager.PopupType opened, bool menuStays)
+	{
+		Play.Serve();
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click(button);
+		Assert.NotNull(PopupManager.Instance.GetPopup(opened));
+		Assert.Equal(menuStays, PopupManager.Instance.GetPopup(PopupManager.PopupType.Menu) != null);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The character inventory's BookCharacter opens the book's details of the shown character.</summary>
+	[Fact]
+	public void CharacterInfoOpensTheCharactersBookPage()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Host.Click("Control");
+		Host.Click("Inventory");
+		EngineLoop.RunSeconds(1);
+		string shown = Find("PopupRoot/Popup_CharacterInfo_Parent/CharacterInfo/Info/TopLabel/Name").GetComponent<UILabel>().text; // "LV.5. Name"
+		Click("CharacterInfo/BookCharacter");
+		Assert.Equal("LV1. " + shown.Substring(shown.IndexOf(". ") + 2) + "[-]", Find("PopupRoot/Popup_BookCharacterDetail_Parent/BookCharacterDetail/Info/Name").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>The active cards under a book list's wrap content.</summary>
 	static int Cards(string list)
 	{
@@ -274,6 +304,26 @@ public class BookTests
 		EngineLoop.RunSeconds(20);
 		Assert.IsType<WorldScene>(SceneDirector.GetCurScene());
 		Assert.Null(Global.Instance.GetInventory().GetItemData(88));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>UnionTest sends the typed union and progress value; the server's union record replaces the local one.</summary>
+	[Fact]
+	public void DeveloperPanelSetsAUnionsProgress()
+	{
+		Play.Serve(("test/testUnion.json", "{\"_result\":0,\"_listData\":[{\"_unionId\":1,\"_curValue\":5}]}"));
+		Play.StartGame();
+		OpenPanel(true);
+		Click("DevelopTest/UnionTest");
+		Assert.True(Host.Type("InputSet/Input1", "1"));
+		Assert.True(Host.Type("InputSet/Input2", "5"));
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = Console.Out;
+		Console.SetOut(log);
+		Click("DevelopTestInput/OK");
+		Console.SetOut(console);
+		Assert.Contains("\"_targetId\":1,\"_curValue\":5,\"_isReset\":false", log.ToString());
+		Assert.Equal(5, UnionManager.Instance.GetUnion(1)._curValue);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

@@ -98,4 +98,30 @@ public class CampTests
 		Assert.Equal(placed == 0, PopupManager.Instance.GetPopup(PopupManager.PopupType.CampCharacter) != null);
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	/// <summary>The etc tab's camp ticket (shop 21, AddCamp, 50 gems) bought through ShopConfirm (buyItem) sends getTicketCamp: its end time, 2 h ahead, sets the ticket's time left, which the entry then shows and which refuses a second purchase.</summary>
+	[Fact]
+	public void BuyACampTicket()
+	{
+		double end = (System.DateTime.UtcNow.AddHours(11) - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		Play.Serve(("content/item/buyItem.json", "{\"_result\":0,\"_shopId\":21,\"_gold\":10000,\"_cash\":50,\"_actionPoint\":30}"),
+			("content/camp/getTicketCamp.json", "{\"_result\":0,\"_endTimeDouble\":" + (long)end + "}"));
+		Play.StartGame();
+		Host.Click("Menus/Shop");
+		Host.Click("SubMenus/Shop/Normal");
+		EngineLoop.RunSeconds(3);
+		Host.Click("TabETC/Off");
+		Assert.Equal("Camp Ticket", Label("EtcList/ScrollView/Row/0/1/Name"));
+		Assert.True(Host.Click("EtcList/ScrollView/Row/0/1"));
+		Assert.True(Host.Click("ShopConfirm/Buy"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(50, Global.Instance._GameData._cash);
+		Assert.InRange(Global.Instance.GetInventory()._campTicketRemainSec, 7100, 7200);
+		Assert.StartsWith("01:59:", Label("EtcList/ScrollView/Row/0/1/Limit/Label"));
+		Host.Click("MsgBox_One/Yes");
+		Assert.True(Host.Click("EtcList/ScrollView/Row/0/1"));
+		Host.Click("ShopConfirm/Buy");
+		Assert.Contains("Msg: 01:59:", Host.Show());
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

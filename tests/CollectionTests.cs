@@ -46,6 +46,34 @@ public class CollectionTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// The claimed rewards and the event collections come at login: a claimed collection shows its mark and leaves
+	/// nothing to claim, and the Event tab lists the running event collection with its time left.
+	/// </summary>
+	[Fact]
+	public void ClaimedRewardsAndEventCollectionsComeAtLogin()
+	{
+		Play.Serve(("content/Collection/CollectionList.json", "{\"_result\":0,\"_list\":[{\"_type\":1,\"_value\":1,\"_grade\":3}]}"),
+			("content/Collection/CollectionRewardList.json", "{\"_result\":0,\"_list\":[1]}"),
+			("content/Event/EventCollectionList.json", "{\"_result\":0,\"_list\":[{\"_id\":900,\"_name\":300013,\"_startTimeDouble\":1,\"_endTimeDouble\":"
+				+ Util.gettimeof64bit(DateTime.UtcNow.AddHours(9).AddDays(2.5)) + ",\"_collects\":[{\"_type\":2,\"_value\":1}],\"_rewards\":[{\"_type\":1,\"_value\":10}]}]}"));
+		Play.StartGame();
+		Click("Menus/Menu");
+		Assert.False(GameObject.Find("Root").transform.Find("PopupRoot/Menu/Grid_Bottom2/Collection/New").gameObject.activeSelf);
+		Click("Grid_Bottom2/Collection");
+		const string list = "PopupRoot/Popup_Collection_Parent/Collection/List/ScrollView/Wrap/";
+		Transform row = GameObject.Find("Root").transform.Find(list + "1/Root");
+		Assert.True(row.Find("FinalReward/CompleteMark").gameObject.activeSelf);
+		Assert.False(row.Find("FinalReward/GetRewardBtn").gameObject.activeSelf);
+
+		Click("Filter/Event");
+		row = GameObject.Find("Root").transform.Find(list + "900/Root");
+		Assert.Equal("Collection 1", row.Find("NameLabel").GetComponent<UILabel>().text);
+		Assert.Equal("2 days left", row.Find("EventPeriodLabel").GetComponent<UILabel>().text);
+		Assert.Equal("0/1 collected", row.Find("FinalReward/BeforeReward/Label").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	static DesignCollection.DataCollection Collect(int type, int value, int grade, int level, int enchant)
 	{
 		return new DesignCollection.DataCollection { _type = (byte)type, _value = value, _grade = grade, _level = level, _enchant = (byte)enchant };

@@ -123,6 +123,56 @@ public class EventTests
 	}
 
 	/// <summary>
+	/// A banner's button follows its link: "Gacha" (move_scene) goes to the Shop on its gacha, another scene name to
+	/// that scene, and a web link (open_webView) opens the web view over the list.
+	/// </summary>
+	[Theory]
+	[InlineData("2", "Gacha", "Shop")]
+	[InlineData("2", "Town", "Town")]
+	[InlineData("6", "http://127.0.0.1/", "World")]
+	public void EventBannerFollowsItsLink(string linkType, string linkValue, string scene)
+	{
+		Play.Serve(("content/Event/getEventList.json", "{\"_result\":0,\"_listEventBanner\":[{\"_eventIdx\":32,\"_eventType\":5,\"_tabName\":\"News\",\"_imageUrl\":\"\",\"_imageUrlEng\":\"\","
+			+ "\"_buttonList\":[{\"_linkType\":\"" + linkType + "\",\"_linkValue\":\"" + linkValue + "\",\"_buttonName\":\"Go\",\"_buttonNameEng\":\"Go\"}]}]}"));
+		WWWGetEventList._lastGetTime = new DateTime();
+		TownScene._editorMode = TownScene.EditorMode.Off;
+		Play.StartGame();
+		Click("EventList/Icon");
+		Click("1Button/1");
+		EngineLoop.RunSeconds(10);
+		Assert.Equal(scene, EngineLoop.ActiveScene);
+		Assert.Equal(linkValue == "Gacha", Global.Instance._GameData._isGotoGatcha);
+		Assert.Equal(linkType == "6", PopupManager.Instance.GetPopup(PopupManager.PopupType.WebView) != null);
+		Assert.Empty(EngineLoop.Errors);
+		WWWGetEventList._lastGetTime = new DateTime();
+	}
+
+	/// <summary>
+	/// A login within the event list's five minutes (here a reload through Title) keeps the list it has; the login
+	/// refresh (eventLoginRefresh) brings the login promotion's newly checked day, which becomes today's card.
+	/// </summary>
+	[Fact]
+	public void LoginRefreshBringsTheNewlyCheckedDay()
+	{
+		const string login = "{\"_eventIdx\":31,\"_eventType\":1,\"_tabName\":\"Login week\",\"_type\":2,\"_strStartTime\":\"2026-01-01 00:00:00\",\"_strEndTime\":\"2099-01-01 00:00:00\",\"_eventDay\":7,\"_successCount\":7,"
+			+ "\"_rewardData\":[{\"_day\":1,\"_rewardType\":1,\"_rewardValue\":10},{\"_day\":2,\"_rewardType\":1,\"_rewardValue\":20}],\"_successRewardData\":[{\"_day\":0,\"_rewardType\":1,\"_rewardValue\":100}]}";
+		const string user = "{\"_eventIdx\":31,\"_strLoginEventStartTime\":\"2026-01-01 00:00:00\",\"_listData\":[{\"_day\":1,\"_checkDay\":true,\"_checkDayReward\":true},{\"_day\":2,\"_checkDay\":%2}],\"_successRewardData\":[{\"_day\":0}]}";
+		(string, string) list = ("content/Event/getEventList.json", "{\"_result\":0,\"_listEventLogin\":[" + login + "],\"_listEventLoginUserData\":[" + user.Replace("%2", "false") + "]}");
+		Play.Serve(list);
+		WWWGetEventList._lastGetTime = new DateTime();
+		Play.StartGame();
+		Play.Serve(list, ("content/Event/eventLoginRefresh.json", "{\"_result\":0,\"_list\":[" + login + "],\"_listUserData\":[" + user.Replace("%2", "true") + "]}"));
+		SceneDirector.ChangeScene("Title");
+		EngineLoop.RunSeconds(20);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Click("EventList/Icon");
+		Transform days = Find("PopupRoot/Popup_EventList_Parent/EventList/EventPosition/31").GetComponentInChildren<UIGrid>().transform;
+		Assert.True(days.Find("Day2/Today").gameObject.activeSelf);
+		Assert.True(days.Find("Day2/GetRewardBtn").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
 	/// A timed-login event lists its reward windows: the one the player is in is claimed, and the
 	/// server's updated record stamps it; a later window stays pending.
 	/// </summary>
@@ -144,6 +194,31 @@ public class EventTests
 		Assert.False(Find(grid + "1/GetRewardBtn").gameObject.activeSelf);
 		Assert.True(Find(grid + "2/StaticLabel").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A repeat-playtime event's first reward (due at once) is claimed from its slot; the server's record stamps it,
+	/// and the second reward then counts down its ten minutes (whole minutes shown).
+	/// </summary>
+	[Fact]
+	public void RepeatPlaytimeEventClaimsTheDueReward()
+	{
+		const string keep = "{\"_eventIdx\":42,\"_eventType\":7,\"_tabName\":\"Stay\",\"_eventStartTimeDouble\":1,\"_eventEndTimeDouble\":4102444800000,"
+			+ "\"_list\":[{\"_id\":1,\"_itemId\":1,\"_itemValue\":5,\"_keepMinute\":0},{\"_id\":2,\"_itemId\":1,\"_itemValue\":9,\"_keepMinute\":10}]}";
+		Play.Serve(("content/Event/getEventList.json", "{\"_result\":0,\"_listEventAccess\":[" + keep + "],\"_listEventAccessUserData\":[{\"_eventIdx\":42}]}"),
+			("content/Event/eventAccessKeepReward.json", "{\"_result\":0,\"_eventData\":" + keep + ",\"_eventUserData\":{\"_eventIdx\":42,\"_list\":[{\"rewardId\":1,\"_rewardTimeDouble\":" + Util.gettimeof64bit(DateTime.UtcNow.AddHours(9).AddSeconds(-30)) + "}]}}"));
+		WWWGetEventList._lastGetTime = new DateTime();
+		Play.StartGame();
+		Click("EventList/Icon");
+		const string grid = "PopupRoot/Popup_EventList_Parent/EventList/EventPosition/42/Prefab_EventList_RepeatTimeReward/RewardList/Grid/";
+		Assert.False(Find(grid + "2/GetRewardBtn").gameObject.activeSelf);
+		Click("1/GetRewardBtn");
+		Assert.Contains("Msg: Reward received", Host.Show());
+		Assert.True(Find(grid + "1/AfterRewardBtn").gameObject.activeSelf);
+		Assert.False(Find(grid + "1/GetRewardBtn").gameObject.activeSelf);
+		Assert.Equal("9 min left", Find(grid + "2/RemainTimeLabel").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+		WWWGetEventList._lastGetTime = new DateTime();
 	}
 
 	/// <summary>
@@ -220,6 +295,52 @@ public class EventTests
 		Assert.True(Find(popup + "BoxScrollView/Grid/1/AfterIcon").gameObject.activeSelf);
 		Click("EventBox/BoxOpen");
 		Assert.Contains("Msg: This box is already open", Host.Show());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A moonstone box asks to pay first: with moonstones enough it opens as a paid open and the server's balance
+	/// stands; short of them the game says so and sends nothing.
+	/// </summary>
+	[Theory]
+	[InlineData(100, true)]
+	[InlineData(10, false)]
+	public void MoonstoneBoxOpensWhenPaid(int cash, bool opens)
+	{
+		Play.Serve(("content/Event/EventRandomboxOpen.json", "{\"_result\":0,\"_cash\":50,\"_eventCash\":0,\"_itemList\":[],\"_rewardList\":[{\"_designId\":1,\"_count\":3}],\"_openData\":{\"_boxId\":1,\"_openTimeDouble\":1700000000000}}"));
+		Play.StartGame();
+		DesignRandomboxEvent box = TableManager.Instance.getBoxEvent(1);
+		box._saleDate = DateTime.UtcNow.AddHours(9);
+		box._openMoonstone = 50;
+		Global.Instance._GameData._cash = cash;
+		Global.Instance._GameData._eventCash = 0;
+		SceneDirector.ChangeScene("World");
+		EngineLoop.RunSeconds(10);
+		Click("Background/BoxEvent");
+		Click("NoResource/MoonstoneOpen");
+		Assert.Equal("Open the box with moonstones?", Play.Label("BuySell/Label"));
+		Click("BuySell/Ok");
+		Assert.Equal(opens, PopupManager.Instance.GetPopupScript<PopupEventBoxReward>(PopupManager.PopupType.EventBoxReward) != null);
+		Assert.Equal(opens ? 50 : cash, Global.Instance._GameData._cash);
+		Assert.Equal(opens, Global.Instance._GameData._randomboxEventOpenList.ContainsKey(1));
+		if (!opens)
+			Assert.Contains("Msg: Not enough to pay", Host.Show());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The boxes already opened, loaded at login (EventRandomboxOpenList), show opened on the box event's day.</summary>
+	[Fact]
+	public void EventBoxesOpenedBeforeShowOpened()
+	{
+		Play.Serve(("content/Event/EventRandomboxOpenList.json", "{\"_result\":0,\"_list\":[{\"_boxId\":1,\"_openTimeDouble\":" + Util.gettimeof64bit(DateTime.UtcNow.AddHours(8)) + "}]}"));
+		Play.StartGame();
+		TableManager.Instance.getBoxEvent(1)._saleDate = DateTime.UtcNow.AddHours(9);
+		SceneDirector.ChangeScene("World");
+		EngineLoop.RunSeconds(10);
+		Click("Background/BoxEvent");
+		const string popup = "PopupRoot/Popup_EventBox_Parent/EventBox/";
+		Assert.Equal("0/1 boxes left", Find(popup + "BoxCountLabel").GetComponent<UILabel>().text);
+		Assert.True(Find(popup + "BoxScrollView/Grid/1/AfterIcon").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

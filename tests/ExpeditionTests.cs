@@ -126,4 +126,65 @@ public class ExpeditionTests
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionBattleResult));
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	/// <summary>After the game: the schedule (2 turns) opens PopupExpeditionBattleResult on the battle's stored rewards, the ad offered; playAds and ExpeditionAgain answer with the given files.</summary>
+	static GameObject ShowResult(bool win, params (string, string)[] files)
+	{
+		Play.Serve();
+		Play.StartGame();
+		Play.Serve([("content/schedule/schedule.json", "{\"_result\":0,\"_year\":1,\"_cycle\":1,\"_month\":1,\"_turn\":2,\"_totalTurn\":3,\"_boost\":1,\"_addTurn\":2}"),
+			("content/Expedition/ExpeditionAgain.json", "{\"_result\":0,\"_actionPoint\":3,\"_rewardList\":[{\"_itemId\":51,\"_itemCount\":2}],\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":2}]}"), .. files]);
+		Global.Instance._GameData._actionPoint = 5;
+		Global.Instance._GameData._isExepdition = true;
+		if (win) Global.Instance.GetInventory()._expeditionRewardList = new List<ExpeditionReward> { new ExpeditionReward { _itemId = 51, _itemCount = 3 } };
+		Global.Instance.GetInventory()._expeditionIsAds = true;
+		WebConnector.Instance.SendSchedule();
+		EngineLoop.RunSeconds(1);
+		return PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionBattleResult);
+	}
+
+	/// <summary>A won expedition's result offers the ad: Ads sends playAds (type 8) and its bonus joins the cards under RewardPlus; Again warns, Check and Yes store the option and send ExpeditionAgain behind PopupFXQuickExpedition: the reply's action points and items are applied, its rewards replace the cards and the warning closes.</summary>
+	[Fact]
+	public void ExpeditionResultAdsAndAgain()
+	{
+		GameObject popup = ShowResult(true, ("content/ads/playAds.json", "{\"_result\":0,\"_type\":8,\"_rewardList\":[{\"_itemId\":52,\"_itemCount\":1}],\"_itemList\":[{\"_idx\":52,\"_designId\":52,\"_count\":1}]}"));
+		Assert.True(Host.Click("ExpeditionBattleResult/Ads"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(1, Global.Instance.GetInventory().GetItemFromItemId(52)._count);
+		Assert.Equal(2, popup.GetComponentsInChildren<ItemCard>().Length);
+		Assert.True(popup.transform.Find("RewardPlus").gameObject.activeSelf);
+		Assert.False(popup.transform.Find("Ads").gameObject.activeSelf);
+		Assert.True(Host.Click("ExpeditionBattleResult/Again"));
+		Assert.True(Host.Click("ExpeditionAgainWarning/Check"));
+		Assert.True(Host.Click("ExpeditionAgainWarning/Yes"));
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_QuickExpedition));
+		EngineLoop.RunSeconds(2);
+		Assert.Equal(1, Option.GetOption(Option.OptionType.ExpeditionAgainWarning, 0));
+		Assert.Equal(3, Global.Instance._GameData._actionPoint);
+		Assert.Equal(2, Global.Instance.GetInventory().GetItemFromItemId(51)._count);
+		Assert.Equal(51, popup.GetComponentInChildren<ItemCard>()._data._designId);
+		Assert.Single(popup.GetComponentsInChildren<ItemCard>());
+		Assert.False(popup.transform.Find("RewardPlus").gameObject.activeSelf);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionAgainWarning));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_QuickExpedition));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>With the warning turned off Again reruns at once, but only with the action points for it; a lost run (no rewards) shows LoseLabel and offers no rerun.</summary>
+	[Theory]
+	[InlineData(true, 5, 3)]
+	[InlineData(true, 0, 0)]
+	[InlineData(false, 5, 5)]
+	public void ExpeditionRerunNeeds(bool win, short actionPoint, short left)
+	{
+		GameObject popup = ShowResult(win);
+		Option.SetOption(Option.OptionType.ExpeditionAgainWarning, 1);
+		Global.Instance._GameData._actionPoint = actionPoint;
+		Assert.Equal(!win, popup.transform.Find("LoseLabel").gameObject.activeSelf);
+		Assert.Equal(win, Host.Click("ExpeditionBattleResult/Again"));
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionAgainWarning));
+		Assert.Equal(left != actionPoint, PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_QuickExpedition) != null);
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(left, Global.Instance._GameData._actionPoint);
+	}
 }

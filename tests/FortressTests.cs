@@ -71,7 +71,8 @@ public class FortressTests
 
 	/// <summary>
 	/// A fortress stage (or its boss, in the boss popup) is fought with a registered character and
-	/// the lord; the last stage ends the fortress, and back on the map its rewards are shown.
+	/// the lord; the last stage ends the fortress, and back on the map its neutralization is
+	/// announced (the notice clears the fortress id) before its rewards are shown.
 	/// </summary>
 	[Theory]
 	[InlineData(false, 16, "OtherWorldBattle", "BattleStart")]
@@ -80,7 +81,7 @@ public class FortressTests
 	{
 		WinLastStage(boss, battleType, popup, start, "");
 		Dump();
-		Assert.Equal(1, Global.Instance._GameData._fortressNeutralizationID);
+		Assert.Equal(0, Global.Instance._GameData._fortressNeutralizationID);
 		Assert.Equal(12000, Global.Instance._GameData._gold);
 		Assert.Equal("11", Option.GetOption("BattleOtherWorldCharList1", ""));
 		Assert.Equal(1, Root().Find("PopupRoot/Popup_FortressBattleReward_Parent/FortressBattleReward/Reward/Grid").childCount);

@@ -115,6 +115,50 @@ public class FriendTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// The recommend tab's Refresh sends the player's honor and lists the players the server recommends; Refresh
+	/// then waits out FRIEND_RECOMMENDTIME (1 s) on the popup's clock and comes back.
+	/// </summary>
+	[Fact]
+	public void RecommendRefreshListsPlayersAndWaits()
+	{
+		Open(("content/friends/getRecommendFriends.json", "{\"_result\":0,\"_leaderList\":[{\"_userId\":14,\"_userName\":\"Eve\",\"_honorPoint\":90,\"_strChangeTime\":\"2026-01-03 00:00:00\"}]}"));
+		Click("TabRecommend/Off");
+		Assert.Equal("", Names("RecommendRoot"));
+		Transform root = GameObject.Find("Root").transform.Find(Popup + "RecommendRoot");
+		Assert.True(Host.Click("RecommendRoot/Refresh"));
+		EngineLoop.RunSeconds(0.2f);
+		Assert.Equal("Eve", Names("RecommendRoot"));
+		Assert.False(root.Find("Refresh").gameObject.activeSelf);
+		Assert.True(root.Find("RefreshWait").gameObject.activeSelf);
+		EngineLoop.RunSeconds(2);
+		Assert.True(root.Find("Refresh").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Ask on a player who has already asked accepts their request instead, unless the friend list is at the honor
+	/// rank's cap (the shipped player's rank allows one friend).
+	/// </summary>
+	[Theory]
+	[InlineData(true, "Msg: Cy is now your friend")]
+	[InlineData(false, "Msg: The friends list is full")]
+	public void AskAcceptsAPendingRequestWithinTheCap(bool roomLeft, string message)
+	{
+		string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "data", "connect.json"));
+		Open(("connect.json", roomLeft ? Connect().Item2 : shipped),
+			("content/friends/searchFriends.json", "{\"_result\":0,\"_leaderList\":[{\"_userId\":9,\"_userName\":\"Cy\",\"_honorPoint\":5,\"_strChangeTime\":\"2026-01-03 00:00:00\"}]}"),
+			("content/friends/acceptFriends.json", "{\"_result\":0,\"_list\":[{\"_otherUserId\":9,\"_strCreateTime\":\"2026-01-05 00:00:00\"}],"
+				+ "\"_leaderList\":[{\"_userId\":9,\"_userName\":\"Cy\",\"_honorPoint\":5,\"_strChangeTime\":\"2026-01-03 00:00:00\"}]}"));
+		Click("TabSearch/Off");
+		Assert.True(Host.Type("SearchRoot/Input", "Cy"));
+		Click("SearchRoot/Search");
+		Click("SearchBtn/Ask");
+		Assert.Contains(message, Host.Show());
+		Assert.Equal(roomLeft, Global.Instance._friendsManager.GetFriendsData(FriendsManager.eFriendsType.normal, 9) != null);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>Delete asks first, then the friend leaves the list; the day's cap (1) stops a second delete. (Clicks reach the last row.)</summary>
 	[Fact]
 	public void DeleteRemovesAFriendUpToTheDailyCap()
@@ -166,6 +210,92 @@ public class FriendTests
 		Assert.Equal(1, Global.Instance._friendsManager.GetFriendsBattleCount());
 		Assert.StartsWith("(1/", Play.Label("FriendJoinBtn/FriendJoin/Count"));
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// On a phone signed in to Facebook, the Facebook tab loads the Facebook friends who play the game, then their game
+	/// records: one shows with the game name, one who never played as such; the tab opened again counts them from
+	/// the cache. Invite opens Facebook's invite with the game's link.
+	/// </summary>
+	[Fact]
+	public void FacebookTabListsTheAppFriendsAndInvites()
+	{
+		Open(("content/account/getFriendsInfo.json", "{\"_result\":0,\"_dataList\":[{\"_id\":\"fb-2\",\"_userId\":7,\"_userName\":\"Bo\",\"_honorPoint\":50,\"_rankPoint\":3},{\"_id\":\"fb-3\",\"_userId\":-1}]}"));
+		Application.platform = RuntimePlatform.Android;
+		Facebook.Unity.FB.Account = "fb-1";
+		Facebook.Unity.FB.AppFriends.Add("fb-2", "Bob Smith");
+		Facebook.Unity.FB.AppFriends.Add("fb-3", "Ann Lee");
+		try
+		{
+			FacebookManager.Instance.Login(null);
+			Click("TabFacebook/Off");
+			EngineLoop.RunSeconds(1);
+			Click("TabFriendsList/Off");
+			Click("TabFacebook/Off");
+			Assert.Equal("Facebook friends 2", Label(Popup + "FacebookRoot/Count/Label"));
+			Transform grid = GameObject.Find("Root").transform.Find(Popup + "FacebookRoot/ScrollView/Grid");
+			Assert.Equal("Bob Smith", grid.Find("fb-2/Facebook/RealName").GetComponent<UILabel>().text);
+			Assert.Equal("Bo", grid.Find("fb-2/Facebook/NameGrid/Name").GetComponent<UILabel>().text);
+			Assert.False(grid.Find("fb-2/Loading").gameObject.activeSelf);
+			Assert.True(grid.Find("fb-3/NoGameData").gameObject.activeSelf);
+			Assert.Equal("Ann Lee", grid.Find("fb-3/NoGameData/RealName").GetComponent<UILabel>().text);
+
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.IO.TextWriter console = Console.Out;
+			Console.SetOut(log);
+			Click("FacebookRoot/Invite");
+			Console.SetOut(console);
+			Assert.Contains("[Facebook] AppInvite http://127.0.0.1/", log.ToString());
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Facebook.Unity.FB.Account = null;
+			Facebook.Unity.FB.AppFriends.Clear();
+			FacebookManager.Instance.Logout(true);
+		}
+	}
+
+	/// <summary>
+	/// FacebookLogin with a Facebook account that belongs to another player asks first: Yes takes that player's guest
+	/// id and logs in again from Title with Facebook (that player's account is no guest); Close signs out of Facebook
+	/// and says the sign-in failed.
+	/// </summary>
+	[Theory]
+	[InlineData("Yes")]
+	[InlineData("Close")]
+	public void FacebookOfAnotherPlayerSwitchesToItOrSignsOut(string answer)
+	{
+		Open(("content/account/intergration.json", "{\"_result\":4,\"_baseKey\":\"guest-2\"}"));
+		Application.platform = RuntimePlatform.Android;
+		Facebook.Unity.FB.Account = "fb-1";
+		try
+		{
+			Click("TabFacebook/Off");
+			Click("NotConnectFacebook/FacebookLogin");
+			EngineLoop.RunSeconds(1);
+			Assert.Equal(TableManager.String(54811), Play.Label("MsgBox_Two/Msg"));
+			Play.Serve(("connect.json", Connect().Item2.Replace("\"_isGuest\": true", "\"_isGuest\": false")), ("content/friends/getFriendsList.json", FriendsList));
+			Click("MsgBox_Two/" + answer);
+			EngineLoop.RunSeconds(20);
+			Assert.Equal(answer == "Yes", FacebookManager.IsLogin);
+			if (answer == "Yes")
+			{
+				Assert.Equal("guest-2", Global.GuestID);
+				Assert.Equal(ConnectParamInput.LoginType.Facebook, Global.Instance._loginType);
+				Assert.Equal("World", EngineLoop.ActiveScene);
+			}
+			else
+				Assert.Equal("Sign-in failed", Play.Label("MsgBox_One/Msg"));
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Facebook.Unity.FB.Account = null;
+			FacebookManager.Instance.Logout(true);
+		}
 	}
 
 	/// <summary>

@@ -1,4 +1,6 @@
+using Facebook.Unity;
 using UnityEngine;
+using VoxelBusters.NativePlugins;
 using Xunit;
 
 /// <summary>
@@ -116,6 +118,68 @@ public class LoginTests
 		Assert.True(Host.Click("GamePause/Close"));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GamePause));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// On Android a first platform login signs in to Google Play and logs in with its account; a
+	/// cancelled sign-in asks to play as a guest; a saved Facebook token logs in with Facebook.
+	/// </summary>
+	[Theory]
+	[InlineData("acc-1", null, ConnectParamInput.LoginType.GooglePlay)]
+	[InlineData(null, null, ConnectParamInput.LoginType.Guest)]
+	[InlineData(null, "fb-1", ConnectParamInput.LoginType.Facebook)]
+	public void PhoneLoginSignsInToItsServices(string google, string facebook, ConnectParamInput.LoginType type)
+	{
+		Play.Serve();
+		EngineLoop.Reset();
+		Debug.unityLogger.logEnabled = false;
+		Option.SetOption(Option.OptionType.ServicesPolicy, "1");
+		Global.LastLoginType = ConnectParamInput.LoginType.GooglePlay;
+		Application.platform = RuntimePlatform.Android;
+		LocalUser.Account = google;
+		FB.Account = facebook;
+		try
+		{
+			FB.LogInWithReadPermissions(new string[0], result => { });
+			Host.Start();
+			EngineLoop.RunSeconds(20f);
+			if (type == ConnectParamInput.LoginType.Guest)
+			{
+				Assert.Equal("Logging in...", PopupManager.Instance.transform.Find("MsgBox_One/Msg").GetComponent<UILabel>().text);
+				Assert.True(Host.Click("MsgBox_One/Yes"));
+				EngineLoop.RunSeconds(5f);
+			}
+
+			Assert.Equal(type, Global.Instance._loginType);
+			Assert.Equal(google ?? facebook ?? Global.GuestID, Global.LastLoginID);
+			Assert.Equal("World", EngineLoop.ActiveScene);
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			LocalUser.Account = null;
+			FB.Account = null;
+			NPBinding.GameServices.LocalUser.SignOut((success, error) => { });
+			FacebookManager.Instance.Logout(true);
+		}
+	}
+	/// <summary>The start-of-game notice loads its event page, then offers Close; a tab switches the page; Close runs the caller's end call.</summary>
+	[Fact]
+	public void StartNoticeShowsItsTabsAndCloses()
+	{
+		Play.Serve();
+		Play.StartGame();
+		bool ended = false;
+		PopupWebViewStart popup = PopupManager.Instance.Show<PopupWebViewStart>(PopupManager.PopupType.WebView_Start);
+		popup.InitPopup(PopupWebViewStart.Tab.Event, () => ended = true);
+		EngineLoop.RunSeconds(1);
+
+		Assert.True(Host.Click("Buttons/News/Off"));
+		Assert.Equal(PopupWebViewStart.Tab.News, popup._tab);
+		Assert.True(Host.Click("WebView_Start/Close"));
+		Assert.True(ended);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.WebView_Start));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -13,7 +13,7 @@ public class OptionTests
 		return PopupManager.Instance.GetPopup(PopupManager.PopupType.Option).transform.Find(button + "/Check").gameObject.activeSelf;
 	}
 
-	static void OpenOption()
+	internal static void OpenOption()
 	{
 		Host.Click("Menus/Menu");
 		EngineLoop.RunSeconds(0.5f);
@@ -38,8 +38,13 @@ public class OptionTests
 		Assert.Equal(0, Option.GetOption(Option.OptionType.LowQuality, 0));
 		Assert.True(Global.Instance._GameData._pushEnable);
 
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
 		Host.Click("Option/Close");
 		EngineLoop.RunSeconds(1);
+		Console.SetOut(console);
+		Assert.Contains("optionChange/ {\"_pushTokenType\":0,\"_pushToken\":\"Editor\",\"_pushEnable\":0,\"_pushWorldBossEnable\":1", log.ToString());
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Option));
 		Assert.False(Global.Instance._GameData._pushEnable);
 		Assert.Equal(0, Option.GetOption(Option.OptionType.PushPubUpdate, 1));
@@ -89,23 +94,38 @@ public class OptionTests
 		Assert.Contains("CancelAllLocalNotification", log.ToString());
 		Assert.Equal(scheduled, log.ToString().Contains(": The town report is full"));
 	}
-	/// <summary>AutoSave in the PvP defense party sends the flipped option; the reply sets it and its check mark.</summary>
+	/// <summary>Each reply's currency change is reported to analytics: the login brings the account's gold and cash as increases.</summary>
+	[Fact]
+	public void CurrencyChangesAreReportedToAnalytics()
+	{
+		Play.Serve();
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		Play.StartGame();
+		Console.SetOut(console);
+
+		Assert.Contains("event Currency/gold_increase_quantity/WWWConnect/10000", log.ToString());
+		Assert.Contains("event Currency/cash_increase_quantity/WWWConnect/100", log.ToString());
+	}
+	/// <summary>The start loads the saved PvP auto-save option; AutoSave in the PvP defense party sends the flipped option, the reply sets it and its check mark.</summary>
 	[Fact]
 	public void PvpAutoSaveIsSavedOnTheServer()
 	{
-		Play.Serve();
+		Play.Serve(("content/account/getUserOption.json", "{\"_result\":0,\"_isPvpAutoSave\":true}"));
 		Play.StartGame();
+		Assert.True(Global.Instance._GameData._isPvpAutoSave);
 		Assert.True(Host.Click("GlobalMenu/Background/Pvp"));
 		EngineLoop.RunSeconds(1);
 		Assert.True(Host.Click("Pvp/PartyChange"));
 		EngineLoop.RunSeconds(1);
 		GameObject check = PopupManager.Instance.GetPopup(PopupManager.PopupType.PvpPartyChange).transform.Find("AutoSave/On").gameObject;
-		Assert.False(check.activeSelf);
+		Assert.True(check.activeSelf);
 
 		Assert.True(Host.Click("PvpPartyChange/AutoSave"));
 		EngineLoop.RunSeconds(1);
-		Assert.True(Global.Instance._GameData._isPvpAutoSave);
-		Assert.True(check.activeSelf);
+		Assert.False(Global.Instance._GameData._isPvpAutoSave);
+		Assert.False(check.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -93,6 +93,27 @@ public class OtherWorldTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// On the world map the route to the other worlds opens once its tutorial (44) is done: the
+	/// worlds without a city are then created (createWorld) and the route shown; before, only the
+	/// unlock effect shows and nothing is created.
+	/// </summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void OpenedRouteCreatesTheMissingWorlds(bool opened)
+	{
+		Play.Serve(("content/account/getTutorial.json", opened ? Tutorials : Tutorials.Replace(",44,", ",")),
+			("content/otherworld/createWorld.json", "{\"_result\":0,\"_cityDataList\":[" + City + "]}"));
+		Play.StartGame();
+		Dump();
+		Transform menu = GameObject.Find("Root").transform.Find("World/WorldRoot/World/OtherWorldMenu");
+		Assert.Equal(opened, menu.Find("GoOtherWorld").gameObject.activeSelf);
+		Assert.Equal(!opened, menu.Find("OpenGoOtherWorld").gameObject.activeSelf);
+		Assert.Equal(opened ? 7 : -1, Global.Instance.GetInventory().GetCityInfo(1)?._worldIdx ?? -1);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	[Fact]
 	public void FirstVisitCreatesTheCityThenEntersTheOtherWorld()
 	{

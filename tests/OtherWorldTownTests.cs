@@ -195,6 +195,38 @@ public class OtherWorldTownTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// The guard post's character card opens PopupWatchHouseCharacter; character 13 (a searcher,
+	/// stats summing 6) picked, or the one placed tapped again to clear it, and Setting send
+	/// DeployGuardpost, whose reply sets the post's character and closes the picker. Post design 3
+	/// needs a sum of 99: the sum shows red and nothing is sent.
+	/// </summary>
+	[Theory]
+	[InlineData(2, 0, 13, "6", null)]
+	[InlineData(2, 13, 0, null, null)]
+	[InlineData(3, 0, 0, "[FF0000]6", "Explore stats too low")]
+	public void GuardPostCharacterIsAssignedOrCleared(int design, long placed, long after, string sum, string notice)
+	{
+		string post = Post.Replace("\"_guardpostId\":2,\"_guardpostLevel\"", "\"_guardpostId\":" + design + ",\"_charIdx\":" + placed + ",\"_guardpostLevel\"");
+		OpenWatchHouse(("content/otherworld/GetTile.json", OtherWorldTests.Tiles("").Replace("\"_list\":[", "\"_guardpost\":" + post
+			+ ",\"_list\":[{\"_idx\":13,\"_worldId\":1,\"_cityId\":1,\"_tileId\":3,\"_state\":1,\"_guardpostIdx\":31},")),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":13,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}"),
+			("content/otherworld/DeployGuardpost.json", "{\"_result\":0,\"_data\":" + Post.Replace("\"_guardpostLevel\"", "\"_charIdx\":" + after + ",\"_charId\":1301,\"_guardpostLevel\"") + "}"));
+		Assert.True(Host.Click("WatchHouse/BottomInfo/Character/CardPosition/SelectedCard"));
+		EngineLoop.RunSeconds(1);
+		System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 13).gameObject.SendMessage("OnClick");
+		Assert.Equal(sum, Play.Label("WatchHouseCharacter/Character/StaticLabel4/Stat3"));
+		Assert.True(Host.Click("WatchHouseCharacter/Setting"));
+		EngineLoop.Step();
+		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
+		EngineLoop.RunSeconds(1);
+		Dump();
+		Assert.Equal(after, Global.Instance.GetInventory().GetGuardPost(31)._charIdx);
+		Assert.Equal(after != 0 ? "2" : "", Play.Label("WatchHouse/BottomInfo/Character/Stat1"));
+		Assert.Equal(notice != null, PopupManager.Instance.GetPopup(PopupManager.PopupType.WatchHouseCharacter) != null);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>Characters picked in the registration hall are sent when it closes; the reply's list becomes the city's registration.</summary>
 	[Fact]
 	public void RegistrationIsSentOnClose()

@@ -6,8 +6,9 @@ public class RankingTests
 {
 	/// <summary>
 	/// Search in the honor ranking opens the name input (USER_SEARCHTYPE 1: by name); a valid name is looked up
-	/// and the found player's world is loaded step by step into an expedition visit; the player's own name and
-	/// a name with a space are refused before any request.
+	/// and the found player's world is loaded step by step into an expedition visit, whose Back returns to the
+	/// player's world with the ranking open again; the player's own name and a name with a space are refused
+	/// before any request.
 	/// </summary>
 	[Theory]
 	[InlineData("Top", true)]
@@ -27,12 +28,63 @@ public class RankingTests
 		EngineLoop.RunSeconds(0.5f);
 		Assert.Equal(TableManager.String(63512), Play.Label("Input/Msg"));
 		Assert.True(Host.Type("Input/Input", typed));
+		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
+		visit._townState._townId = 1; // the town step, which one served file can't give in turn
 		Assert.True(Host.Click("Input/OK"));
 		EngineLoop.RunSeconds(5);
-		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
 		Assert.Equal(visits, visit._isExpedition);
 		Assert.Equal(visits ? ExpeditionInfo.eType.levelRanking : ExpeditionInfo.eType.none, visit._type);
+		if (visits)
+		{
+			Assert.True(Host.Click("GlobalFriendMenu/Back"));
+			EngineLoop.RunSeconds(10);
+			Assert.False(visit._isExpedition);
+			Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.LevelRanking));
+		}
+		Assert.Empty(EngineLoop.Errors);
 		visit._isExpedition = false;
+	}
+
+	/// <summary>
+	/// Search in the town's income ranking looks the name up and asks for the player's world as an income-ranking
+	/// visit (type 4); the visit opens on the World scene and its Back ends it in the Town scene, the ranking open again.
+	/// </summary>
+	[Fact]
+	public void IncomeRankingSearchVisitsThePlayerAndBackReturnsToTown()
+	{
+		PopupIncomeRanking.ResetUpdate();
+		Play.Serve(("content/rank/getIncomeRanking.json", "{\"_result\":0,\"_ranking\":[]}"),
+			("content/world/getUser.json", "{\"_result\":0,\"_OtherUserId\":5}"),
+			("content/world/getWorldUser.json", "{\"_result\":0,\"_otherUserId\":5,\"_step\":8,\"_type\":4}"));
+		TownScene._editorMode = TownScene.EditorMode.Off;
+		Play.StartGame();
+		Host.Click("Skip");
+		Host.Click("Domain");
+		Host.Click("Town");
+		EngineLoop.RunSeconds(10);
+		Assert.True(Host.Click("UI/Ranking"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Click("IncomeRanking/Search"));
+		EngineLoop.RunSeconds(0.5f);
+		Assert.True(Host.Type("Input/Input", "Top"));
+		Global.Instance._GameData._expeditionInfo._townState._townId = 1; // the town step, which one served file can't give in turn
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		Assert.True(Host.Click("Input/OK"));
+		EngineLoop.RunSeconds(5);
+		System.Console.SetOut(console);
+		Assert.Contains("/content/world/getWorldUser/ {\"_otherUserId\":5,\"_step\":1,\"_type\":4", log.ToString());
+		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.True(visit._isExpedition);
+		Assert.Equal(ExpeditionInfo.eType.incomeRanking, visit._type);
+		Assert.True(Host.Click("GlobalFriendMenu/Back"));
+		EngineLoop.RunSeconds(10);
+		Assert.Equal("Town", EngineLoop.ActiveScene);
+		Assert.False(visit._isExpedition);
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.IncomeRanking));
+		Assert.Empty(EngineLoop.Errors);
 	}
 
 	/// <summary>A player with no PvP rank yet (rank 0) sees the unranked text (strings 58201 and 8201) in the PvP lobby.</summary>

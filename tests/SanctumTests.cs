@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -79,6 +80,7 @@ public class SanctumTests
 		Assert.Equal(2, Global.Instance.GetInventory().GetCharacterData(101).getProduce());
 		Assert.Equal("29% share", Label("EventSanctumCharacter/EssenceInfo/ShareLabel"));
 		Assert.Equal("107 for you a run", Label("EventSanctumCharacter/EssenceInfo/GainLabel"));
+		Assert.Equal("Produce 1 needed", Label("EventSanctumCharacter/EssenceInfo/LimitLabel"));
 		CharacterCard card = System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 103);
 		card.gameObject.SendMessage("OnClick");
 		Assert.True(Host.Click("EventSanctumCharacter/Setting"));
@@ -121,6 +123,175 @@ public class SanctumTests
 		Assert.Null(Global.Instance.GetInventory().GetEventEssence(41));
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._eventEssenceIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.EventSanctum));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The site's list, calc and detail replies with sanctum 41 in the given state (2: capturable, 3: shared, from table eventEssenceInvite 2).</summary>
+	static (string, string)[] InState(int state)
+	{
+		string site = Essence(1).Replace("\"_essenceState\":1", "\"_essenceState\":" + state);
+		return new[] {
+			("content/eventEssence/getEventEssence.json", "{\"_result\":0,\"_eventEssenceDataList\":[" + site + "]}"),
+			("content/eventEssence/calcEventEssence.json", "{\"_result\":0,\"_essenceData\":" + site + "}"),
+			("content/eventEssence/getEventEssenceDetail.json", Detail(1).Replace("\"_essenceState\":1", "\"_essenceState\":" + state)) };
+	}
+
+	/// <summary>A capturable site (state 2) opens PopupInviteSanctumOccupy with design 2's defenders (1301, 1302); Occupy opens PopupBattle on them, character 101 is picked and Occupy sends battleOccupyEventEssence: the won site, now shared (state 3), is stored, the battle plays back and its result's Close returns to World.</summary>
+	[Fact]
+	public void CaptureASanctumByBattle()
+	{
+		string won = Essence(1).Replace("\"_essenceState\":1", "\"_essenceState\":3");
+		OpenSanctum(10, InState(2).Append(
+			("content/battle/battleOccupyEventEssence.json", "{\"_result\":0,\"_battleType\":18,\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_cash\":5,\"_charIdxList\":[101],\"_eventEssenceData\":" + won + ","
+				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":101,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1301}}]}")).ToArray());
+		Assert.Equal(2, GameObject.Find("InviteSanctumOccupy").transform.Find("BottomInfo/MonsterCardPosition").childCount);
+		Assert.True(Host.Click("InviteSanctumOccupy/Occupy"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("Battle/Occupy"));
+		EngineLoop.RunSeconds(20);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal(5, Global.Instance._GameData._cash);
+		Assert.Equal(3, Global.Instance.GetInventory().GetEventEssence(41)._essenceState);
+		Play.Serve(InState(3));
+		Assert.True(Host.Click("BattleResult/Close"));
+		EngineLoop.RunSeconds(5);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Equal(3, Global.Instance.GetInventory().GetEventEssence(41)._essenceState);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>User 7 (Bo) invited the player (request 5) to share sanctum 43 (sanctum 41's data, state 3); the World loader fetches it (GetEventEssenceRequest) and the world menu's InviteSacntum opens PopupInviteSanctumList on it.</summary>
+	static void OpenInvites(bool accepted, string site, params (string, string)[] more)
+	{
+		Play.Serve(new[] {
+			("content/eventEssence/GetEventEssenceRequest.json", "{\"_result\":0,\"_requestList\":[" + Request(accepted) + "],\"_essenceList\":[" + site + "]}"),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}")}.Concat(more).ToArray());
+		Play.StartGame();
+		Assert.True(Host.Click("Background/InviteSacntum"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("Invited by Bo", Label("InviteSanctumList/5/Info/Name"));
+	}
+
+	static string Request(bool accepted, long site = 43)
+	{
+		return "{\"_idx\":5,\"_eseenceIdx\":" + site + ",\"_otherUserId\":7,\"_otherUserName\":\"Bo\",\"_isAccept\":" + (accepted ? "true" : "false") + ",\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_strBlockTime\":\"2026-01-01 00:00:00\"}";
+	}
+
+	static string Shared(int state = 3) { return Essence(1).Replace(":41,", ":43,").Replace("\"_essenceState\":1", "\"_essenceState\":" + state); }
+
+	/// <summary>An open invitation shows Accept and Reject: Accept sends acceptEventEssence and the accepted request and site replace it (the slot shows it under way); Reject sends rejectEventEssence and the request leaves, the slot waiting again.</summary>
+	[Theory]
+	[InlineData("Accept", "acceptEventEssence")]
+	[InlineData("Reject", "rejectEventEssence")]
+	public void AnswerAnInvitation(string button, string request)
+	{
+		OpenInvites(false, Shared(), ("content/eventEssence/" + request + ".json", "{\"_result\":0,\"_requestList\":[" + Request(true) + "],\"_essenceList\":[" + Shared() + "]}"));
+		Assert.True(Host.Click("InviteSanctumList/5/Info/" + button));
+		EngineLoop.RunSeconds(1);
+		bool accept = button == "Accept";
+		Assert.Equal(accept, Global.Instance._GameData.FindEventEssenceInviteRequest(5)?._isAccept == true);
+		Assert.Equal(accept, Label("InviteSanctumList/5/Info/IngLabel") != null);
+		Assert.Equal(!accept, GameObject.Find("InviteSanctumList").transform.Find("5/WatingInvite").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>On an accepted site the card offers RewardTouch while the player has 30 to collect (getEventEssenceProduction: the items are applied and +30 plays on the list), or NoReward once all 5 runs are made with nothing left (closeInviteEventEssence: the site leaves the invitation).</summary>
+	[Theory]
+	[InlineData(30, 1)]
+	[InlineData(0, 5)]
+	public void CollectOrCloseAnInvitedSite(int toCollect, int made)
+	{
+		string site = Shared().Replace("\"_makeCount\":1", "\"_makeCount\":" + made).Replace("\"_remainCount\":1}", "\"_remainCount\":1,\"_getEssence\":" + toCollect + "}");
+		OpenInvites(true, site, ("content/eventEssence/getEventEssenceProduction.json", "{\"_result\":0,\"_getEssence\":30,\"_itemList\":[{\"_idx\":1,\"_designId\":1,\"_count\":130}],\"_essenceData\":" + Shared() + "}"),
+			("content/eventEssence/closeInviteEventEssence.json", "{\"_result\":0,\"_requestList\":[" + Request(true, 0) + "]}"));
+		Assert.True(Host.Click("InviteSanctumList/5/Info/SanctumCardPosition/5/" + (toCollect > 0 ? "RewardTouch" : "NoReward")));
+		EngineLoop.RunSeconds(0.05f);
+		if (toCollect > 0)
+		{
+			Assert.Equal(130, Global.Instance.GetInventory().GetItemFromItemId(1)._count);
+			Assert.Equal("+30", Label("InviteSanctumList/Prefab_ExpeditionVisitorReward/Reward/Label"));
+		}
+		else Assert.Null(Global.Instance._GameData.FindEventEssenceInviteRequestData(43));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The accepted site's card opens it by its state: Sanctum a shared one (state 3) in PopupInviteSanctum, NotOccupy a capturable one (state 2) in PopupInviteSanctumOccupy; in either Cancel asks first and Yes gives the invited site up (giveUpEventEssence): the invitation loses it and the view closes.</summary>
+	[Theory]
+	[InlineData(3, "Sanctum", PopupManager.PopupType.InviteSanctum)]
+	[InlineData(2, "NotOccupy", PopupManager.PopupType.InviteSanctumOccupy)]
+	public void GiveUpAnInvitedSite(int state, string button, PopupManager.PopupType popup)
+	{
+		OpenInvites(true, Shared(state), ("content/eventEssence/getEventEssenceDetail.json", Detail(1).Replace(":41,", ":43,").Replace("\"_essenceState\":1", "\"_essenceState\":" + state)),
+			("content/eventEssence/giveUpEventEssence.json", "{\"_result\":0,\"_requestList\":[" + Request(true, 0) + "]}"));
+		Assert.True(Host.Click("InviteSanctumList/5/Info/SanctumCardPosition/5/" + button));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click(popup + "/Cancel"));
+		Assert.True(Host.Click("Yes"));
+		EngineLoop.RunSeconds(1);
+		Assert.Null(Global.Instance._GameData.FindEventEssenceInviteRequestData(43));
+		Assert.Null(PopupManager.Instance.GetPopup(popup));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The own shared site (state 3) opens PopupInviteSanctum; with a share free (users 1 and 7 of 3) Invite asks, Yes opens PopupFriends on its sanctum tab and a friend's SelectBattle sends requestEventEssence (sent); with all 3 shares taken Invite refuses at once.</summary>
+	[Theory]
+	[InlineData(false, "Invitation sent")]
+	[InlineData(true, "No share left on this sanctum")]
+	public void InviteAFriendToASite(bool full, string message)
+	{
+		string eighth = ",{\"_userId\":8,\"_slot\":2,\"_charIdx\":902,\"_charStat\":10,\"_remainCount\":1}";
+		OpenSanctum(10, InState(3).Select(f => (f.Item1, full ? f.Item2 : f.Item2.Replace(eighth, ""))).Append(("content/friends/getFriendsList.json", "{\"_result\":0,\"_list\":[{\"_otherUserId\":9,\"_strCreateTime\":\"2026-01-02 00:00:00\"}],\"_leaderList\":[{\"_userId\":9,\"_userName\":\"Cy\",\"_honorPoint\":50,\"_strChangeTime\":\"2026-01-01 00:00:00\"}]}")).ToArray());
+		Assert.True(Host.Click("InviteSanctum/Invite"));
+		Assert.Equal(!full, Host.Click("Yes"));
+		EngineLoop.RunSeconds(0.4f);
+		Assert.Equal(!full, Host.Click("Friends/Btn/BattleFriendBtn/SelectBattle"));
+		EngineLoop.RunSeconds(0.4f);
+		Assert.Equal(message, Label("Prefab_InstanceMsg/Msg"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>With 30 to collect the own site on the map shows RewardTouch; it sends getEventEssenceProduction, whose items and emptied site are applied, and the badge goes.</summary>
+	[Fact]
+	public void CollectASanctumsProduction()
+	{
+		string ready = Essence(1).Replace("\"_charStat\":50,\"_remainCount\":1}", "\"_charStat\":50,\"_remainCount\":1,\"_getEssence\":30}");
+		OpenSanctum(10, ("content/eventEssence/getEventEssence.json", "{\"_result\":0,\"_eventEssenceDataList\":[" + ready + "]}"), ("content/eventEssence/getEventEssenceDetail.json", Detail(1).Replace(Essence(1), ready)),
+			("content/eventEssence/calcEventEssence.json", "{\"_result\":0,\"_essenceData\":" + ready + "}"),
+			("content/eventEssence/getEventEssenceProduction.json", "{\"_result\":0,\"_getEssence\":30,\"_itemList\":[{\"_idx\":1,\"_designId\":1,\"_count\":130}],\"_essenceData\":" + Essence(1) + "}"));
+		Assert.True(Host.Click("Area2/DungeonPosition/SanctumObj/RewardTouch"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(130, Global.Instance.GetInventory().GetItemFromItemId(1)._count);
+		Assert.Equal(0, Global.Instance.GetInventory().GetEventEssence(41).GetEventEssenceUser(1)._getEssence);
+		Assert.False(Host.Click("Area2/DungeonPosition/SanctumObj/RewardTouch"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The login sends getInviteEventEssenceProduction: the collected items and the invited site it names are applied.</summary>
+	[Fact]
+	public void LoadInvitedSiteProductionAtLogin()
+	{
+		Play.Serve(("content/eventEssence/getInviteEventEssenceProduction.json", "{\"_result\":0,\"_getEssence\":30,\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":7}],\"_essenceData\":" + Shared() + "}"));
+		Play.StartGame();
+		Assert.Equal(7, Global.Instance.GetInventory().GetItemFromItemId(51)._count);
+		Assert.Equal(3, Global.Instance.GetInventory().GetEventEssence(43)._essenceState);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>On the own shared site (state 3) the player's card opens PopupEventSanctumCharacter on invite design 2: its need (5 produce) shows red against character 101's 2, no share is shown, and the yield a run is the invite balance formula over the 3 users: trunc((2 * 0.0001)^0.0001 * 360 * 3^0.0001 + 1) = 360.</summary>
+	[Fact]
+	public void PreviewASharedSiteCharacter()
+	{
+		OpenSanctum(10, InState(3));
+		Assert.True(Host.Click("InviteSanctum/BottomInfo/3/Player1/CharacterCardPosition/SelectedCard"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("Shared sanctum", Label("EventSanctumCharacter/Title/Label"));
+		Assert.Equal("Produce power, shared", Label("EventSanctumCharacter/EssenceInfo/SanctumTypeLabel"));
+		Assert.Equal("[FF0000]Produce 5 needed[-]", Label("EventSanctumCharacter/EssenceInfo/LimitLabel"));
+		Assert.Equal("360 a run", Label("EventSanctumCharacter/EssenceInfo/AmountLabel"));
+		Assert.Null(Label("EventSanctumCharacter/EssenceInfo/ShareLabel"));
+		Assert.Equal("360 for you a run", Label("EventSanctumCharacter/EssenceInfo/GainLabel"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shops, their purchase confirmations and billing, the draw shop, the auction house and the
-/// mailbox (issue 20), played from the world screen against the server stand-in.
+/// The shops, their purchase confirmations and billing, the draw shop and the mailbox (issue 20;
+/// the auction house is in AuctionTests), played from the world screen against the server stand-in.
 /// </summary>
 public class ShopTests
 {
@@ -23,6 +23,17 @@ public class ShopTests
 	{
 		Assert.True(Host.Click(name), name);
 		EngineLoop.RunSeconds(1);
+	}
+
+	/// <summary>The body of the first request to PATH that the clicks send.</summary>
+	static string Sent(string path, params string[] clicks)
+	{
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { foreach (string name in clicks) Click(name); EngineLoop.RunSeconds(1); }
+		finally { System.Console.SetOut(console); }
+		return log.ToString().Split('\n').First(l => l.StartsWith("POST /" + path));
 	}
 
 	static string Label(string path)
@@ -177,7 +188,7 @@ public class ShopTests
 	/// </summary>
 	static void OpenMail(params (string path, string text)[] replies)
 	{
-		string mails = "{\"_result\":0,\"_normalStorageCount\":3,\"_normalStorageLastIdx\":3,\"_listData\":["
+		string mails = "{\"_result\":0,\"_normalStorageCount\":3,\"_normalStorageLastIdx\":3,\"_auctionStorageCount\":1,\"_auctionStorageLastIdx\":4,\"_listData\":["
 			+ "{\"_idx\":1,\"_itemId\":1,\"_count\":500,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1},"
 			+ "{\"_idx\":2,\"_itemId\":2,\"_count\":20,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1},"
 			+ "{\"_idx\":3,\"_itemId\":3,\"_count\":5,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1},"
@@ -213,65 +224,7 @@ public class ShopTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>Logs in holding 20 Iron Swords (item idx 5) and opens the auction house from the menu, on the buy-order tab.</summary>
-	static PopupAuction OpenAuction(params (string path, string text)[] replies)
-	{
-		var files = new System.Collections.Generic.List<(string, string)>(replies)
-		{
-			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":5,\"_designId\":20001,\"_count\":20}]}"),
-		};
-		Play.Serve(files.ToArray());
-		Play.StartGame();
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Auction");
-		return PopupManager.Instance.GetPopupScript<PopupAuction>(PopupManager.PopupType.Auction);
-	}
 
-	/// <summary>
-	/// Another player's buy order for 2 swords at 15,000 shows what the seller gets after the
-	/// commission (AUCTION_COMMISSION 1 / 10000: 1.5 rounds to even, 2), and filling it applies the
-	/// server's gold and inventory.
-	/// </summary>
-	[Fact]
-	public void AuctionFillsABuyOrderForItsPriceLessCommission()
-	{
-		OpenAuction(("content/auction/getAuction.json", "{\"_result\":0,\"_page\":1,\"_maxPage\":1,\"_count\":1,\"_listData\":[{\"_idx\":7,\"_userId\":2,\"_itemId\":20001,\"_itemCount\":2,\"_itemPrice\":15000,\"_type\":2}]}"),
-			("content/auction/buyAuction.json", "{\"_result\":0,\"_gold\":24998,\"_cash\":100,\"_itemList\":[{\"_idx\":5,\"_designId\":20001,\"_count\":18}]}"));
-		Assert.Equal("14998", Label("PopupRoot/Popup_Auction_Parent/Auction/Info/Price/Label"));
-		Assert.Equal("7499", Label("PopupRoot/Popup_Auction_Parent/Auction/PositionList/7,2/Info/UnitPrice"));
-
-		Click("Info/Sell");
-		Click("BuySell/Ok");
-
-		Assert.Equal(24998, Global.Instance._GameData._gold);
-		Assert.Equal(18, Global.Instance.GetInventory().GetItemCount(20001));
-		Assert.Equal("24,998", Label("PopupRoot/Popup_Auction_Parent/Auction/Money/Count"));
-		Assert.Empty(EngineLoop.Errors);
-	}
-
-	/// <summary>
-	/// Listing swords at the server's price of 12,500 each: the total, the commission
-	/// (total x AUCTION_COMMISSION / 10000, halves to even) and the profit follow the count.
-	/// </summary>
-	[Theory]
-	[InlineData(0, "12500", "1", "12499")]
-	[InlineData(1, "25000", "2", "24998")]
-	[InlineData(2, "37500", "4", "37496")]
-	public void AuctionSellPreviewsTotalCommissionAndProfit(int plus, string total, string tax, string profit)
-	{
-		PopupAuction auction = OpenAuction(("content/auction/getAuctionPrice.json", "{\"_result\":0,\"_itemIdx\":5,\"_itemId\":20001,\"_priceEachCount\":12500}"));
-		auction.SellItem(5, null);
-		EngineLoop.RunSeconds(1);
-
-		for (int i = 0; i < plus; i++)
-			Click("AuctionSell/Count/Plus");
-
-		const string Sell = "PopupRoot/Popup_AuctionSell_Parent/AuctionSell/";
-		Assert.Equal(total, Label(Sell + "PriceSum/Label"));
-		Assert.Equal(tax, Label(Sell + "Tex/Label"));
-		Assert.Equal(profit, Label(Sell + "Profit/Label"));
-		Assert.Empty(EngineLoop.Errors);
-	}
 
 	/// <summary>
 	/// The draw shop (menu Shop → Gatcha) lists the server's gacha groups; a paid draw goes to the
@@ -372,39 +325,6 @@ public class ShopTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>Listing two swords: OK, then the fee confirmation, sends the total and applies the server's bag and free listings.</summary>
-	[Fact]
-	public void AuctionListsAnItemForSale()
-	{
-		PopupAuction auction = OpenAuction(("content/auction/getAuctionPrice.json", "{\"_result\":0,\"_itemIdx\":5,\"_itemId\":20001,\"_priceEachCount\":12500}"),
-			("content/auction/sellAuction.json", "{\"_result\":0,\"_itemIdx\":5,\"_itemId\":20001,\"_gold\":10000,\"_cash\":100,\"_auctionActionPoint\":4,\"_itemList\":[{\"_idx\":5,\"_designId\":20001,\"_count\":18}]}"));
-		auction.SellItem(5, null);
-		EngineLoop.RunSeconds(1);
-		Click("AuctionSell/Count/Plus");
-
-		Click("AuctionSell/OK");
-		Click("BuySell/Ok");
-
-		Assert.Equal(18, Global.Instance.GetInventory().GetItemCount(20001));
-		Assert.Equal(4, Global.Instance._GameData._auctionActionPoint);
-		Assert.Null(PopupManager.Instance.GetPopupScript<PopupAuctionSell>(PopupManager.PopupType.AuctionSell));
-		Assert.Empty(EngineLoop.Errors);
-	}
-
-	/// <summary>The player's own listing, on the sale-state tab, is cancelled after a Yes.</summary>
-	[Fact]
-	public void AuctionCancelsOwnListing()
-	{
-		OpenAuction(("content/auction/getAuction.json", "{\"_result\":0,\"_page\":1,\"_maxPage\":1,\"_count\":1,\"_listData\":[{\"_idx\":8,\"_userId\":1,\"_itemId\":20001,\"_itemCount\":2,\"_itemPrice\":25000,\"_type\":1}]}"));
-		Click("TabSell/Off");
-		Assert.Equal("1/1", Label("PopupRoot/Popup_Auction_Parent/Auction/SortSet_Sell/CountLabel"));
-
-		Click("Info/Cancel");
-		Click("MsgBox_Two/Yes");
-
-		Assert.Contains("Msg: Listing cancelled.", Host.Show());
-		Assert.Empty(EngineLoop.Errors);
-	}
 
 	/// <summary>Selling 13 single items sends them in batches of 12 a request entry: 12 and 1.</summary>
 	[Fact]
@@ -419,17 +339,7 @@ public class ShopTests
 		for (int i = 0; i < 13; i++)
 			Click("ItemSell/PositionList/ItemList/ScrollView/Col/0/0");
 
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		try
-		{
-			Click("ItemSell/Sell");
-			Click("Ok");
-		}
-		finally { System.Console.SetOut(console); }
-
-		string body = log.ToString().Split('\n').First(l => l.StartsWith("POST /content/item/sellItem/"));
+		string body = Sent("content/item/sellItem/", "ItemSell/Sell", "Ok");
 		Newtonsoft.Json.Linq.JObject sent = Newtonsoft.Json.Linq.JObject.Parse(body.Substring(body.IndexOf('{')));
 		Assert.Equal(new[] { 12, 1 }, sent["_SellDataList"].Select(batch => batch["_listData"].Count()));
 		Assert.Empty(EngineLoop.Errors);
@@ -461,23 +371,6 @@ public class ShopTests
 		Click("ShopGatcha/Close");
 	}
 
-	/// <summary>With every grade turned off in the grade filter, the list empties without asking the server.</summary>
-	[Fact]
-	public void AuctionGradeFilterWithNoGradeEmptiesTheList()
-	{
-		OpenAuction(("content/auction/getAuction.json", "{\"_result\":0,\"_page\":1,\"_maxPage\":1,\"_count\":1,\"_listData\":[{\"_idx\":7,\"_userId\":2,\"_itemId\":20001,\"_itemCount\":2,\"_itemPrice\":15000,\"_type\":2}]}"));
-		Transform auction = GameObject.Find("Root").transform.Find("PopupRoot/Popup_Auction_Parent/Auction");
-		Assert.NotNull(auction.Find("PositionList/7,2"));
-
-		Click("SortSet_Buy/Sort2");
-		Click("AuctionGrade/Filter1/Button1");
-		Click("AuctionGrade/OK");
-
-		Assert.Equal(0, auction.Find("PositionList").childCount);
-		Assert.True(auction.Find("NoList_Buy").gameObject.activeSelf);
-		Assert.Equal(0, Option.GetOptionAuctionGrade(Option.OptionType.AuctionGrade, 1, 1));
-		Assert.Empty(EngineLoop.Errors);
-	}
 
 	/// <summary>A free offer on the etc tab is paid by watching an ad: the watched ad is reported and its buy count applied.</summary>
 	[Fact]
@@ -493,27 +386,6 @@ public class ShopTests
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetShopBuyCount(7)._count);
 		Assert.Equal("2 left", Label("PopupRoot/Popup_Shop_Parent/Shop/EtcList/ScrollView/Row/0/0/Limit/Label"));
-		Assert.Empty(EngineLoop.Errors);
-	}
-	/// <summary>
-	/// On the buy tab another player's listing of 2 swords for 12,000: with the gold, Buy, Ok sends
-	/// buyAuction and the server's gold and bag apply; short of gold nothing is asked or sent.
-	/// </summary>
-	[Theory]
-	[InlineData(20000, 8000, 22)]
-	[InlineData(11999, 11999, 20)]
-	public void AuctionBuysAListedItem(long gold, long left, int swords)
-	{
-		OpenAuction(("content/auction/getAuction.json", "{\"_result\":0,\"_page\":1,\"_maxPage\":1,\"_count\":1,\"_listData\":[{\"_idx\":9,\"_userId\":2,\"_itemId\":20001,\"_itemCount\":2,\"_itemPrice\":12000,\"_type\":1}]}"),
-			("content/auction/buyAuction.json", "{\"_result\":0,\"_gold\":8000,\"_cash\":100,\"_itemList\":[{\"_idx\":5,\"_designId\":20001,\"_count\":22}]}"));
-		Click("TabBuy/Off");
-		Global.Instance._GameData._gold = gold;
-		Click("Info/Buy");
-		Assert.Equal(gold >= 12000, Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(2);
-
-		Assert.Equal(left, Global.Instance._GameData._gold);
-		Assert.Equal(swords, Global.Instance.GetInventory().GetItemCount(20001));
 		Assert.Empty(EngineLoop.Errors);
 	}
 	/// <summary>
@@ -557,13 +429,7 @@ public class ShopTests
 		Assert.True(Host.Click("ItemChooseGet/PositionList/Prefab_BookitemList/ScrollView/Col/0/0"));
 		Assert.False(Host.Click("ItemChooseGet/PositionList/Prefab_BookitemList/ScrollView/Col/0/1"));
 
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		try { Click("ItemChooseGet/ItemGet"); EngineLoop.RunSeconds(2); }
-		finally { System.Console.SetOut(console); }
-
-		string body = log.ToString().Split('\n').First(l => l.StartsWith("POST /content/Storage/recvStorage/"));
+		string body = Sent("content/Storage/recvStorage/", "ItemChooseGet/ItemGet");
 		Assert.Contains("\"_chooseID\":70003", body);
 		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(70003));
 		Assert.Empty(EngineLoop.Errors);
@@ -599,21 +465,15 @@ public class ShopTests
 		int picked = row.Find("1").GetComponent<BaseCard>()._data._designId;
 		Play.Serve(("content/Storage/recvStorage.json", "{\"_result\":0,\"" + given.Replace("{0}", picked.ToString()) + "}"));
 
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		try { Click(cards.Split('/')[0] + "/Choose"); EngineLoop.RunSeconds(2); }
-		finally { System.Console.SetOut(console); }
-
-		Assert.Contains("\"_chooseID\":" + picked + ",", log.ToString().Split('\n').First(l => l.StartsWith("POST /content/Storage/recvStorage/")));
+		Assert.Contains("\"_chooseID\":" + picked + ",", Sent("content/Storage/recvStorage/", cards.Split('/')[0] + "/Choose"));
 		Assert.Equal(picked, box == 70004 ? Global.Instance.GetInventory().GetCharacterDataOnlyOwner(77)._designId : Global.Instance.GetInventory().GetMonsterDataOnlyOwner(77)._designId);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
 	/// <summary>
-	/// Entering the shop refetches the login event and the monthly passes (the last logout lies days back, so
-	/// both checks ask) and the mail count: replies changed after the start reach the
-	/// inventory.
+	/// Entering the shop refetches the login event, the monthly passes and the dimension cube (the last
+	/// fetch lies days back, so each check asks) and the mail count: replies changed after the start
+	/// reach the inventory.
 	/// </summary>
 	[Fact]
 	public void ShopEntryRefreshesLoginEventMonthlyAndMailCount()
@@ -622,7 +482,8 @@ public class ShopTests
 		Play.StartGame();
 		Play.Serve(("content/loginEvent/getLoginEvent.json", "{\"_result\":0,\"_loginEventID\":2,\"_listData\":[{\"_day\":1,\"_checkDay\":true}]}"),
 			("content/Monthly/getMonthly.json", "{\"_result\":0,\"_listData\":[{\"_shopID\":4,\"_startTimeDouble\":1}]}"),
-			("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":7,\"_normalStorageLastIdx\":7}"));
+			("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":7,\"_normalStorageLastIdx\":7}"),
+			("content/dimensionCube/getDimensionCube.json", "{\"_result\":0,\"_cubeAP\":7}"));
 		Click("Menus/Shop");
 		Click("SubMenus/Shop/Normal");
 		EngineLoop.RunSeconds(3);
@@ -631,6 +492,210 @@ public class ShopTests
 		Assert.True(inventory._monthlyDataList.ContainsKey(4));
 		inventory.getCurrentStorageCount(out int normal, out _, out _);
 		Assert.Equal(7, normal);
+		Assert.Equal(7, Global.Instance._GameData._dimensionCubeAP);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The step offer (shop 1, step 1, complete after 1) leads the promotion list until the login's
+	/// step buy counts show it bought once; then the list starts with the next offer.
+	/// </summary>
+	[Theory]
+	[InlineData(0, "Shop 1")]
+	[InlineData(1, "100 Gems")]
+	public void StepOfferLeavesTheListOnceCompleted(int bought, string first)
+	{
+		Play.Serve(("content/account/getShopBuyCountForStep.json", "{\"_result\":0,\"_dataList\":[{\"_shopId\":1,\"_count\":" + bought + "}]}"));
+		OpenShop();
+		Assert.Equal(first, Label("PopupRoot/Popup_Shop_Parent/Shop/" + Cell + "0/0/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A draw from the login's free-draw list (10 min free cooldown, 5 a player, 2 bought): with no
+	/// free draw on record the button costs nothing and the banner is marked free; one drawn just
+	/// now shows the price. Either way 3 draws are left.
+	/// </summary>
+	[Theory]
+	[InlineData(false, "Free")]
+	[InlineData(true, "30")]
+	public void DrawShopShowsFreeDrawsAndDrawsLeft(bool drawnNow, string cost)
+	{
+		const string image = "http://127.0.0.1:47598/gacha/b.png";
+		double now = (System.DateTime.UtcNow.AddHours(9) - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		Play.Serve(("content/Gacha/GetFreeGachaList.json", "{\"_result\":0,\"_list\":[{\"_idx\":1,\"_name\":\"Free Draw\",\"_nameEng\":\"Free Draw\",\"_saleType\":2,\"_price\":30,\"_bannerGroupId\":1,\"_freeSaleCoolTime\":600,\"_limitCount\":5,"
+				+ "\"_buttonUrl\":\"" + image + "\",\"_buttonUrlEng\":\"" + image + "\",\"_bannerUrl\":\"" + image + "\",\"_bannerUrlEng\":\"" + image + "\"}]}"),
+			("gacha/b.png", "png"),
+			("content/account/getGatchaBuyCount.json", "{\"_result\":0,\"_dataList\":[{\"_gatchaId\":1,\"_buyCount\":2}]}"),
+			("content/character/getGachaCharacterFreeTime.json", "{\"_result\":0,\"_listData\":[" + (drawnNow ? "{\"_gachaId\":1,\"_buyTime\":" + now.ToString(System.Globalization.CultureInfo.InvariantCulture) + "}" : "") + "]}"));
+		Play.StartGame();
+		Click("Menus/Shop");
+		Click("SubMenus/Shop/Gatcha");
+		EngineLoop.RunSeconds(3);
+
+		const string Draw = "PopupRoot/Popup_ShopGatcha_Parent/ShopGatcha/";
+		Assert.Equal(cost, Label(Draw + "Buy1Btn/Buy/Cost/Label"));
+		Assert.Equal("3 left", Label(Draw + "Buy1Btn/Buy/LimitLabel"));
+		Assert.Equal(!drawnNow, GameObject.Find("Root").transform.Find(Draw + "ScrollView/Grid/1/Free").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+		Click("ShopGatcha/Close");
+	}
+
+	/// <summary>
+	/// A full first page of mail (20 of 25) ends in a More row: it loads the next page (5, so no
+	/// More row after it); Reset asks for the first page again.
+	/// </summary>
+	[Fact]
+	public void MailMoreLoadsTheNextPageAndResetStartsOver()
+	{
+		System.Func<int, int, string> mails = (from, n) => "{\"_result\":0,\"_normalStorageCount\":25,\"_normalStorageLastIdx\":25,\"_listData\":[" + string.Join(",", Enumerable.Range(from, n).Select(i => "{\"_idx\":" + i + ",\"_itemId\":1,\"_count\":10,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}")) + "]}";
+		Play.Serve(("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":25,\"_normalStorageLastIdx\":25}"),
+			("content/Storage/getStorage.json", mails(1, 20)));
+		Play.StartGame();
+		Click("Menus/Mail");
+		Play.Serve(("content/Storage/getStorage.json", mails(21, 5)));
+
+		Click(Mail + "ScrollView/Wrap/20/Off/MoreBtn");
+		Assert.Equal(25, Global.Instance.GetInventory().GetStorageCount(Storage.eType.eNormal));
+		Assert.False(Host.Click("MoreBtn"));
+
+		Assert.Contains("\"loadedPageNumber\":[0,", Sent("content/Storage/getStorage/", "Mail/Label/Reset"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A promotion ticket (70006, to grade 2) or an upgrade-quest ticket (70007) in the mailbox opens
+	/// its character picker on the one grade 1 character with its stat gain (promotion +1, the
+	/// enchant row's +5 HP); Yes sends recvStorage with the character and the server's promotion
+	/// grade, or one enchant level more, applies.
+	/// </summary>
+	[Theory]
+	[InlineData(70006, "UsePromotionItem", "Promotion", "Info/PromotionInfo/StatLabel/Stat", "+1", 2, 0)]
+	[InlineData(70007, "CharacterEnchantItem", "Enchant", "Info/MiddleInfo/StatLabel/Stat", "+5", 1, 1)]
+	public void MailTicketRaisesTheChosenCharacter(int ticket, string popup, string button, string stat, string gain, int grade, int enchant)
+	{
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1201,\"_grade\":1,\"_level\":1}]}"),
+			("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1}"),
+			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_listData\":[{\"_idx\":1,\"_itemId\":" + ticket + ",\"_count\":1,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}]}"),
+			("content/Storage/recvStorage.json", "{\"_result\":0,\"_chooseIdx\":11,\"_promotionGrade\":2}"));
+		Play.StartGame();
+		Click("Menus/Mail");
+		Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
+		Assert.Equal(gain, Label("PopupRoot/Popup_" + popup + "_Parent/" + popup + "/" + stat));
+
+		Click(popup + "/" + button);
+		Assert.Contains("\"_chooseIdx\":11", Sent("content/Storage/recvStorage/", "MsgBox_Two/Yes"));
+		Character character = Global.Instance.GetInventory().GetCharacterDataOnlyOwner(11);
+		Assert.Equal(grade, character._grade);
+		Assert.Equal(enchant, character._enchantLevel);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// Onemore on a single draw's result draws again from the same group; once the group's draw limit
+	/// (1 a player) is reached by the first draw, it is refused and nothing is sent.
+	/// </summary>
+	[Theory]
+	[InlineData(0, 40, true)]
+	[InlineData(1, 70, false)]
+	public void GachaOnemoreDrawsAgainWithinTheLimit(int limit, int cash, bool drawnAgain)
+	{
+		const string image = "http://127.0.0.1:47598/gacha/b.png";
+		Play.Serve(("content/Gacha/GetGachaList.json", "{\"_result\":0,\"_list\":[{\"_idx\":1,\"_name\":\"Hero Draw\",\"_nameEng\":\"Hero Draw\",\"_saleType\":2,\"_price\":30,\"_bannerGroupId\":1,\"_limitCount\":" + limit + ","
+				+ "\"_buttonUrl\":\"" + image + "\",\"_buttonUrlEng\":\"" + image + "\",\"_bannerUrl\":\"" + image + "\",\"_bannerUrlEng\":\"" + image + "\"}]}"),
+			("gacha/b.png", "png"),
+			("content/character/gachaCharacter.json", "{\"_result\":0,\"_gachaId\":1,\"_gold\":10000,\"_cash\":70,\"_getGatchaBuyCountData\":{\"_gatchaId\":1,\"_buyCount\":1},\"_listData\":[{\"_idx\":100,\"_characterId\":1,\"_grade\":1,\"_level\":1}]}"));
+		Play.StartGame();
+		Click("Menus/Shop");
+		Click("SubMenus/Shop/Gatcha");
+		EngineLoop.RunSeconds(3);
+		Click("Buy1Btn/Buy");
+		Click("ShopGatchaConfirm/Buy");
+		EngineLoop.RunSeconds(3);
+		Play.Serve(("content/character/gachaCharacter.json", "{\"_result\":0,\"_gachaId\":1,\"_gold\":10000,\"_cash\":40,\"_getGatchaBuyCountData\":{\"_gatchaId\":1,\"_buyCount\":2},\"_listData\":[{\"_idx\":102,\"_characterId\":1,\"_grade\":1,\"_level\":1}]}"));
+
+		Click("CharacterGachaResult/Onemore");
+		EngineLoop.RunSeconds(3);
+
+		Assert.Equal(cash, Global.Instance._GameData._cash);
+		Assert.Equal(drawnAgain, Global.Instance.GetInventory().GetCharacterData(102) != null);
+		Assert.Equal("Gatcha", EngineLoop.ActiveScene);
+		Assert.Empty(EngineLoop.Errors);
+		Click("CharacterGachaResult/Close1btn");
+		EngineLoop.RunSeconds(3);
+		Click("ShopGatcha/Close");
+	}
+
+	/// <summary>
+	/// A package holding a draw box (item gacha group 2: Item 1 seed 1, Gem seed 2) shows, from its
+	/// confirmation's ProbabilityInfo, each content's share of the seeds truncated to three decimals.
+	/// </summary>
+	[Fact]
+	public void PackageOddsListTheBoxContents()
+	{
+		Play.Serve();
+		OpenShop();
+		Click("TabPackage/Off");
+		Click("PackageList/ScrollView/Row/2/4");
+		Click("ShopPackageConfirm/StaticLabel/ProbabilityInfo");
+
+		Transform grid = GameObject.Find("Root").transform.Find("PopupRoot/Popup_ShopProductProbability_Parent/ShopProductProbability/ProductProbability/ScrollView/Grid");
+		Assert.Equal("Mystery Box contents", grid.Find("70008_1/NameLabel").GetComponent<UILabel>().text);
+		string[] rows = Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).Where(t => t.gameObject.activeSelf && t.name == "70008_3")
+			.Select(t => t.Find("NameLabel").GetComponent<UILabel>().text + " " + t.Find("ProbabilityLabel").GetComponent<UILabel>().text).ToArray();
+		Assert.Equal(new[] { "Item 1 33.333%", "Gem 66.666%" }, rows);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The menu's Mail badge shows while a server's last mail index (normal 3, auction 4) is above the
+	/// one last seen: the mailbox opened on its normal tab saves that one, the auction tab keeps its
+	/// New mark and the badge stays until that tab is opened too.
+	/// </summary>
+	[Fact]
+	public void MailBadgeClearsOnceEachTabIsSeen()
+	{
+		OpenMail();
+		GameObject badge = EngineLoop.AllObjects().First(g => Play.PathOf(g.transform).EndsWith("Menus/Mail/New"));
+		GameObject auctionNew = GameObject.Find("Root").transform.Find(Mail + "eAuction/New").gameObject;
+		Assert.True(badge.activeSelf);
+		Assert.True(auctionNew.activeSelf);
+
+		Click("Mail/eAuction");
+
+		Assert.False(badge.activeSelf);
+		Assert.False(auctionNew.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A real-money offer is refused before any store: off a phone the purchase fails at once; on an
+	/// Android phone the downloaded environment's IAP_BLOCK_MSG stops it, or else a guest, not signed
+	/// in, is sent to the options to sign in. No gems are granted.
+	/// </summary>
+	[Theory]
+	[InlineData(RuntimePlatform.LinuxPlayer, "", "Prefab_InstanceMsg/Msg: Purchase failed.")]
+	[InlineData(RuntimePlatform.Android, "Purchases are paused", "MsgBox_One/Msg: Purchases are paused")]
+	[InlineData(RuntimePlatform.Android, "", "MsgBox_One/Msg: Sign in with Google or Facebook to buy.")]
+	public void RealMoneyBuyIsRefusedWithoutAStore(RuntimePlatform platform, string block, string shown)
+	{
+		Play.Serve(("config/environment.xml", "<Root><Config Environment=\"IAP_BLOCK_MSG\" Value=\"" + block + "\"/><Config Environment=\"IOS_BUY_DEL\" Value=\"\"/></Root>"));
+		OpenShop();
+		Application.platform = platform;
+		try
+		{
+			Click(Cell + "0/1");
+			Assert.True(Host.Click("ShopConfirm/Buy"));
+			EngineLoop.RunSeconds(0.5f);
+			Assert.Contains(shown, Host.Show());
+			if (shown.EndsWith("to buy."))
+			{
+				Click("MsgBox_One/Yes");
+				Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.Option));
+			}
+		}
+		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
+		Assert.Equal(100, Global.Instance._GameData._cash);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

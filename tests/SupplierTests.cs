@@ -25,6 +25,16 @@ public class SupplierTests
 		("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":102,\"_characterId\":1301,\"_grade\":1,\"_level\":1},{\"_idx\":103,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"),
 	};
 
+	/// <summary>Opens the owned site's management view from GlobalMenu Supplier.</summary>
+	static void OpenOwnedSite()
+	{
+		Host.Click("Domain");
+		Host.Click("SubMenus/Domain/Supplier");
+		EngineLoop.RunSeconds(1);
+		Host.Click("MoveSupplier");
+		EngineLoop.RunSeconds(1);
+	}
+
 	/// <summary>GlobalMenu Supplier lists the owned sites with the essence left; MoveSupplier fetches the chosen one (getEssence) and opens its management view.</summary>
 	[Fact]
 	public void ListOwnedSupplierSites()
@@ -95,11 +105,7 @@ public class SupplierTests
 	{
 		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/essence/deployEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_isManager\":true,\"_mngSlot1\":102}"));
 		Play.StartGame();
-		Host.Click("Domain");
-		Host.Click("SubMenus/Domain/Supplier");
-		EngineLoop.RunSeconds(1);
-		Host.Click("MoveSupplier");
-		EngineLoop.RunSeconds(1);
+		OpenOwnedSite();
 		Assert.True(Host.Click("Supplier/EssenceInfo/CharacterPosition/1"));
 		EngineLoop.RunSeconds(1);
 		Assert.True(Host.Click("CharacterList/ScrollView/Col/0/0"));
@@ -123,11 +129,7 @@ public class SupplierTests
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":1},{\"_idx\":52,\"_designId\":52,\"_count\":1}]}"),
 			("content/essence/addEssenceFuel.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_essenceId\":1,\"_setMaterial\":6,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":0},{\"_idx\":52,\"_designId\":52,\"_count\":0}]}"));
 		Play.StartGame();
-		Host.Click("Domain");
-		Host.Click("SubMenus/Domain/Supplier");
-		EngineLoop.RunSeconds(1);
-		Host.Click("MoveSupplier");
-		EngineLoop.RunSeconds(1);
+		OpenOwnedSite();
 		Assert.True(Host.Click("Supplier/FuelBtn"));
 		EngineLoop.RunSeconds(1);
 		foreach (int item in new[] { 51, 52 })
@@ -147,19 +149,42 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>A site with a manager and 50 produced shows GetEssence on the map; tapping it collects (getEssenceProduction): the reply's items are applied and the site's pending amount is cleared.</summary>
-	[Fact]
-	public void CollectSupplierProduction()
+	/// <summary>A site with a manager and 50 produced shows GetEssence on the map; tapping it collects (getEssenceProduction): the reply's items are applied and the site's pending amount is cleared; a reply marking the site closed goes on to closeEssence, which drops the site from the inventory and region 2.</summary>
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void CollectSupplierProduction(bool close)
 	{
 		Play.Serve(Owned[0], Owned[2],
 			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_manager\":{\"_mngSlot1\":101,\"_getEssence\":50,\"_setMaterial\":10}")),
-			("content/essence/getEssenceProduction.json", "{\"_result\":0,\"_essenceIdx\":31,\"_getEssence\":50,\"_itemList\":[{\"_idx\":0,\"_designId\":1,\"_count\":12345}]}"));
+			("content/essence/getEssenceProduction.json", "{\"_result\":0,\"_essenceIdx\":31,\"_getEssence\":50,\"_isClose\":" + (close ? "true" : "false") + ",\"_itemList\":[{\"_idx\":0,\"_designId\":1,\"_count\":12345}]}"),
+			("content/essence/closeEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2}"));
 		Play.StartGame();
 		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence"));
 		EngineLoop.RunSeconds(0.5f);
 		Assert.Equal(12345, Global.Instance._GameData._gold);
-		Assert.Equal(0, Global.Instance.GetInventory().GetEssence(31)._owner._manager._getEssence);
+		if (close)
+		{
+			Assert.Empty(Global.Instance.GetInventory().GetEssenceList());
+			Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findEssenceIdx);
+		}
+		else
+			Assert.Equal(0, Global.Instance.GetInventory().GetEssence(31)._owner._manager._getEssence);
 		Assert.False(Host.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>On the map, every 4 s a fuelled site of the player's with a manager and room left asks calcEssence; the reply's site (50 produced) replaces the held one and shows GetEssence.</summary>
+	[Fact]
+	public void RecalculateSupplierProduction()
+	{
+		Play.Serve(Owned[2],
+			(Owned[0].Item1, Owned[0].Item2.Replace("\"_findEssenceIdx\":31", "\"_findEssenceIdx\":31,\"_findEssenceLastOwner\":1")),
+			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_manager\":{\"_mngSlot1\":101,\"_setMaterial\":10}")),
+			("content/essence/calcEssence.json", "{\"_result\":0,\"_essenceIdx\":31,\"_essence\":{\"_idx\":31,\"_essenceId\":1,\"_essence\":40,\"_maxEssence\":100,\"_limitTimeDouble\":4102444800000,\"_owner\":{\"_userId\":1,\"_manager\":{\"_mngSlot1\":101,\"_setMaterial\":10,\"_getEssence\":50}}}}"));
+		Play.StartGame();
+		Assert.Equal(50, Global.Instance.GetInventory().GetEssence(31)._owner._manager._getEssence);
+		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -169,11 +194,7 @@ public class SupplierTests
 	{
 		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/essence/giveUpEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2}"));
 		Play.StartGame();
-		Host.Click("Domain");
-		Host.Click("SubMenus/Domain/Supplier");
-		EngineLoop.RunSeconds(1);
-		Host.Click("MoveSupplier");
-		EngineLoop.RunSeconds(1);
+		OpenOwnedSite();
 		Assert.True(Host.Click("Supplier/Cancel"));
 		Assert.True(Host.Click("Yes"));
 		EngineLoop.RunSeconds(1);
@@ -190,11 +211,7 @@ public class SupplierTests
 		Play.Serve(Owned[0], (Owned[1].Item1, Owned[1].Item2.Replace("\"_essenceId\":1", "\"_essenceId\":2").Replace("\"_defSkill\":0", "\"_defSkill\":1")), Owned[2],
 			("content/essence/changeEssenceSkill.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_essenceId\":2,\"_defSkill\":1201}"));
 		Play.StartGame();
-		Host.Click("Domain");
-		Host.Click("SubMenus/Domain/Supplier");
-		EngineLoop.RunSeconds(1);
-		Host.Click("MoveSupplier");
-		EngineLoop.RunSeconds(1);
+		OpenOwnedSite();
 		Assert.True(Host.Click("Supplier/CharacterInfo/Buff/Change"));
 		Assert.Equal(2, PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierBuff).GetComponentsInChildren<SkillCard>().Length);
 		Assert.True(Host.Click("SupplierBuff/IconPosition/Grid/1201"));
@@ -254,5 +271,102 @@ public class SupplierTests
 		Assert.Equal(badge == "Win" ? 12000 : 10000, Global.Instance._GameData._gold);
 		Assert.False(Host.Click("Area2/DungeonPosition/Essence/Supplier/" + badge));
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Site design 3 with 1 hide slot: Off on slot 1 hides it (hideEssenceDefencer), slot 2 then stays shown (slots full); HideCount's Plus offers a slot for the design's first price (100) and Ok buys it (extendEssenceHide): the reply's gold and slot count are applied.</summary>
+	[Fact]
+	public void HideSupplierDefenders()
+	{
+		Play.Serve(Owned[0], Owned[2], (Owned[1].Item1, Owned[1].Item2.Replace("\"_essenceId\":1", "\"_essenceId\":3").Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_maxBlind\":1")),
+			("content/essence/hideEssenceDefencer.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_slot\":1,\"_isBlind\":true}"),
+			("content/essence/extendEssenceHide.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_essenceId\":3,\"_gold\":9900,\"_maxBlind\":2}"));
+		Play.StartGame();
+		OpenOwnedSite();
+		Assert.True(Host.Click("HideBtn/1/Off"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("Hidden 1/1", Label("Supplier/CharacterInfo/HideCount/Label"));
+		Assert.True(Host.Click("HideBtn/2/Off"));
+		Assert.Equal("No more defenders can be hidden", Label("Prefab_InstanceMsg/Msg"));
+		Assert.True(Host.Click("HideCount/Plus"));
+		Assert.Equal("100", Label("BuySell/Price/Label2"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(9900, Global.Instance._GameData._gold);
+		Assert.Equal("Hidden 1/2", Label("Supplier/CharacterInfo/HideCount/Label"));
+		Assert.True(Global.Instance.GetInventory().GetEssence(31)._owner._defencer[0]._isBlind);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Shield opens PopupSupplierShieldShop with the five configured offers; the third (180 min, 30 gems) asks PopupBuySell, whose Ok sends buyEssenceShieldTime: the reply's gems and shield end (3.5 h on) are applied and both views show 3 h left.</summary>
+	[Fact]
+	public void BuySupplierShieldTime()
+	{
+		double end = (System.DateTime.UtcNow.AddHours(9 + 3.5) - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		Play.Serve(Owned[0], Owned[1], Owned[2],
+			("content/essence/buyEssenceShieldTime.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_protectionTimeDouble\":" + (long)end + ",\"_listData\":[{\"_idx\":0,\"_designId\":9,\"_count\":70}]}"));
+		Play.StartGame();
+		OpenOwnedSite();
+		Assert.True(Host.Click("Supplier/SupplierInfo/Shield"));
+		Assert.Equal("No shield", Label("SupplierShieldShop/TimeLabel"));
+		Assert.Equal("30", Label("SupplierShieldShop/ItemPosition/Grid/2/Cost/Label"));
+		Assert.Equal("180 min", Label("SupplierShieldShop/ItemPosition/Grid/2/TimeLabel"));
+		Assert.True(Host.Click("SupplierShieldShop/ItemPosition/Grid/2"));
+		Assert.Equal("30", Label("BuySell/Price/Label2"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(70, Global.Instance._GameData._cash);
+		Assert.Equal("Shield 3 h left", Label("SupplierShieldShop/TimeLabel"));
+		Assert.Equal("Shield 3 h", Label("Supplier/SupplierInfo/ShieldLabel/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>Sets a game setting as the table would give it.</summary>
+	static void SetConfig(string name, string value)
+	{
+		var field = typeof(TableManager).GetField("_dicDesignGameConfig", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		((System.Collections.Generic.Dictionary<string, DesignGameConfig>)field.GetValue(TableManager.Instance))[name]._value = value;
+	}
+
+	/// <summary>PopupSupplierCharacter's preview for a manager with produce, excavate and transport 2: time = base - produce / balance (floored at 10 s), amount = ((1000 + excavate) / balance) ^ exponent, cap = ((1000 + transport) / balance) ^ exponent, each truncated; a site penalty divides amount and cap.</summary>
+	[Theory]
+	[InlineData("ESSENCE_MAKETIMEVALUE=600 ESSENCE_MAKETIMESTATBALANCE=0.5", 1, "Every 596 s", "1002 a time", "Holds 1002")]
+	[InlineData("ESSENCE_MAKESTATBALANCE=2 ESSENCE_MAKECHARACTERBALANCE=2 ESSENCE_MAKEMAXSTATBALANCE=4 ESSENCE_MAKEMAXCHARACTERBALANCE=0.5", 1, "Every 10 s", "251001 a time", "Holds 15")]
+	[InlineData("", 3, "Every 10 s", "334 a time", "Holds 334")]
+	public void SupplierManagerPreview(string config, int penalty, string time, string amount, string cap)
+	{
+		Play.Serve(Owned);
+		Play.StartGame();
+		foreach (string pair in config.Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
+			SetConfig(pair.Split('=')[0], pair.Split('=')[1]);
+		TableManager.Instance.getEssenceProduction(1)._productionPenalty = penalty;
+		OpenOwnedSite();
+		Host.Click("Supplier/EssenceInfo/CharacterPosition/1");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("CharacterList/ScrollView/Col/0/0"));
+		Assert.Equal("2", Label("SupplierCharacter/Character/StaticLabel1/Stat1"));
+		Assert.Equal(time, Label("SupplierCharacter/EssenceInfo/TimeLabel"));
+		Assert.Equal(amount, Label("SupplierCharacter/EssenceInfo/AmountLabel"));
+		Assert.Equal(cap, Label("SupplierCharacter/EssenceInfo/MaxLabel"));
+	}
+
+	/// <summary>Fuel is capped by the site's room (100 - essence): a stack of item 52 (5 fuel each) whose one unit reaches the room goes in as one unit, after which item 51 is refused; a stack passing the room asks PopupItemDivide for at most the units the room takes, rounded up; item 51 then still fits.</summary>
+	[Theory]
+	[InlineData(95, "[FF0000FF]5", null)]
+	[InlineData(88, "1", "3")]
+	[InlineData(90, "1", "2")]
+	public void SupplierFuelCaps(int essence, string total, string divideMax)
+	{
+		Play.Serve(Owned[0], Owned[2],
+			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_essence\":40", "\"_essence\":" + essence)),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":1},{\"_idx\":52,\"_designId\":52,\"_count\":5}]}"));
+		Play.StartGame();
+		OpenOwnedSite();
+		Host.Click("Supplier/FuelBtn");
+		EngineLoop.RunSeconds(1);
+		foreach (int item in new[] { 52, 51 })
+			System.Linq.Enumerable.Last(GameObject.Find("ItemList").GetComponentsInChildren<ItemCard>(), c => c._data != null && ((Item)c._data)._designId == item).gameObject.SendMessage("OnClick");
+		Assert.Equal("1 / 12", Label("SupplierFuel/Info/TopLabel/ItemCount/Label"));
+		Assert.Equal(total, Label("SupplierFuel/Info/TopLabel/Result/Label"));
+		Assert.Equal(divideMax, Label("ItemDivide/PositionAfter/Count"));
 	}
 }

@@ -100,4 +100,82 @@ public class SuppressorTests
 		Assert.False(Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon"));
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	/// <summary>SpeedUp (no boost, points short of the limit) prices world 2's level 0 at 30 gems in PopupBuySell; Ok with enough gems sends boostSuppressor and the boosted reply halves the cycle, hides SpeedUp and marks the map icon; one gem short offers the gem shop and sends nothing.</summary>
+	[Theory]
+	[InlineData(30, true)]
+	[InlineData(29, false)]
+	public void SpeedUpASuppressor(int cash, bool boosted)
+	{
+		Play.Serve(World(Stored(9), ("content/suppressor/boostSuppressor.json", "{\"_result\":0,\"_data\":" + Data(9).Replace("\"_state\"", "\"_isBoost\":true,\"_state\"") + "}")));
+		Play.StartGame();
+		Global.Instance._GameData._cash = cash;
+		Assert.True(Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Suppressor/SpeedUp"));
+		Assert.Equal("30", Label("BuySell/Price/Label2"));
+		Assert.True(Host.Click("BuySell/Ok"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(boosted, Global.Instance.GetInventory().GetSuppressor(9)._isBoost);
+		Assert.Equal(boosted ? "30 min a cycle" : "60 min a cycle", Label("Suppressor/BottomInfo/TimeLabel"));
+		Assert.Equal(!boosted, Host.Click("Suppressor/SpeedUp"));
+		Assert.Equal(boosted, GameObject.Find("SuppressorRoot").transform.Find("CampIcon/SuppressorSpeedUp").gameObject.activeSelf);
+		Assert.Equal(!boosted, Host.Show().Contains("Msg"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A suppressor at its limit (state 1) shows SuppressorLVUP on the map; tapping it sends upgradeSuppressor, and the reply (level 1, the world's last) opens PopupSuppressor on it with PopupSuppressorUpgrade above, which closes when its effect ends.</summary>
+	[Fact]
+	public void LevelUpASuppressor()
+	{
+		string full = Data(0).Replace("\"_stabilityPoint\":2", "\"_stabilityPoint\":3").Replace("\"_state\":2", "\"_state\":1");
+		Play.Serve(World(("content/suppressor/getSuppressor.json", "{\"_result\":0,\"_suppressorDataList\":[" + full + "]}"),
+			("content/suppressor/upgradeSuppressor.json", "{\"_result\":0,\"_data\":" + Data(0).Replace("\"_stabilityLevel\":0", "\"_stabilityLevel\":1").Replace("\"_stabilityPoint\":2,\"_stabilityPointLimit\":3", "\"_stabilityPoint\":0,\"_stabilityPointLimit\":0")
+				+ ",\"_worldData\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_suppressorIdx\":9,\"_stabilityLevel\":1}}")));
+		Play.StartGame();
+		Assert.True(Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon/SuppressorState/SuppressorLVUP"));
+		for (int i = 0; i < 30 && PopupManager.Instance.GetPopup(PopupManager.PopupType.SuppressorUpgrade) == null; i++) EngineLoop.Step();
+		Assert.Equal(1, Global.Instance.GetInventory().GetSuppressor(9)._stabilityLevel);
+		Assert.Equal("Level 1 reached", Label("SuppressorUpgrade/text_line_mid/Label2"));
+		Assert.Equal("Stage 1", Label("Suppressor/AreaInfo/Stability/Desc"));
+		Assert.Equal("Max", Label("Suppressor/AreaInfo/Stability/Label"));
+		Assert.True(GameObject.Find("SuppressorRoot").transform.Find("CampIcon/SuppressorState/SuppressorMaxLV").gameObject.activeSelf);
+		EngineLoop.RunSeconds(2);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SuppressorUpgrade));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>On the world map calcSuppressor is sent at once and then every 60 s: each reply updates the suppressor, its region's stability and the points on the map.</summary>
+	[Fact]
+	public void RecalculateSuppressorsEveryMinute()
+	{
+		Play.Serve(World(Stored(9), ("content/suppressor/calcSuppressor.json", "{\"_result\":0,\"_suppressorDataList\":[" + Data(9).Replace("\"_stabilityPoint\":2", "\"_stabilityPoint\":3") + "]}")));
+		Play.StartGame();
+		Assert.Equal(3, Global.Instance.GetInventory().GetWorld(2)._stabilityPoint);
+		Assert.Equal("3", Label("SuppressorRoot/CampIcon/SuppressorState/SuppressorComplete/Label"));
+		Play.Serve(World(Stored(9), ("content/suppressor/calcSuppressor.json", "{\"_result\":0,\"_suppressorDataList\":[" + Data(9).Replace("\"_stabilityPoint\":2", "\"_stabilityPoint\":1") + "]}")));
+		EngineLoop.RunSeconds(40);
+		Assert.Equal(3, Global.Instance.GetInventory().GetSuppressor(9)._stabilityPoint);
+		EngineLoop.RunSeconds(45);
+		Assert.Equal(1, Global.Instance.GetInventory().GetSuppressor(9)._stabilityPoint);
+		Assert.Equal(1, Global.Instance.GetInventory().GetWorld(2)._stabilityPoint);
+		Assert.Equal("1", Label("SuppressorRoot/CampIcon/SuppressorState/SuppressorComplete/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The fuel cap (10 fuel a cycle): the cycles the missing points need, less the whole cycles loaded, less the loaded remainder; none left refuses Ready.</summary>
+	[Theory]
+	[InlineData(0, 2, "0 / 10")]
+	[InlineData(13, 1, "0 / 7")]
+	[InlineData(10, 2, null)]
+	public void SuppressorFuelCap(int material, int points, string amount)
+	{
+		Play.Serve(World(("content/suppressor/getSuppressor.json", "{\"_result\":0,\"_suppressorDataList\":[" + Data(material).Replace("\"_stabilityPoint\":2", "\"_stabilityPoint\":" + points) + "]}")));
+		Play.StartGame();
+		Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("Suppressor/Ready"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(amount, Label("SuppressorFuel/Info/TopLabel/AmountLabel"));
+	}
 }

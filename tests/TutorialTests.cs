@@ -100,4 +100,17 @@ public class TutorialTests
 		Assert.Equal(10, (PopupManager.Instance.GetPopup(PopupManager.PopupType.MailGet).GetComponentInChildren<ItemCard>()._data as Item)._count);
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>The start loads the finished scenarios and the claimed guides; a finished scenario does not play again.</summary>
+	[Fact]
+	public void StartLoadsFinishedScenariosAndClaimedGuides()
+	{
+		Play.Serve(("content/scenario/getScenario.json", "{\"_result\":0,\"_scenarioList\":[1]}"), ("content/account/getGuide.json", "{\"_result\":0,\"_guideList\":[18]}"));
+		Play.StartGame();
+		Tutorial.RemoveTutorial();
+
+		Assert.True(Scenario.IsScenarioComplete(1));
+		Assert.False(Scenario.CheckScenario(1));
+		Assert.True(Global.Instance.GetInventory().IsRewardGuide(18));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's platform and device side (UnityEngine): Application (a desktop player), Screen,
+// Stand-in for Unity's platform and device side (UnityEngine): Application (a desktop player unless set), Screen,
 // Input (the touches a test sets), Debug (console, switchable), SystemInfo, and their enums.
 using System;
 using System.Globalization;
@@ -12,8 +12,9 @@ namespace UnityEngine
 	public static class Application
 	{
 		static string _persistentDataPath;
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isMobilePlatform { get { return false; } }
+		/// <summary>The build target: a desktop player unless the start or a test sets a phone.</summary>
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
 		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }

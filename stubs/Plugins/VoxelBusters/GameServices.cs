@@ -1,9 +1,12 @@
 // Stand-in for Voxel Busters Native Plugins' GameServices and LocalUser (VoxelBusters.NativePlugins):
-// Google Play Games / Game Center sign-in and achievements. No platform game service exists here:
-// it reports not available, the local user is never authenticated, and every request that needs a
-// signed-in user answers through its callback with an error, so the game's own fallbacks run.
+// Google Play Games / Game Center sign-in and achievements. The service exists only on a phone build
+// (Application.platform Android or IPhonePlayer). Its sign-in dialog signs in the account a test names
+// in LocalUser.Account, else the player cancels it; a signed-in user has no achievements and the game
+// none published. Every request that needs a signed-in user answers without one with an error, so the
+// game's own fallbacks run.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
 {
@@ -17,7 +20,7 @@ namespace VoxelBusters.NativePlugins
 
 		public bool IsAvailable()
 		{
-			return false;
+			return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
 		}
 
 		public Achievement CreateAchievementWithGlobalID(string globalID)
@@ -27,14 +30,20 @@ namespace VoxelBusters.NativePlugins
 
 		public void LoadAchievements(Action<Achievement[], string> onCompletion)
 		{
-			Console.WriteLine("[GameServices] LoadAchievements: " + NotAuthenticated);
-			onCompletion(null, NotAuthenticated);
+			Console.WriteLine("[GameServices] LoadAchievements" + (LocalUser.IsAuthenticated ? "" : ": " + NotAuthenticated));
+			if (LocalUser.IsAuthenticated)
+				onCompletion(new Achievement[0], null);
+			else
+				onCompletion(null, NotAuthenticated);
 		}
 
 		public void LoadAchievementDescriptions(Action<AchievementDescription[], string> onCompletion)
 		{
-			Console.WriteLine("[GameServices] LoadAchievementDescriptions: " + NotAuthenticated);
-			onCompletion(null, NotAuthenticated);
+			Console.WriteLine("[GameServices] LoadAchievementDescriptions" + (LocalUser.IsAuthenticated ? "" : ": " + NotAuthenticated));
+			if (LocalUser.IsAuthenticated)
+				onCompletion(new Internal.AndroidAchievementDescription[0], null);
+			else
+				onCompletion(null, NotAuthenticated);
 		}
 
 		public void SetAchievementMetadataCollection(AchievementMetadata[] metadataCollection)
@@ -61,28 +70,37 @@ namespace VoxelBusters.NativePlugins
 
 		public void ShowAchievementsUI(Action<string> onCompletion)
 		{
-			Console.WriteLine("[GameServices] ShowAchievementsUI: " + NotAuthenticated);
-			onCompletion(NotAuthenticated);
+			Console.WriteLine("[GameServices] ShowAchievementsUI" + (LocalUser.IsAuthenticated ? "" : ": " + NotAuthenticated));
+			onCompletion(LocalUser.IsAuthenticated ? null : NotAuthenticated);
 		}
 	}
 
-	/// The player signed in to the platform game service; here never authenticated.
+	/// The player signed in to the platform game service.
 	public class LocalUser
 	{
-		public string Identifier { get { return string.Empty; } }
-		public string Name { get { return string.Empty; } }
-		public bool IsAuthenticated { get { return false; } }
+		/// The account the player picks in the sign-in dialog; null (the default) cancels it. Only a test sets it.
+		public static string Account;
+
+		public string Identifier { get; private set; } = string.Empty;
+		public string Name { get { return Identifier; } }
+		public bool IsAuthenticated { get { return Identifier.Length > 0; } }
 
 		public void Authenticate(Action<bool, string> onCompletion)
 		{
-			Console.WriteLine("[GameServices] Authenticate: not available");
-			onCompletion(false, "Game services are not available on this platform.");
+			Console.WriteLine("[GameServices] Authenticate " + Account);
+			if (Account == null)
+			{
+				onCompletion(false, "The player cancelled the sign-in.");
+				return;
+			}
+			Identifier = Account;
+			onCompletion(true, null);
 		}
 
-		/// Nobody is signed in, so signing out succeeds at once.
 		public void SignOut(Action<bool, string> onCompletion)
 		{
 			Console.WriteLine("[GameServices] SignOut");
+			Identifier = string.Empty;
 			onCompletion(true, null);
 		}
 	}
