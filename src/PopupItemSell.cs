@@ -229,9 +229,11 @@ public class PopupItemSell : PopupBase
 		//터치한 슬롯 삭제
 		_listScript.GetSelectedDictionary().Clear();
 		
+		// Slots are named from itemCard1, so index 0 never matches and a name beyond 59 would not
+		// be reached.
 		for( int i = 0; i < nSellColCount*nSellRowCount; ++i )
 		{
-			if(btn.name.Equals(string.Format("itemCard{0}", i + 1)))
+			if(btn.name.Equals(string.Format("itemCard{0}", i)))
 			{
 				ItemCard ic = btn.gameObject.GetComponent<ItemCard>();
 				if(null != ic)

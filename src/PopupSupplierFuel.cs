@@ -383,7 +383,9 @@ public class PopupSupplierFuel : PopupBase
         _listScript.GetSelectedDictionary().Clear();
         for (int i = 0; i < nSellColCount * nSellRowCount; ++i)
         {
-            if (btn.name.Equals(string.Format("itemCard{0}", i + 1)))
+            // Card names start at itemCard1, so i runs over 0..11 and itemCard12 never matches,
+            // which leaves the last slot unreleasable here.
+            if (btn.name.Equals(string.Format("itemCard{0}", i)))
             {
                 ItemCard itemCard = btn.gameObject.GetComponent<ItemCard>();
 

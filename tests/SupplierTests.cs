@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -368,5 +369,25 @@ public class SupplierTests
 		Assert.Equal("1 / 12", Label("SupplierFuel/Info/TopLabel/ItemCount/Label"));
 		Assert.Equal(total, Label("SupplierFuel/Info/TopLabel/Result/Label"));
 		Assert.Equal(divideMax, Label("ItemDivide/PositionAfter/Count"));
+	}
+	/// <summary>A tap on a filled fuel slot takes its item back out of the twelve.</summary>
+	[Fact]
+	public void FuelSlotGivesItsItemBack()
+	{
+		Play.Serve(Owned[0], Owned[2], ("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_maxEssence\":100", "\"_maxEssence\":1000")),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":["
+			+ string.Join(",", System.Linq.Enumerable.Range(101, 12).Select(idx => "{\"_idx\":" + idx + ",\"_designId\":51,\"_count\":1}")) + "]}"));
+		Play.StartGame();
+		OpenOwnedSite();
+		Host.Click("Supplier/FuelBtn");
+		EngineLoop.RunSeconds(1);
+		for (int n = 0; n < 12; n++)
+		{
+			GameObject.Find("ItemList").GetComponentsInChildren<ItemCard>().First(c => c._data != null).gameObject.SendMessage("OnClick");
+			EngineLoop.RunSeconds(0.5f);
+		}
+		Assert.Equal("12 / 12", Label("SupplierFuel/Info/TopLabel/ItemCount/Label"));
+		Assert.True(Host.Click("itemCard3"));
+		Assert.Equal("11 / 12", Label("SupplierFuel/Info/TopLabel/ItemCount/Label"));
 	}
 }
