@@ -28,8 +28,7 @@ public class AccountTests
 		Assert.Equal("Login", EngineLoop.ActiveScene);
 
 		Assert.True(Host.Type("NameInput/Input", name));
-		Assert.True(Host.Click("NameInput/OK"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("NameInput/OK", 3);
 
 		if (refusal == 0)
 		{
@@ -60,8 +59,7 @@ public class AccountTests
 		string guest = Global.GuestID;
 
 		Host.Type("AccountMovePWInput/BottomInfo/PWConfirm/Input", password);
-		Assert.True(Host.Click("AccountMovePWInput/" + button));
-		EngineLoop.RunSeconds(1);
+		Play.Click("AccountMovePWInput/" + button);
 		Host.Click("MsgBox_Two/Yes");
 		EngineLoop.RunSeconds(1);
 
@@ -122,13 +120,11 @@ public class AccountTests
 			if (platform == RuntimePlatform.Android)
 			{
 				Assert.Equal("Play as guest?", Play.Label("GuestLogin/Msg"));
-				Assert.True(Host.Click("GuestLogin/Yes"));
-				EngineLoop.RunSeconds(0.5f);
+				Play.Click("GuestLogin/Yes", 0.5f);
 			}
 			else
 				OptionTests.OpenOption();
-			Assert.True(Host.Click("Option/" + button));
-			EngineLoop.RunSeconds(2);
+			Play.Click("Option/" + button, 2);
 
 			Assert.Equal(type, Global.Instance._intergrationType);
 			Assert.Equal("acc-1", Global.Instance._intergrationID);
@@ -153,12 +149,10 @@ public class AccountTests
 			StartAndEndTheTutorial();
 			Host.Click("GuestLogin/Yes");
 			EngineLoop.RunSeconds(0.5f);
-			Assert.True(Host.Click("Option/GoogleLogin"));
-			EngineLoop.RunSeconds(2);
+			Play.Click("Option/GoogleLogin", 2);
 			Assert.Equal(TableManager.String(54811), Message("MsgBox_Two"));
 
-			Assert.True(Host.Click("MsgBox_Two/Yes"));
-			EngineLoop.RunSeconds(20);
+			Play.Click("MsgBox_Two/Yes", 20);
 			Assert.Equal("guest-2", Global.GuestID);
 			Assert.Equal("acc-1", Global.LastLoginID);
 			Assert.Equal(ConnectParamInput.LoginType.GooglePlay, Global.Instance._loginType);
@@ -177,8 +171,7 @@ public class AccountTests
 			StartAndEndTheTutorial();
 			Assert.True(Host.Click("GuestLogin/Close"));
 			GameObject.Find("Google").SendMessage("OnPress", false);
-			Assert.True(Host.Click("Google/Menu/Sign"));
-			EngineLoop.RunSeconds(2);
+			Play.Click("Google/Menu/Sign", 2);
 
 			Assert.Equal("acc-1", GameServicesManager.LoginID);
 			Assert.Equal("Account linked", Message("MsgBox_One"));
@@ -190,8 +183,7 @@ public class AccountTests
 			Console.SetOut(console);
 			Assert.Equal("[GameServices] ShowAchievementsUI", log.ToString().Trim());
 
-			Assert.True(Host.Click("Google/Menu/SignOut"));
-			EngineLoop.RunSeconds(1);
+			Play.Click("Google/Menu/SignOut");
 			Assert.Equal("", GameServicesManager.LoginID);
 			Assert.False(NPBinding.GameServices.LocalUser.IsAuthenticated);
 			Assert.NotNull(GameObject.Find("Sign"));
@@ -208,8 +200,7 @@ public class AccountTests
 			Play.Serve();
 			Play.StartGame();
 			OptionTests.OpenOption();
-			Assert.True(Host.Click("Option/AppleLogin"));
-			EngineLoop.RunSeconds(2);
+			Play.Click("Option/AppleLogin", 2);
 
 			Assert.Equal("Sign-in failed", Message("MsgBox_One"));
 			Assert.Null(Global.Instance._intergrationID);
@@ -226,11 +217,9 @@ public class AccountTests
 		{
 			Play.Serve();
 			Play.StartGame();
-			Assert.True(Host.Click("Menus/Friends"));
-			EngineLoop.RunSeconds(1);
+			Play.Click("Menus/Friends");
 			Assert.True(Host.Click("TabFacebook/Off"));
-			Assert.True(Host.Click("NotConnectFacebook/FacebookLogin"));
-			EngineLoop.RunSeconds(2);
+			Play.Click("NotConnectFacebook/FacebookLogin", 2);
 
 			Assert.Equal("acc-1", Global.Instance._intergrationID);
 			Assert.Equal("Account linked", Message("MsgBox_One"));
@@ -255,8 +244,7 @@ public class AccountTests
 
 		Host.Type("AccountMove/BottomInfo/PWSetup/Input", "abcd1234");
 		Host.Type("AccountMove/BottomInfo/PWConfirm/Input", confirm);
-		Assert.True(Host.Click("AccountMove/SetupBtn"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("AccountMove/SetupBtn");
 		Assert.Equal(shown, Play.Label("AccountMove/TopInfo/PWLabel"));
 		Host.Click("MsgBox_One/Yes");
 		Assert.True(Host.Click("AccountMove/Copy"));
@@ -274,10 +262,8 @@ public class AccountTests
 
 		Host.Type("AccountMoveInput/BottomInfo/PWSetup/Input", "ab12cd34");
 		Host.Type("AccountMoveInput/BottomInfo/PWConfirm/Input", "pass1234");
-		Assert.True(Host.Click("AccountMoveInput/AccountMoveBtn"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("MsgBox_One/Yes"));
-		EngineLoop.RunSeconds(20);
+		Play.Click("AccountMoveInput/AccountMoveBtn");
+		Play.Click("MsgBox_One/Yes", 20);
 
 		Assert.Equal("guest-9", Global.GuestID);
 		Assert.Equal("guest-9", Global.LastLoginID);

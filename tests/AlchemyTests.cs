@@ -1,19 +1,10 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>The alchemy lab (issue 14: A15): what it makes, its fuel, its upgrade and demolition.</summary>
 public class AlchemyTests
 {
-	readonly ITestOutputHelper _out;
-	public AlchemyTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("Global")) _out.WriteLine(l);
-	}
-
 	/// <summary>The lab (facility 5) on slot 1 making production period (0: nothing yet) with value fuel.</summary>
 	static string Lab(int period, int value, int level = 1)
 	{
@@ -30,8 +21,7 @@ public class AlchemyTests
 		Host.Click("Domain");
 		Host.Click("Town");
 		EngineLoop.RunSeconds(10);
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("FacilityPosition/1/1");
 	}
 
 	/// <summary>
@@ -48,14 +38,11 @@ public class AlchemyTests
 		OpenLab(Lab(0, 0), ("content/town/ChangeItemAlchemyFacility.json", "{\"_result\":0,\"_data\":" + Lab(2, 0) + ",\"_itemList\":[]}"));
 		Option.SetOption(Option.OptionType.AlchemyWarning, 0);
 		Global.Instance._GameData._gold = gold;
-		Assert.True(Host.Click("SellectItemBtn"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("AlchemySelectItem/SellectItem"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("SellectItemBtn");
+		Play.Click("AlchemySelectItem/SellectItem");
 		Assert.Equal(period != 0, Host.Click("AlchemyWarning/Check"));
 		Host.Click("AlchemyWarning/Yes");
 		EngineLoop.RunSeconds(3);
-		Dump();
 		Assert.Equal(period, Global.Instance.GetInventory().GetTownFacility((short)1)._period);
 		Assert.Equal(period != 0 ? "2 fuel an item" : null, Label("AlchemyInfo/AmountLabel"));
 		Assert.Equal(period != 0 ? 1 : 0, Option.GetOption(Option.OptionType.AlchemyWarning));
@@ -75,11 +62,8 @@ public class AlchemyTests
 	public void FuelIsCappedByTheLimit(int value, string offered, string slots, string fuel)
 	{
 		OpenLab(Lab(2, value), ("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":20001,\"_count\":6}]}"));
-		Assert.True(Host.Click("FuelBtn"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("AlchemyFuel/PositionList/ItemList/ScrollView/Col/0/0"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("FuelBtn");
+		Play.Click("AlchemyFuel/PositionList/ItemList/ScrollView/Col/0/0");
 		Assert.Equal(offered, Label("ItemDivide/PositionAfter/Count"));
 		Assert.Equal(slots, Label("TopLabel/ItemCount/Label"));
 		Assert.Equal(fuel, Label("TopLabel/Result/Label"));
@@ -92,14 +76,10 @@ public class AlchemyTests
 	{
 		OpenLab(Lab(2, 0), ("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":20001,\"_count\":1}]}"),
 			("content/town/AddFuelAlchemyFacility.json", "{\"_result\":0,\"_data\":" + Lab(2, 1) + ",\"_itemList\":[{\"_idx\":41,\"_designId\":20001,\"_count\":0}]}"));
-		Assert.True(Host.Click("FuelBtn"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("AlchemyFuel/PositionList/ItemList/ScrollView/Col/0/0"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("FuelBtn");
+		Play.Click("AlchemyFuel/PositionList/ItemList/ScrollView/Col/0/0");
 		Assert.Equal("1 / 12", Label("TopLabel/ItemCount/Label"));
-		Assert.True(Host.Click("AlchemyFuel/Fuel"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("AlchemyFuel/Fuel", 3);
 		Assert.Equal(1, Global.Instance.GetInventory().GetTownFacility((short)1)._value);
 		Assert.Equal(0, Global.Instance.GetInventory().GetItemCount(20001));
 		Assert.Equal("0 / 12", Label("TopLabel/ItemCount/Label"));
@@ -112,13 +92,10 @@ public class AlchemyTests
 	public void UpgradeTheLab()
 	{
 		OpenLab(Lab(2, 0), ("content/town/upgradeFacility.json", "{\"_result\":0,\"_gold\":8000,\"_data\":" + Lab(2, 0, 2) + "}"));
-		Assert.True(Host.Click("Alchemy/Upgrade"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Alchemy/Upgrade");
 		Assert.Equal("60 min", Label("UpgradeBenefit/Now/Label"));
 		Assert.Equal("50 min", Label("UpgradeBenefit/After/Label"));
-		Assert.True(Host.Click("AlchemyUpgrade/Upgrade"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("AlchemyUpgrade/Upgrade", 3);
 		Assert.Equal(2, Global.Instance.GetInventory().GetTownFacility((short)1)._level);
 		Assert.Equal("2", Label("TopInfo/Level/Label"));
 		Assert.Empty(EngineLoop.Errors);
@@ -129,11 +106,8 @@ public class AlchemyTests
 	public void DemolishTheLab()
 	{
 		OpenLab(Lab(2, 0), ("content/town/destoryFacility.json", "{\"_result\":0,\"_data\":" + Lab(2, 0) + "}"));
-		Assert.True(Host.Click("Alchemy/Demolish"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("Alchemy/Demolish");
+		Play.Click("Yes", 3);
 		Assert.Equal(0, Global.Instance.GetInventory().GetTownCount());
 		Assert.DoesNotContain("popup: ", Host.Show());
 		Assert.Contains("FacilityPosition/1/Empty", Host.Show());

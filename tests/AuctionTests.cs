@@ -5,12 +5,6 @@ using Xunit;
 /// <summary>The auction house (issue 20: A43): browsing, buying, filling buy orders, listing, buy orders and cancels, played from the world screen against the server stand-in.</summary>
 public class AuctionTests
 {
-	static void Click(string name)
-	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(1);
-	}
-
 	/// <summary>The body of the first request to PATH that the clicks ("INPUT=text" types) send, or null.</summary>
 	static string Sent(string path, params string[] clicks)
 	{
@@ -21,7 +15,7 @@ public class AuctionTests
 		{
 			foreach (string name in clicks)
 				if (name.Contains('=')) Assert.True(Host.Type(name.Split('=')[0], name.Split('=')[1]));
-				else Click(name);
+				else Play.Click(name);
 		}
 		finally { System.Console.SetOut(console); }
 		return log.ToString().Split('\n').FirstOrDefault(l => l.StartsWith("POST /" + path));
@@ -33,8 +27,8 @@ public class AuctionTests
 		Play.Serve(new[] { ("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":5,\"_designId\":20001,\"_count\":20}]}"),
 			("content/auction/getAuction.json", "{\"_result\":0,\"_page\":1,\"_maxPage\":1,\"_count\":1,\"_listData\":[" + listing + "]}") }.Concat(replies).ToArray());
 		Play.StartGame();
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Auction");
+		Play.Click("Menus/Shop");
+		Play.Click("SubMenus/Shop/Auction");
 	}
 
 	/// <summary>
@@ -54,7 +48,7 @@ public class AuctionTests
 			("content/auction/sellAuction.json", "{\"_result\":0,\"_BUY\":true,\"_itemId\":20001,\"_gold\":2000,\"_cash\":100,\"_auctionActionPoint\":4}"));
 		Play.StartGame();
 		foreach (string name in opener.Split(' '))
-			Click(name);
+			Play.Click(name);
 		GameObject card = EngineLoop.AllObjects().First(g => Play.PathOf(g.transform).EndsWith("/" + cardPath));
 		Input.Touches.Add(new Touch { position = new Vector2(100, 100) });
 		card.SendMessage("OnPress", true);
@@ -65,7 +59,7 @@ public class AuctionTests
 
 		Assert.Contains("\"_BUY\":true,\"_itemIdx\":0,\"_itemId\":20001,", Sent("content/auction/getAuctionPrice/", tip + "/Info/AuctionBuy"));
 		Assert.Equal("4000", Play.Label("AuctionSell/ItemInfo/Price"));
-		Click("AuctionSell/Count/Plus");
+		Play.Click("AuctionSell/Count/Plus");
 		Assert.Equal("8000", Play.Label("AuctionSell/PriceSum/Label"));
 		string body = Sent("content/auction/sellAuction/", "AuctionSell/OK", "BuySell/Ok");
 
@@ -89,10 +83,10 @@ public class AuctionTests
 	{
 		OpenAuction("{\"_idx\":8,\"_userId\":1,\"_itemId\":20001,\"_itemCount\":2,\"_itemPrice\":25000,\"_type\":" + type + "}",
 			("content/auction/cancelAuction.json", "{\"_result\":" + result + "}"));
-		Click("TabSell/Off");
+		Play.Click("TabSell/Off");
 		Assert.Equal("1/1", Play.Label("SortSet_Sell/CountLabel"));
 
-		Click("Info/Cancel");
+		Play.Click("Info/Cancel");
 		Assert.Contains("\"_BUY\":" + buy + ",\"_auctionIdx\":8,", Sent("content/auction/cancelAuction/", "MsgBox_Two/Yes"));
 
 		Assert.Contains(shown, Host.Show());
@@ -140,8 +134,8 @@ public class AuctionTests
 		Assert.Equal("14998", Play.Label("PopupRoot/Popup_Auction_Parent/Auction/Info/Price/Label"));
 		Assert.Equal("7499", Play.Label("PopupRoot/Popup_Auction_Parent/Auction/PositionList/7,2/Info/UnitPrice"));
 
-		Click("Info/Sell");
-		Click("BuySell/Ok");
+		Play.Click("Info/Sell");
+		Play.Click("BuySell/Ok");
 
 		Assert.Equal(24998, Global.Instance._GameData._gold);
 		Assert.Equal(18, Global.Instance.GetInventory().GetItemCount(20001));
@@ -164,7 +158,7 @@ public class AuctionTests
 		EngineLoop.RunSeconds(1);
 
 		for (int i = 0; i < plus; i++)
-			Click("AuctionSell/Count/Plus");
+			Play.Click("AuctionSell/Count/Plus");
 
 		const string Sell = "PopupRoot/Popup_AuctionSell_Parent/AuctionSell/";
 		Assert.Equal(total, Play.Label(Sell + "PriceSum/Label"));
@@ -179,12 +173,12 @@ public class AuctionTests
 	{
 		OpenAuction("", ("content/auction/getAuctionPrice.json", "{\"_result\":0,\"_itemIdx\":5,\"_itemId\":20001,\"_priceEachCount\":12500}"),
 			("content/auction/sellAuction.json", "{\"_result\":0,\"_itemIdx\":5,\"_itemId\":20001,\"_gold\":10000,\"_cash\":100,\"_auctionActionPoint\":4,\"_itemList\":[{\"_idx\":5,\"_designId\":20001,\"_count\":18}]}"));
-		Click("Auction/ItemSellect");
-		Click("ItemInfo/Sell_Auction");
-		Click("AuctionSell/Count/Plus");
+		Play.Click("Auction/ItemSellect");
+		Play.Click("ItemInfo/Sell_Auction");
+		Play.Click("AuctionSell/Count/Plus");
 
-		Click("AuctionSell/OK");
-		Click("BuySell/Ok");
+		Play.Click("AuctionSell/OK");
+		Play.Click("BuySell/Ok");
 
 		Assert.Equal(18, Global.Instance.GetInventory().GetItemCount(20001));
 		Assert.Equal(4, Global.Instance._GameData._auctionActionPoint);
@@ -200,9 +194,9 @@ public class AuctionTests
 		Transform auction = GameObject.Find("Root").transform.Find("PopupRoot/Popup_Auction_Parent/Auction");
 		Assert.NotNull(auction.Find("PositionList/7,2"));
 
-		Click("SortSet_Buy/Sort2");
-		Click("AuctionGrade/Filter1/Button1");
-		Click("AuctionGrade/OK");
+		Play.Click("SortSet_Buy/Sort2");
+		Play.Click("AuctionGrade/Filter1/Button1");
+		Play.Click("AuctionGrade/OK");
 
 		Assert.Equal(0, auction.Find("PositionList").childCount);
 		Assert.True(auction.Find("NoList_Buy").gameObject.activeSelf);
@@ -221,9 +215,9 @@ public class AuctionTests
 	{
 		OpenAuction("{\"_idx\":9,\"_userId\":2,\"_itemId\":20001,\"_itemCount\":2,\"_itemPrice\":12000,\"_type\":1}",
 			("content/auction/buyAuction.json", "{\"_result\":0,\"_gold\":8000,\"_cash\":100,\"_itemList\":[{\"_idx\":5,\"_designId\":20001,\"_count\":22}]}"));
-		Click("TabBuy/Off");
+		Play.Click("TabBuy/Off");
 		Global.Instance._GameData._gold = gold;
-		Click("Info/Buy");
+		Play.Click("Info/Buy");
 		Assert.Equal(gold >= 12000, Host.Click("BuySell/Ok"));
 		EngineLoop.RunSeconds(2);
 

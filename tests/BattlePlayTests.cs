@@ -61,8 +61,7 @@ public class BattlePlayTests
 		Assert.Equal("42", Label("RightScrollView/Grid/21/Slider1/Thumb/Label"));
 		Host.Click("BattleResult_DamageMeter/Close");
 
-		Assert.True(Host.Click("BattleResult/Close"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("BattleResult/Close", 3);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -82,8 +81,7 @@ public class BattlePlayTests
 		Assert.True(Host.Click("Menu/Boost"));
 		Assert.Equal("x 1", Label("Menu/Boost/Label"));
 		EngineLoop.RunSeconds(0.5f);
-		Assert.True(Host.Click("Menu/BattleSkipBtn"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("Menu/BattleSkipBtn", 2);
 
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
 		Assert.Equal("01 : 28", Label("Time/Label"));
@@ -104,8 +102,7 @@ public class BattlePlayTests
 		string time = Label("Time/Label");
 		EngineLoop.RunSeconds(3);
 		Assert.Equal(time, Label("Time/Label"));
-		Assert.True(Host.Click("GamePause/Close"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("GamePause/Close");
 
 		Assert.NotEqual(time, Label("Time/Label"));
 		Assert.Equal(1f, Time.timeScale);
@@ -122,8 +119,7 @@ public class BattlePlayTests
 		EngineLoop.RunSeconds(20);
 		Assert.Equal("Intimacy -5", Label("Reward/RewardScore1"));
 
-		Assert.True(Host.Click("BattleResult/Ads"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("BattleResult/Ads");
 
 		Assert.Equal("[s]Intimacy -5[-]", Label("Reward/RewardScore1"));
 		Assert.Equal(50, Global.Instance.GetInventory().GetWorld(1)._intimacy);
@@ -151,8 +147,7 @@ public class BattlePlayTests
 		Assert.Equal("1000 RP", Label("MyTeamInfo/RankingPoint"));
 		Assert.True(Host.Click("ScrollView/Grid/0"));
 		Assert.True(Host.Click("PvpReady/BattleStart"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(20);
+		Play.Click("Yes", 20);
 
 		Assert.IsType<WWWBattlePvp>(Global.Instance._battleWWWData);
 		Assert.Equal(1016, Global.Instance._GameData._curPvpInfo._rankPoint);
@@ -179,8 +174,7 @@ public class BattlePlayTests
 		Assert.Contains(EngineLoop.AllObjects(), g => g.activeInHierarchy && PathOf(g.transform).EndsWith("PvpReady/Close"));
 		Assert.True(Host.Click("ScrollView/Grid/0"));
 		Assert.True(Host.Click("PvpReady/BattleStart"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(20);
+		Play.Click("Yes", 20);
 
 		Assert.IsType<WWWBattlePvpFriendShip>(Global.Instance._battleWWWData);
 		Assert.Equal(7, ((WWWBattlePvpFriendShip)Global.Instance._battleWWWData)._inputParam._matchInfo._otherUserId);
@@ -223,13 +217,11 @@ public class BattlePlayTests
 		Debug.unityLogger.logEnabled = false;
 		EngineLoop.LoadScene("Simulator");
 		EngineLoop.RunSeconds(20);
-		Assert.True(Host.Click("ReLoad"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ReLoad");
 
 		Assert.True(Host.Click("Simulator"));
 		Assert.True(Host.Type("PlayCount", "3"));
-		Assert.True(Host.Click("SimulatorInput/OK"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("SimulatorInput/OK", 2);
 
 		// Party 1 (the character) beats 2 (a monster) and 3 (two monsters); 3 beats 2: three fights each.
 		Assert.Equal(new[] { "1-2 3:0:0", "1-3 3:0:0", "2-3 0:3:0" }, Xml(folder + "SimulatorResult.xml",
@@ -261,14 +253,11 @@ public class BattlePlayTests
 		{
 			PopupManager.Instance.Show<PopupDevelopBattle>(PopupManager.PopupType.DevelopBattle, Define.PopupAnimation.Open, true).InitPopup();
 			EngineLoop.RunSeconds(1);
-			Assert.True(Host.Click("ObjectListPlayer1/Prefab_ObjectListBottom/Button/Monster"));
-			EngineLoop.RunSeconds(1);
+			Play.Click("ObjectListPlayer1/Prefab_ObjectListBottom/Button/Monster");
 			Assert.True(Host.Click("ObjectListPlayer1/Prefab_ObjectListBottom/ScrollView/Grid/0"));
-			Assert.True(Host.Click("DevelopBattle/Change"));
-			EngineLoop.RunSeconds(1);
+			Play.Click("DevelopBattle/Change");
 			Assert.True(Host.Click("ObjectListPlayer2/Prefab_ObjectListBottom/ScrollView/Grid/0"));
-			Assert.True(Host.Click("DevelopBattle/Start"));
-			EngineLoop.RunSeconds(20);
+			Play.Click("DevelopBattle/Start", 20);
 
 			Assert.Equal("승리 0회 / 패배 100회 / 무승부 0회", Label("Prefab_InstanceMsg/Msg"));
 			Assert.Equal((0, 100, 0), (WWWBattleTest._isBattle100WinCount, WWWBattleTest._isBattle100LoseCount, WWWBattleTest._isBattle100DrawCount));
@@ -298,13 +287,10 @@ public class BattlePlayTests
 		Assert.True(Host.Click("DevelopLordTestInput/Set"));
 		Assert.True(Host.Type("DevelopLordTestInput/LordLevel", "3"));
 		Assert.True(Host.Click("DevelopLordTestInput/OK"));
-		Assert.True(Host.Click("DevelopBattle/Change"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("ObjectListPlayer2/Prefab_ObjectListBottom/Button/Monster"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("DevelopBattle/Change");
+		Play.Click("ObjectListPlayer2/Prefab_ObjectListBottom/Button/Monster");
 		Assert.True(Host.Click("ObjectListPlayer2/Prefab_ObjectListBottom/ScrollView/Grid/0"));
-		Assert.True(Host.Click("DevelopBattle/Start"));
-		EngineLoop.RunSeconds(20);
+		Play.Click("DevelopBattle/Start", 20);
 
 		BattleOtherWorldTestParamInput sent = ((WWWBattleOtherWorldTest)Global.Instance._battleWWWData)._inputParam;
 		Assert.Equal((1101, 3), (sent._lordData._lordId, (int)sent._lordData._level));

@@ -13,8 +13,7 @@ public class BookTests
 
 	static void Click(string name)
 	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click(name, 0.5f);
 	}
 
 	/// <summary>The names on the active cards of the character book, in list order.</summary>

@@ -24,11 +24,9 @@ public class CampTests
 		Host.Click("Domain");
 		Host.Click("Search");
 		Host.Click("Area2");
-		Assert.True(Host.Click("Search/Camp"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Search/Camp");
 		Assert.True(Host.Click("CampShop/" + tab));
-		Assert.True(Host.Click("CampShop/Construct"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("CampShop/Construct", 5);
 		Assert.Equal(500, Global.Instance._GameData._gold);
 		Assert.Equal(text, Label(label));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.CampShop));
@@ -62,13 +60,11 @@ public class CampTests
 			("content/camp/demolishCamp.json", "{\"_result\":0,\"_camp\":" + Ended + "}"));
 		Play.StartGame();
 		Assert.Equal("2", Label("Area2/EtcPosition/Etc/Camp/CampIcon/RewardStack/Label"));
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/Camp/CampIcon/RewardStack"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/Camp/CampIcon/RewardStack");
 		Assert.Equal(2, Global.Instance.GetInventory().GetItemFromItemId(51)._count);
 		Assert.Equal("[FF0000]2[-]", Label("CampReport/Count"));
 		Assert.Single(PopupManager.Instance.GetPopup(PopupManager.PopupType.CampReport).transform.Find("Reward/ItemList/Grid").GetComponentsInChildren<ItemCard>());
-		Assert.True(Host.Click("CampReport/OK"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("CampReport/OK", 2);
 		Assert.Null(Global.Instance.GetInventory().GetWorldCamp(2));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -92,8 +88,7 @@ public class CampTests
 		CharacterCard card = System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 102);
 		card.gameObject.SendMessage("OnClick");
 		Assert.Equal(sum, Label("CampCharacter/Character/StaticLabel4/Stat3"));
-		Assert.True(Host.Click("CampCharacter/Setting"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("CampCharacter/Setting");
 		Assert.Equal(placed, Global.Instance.GetInventory().GetWorldCamp(2)._characterIdx);
 		Assert.Equal(placed == 0, PopupManager.Instance.GetPopup(PopupManager.PopupType.CampCharacter) != null);
 		Assert.Empty(EngineLoop.Errors);
@@ -113,8 +108,7 @@ public class CampTests
 		Host.Click("TabETC/Off");
 		Assert.Equal("Camp Ticket", Label("EtcList/ScrollView/Row/0/1/Name"));
 		Assert.True(Host.Click("EtcList/ScrollView/Row/0/1"));
-		Assert.True(Host.Click("ShopConfirm/Buy"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ShopConfirm/Buy");
 		Assert.Equal(50, Global.Instance._GameData._cash);
 		Assert.InRange(Global.Instance.GetInventory()._campTicketRemainSec, 7100, 7200);
 		Assert.StartsWith("01:59:", Label("EtcList/ScrollView/Row/0/1/Limit/Label"));

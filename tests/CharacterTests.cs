@@ -32,8 +32,7 @@ public class CharacterTests
 		Assert.Equal("LV.5. Character 1", Text(popup, "Info/TopLabel/Name"));
 
 		// Level sorts ascending on the first press: the level 3 character comes first and is shown.
-		Assert.True(Host.Click("Level"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Level");
 		Assert.Equal("LV.3. Character 1", Text(popup, "Info/TopLabel/Name"));
 		Assert.Equal("3", Text(popup, "PositionList/CharacterList/ScrollView/Col/0/0/On/Lv"));
 		Assert.Empty(EngineLoop.Errors);
@@ -44,8 +43,7 @@ public class CharacterTests
 	{
 		PopupCharacterInfo popup = OpenInventory(("content/character/lockCharacter.json", "{\"_result\":0,\"_Idx\":12,\"_isLock\":true}"));
 
-		Assert.True(Host.Click("TopLabel/Lock"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("TopLabel/Lock");
 
 		Assert.True(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._isLock);
 		Assert.True(popup.transform.Find("Info/TopLabel/Lock/On").gameObject.activeSelf);
@@ -57,20 +55,16 @@ public class CharacterTests
 	{
 		OpenInventory(("content/character/sellCharacter.json", "{\"_result\":0,\"_idxList\":[11,12]}"));
 
-		Assert.True(Host.Click("Sell"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Sell");
 		Assert.True(Host.Click("CharacterSell/PositionList/CharacterList/ScrollView/Col/0/0"));
-		Assert.True(Host.Click("CharacterSell/PositionList/CharacterList/ScrollView/Col/0/1"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterSell/PositionList/CharacterList/ScrollView/Col/0/1");
 		PopupCharacterSell sell = PopupManager.Instance.GetPopupScript<PopupCharacterSell>(PopupManager.PopupType.CharacterSell);
 		Assert.Equal("60", Text(sell, "SellList/Price/Red/Count"));
 
-		Assert.True(Host.Click("SellNow"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("SellNow");
 		PopupCharacterSellConfirm confirm = PopupManager.Instance.GetPopupScript<PopupCharacterSellConfirm>(PopupManager.PopupType.CharacterSellConfirm);
 		Assert.Equal("60", Text(confirm, "Price/Red/Count"));
-		Assert.True(Host.Click("Ok"));
-		EngineLoop.RunSeconds(2f);
+		Play.Click("Ok", 2f);
 
 		Assert.Equal(0, Global.Instance.GetInventory().GetCharacterCount());
 		Assert.Empty(EngineLoop.Errors);
@@ -81,12 +75,9 @@ public class CharacterTests
 	{
 		OpenInventory(("content/character/enchantCharacter.json", "{\"_result\":0,\"_gold\":9970}"));
 
-		Assert.True(Host.Click("CharacterInfo/Enchant"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("Enchant/PositionList/Prefab_ObjectList/ScrollView/Col/0/0"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("Enchant/Enchant"));
-		EngineLoop.RunSeconds(3f);
+		Play.Click("CharacterInfo/Enchant");
+		Play.Click("Enchant/PositionList/Prefab_ObjectList/ScrollView/Col/0/0");
+		Play.Click("Enchant/Enchant", 3f);
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._enchantLevel);
 		Assert.Null(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(11));
@@ -102,20 +93,14 @@ public class CharacterTests
 			("content/character/combineCharacter.json", "{\"_result\":0,\"_idx\":18,\"_characterId\":1201,\"_level\":1,\"_grade\":1,\"_gold\":10000}"));
 
 		// The combine table is fetched on the first pick; the popup closes meanwhile and is opened again.
-		Assert.True(Host.Click("CharacterInfo/Combine"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("CharacterCombine/PositionList/CharacterList/ScrollView/Col/0/0"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/Combine");
+		Play.Click("CharacterCombine/PositionList/CharacterList/ScrollView/Col/0/0");
 		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CharacterCombine));
-		Assert.True(Host.Click("CharacterInfo/Combine"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/Combine");
 		Assert.True(Host.Click("CharacterCombine/PositionList/CharacterList/ScrollView/Col/0/0"));
-		Assert.True(Host.Click("CharacterCombine/PositionList/CharacterList/ScrollView/Col/0/1"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("CharacterCombine/Combine"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(2f);
+		Play.Click("CharacterCombine/PositionList/CharacterList/ScrollView/Col/0/1");
+		Play.Click("CharacterCombine/Combine");
+		Play.Click("Yes", 2f);
 
 		Assert.Equal(new long[] { 18 }, Global.Instance.GetInventory().getCharacterList().Select(c => c._idx));
 		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CharacterGet));
@@ -128,12 +113,9 @@ public class CharacterTests
 		OpenInventory(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":1,\"_count\":1}]}"),
 			("content/item/equipCharacterItem.json", "{\"_result\":0,\"_characterIdx\":12,\"_listData\":[{\"_idx\":41,\"_designId\":1,\"_count\":0}]}"));
 
-		Assert.True(Host.Click("Item/Grid/itemCard1"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("ItemEquip/PositionList/ItemList/ScrollView/Col/0/0"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("ItemEquip/Ok"));
-		EngineLoop.RunSeconds(2f);
+		Play.Click("Item/Grid/itemCard1");
+		Play.Click("ItemEquip/PositionList/ItemList/ScrollView/Col/0/0");
+		Play.Click("ItemEquip/Ok", 2f);
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._itemSlot1._designId);
 		Assert.Null(Global.Instance.GetInventory().GetItemData(41));
@@ -145,12 +127,10 @@ public class CharacterTests
 	{
 		PopupCharacterInfo popup = OpenInventory(("content/character/upgradeCharacter.json", "{\"_result\":0,\"_idx\":12,\"_level\":6,\"_grade\":1,\"_gold\":9980}"));
 
-		Assert.True(Host.Click("CharacterInfo/Upgrade"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/Upgrade");
 		PopupCharacterUpgrade upgrade = PopupManager.Instance.GetPopupScript<PopupCharacterUpgrade>(PopupManager.PopupType.CharacterUpgrade);
 		Assert.Equal("6", Text(upgrade, "AfterInfo/TopLabel/Level"));
-		Assert.True(Host.Click("CharacterUpgrade/Upgrade"));
-		EngineLoop.RunSeconds(2f);
+		Play.Click("CharacterUpgrade/Upgrade", 2f);
 
 		Assert.Equal(6, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._level);
 		Assert.Equal(9980, Global.Instance._GameData._gold);
@@ -163,8 +143,7 @@ public class CharacterTests
 	{
 		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5,\"_honorVestiture1\":1}]}"));
 
-		Assert.True(Host.Click("CharacterInfo/HonorVestiture"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/HonorVestiture");
 
 		PopupHonorVestiture popup = PopupManager.Instance.GetPopupScript<PopupHonorVestiture>(PopupManager.PopupType.HonorVestiture);
 		Assert.Equal("Guest Town", Text(popup, "ScrollView/Grid/Default/Name"));
@@ -181,18 +160,13 @@ public class CharacterTests
 	{
 		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5},{\"_idx\":17,\"_characterId\":1,\"_grade\":1,\"_level\":1}]}"),
 			("content/character/honorVestiture.json", "{\"_result\":0,\"_afterLevel\":1}"));
-		Assert.True(Host.Click("CharacterInfo/HonorVestiture"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/HonorVestiture");
 
-		Assert.True(Host.Click("ScrollView/Grid/Akeatalos"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("ScrollView/Grid/Akeatalos");
 		// The first rank asks for a character of design 1: the picker offers the other character.
-		Assert.True(Host.Click("NoSelect"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("HonorVestitureStuffCharacter/OK"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("HonorVestiturePromotion/Promotion"));
-		EngineLoop.RunSeconds(2f);
+		Play.Click("NoSelect");
+		Play.Click("HonorVestitureStuffCharacter/OK");
+		Play.Click("HonorVestiturePromotion/Promotion", 2f);
 
 		Assert.Null(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(17));
 		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12).GetHonorVestitureLevel(DesignOtherWorld.WorldID.Akeatalos));
@@ -208,8 +182,7 @@ public class CharacterTests
 		Play.StartGame();
 		// A tap on the honor mark opens the honor panel.
 		EngineLoop.AllObjects().First(g => g.GetComponent<HonorInfo>() != null).SendMessage("OnPress", false);
-		Assert.True(Host.Click("HonorInfo/TitleNameSetting"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("HonorInfo/TitleNameSetting");
 		PopupTitleNameSetting popup = PopupManager.Instance.GetPopupScript<PopupTitleNameSetting>(PopupManager.PopupType.TitleNameSetting);
 
 		Assert.Equal("No title", Text(popup, "NowTitleName/Label"));
@@ -217,8 +190,7 @@ public class CharacterTests
 		Assert.Equal("(locked) Collector", Text(popup, "Grid/1202/Label"));
 
 		Assert.True(Host.Click("Grid/1203"));
-		Assert.True(Host.Click("TitleNameSetting/OK"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("TitleNameSetting/OK");
 
 		Assert.Equal(1203, Global.Instance._GameData._titleId);
 		Assert.Equal("Title: Lord of Tests", Text(popup, "NowTitleName/Label"));
@@ -231,13 +203,11 @@ public class CharacterTests
 		PopupCharacterInfo popup = OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":16,\"_characterId\":1202,\"_grade\":1,\"_level\":10}]}"),
 			("content/character/promotionCharacter.json", "{\"_result\":0,\"_idx\":16,\"_characterId\":1202,\"_level\":10,\"_grade\":2,\"_gold\":10000}"));
 
-		Assert.True(Host.Click("CharacterInfo/Promotion"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/Promotion");
 		PopupCharacterPromotion promotion = PopupManager.Instance.GetPopupScript<PopupCharacterPromotion>(PopupManager.PopupType.CharacterPromotion);
 		Assert.Equal("20", Text(promotion, "Info/PromotionInfo/MaxLevel/Label2"));
 		Assert.Equal("CharacterGrade 2", Text(promotion, "Condition/GradeSellect/ConditionLabel"));
-		Assert.True(Host.Click("CharacterPromotion/Promotion"));
-		EngineLoop.RunSeconds(3f);
+		Play.Click("CharacterPromotion/Promotion", 3f);
 
 		Assert.Equal(2, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(16)._grade);
 		Assert.Equal("CharacterGrade 2", Text(popup, "Info/TopLabel/Grade"));
@@ -352,8 +322,7 @@ public class CharacterTests
 		Host.Click("Inventory");
 		EngineLoop.RunSeconds(1f);
 
-		Assert.True(Host.Click(filter));
-		EngineLoop.RunSeconds(1f);
+		Play.Click(filter);
 
 		Assert.Equal(shown, PopupManager.Instance.GetPopupScript<PopupCharacterInfo>(PopupManager.PopupType.CharacterInfo).getCharacterList().GetViewListCount());
 		Assert.Empty(EngineLoop.Errors);
@@ -372,8 +341,7 @@ public class CharacterTests
 		Assert.Equal("LV.1. Character 1", Text(popup, "Info/TopLabel/Name"));
 		Assert.True(popup.transform.Find("PositionList/CharacterList/ScrollView/Col/0/0/On/New").gameObject.activeSelf);
 
-		Assert.True(Host.Click("CharacterInfo/Close"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/Close");
 		Assert.False(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(15)._isNew);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -390,10 +358,8 @@ public class CharacterTests
 		Host.Click(menu);
 		EngineLoop.RunSeconds(1f);
 
-		Assert.True(Host.Click("ListCount/Extend"));
-		EngineLoop.RunSeconds(0.5f);
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("ListCount/Extend", 0.5f);
+		Play.Click("BuySell/Ok");
 
 		GameData data = Global.Instance._GameData;
 		Assert.Equal(60, new[] { data._characterStorageMax, data._monsterStorageMax, data._itemStorageMax }[bag]);
@@ -409,10 +375,8 @@ public class CharacterTests
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":5}]}"),
 			("content/character/enchantCharacterSkill.json", "{\"_result\":0,\"_skillId\":1201,\"_itemList\":[{\"_idx\":31,\"_designId\":1201,\"_count\":3}]}"));
 
-		Assert.True(Host.Click("Skill/Grid/skillCard1"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("EnchantSkill/SkillEnchant"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Skill/Grid/skillCard1");
+		Play.Click("EnchantSkill/SkillEnchant");
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(11)._skill1EnchantLevel);
 		Assert.Equal(3, Global.Instance.GetInventory().GetItemData(31)._count);
@@ -427,11 +391,9 @@ public class CharacterTests
 		Play.StartGame();
 		Host.Click("Menus/Friends");
 		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("FriendsListRoot/LeaderChange"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("FriendsListRoot/LeaderChange");
 
-		Assert.True(Host.Click("CharacterInfo/LeaderSetting"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/LeaderSetting");
 
 		Assert.Equal(12, Global.Instance._GameData._myLeaderInfo._characterIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.CharacterInfo));
@@ -454,8 +416,7 @@ public class CharacterTests
 		System.IO.StringWriter log = new System.IO.StringWriter();
 		System.IO.TextWriter console = System.Console.Out;
 		System.Console.SetOut(log);
-		Assert.True(Host.Click("TopLabel/CancelBtn"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("TopLabel/CancelBtn");
 		System.Console.SetOut(console);
 
 		Assert.Contains("/content/world/deployTown/ {\"_townId\":1,\"_charList\":[11]", log.ToString());
@@ -495,19 +456,14 @@ public class CharacterTests
 		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5}]}"),
 			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1201,\"_conditionId\":1}]}"),
 			("content/character/honorVestiture.json", "{\"_result\":0,\"_afterLevel\":1}"));
-		Assert.True(Host.Click("CharacterInfo/HonorVestiture"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("CharacterInfo/HonorVestiture");
 
-		Assert.True(Host.Click("ScrollView/Grid/Default"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("NoSelect"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("ScrollView/Grid/Default");
+		Play.Click("NoSelect");
 		string name = TableManager.String(TableManager.Instance.GetMonster(1201)._name);
 		Assert.Equal("LV.1 " + name, Play.Label("HonorVestitureStuffMonster/Info/TopLabel/Name"));
-		Assert.True(Host.Click("HonorVestitureStuffMonster/OK"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("HonorVestiturePromotion/Promotion"));
-		EngineLoop.RunSeconds(2f);
+		Play.Click("HonorVestitureStuffMonster/OK");
+		Play.Click("HonorVestiturePromotion/Promotion", 2f);
 
 		Assert.Null(Global.Instance.GetInventory().GetMonsterData(21));
 		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12).GetHonorVestitureLevel(DesignOtherWorld.WorldID.Default));

@@ -9,8 +9,7 @@ public class CollectionTests
 {
 	static void Click(string name)
 	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click(name, 0.5f);
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// The dimension (A30–A33): the entrance from the world map, the tower, the weekday and event
@@ -9,9 +8,6 @@ using Xunit.Abstractions;
 /// </summary>
 public class DimensionTests
 {
-	readonly ITestOutputHelper _out;
-	public DimensionTests(ITestOutputHelper output) { _out = output; }
-
 	/// <summary>Every tutorial group 1–60 done, so no dimension card waits on its open effect.</summary>
 	static readonly string Tutorials = "{\"_result\":0,\"_tutorialData\":[" + string.Join(",", System.Linq.Enumerable.Range(1, 60)) + "]}";
 	const string Entrance = "PopupRoot/Popup_DimensionEntrance_Parent/DimensionEntrance/";
@@ -32,19 +28,6 @@ public class DimensionTests
 		};
 	}
 
-	void Dump()
-	{
-		_out.WriteLine(EngineLoop.ActiveScene + " errors " + EngineLoop.Errors.Count);
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		_out.WriteLine(Host.Show());
-	}
-
-	static void Click(string name)
-	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(1);
-	}
-
 	static Transform Root()
 	{
 		return GameObject.Find("Root").transform;
@@ -61,14 +44,13 @@ public class DimensionTests
 		var files = new List<(string, string)>(replies) { ("content/account/getTutorial.json", Tutorials) };
 		Play.Serve(files.ToArray());
 		Play.StartGame();
-		Click("DimensionMenu/Dimension");
+		Play.Click("DimensionMenu/Dimension");
 	}
 
 	[Fact]
 	public void EntranceListsTheTowerFragmentAndCubeCards()
 	{
 		OpenEntrance();
-		Dump();
 		Assert.Equal("Season Tower", Label(Entrance + "ScrollView/Grid/SeasonDimensionTower/Name"));
 		Assert.Equal("Shattered Realm", Label(Entrance + "ScrollView/Grid/DimensionFragment/Name"));
 		Assert.NotNull(Root().Find(Entrance + "ScrollView/Grid/Cube"));
@@ -87,10 +69,9 @@ public class DimensionTests
 	{
 		Play.Serve(("content/account/tutorial.json", "{\"_result\":0,\"_tutorialGroup\":32}"));
 		Play.StartGame();
-		Click("DimensionMenu/OpenDimension");
+		Play.Click("DimensionMenu/OpenDimension");
 		EngineLoop.RunSeconds(3);
 
-		Dump();
 		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.DimensionTower_Open));
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDimensionEntrance>(PopupManager.PopupType.DimensionEntrance));
 		Assert.True(Root().Find(Entrance + "ScrollView/Grid/SeasonDimensionTower/Close").gameObject.activeSelf);
@@ -103,10 +84,9 @@ public class DimensionTests
 	public void TowerCardEntersTheTowerOnTheNextFloor()
 	{
 		OpenEntrance(TowerData());
-		Click("Grid/SeasonDimensionTower");
+		Play.Click("Grid/SeasonDimensionTower");
 		EngineLoop.RunSeconds(3);
 
-		Dump();
 		Assert.Equal("DimensionTower", EngineLoop.ActiveScene);
 		Assert.Equal(1, Global.Instance._GameData._dimensionLastFloor);
 		Assert.Equal(2, Global.Instance._GameData._lastDimensionFloor);
@@ -114,10 +94,10 @@ public class DimensionTests
 		Assert.Equal("First clear reward", Label(Tower + "RightInfo/Reward/Label"));
 		Assert.Equal("2 [519BFFFF]/ 5", Label(Tower + "TopInfo/Ticket/Count"));
 
-		Click("RightInfo/InfoBtn");
+		Play.Click("RightInfo/InfoBtn");
 		const string Info = "PopupRoot/Popup_DimensionTowerSeasonInfo_Parent/DimensionTowerSeasonInfo/ScrollView/Grid/";
 		Assert.Equal("Season 2", Label(Info + "2/Label"));
-		Click("DimensionTowerSeasonInfo/OK");
+		Play.Click("DimensionTowerSeasonInfo/OK");
 		Assert.Null(PopupManager.Instance.GetPopupScript<PopupDimensionTowerSeasonInfo>(PopupManager.PopupType.DimensionTowerSeasonInfo));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -138,18 +118,17 @@ public class DimensionTests
 				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1302}}]}"),
 		};
 		OpenEntrance(files.ToArray());
-		Click("Grid/SeasonDimensionTower");
+		Play.Click("Grid/SeasonDimensionTower");
 		EngineLoop.RunSeconds(3);
-		Click("RightInfo/StartBtn");
-		Click("ScrollView/Grid/0");
-		Click("DimensionTower/DimensionTowerStart");
-		Click("MsgBox_Two/Yes");
+		Play.Click("RightInfo/StartBtn");
+		Play.Click("ScrollView/Grid/0");
+		Play.Click("DimensionTower/DimensionTowerStart");
+		Play.Click("MsgBox_Two/Yes");
 		EngineLoop.RunSeconds(20);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
-		Click("BattleResult/Close");
+		Play.Click("BattleResult/Close");
 		EngineLoop.RunSeconds(5);
 
-		Dump();
 		Assert.Equal("DimensionTower", EngineLoop.ActiveScene);
 		Assert.Equal(10500, Global.Instance._GameData._gold);
 		Assert.Equal("First clear!", Label("PopupRoot/Popup_DimensionRewardGet_Parent/DimensionRewardGet/Label"));
@@ -176,18 +155,17 @@ public class DimensionTests
 				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1302}}]}"),
 		};
 		OpenEntrance(files.ToArray());
-		Click("Grid/SeasonDimensionTower");
+		Play.Click("Grid/SeasonDimensionTower");
 		EngineLoop.RunSeconds(3);
-		Click("RightInfo/StartBtn");
+		Play.Click("RightInfo/StartBtn");
 		for (int i = 0; i < 5; i++)
-			Click("ScrollView/Grid/" + i);
-		Click("DimensionTower/AutoPlay");
-		Click("DimensionTower/DimensionTowerStart");
+			Play.Click("ScrollView/Grid/" + i);
+		Play.Click("DimensionTower/AutoPlay");
+		Play.Click("DimensionTower/DimensionTowerStart");
 		Assert.Equal("2 times", Label("PopupRoot/Popup_DimensionTower_AutoCount_Parent/DimensionTower_AutoCount/Background/Count/Label"));
-		Click("DimensionTower_AutoCount/Yes");
+		Play.Click("DimensionTower_AutoCount/Yes");
 		EngineLoop.RunSeconds(120);
 
-		Dump();
 		Assert.Equal("DimensionTower", EngineLoop.ActiveScene);
 		Assert.Equal("Auto climb finished after 2 battles.", Label("PopupRoot/Popup_DimensionTower_AutoEnd_Parent/DimensionTower_AutoEnd/Label"));
 		Assert.False(Global.Instance._GameData._isAutoDimensionPlay);
@@ -206,19 +184,18 @@ public class DimensionTests
 			("content/battle/battleDimensionSkip.json", "{\"_result\":0,\"_dimensionId\":1,\"_skipCount\":1,\"_gold\":12000,\"_leftAP\":1,\"_apTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9)) + ",\"_getHonorPoint\":20,\"_curHonorPoint\":20,\"_maxHonorPoint\":20,\"_rewardList\":[{\"_designId\":2,\"_count\":10}]}"),
 		};
 		OpenEntrance(files.ToArray());
-		Click("Grid/SeasonDimensionTower");
+		Play.Click("Grid/SeasonDimensionTower");
 		EngineLoop.RunSeconds(3);
-		Click("Grid/Floor1");
+		Play.Click("Grid/Floor1");
 		Assert.Equal("3", Label(Tower + "RightInfo/FailInfo/Count"));
 		Assert.Equal("Clear reward", Label(Tower + "RightInfo/Reward/Label"));
 
-		Click("RightInfo/SkipBtn");
+		Play.Click("RightInfo/SkipBtn");
 		Assert.Equal("2 times", Label("PopupRoot/Popup_DimensionTower_AutoCount_Parent/DimensionTower_AutoCount/Background/Count/Label"));
-		Click("Count/Minus");
-		Click("DimensionTower_AutoCount/Yes");
+		Play.Click("Count/Minus");
+		Play.Click("DimensionTower_AutoCount/Yes");
 		EngineLoop.RunSeconds(3);
 
-		Dump();
 		Assert.Equal(12000, Global.Instance._GameData._gold);
 		Assert.Equal(1, Global.Instance._GameData._dimensionAP);
 		Assert.Equal(20, Global.Instance._GameData._honorPoint);
@@ -245,7 +222,7 @@ public class DimensionTests
 		Global.Instance._GameData._dimensionAP = (short)keys;
 		PopupManager.Instance.Show<PopupDimensionTowerAutoCount>(PopupManager.PopupType.DimensionTower_AutoCount).InitPopup(1, PopupDimensionTowerAutoCount.Type.Skip);
 		foreach (string name in clicks.Split(','))
-			Click("Count/" + name);
+			Play.Click("Count/" + name);
 
 		Assert.Equal(count + " times", Label("PopupRoot/Popup_DimensionTower_AutoCount_Parent/DimensionTower_AutoCount/Background/Count/Label"));
 		Host.Click("DimensionTower_AutoCount/Yes");
@@ -262,25 +239,24 @@ public class DimensionTests
 	public void CubeSceneBrowsesLevelsAndWeekdays()
 	{
 		OpenEntrance(("content/dimensionCube/getDimensionCube.json", "{\"_result\":0,\"_cubeAP\":2,\"_lastUpdateTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9)) + "}"));
-		Click("Grid/Cube");
+		Play.Click("Grid/Cube");
 		EngineLoop.RunSeconds(3);
 
-		Dump();
 		Assert.Equal("DimensionCube", EngineLoop.ActiveScene);
 		Assert.Equal("Level 1", Label(Cube + "RightInfo/RightTopInfo/Condition/DifficultyLabel"));
 		Assert.Equal("Tries 2/3", Label(Cube + "RightInfo/RightTopInfo/Condition/CountLabel"));
 		Assert.Equal("Gem", Label(Cube + "RightInfo/Reward/ItemCard/Prefab_ItemCard/On/NameLabel").Replace("[-]", ""));
 
-		Click("Condition/LevelUp");
+		Play.Click("Condition/LevelUp");
 		Assert.Equal("Level 2", Label(Cube + "RightInfo/RightTopInfo/Condition/DifficultyLabel"));
 		Assert.Equal("20", Label(Cube + "RightInfo/Reward/ItemCard/Prefab_ItemCard/On/StackLabel"));
 
-		Click("LeftInfo/Right");
+		Play.Click("LeftInfo/Right");
 		EngineLoop.RunSeconds(2);
 		Assert.Equal("Level 1", Label(Cube + "RightInfo/RightTopInfo/Condition/DifficultyLabel"));
 		Assert.True(Root().Find(Cube + "LeftInfo/SelectInfo").gameObject.activeSelf);
 
-		Click("Reward/DropInfoBtn");
+		Play.Click("Reward/DropInfoBtn");
 		Assert.Equal(2, Root().Find("PopupRoot/Popup_DimensionCubeDropInfo_Parent/DimensionCubeDropInfo/ScrollView/Grid").childCount);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -298,18 +274,17 @@ public class DimensionTests
 				+ "\"_rewardList\":[{\"_designId\":2,\"_count\":10}],\"_randomRewardList\":[{\"_designId\":1803,\"_count\":2}],\"_charIdxList\":[11],"
 				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
 				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1301}}]}"));
-		Click("Grid/Cube");
+		Play.Click("Grid/Cube");
 		EngineLoop.RunSeconds(3);
-		Click("RightInfo/StartBtn");
-		Click("ScrollView/Grid/0");
-		Click("DimensionCubeBattle/Occupy");
-		Click("MsgBox_Two/Yes");
+		Play.Click("RightInfo/StartBtn");
+		Play.Click("ScrollView/Grid/0");
+		Play.Click("DimensionCubeBattle/Occupy");
+		Play.Click("MsgBox_Two/Yes");
 		EngineLoop.RunSeconds(20);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
-		Click("BattleResult/Close");
+		Play.Click("BattleResult/Close");
 		EngineLoop.RunSeconds(5);
 
-		Dump();
 		Assert.Equal("DimensionCube", EngineLoop.ActiveScene);
 		Assert.Equal(2, Root().Find("PopupRoot/Popup_DimensionCubeReward_Parent/DimensionCubeReward/Reward/Grid").childCount);
 		Assert.True(Root().Find("PopupRoot/Popup_DimensionCubeReward_Parent/DimensionCubeReward/WinLabel").gameObject.activeSelf);
@@ -345,15 +320,14 @@ public class DimensionTests
 	public void EventCubeLocksLevelsAboveTheNextToBeat()
 	{
 		OpenEntrance(("content/dimensionCube/getDimensionEventCube.json", "{\"_result\":0,\"_lastLevel\":0,\"_APInfo\":{\"_apDesignId\":1802,\"_apCount\":1}}"));
-		Click("Grid/EventCube");
+		Play.Click("Grid/EventCube");
 		EngineLoop.RunSeconds(3);
 
-		Dump();
 		Assert.Equal("DimensionEventCube", EngineLoop.ActiveScene);
 		Assert.Equal("Normal", Label("DimensionCubeScene/RightInfo/RightTopInfo/Condition/DifficultyLabel"));
 		Assert.True(Root().Find("DimensionCubeScene/RightInfo/StartBtn").gameObject.activeSelf);
 
-		Click("Condition/LevelUp");
+		Play.Click("Condition/LevelUp");
 		Assert.Equal("Hard", Label("DimensionCubeScene/RightInfo/RightTopInfo/Condition/DifficultyLabel"));
 		Assert.False(Root().Find("DimensionCubeScene/RightInfo/StartBtn").gameObject.activeSelf);
 		Assert.Equal("Fallen Wolf awaits once Normal is cleared", Label("DimensionCubeScene/RightInfo/CloseLabel"));
@@ -366,7 +340,7 @@ public class DimensionTests
 	static void OpenFragment(params (string, string)[] replies)
 	{
 		OpenEntrance(new List<(string, string)>(replies) { ("content/dimension/getDimensionFragment.json", "{\"_result\":0,\"_fragmentEventID\":1,\"_APInfo\":{\"_apDesignId\":1802,\"_apCount\":3},\"_stageList\":[{\"_stage\":1}]}") }.ToArray());
-		Click("Grid/DimensionFragment");
+		Play.Click("Grid/DimensionFragment");
 		EngineLoop.RunSeconds(3);
 	}
 
@@ -379,13 +353,12 @@ public class DimensionTests
 	{
 		OpenFragment();
 
-		Dump();
 		Assert.Equal("DimensionFragment", EngineLoop.ActiveScene);
 		Assert.Equal("3 / 3", Label("GlobalTop/Background/Ticket/Count"));
 		Assert.True(Root().Find("World/WorldRoot/World/TileParent/1/Clear").gameObject.activeSelf);
 		Assert.False(Root().Find("World/WorldRoot/World/TileParent/2/Off").gameObject.activeSelf);
 
-		Click("TileParent/2/MonsterObj/Monster");
+		Play.Click("TileParent/2/MonsterObj/Monster");
 		Assert.Equal("Shattered Realm", Label(FragmentInfo + "FloorLabel"));
 		Assert.True(Root().Find(FragmentInfo + "StartBtn").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
@@ -408,18 +381,17 @@ public class DimensionTests
 		};
 		OpenFragment(files.ToArray());
 		Hold((1803, 5), (1201, 100));
-		Click("TileParent/2/MonsterObj/Monster");
-		Click("DimensionFragmentInfo/StartBtn");
-		Click("ScrollView/Grid/0");
-		Click("DimensionTower/DimensionTowerStart");
-		Click("DimensionFragmentCost/Ok");
-		Click("MsgBox_Two/Yes");
+		Play.Click("TileParent/2/MonsterObj/Monster");
+		Play.Click("DimensionFragmentInfo/StartBtn");
+		Play.Click("ScrollView/Grid/0");
+		Play.Click("DimensionTower/DimensionTowerStart");
+		Play.Click("DimensionFragmentCost/Ok");
+		Play.Click("MsgBox_Two/Yes");
 		EngineLoop.RunSeconds(20);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
-		Click("BattleResult/Close");
+		Play.Click("BattleResult/Close");
 		EngineLoop.RunSeconds(5);
 
-		Dump();
 		Assert.Equal("DimensionFragment", EngineLoop.ActiveScene);
 		Assert.Equal(10300, Global.Instance._GameData._gold);
 		Assert.Equal("30", Label("PopupRoot/Popup_DimensionRewardGet_Parent/DimensionRewardGet/ItemPosition/Prefab_ItemCard/On/StackLabel"));
@@ -446,13 +418,13 @@ public class DimensionTests
 	{
 		OpenFragment();
 		Hold((1803, 9));
-		Click("TileParent/2/MonsterObj/Monster");
+		Play.Click("TileParent/2/MonsterObj/Monster");
 		foreach (string buff in picked.Split(','))
-			Click("PurchaseBuff/" + buff);
-		Click("DimensionFragmentInfo/StartBtn");
+			Play.Click("PurchaseBuff/" + buff);
+		Play.Click("DimensionFragmentInfo/StartBtn");
 
 		Assert.Equal(price, Label("PopupRoot/Popup_DimensionFragmentBuffBuy_Parent/DimensionFragmentBuffBuy/Price/Label"));
-		Click("DimensionFragmentBuffBuy/Ok");
+		Play.Click("DimensionFragmentBuffBuy/Ok");
 		Assert.Contains("Msg: Not enough materials.", Host.Show());
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDimensionFragmentBuffBuy>(PopupManager.PopupType.DimensionFragmentBuffBuy));
 	}
@@ -474,7 +446,7 @@ public class DimensionTests
 		PopupManager.Instance.Show<PopupDimensionFragmentCost>(PopupManager.PopupType.DimensionFragmentCost).InitPopup(cost);
 		Assert.Equal(2, Root().Find("PopupRoot/Popup_DimensionFragmentCost_Parent/DimensionFragmentCost/ItemPosition").childCount);
 
-		Click("DimensionFragmentCost/Ok");
+		Play.Click("DimensionFragmentCost/Ok");
 		Assert.Equal(!pays, Host.Show().Contains("Msg: Not enough materials."));
 		Assert.Equal(!pays, PopupManager.Instance.GetPopupScript<PopupDimensionFragmentCost>(PopupManager.PopupType.DimensionFragmentCost) != null);
 		Assert.Empty(EngineLoop.Errors);

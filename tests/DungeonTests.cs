@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>
@@ -8,15 +7,6 @@ using static Play;
 /// </summary>
 public class DungeonTests
 {
-	readonly ITestOutputHelper _out;
-	public DungeonTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("/Col/") && !l.Contains("Global")) _out.WriteLine(l);
-	}
-
 	/// <summary>World 2 holding the owned dungeon 21 (design 1301, extended once).</summary>
 	static readonly (string, string)[] Owned =
 	{
@@ -31,15 +21,11 @@ public class DungeonTests
 		Play.Serve(Owned);
 		Start();
 		Host.Click("Domain");
-		Assert.True(Host.Click("SubMenus/Domain/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("SubMenus/Domain/Dungeon");
 		Assert.Equal("Fire Palace", Label("Grid/21/Name"));
 		Assert.Equal("12", Label("Grid/21/Size"));
 		Assert.Equal("Dungeons 1/1 (full)", Label("DungeonManage/MaxDungeonCount"));
-		Assert.True(Host.Click("MoveDungeon"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("MoveDungeon");
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDungeon>(PopupManager.PopupType.Dungeon));
 		Assert.Equal("Fire Palace", Label("Dungeon/Name"));
 		Assert.Empty(EngineLoop.Errors);
@@ -58,16 +44,11 @@ public class DungeonTests
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1301,\"_count\":" + stones + "}]}"),
 			("content/world/extendDungeon.json", "{\"_result\":0,\"_gold\":10000,\"_cash\":100,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":1}],\"_data\":{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":2}}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Dungeon/LevelUp"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("Dungeon/LevelUp");
 		Assert.Equal("12", Label("LevelUPInfo/Cur/Size"));
 		Assert.Equal("+2", Label("LevelUPInfo/Glow/Size"));
-		Assert.True(Host.Click("DungeonLevelUp/LevelUp"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("DungeonLevelUp/LevelUp", 3);
 		Assert.Equal(left, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -79,14 +60,10 @@ public class DungeonTests
 		Play.Serve(Owned[0], Owned[1],
 			("content/world/closeDungeon.json", "{\"_result\":0,\"_dungeonIdx\":21,\"_dungeonId\":1301,\"_gold\":10000,\"_cash\":100,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":2}]}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Dungeon/Delete"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("Dungeon/Delete");
 		Assert.StartsWith("Palace", Label("Reward/Grid/Item1/Prefab_ItemCard/On/NameLabel"));
-		Assert.True(Host.Click("DungeonDelete/Delete"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("DungeonDelete/Delete", 2);
 		Assert.Null(Global.Instance.GetInventory().GetDungeon(21));
 		Assert.Equal(2, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Dungeon));
@@ -115,14 +92,10 @@ public class DungeonTests
 		Host.Click("Domain");
 		Host.Click("SubMenus/Domain/Dungeon");
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("MoveDungeon"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("MoveDungeon");
 		Assert.Equal("5 hours left", Label("DungeonEvent_Collapse/Info/Time"));
 		Assert.Equal(cost.ToString(), Label("DungeonEvent_Collapse/Info/Cost"));
-		Assert.True(Host.Click("Repair"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("Repair", 3);
 		Assert.Equal(repaired, !Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(21));
 		Assert.Equal(repaired ? 9700 : 10000, Global.Instance._GameData._gold);
 		Assert.Empty(EngineLoop.Errors);
@@ -144,11 +117,8 @@ public class DungeonTests
 		Host.Click("Domain");
 		Host.Click("SubMenus/Domain/Dungeon");
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("MoveDungeon"));
-		EngineLoop.RunSeconds(1);
-		Dump();
-		Assert.True(Host.Click("Negotiation"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("MoveDungeon");
+		Play.Click("Negotiation", 3);
 		Assert.Equal(left, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Equal(stones == 3, !Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(21));
 		Assert.Empty(EngineLoop.Errors);
@@ -169,14 +139,10 @@ public class DungeonTests
 			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1301,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
 			("content/battle/battleOccupyDungeon.json", reply));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("DungeonOccupy/Occupy"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("DungeonOccupy/Occupy");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/Occupy"));
-		EngineLoop.RunSeconds(10);
-		Dump();
+		Play.Click("Battle/Occupy", 10);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal(2, Global.Instance.GetInventory().GetDungeon(21)._worldId);
 		Assert.Empty(EngineLoop.Errors);
@@ -199,15 +165,11 @@ public class DungeonTests
 		Host.Click("Domain");
 		Host.Click("SubMenus/Domain/Dungeon");
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("MoveDungeon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("MoveDungeon");
 		Assert.Equal("Slime[-]", Label("DungeonEvent_Attacked/Info/Grid/Prefab_MonsterCard/On/Name"));
-		Assert.True(Host.Click("DungeonEvent_Attacked/Fight"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("DungeonEvent_Attacked/Fight");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/Occupy"));
-		EngineLoop.RunSeconds(10);
-		Dump();
+		Play.Click("Battle/Occupy", 10);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.False(Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(21));
 		Assert.Empty(EngineLoop.Errors);
@@ -224,16 +186,12 @@ public class DungeonTests
 			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1301,\"_grade\":1,\"_level\":1},{\"_idx\":12,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"),
 			("content/world/deployDungeon.json", "{\"_result\":0,\"_data\":{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":1,\"_charSlot1\":12}}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
 		Assert.True(Host.Click("TabProduction/Off"));
-		Assert.True(Host.Click("Production/Character/Card/Prefab_CharacterCard"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Production/Character/Card/Prefab_CharacterCard");
 		Assert.True(Host.Click("CharacterList/ScrollView/Col/0/0"));
-		Dump();
 		Assert.Equal("Manager", Label("DungeonCharacter/Character/Job"));
-		Assert.True(Host.Click("DungeonCharacter/Setting"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("DungeonCharacter/Setting", 2);
 		Assert.Equal(12, Global.Instance.GetInventory().GetDungeon(21)._charSlot1);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -245,9 +203,7 @@ public class DungeonTests
 		Play.Serve(Owned[0], ("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":1,\"_expeditionCount\":3}]}"),
 			("content/Expedition/ExpeditionReward.json", "{\"_result\":0,\"_dungeonIdx\":21,\"_expeditionCount\":3,\"_expeditionGold\":300,\"_gold\":10300,\"_cash\":100}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon/Visitor"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon/Visitor", 2);
 		Assert.Equal(10300, Global.Instance._GameData._gold);
 		Assert.Equal(0, Global.Instance.GetInventory().GetDungeon(21)._expeditionCount);
 		Assert.Empty(EngineLoop.Errors);
@@ -266,16 +222,11 @@ public class DungeonTests
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1301,\"_count\":" + stones + "}]}"),
 			("content/world/changeDungeon.json", "{\"_result\":0,\"_gold\":10000,\"_cash\":100,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":0}],\"_data\":{\"_idx\":21,\"_dungeonId\":1302,\"_extend\":1}}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Dungeon/Evolution"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("Dungeon/Evolution");
 		Assert.True(Host.Click("ScrollView/Grid/1302"));
-		Dump();
 		Assert.Equal("Ice Palace", Label("SelectRoot/Infomation/Name"));
-		Assert.True(Host.Click("DungeonRemodel/Change"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("DungeonRemodel/Change", 2);
 		Assert.Equal(dungeonId, Global.Instance.GetInventory().GetDungeon(21)._dungeonId);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -291,15 +242,11 @@ public class DungeonTests
 			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_monsterId\":1301,\"_conditionId\":1}]}"),
 			("content/world/deployDungeon.json", "{\"_result\":0,\"_data\":{\"_idx\":21,\"_dungeonId\":1301,\"_extend\":1,\"_monSlot1\":51}}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("State/MonsterState/Monster1/Card/Prefab_MonsterCard"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("State/MonsterState/Monster1/Card/Prefab_MonsterCard");
 		Assert.True(Host.Click("ObjectList/Prefab_ObjectListBottom/ScrollView/Grid/0"));
 		Assert.Equal(51, Global.Instance.GetInventory().GetDungeon(21)._monSlot1);
-		Assert.True(Host.Click("DungeonMonster/Setting"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("DungeonMonster/Setting", 2);
 		Assert.Equal(51, Global.Instance.GetInventory().GetDungeon(21)._monSlot1);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -315,15 +262,11 @@ public class DungeonTests
 		Play.Serve(Owned[0], ("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1390,\"_monSlot1\":51}]}"),
 			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_monsterId\":1301,\"_conditionId\":1}]}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
 		Assert.Equal("6", Label("Dungeon/VisitorInfo/Grid/1/Count/Label"));
-		Assert.True(Host.Click("State/MonsterState/Monster1/Card/Prefab_MonsterCard"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("DungeonMonster/Detail"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("State/MonsterState/Monster1/Card/Prefab_MonsterCard");
+		Play.Click("DungeonMonster/Detail");
 		Assert.True(Host.Click("DungeonVisitorInfo/TopInfo/BasicVisitor"));
-		Dump();
 		Assert.Equal("4 / 10", Label("DungeonVisitorInfo/TopInfo/Demand"));
 		Assert.Equal("4", Label("VisitorInfoSet/Prefab_VisitorInfoSet/Count"));
 		Assert.Equal("Inn", Label("VisitorInfoSet/Prefab_VisitorInfoSet/FacilitySet/1/Label"));
@@ -340,15 +283,11 @@ public class DungeonTests
 		Play.Serve(("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1301,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
 			("content/world/cancelOccupyDungeon.json", "{\"_result\":0,\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
 		Assert.Equal("Fire Palace", Label("DungeonOccupy/Name"));
 		Assert.Equal("10", Label("Graph/Size/Gauge/Label"));
-		Assert.True(Host.Click("DungeonOccupy/Cancel"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("DungeonOccupy/Cancel");
+		Play.Click("Yes", 2);
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.DungeonOccupy));
 		Assert.Empty(EngineLoop.Errors);
@@ -377,20 +316,15 @@ public class DungeonTests
 		Play.Serve([.. Found(false), ("content/world/negotiationCancelOccupyDungeon.json", "{\"_result\":0," + Cleared + "}")]);
 		Start();
 		Global.Instance._GameData._gold = gold;
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("DungeonOccupy/Destroy"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("DungeonOccupy/Destroy");
 		Assert.Equal("1", Label("DungeonDestroy/GiftInfo/Cost"));
 		Transform destroy = PopupManager.Instance.GetPopup(PopupManager.PopupType.DungeonDestroy).transform;
 		Assert.Equal(1, destroy.Find("ItemInfo1/Grid").childCount);
 		Assert.False(destroy.Find("Ads").gameObject.activeSelf);
-		Assert.True(Host.Click("DungeonDestroy/Nagotiate"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("DungeonDestroy/Nagotiate");
 		Host.Click("BuySell/Ok");
 		EngineLoop.RunSeconds(2);
-		Dump();
 		Assert.Equal(cleared ? 0 : 1301, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
 		Assert.Equal(cleared ? 2 : 0, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Equal(cleared ? "The dungeon is cleared. Rewards received:" : null, Label("DungeonDestroyReward/Label"));
@@ -403,14 +337,11 @@ public class DungeonTests
 	{
 		Play.Serve([.. Found(true), ("content/ads/playAds.json", "{\"_result\":0,\"_type\":9," + Cleared + "}")]);
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("DungeonOccupy/Destroy"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("DungeonOccupy/Destroy");
 		Assert.True(Host.Click("DungeonDestroy/Ads"));
 		Assert.Equal(77, WebConnector.Instance.GetComponent<WWWPlayAds>()._inputParam._dungeonIdx);
 		EngineLoop.RunSeconds(2);
-		Dump();
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
 		Assert.False(Global.Instance._GameData._dungeonAdsList.ContainsKey(2));
 		Assert.Equal("The dungeon is cleared thanks to the ad. Rewards received:", Label("DungeonDestroyReward/Label"));
@@ -432,18 +363,12 @@ public class DungeonTests
 		Play.Serve([.. Found(false), ("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
 			("content/battle/battleCoercionCancelOccupyDungeon.json", reply)]);
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Dungeon/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("DungeonOccupy/Destroy"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("DungeonDestroy/Destroy"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("DungeonOccupy/Destroy");
+		Play.Click("DungeonDestroy/Destroy");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/Occupy"));
-		EngineLoop.RunSeconds(20);
-		Assert.True(Host.Click("BattleResult/Close"));
-		EngineLoop.RunSeconds(5);
-		Dump();
+		Play.Click("Battle/Occupy", 20);
+		Play.Click("BattleResult/Close", 5);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Equal(win == 1 ? 0 : 1301, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
 		Assert.Equal(win == 1 ? "The dungeon is cleared. Rewards received:" : null, Label("DungeonDestroyReward/Label"));
@@ -465,12 +390,10 @@ public class DungeonTests
 		Host.Click("Domain");
 		Host.Click("SubMenus/Domain/Dungeon");
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("MoveDungeon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("MoveDungeon");
 		Assert.True(Host.Click(popup + "/Ads"));
 		Assert.Equal(21, WebConnector.Instance.GetComponent<WWWPlayAds>()._inputParam._dungeonIdx);
 		EngineLoop.RunSeconds(3);
-		Dump();
 		Assert.False(Global.Instance.GetInventory()._dicDungeonEvent.ContainsKey(21));
 		Assert.Null(PopupManager.Instance.GetPopup((PopupManager.PopupType)System.Enum.Parse(typeof(PopupManager.PopupType), popup)));
 		Assert.Empty(EngineLoop.Errors);
@@ -483,16 +406,12 @@ public class DungeonTests
 		Play.Serve(("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1401,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
 			("content/world/cancelOccupyDungeon.json", "{\"_result\":0,\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
 		Start();
-		Assert.True(Host.Click("Area2/DungeonPosition/Fortress/Dungeon"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/DungeonPosition/Fortress/Dungeon");
 		Assert.Equal("Stone Fortress", Label("DungeonFortressOccupy/Name"));
 		Assert.Equal("6", Label("DungeonFortressOccupy/VisitorInfo/Grid/1/Count/Label"));
 		Assert.Equal("Slime[-]", Label("DungeonFortressOccupy/MonsterInfo/Monster/Prefab_MonsterCard/On/Name"));
-		Assert.True(Host.Click("DungeonFortressOccupy/Cancel"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("DungeonFortressOccupy/Cancel");
+		Play.Click("Yes", 2);
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
 		Assert.Empty(EngineLoop.Errors);
 	}

@@ -13,8 +13,7 @@ public class EventTests
 
 	static void Click(string name)
 	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click(name, 0.5f);
 	}
 
 	/// <summary>

@@ -22,8 +22,7 @@ public class ExpeditionTests
 		Play.StartGame();
 		WebConnector.Instance.Add<WWWGetUnion>().Req();
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Background/Expedition"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Background/Expedition");
 		Assert.Equal(cost, Label("Expedition/Search/Cost"));
 	}
 
@@ -35,11 +34,9 @@ public class ExpeditionTests
 			("content/Expedition/ExpeditionQuickSettingGet.json", "{\"_result\":0,\"_dungeonId\":[1301,1302]}"),
 			("content/Expedition/ExpeditionQuickSettingChange.json", "{\"_result\":0,\"_dungeonId\":[1301,0,0]}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Background/ExpeditionChange"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("Background/ExpeditionChange", 5);
 		Assert.True(Global.Instance._GameData._isQuickExpedition);
-		Assert.True(Host.Click("Background/QuickExpedition/Setting"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Background/QuickExpedition/Setting");
 		string name = Label("DungeonCard/1/Dungeon_1/Name");
 		Assert.False(string.IsNullOrEmpty(name));
 		Assert.NotNull(Label("DungeonCard/2/Dungeon_2/Name"));
@@ -47,8 +44,7 @@ public class ExpeditionTests
 		Assert.True(Host.Click("DungeonCard/2/Cancel"));
 		Assert.Null(Label("DungeonCard/2/Dungeon_2/Name"));
 		Assert.NotNull(Label("DungeonCard/2/StaticLabel"));
-		Assert.True(Host.Click("ExpeditionQuickSetting/Upgrade"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ExpeditionQuickSetting/Upgrade");
 		Assert.Equal(new[] { 1301, 0, 0 }, Global.Instance._GameData._lstExpeditionQuickDungeonId);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionQuickSetting));
 		Assert.Empty(EngineLoop.Errors);
@@ -67,8 +63,7 @@ public class ExpeditionTests
 		Assert.True(Host.Click("ExpeditionQuickWarning/Check"));
 		Play.Serve(tutorial, ("content/Expedition/ExpeditionQuick.json", "{\"_result\":0,\"_actionPoint\":4,\"_dungeonId\":1301,\"_userName\":\"Rival\",\"_honorPoint\":150,\"_rewardList\":[{\"_itemId\":51,\"_itemCount\":3}],\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":3}]}"),
 			("content/schedule/schedule.json", "{\"_result\":0,\"_year\":1,\"_cycle\":1,\"_month\":1,\"_turn\":2,\"_totalTurn\":3,\"_boost\":1,\"_addTurn\":2}"));
-		Assert.True(Host.Click("ExpeditionQuickWarning/Yes"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("ExpeditionQuickWarning/Yes", 3);
 		Assert.Equal(1, Option.GetOption(Option.OptionType.ExpeditionQuickWarning, 0));
 		Assert.Equal(4, Global.Instance._GameData._actionPoint);
 		Assert.Equal(3, Global.Instance.GetInventory().GetItemFromItemId(51)._count);
@@ -77,8 +72,7 @@ public class ExpeditionTests
 		Assert.Equal("World of Rival", Label("ExpeditionReport/Info/VisitDungeon/Name/Label"));
 		Assert.Equal("Honor 2 honor subName", Label("ExpeditionReport/Info/VisitDungeon/Level/Label"));
 		Assert.Single(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionReport).GetComponentsInChildren<ItemCard>());
-		Assert.True(Host.Click("ExpeditionReport/OK"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ExpeditionReport/OK");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionReport));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -102,19 +96,15 @@ public class ExpeditionTests
 		visit.AddDungeon(new Dungeon { _idx = 7, _dungeonId = 1301 });
 		PopupManager.Instance.Show<PopupExpeditionDungeonList>(PopupManager.PopupType.ExpeditionDungeonList, Define.PopupAnimation.Open, true).InitPopup();
 		Assert.Equal("4/10 DungeonState 1", Label("ExpeditionDungeonList/ScrollView/Grid/7/Demand"));
-		Assert.True(Host.Click("ExpeditionDungeonList/MoveDungeon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ExpeditionDungeonList/MoveDungeon");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionDungeonList));
 		Assert.Equal("Difficulty DungeonState 1", Label("ExpeditionDungeon/State/State/State"));
-		Assert.True(Host.Click("ExpeditionDungeon/Ready"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ExpeditionDungeon/Ready");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/ExpeditionStart"));
-		EngineLoop.RunSeconds(20);
+		Play.Click("Battle/ExpeditionStart", 20);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal(new List<long> { 31 }, ((WWWBattleExpedition)Global.Instance._battleWWWData)._inputParam._enemyMonsterIDList);
-		Assert.True(Host.Click("BattleResult/Close"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("BattleResult/Close", 5);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.False(visit._isExpedition);
 		Assert.Equal(4, Global.Instance._GameData._actionPoint);
@@ -148,8 +138,7 @@ public class ExpeditionTests
 	public void ExpeditionResultAdsAndAgain()
 	{
 		GameObject popup = ShowResult(true, ("content/ads/playAds.json", "{\"_result\":0,\"_type\":8,\"_rewardList\":[{\"_itemId\":52,\"_itemCount\":1}],\"_itemList\":[{\"_idx\":52,\"_designId\":52,\"_count\":1}]}"));
-		Assert.True(Host.Click("ExpeditionBattleResult/Ads"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ExpeditionBattleResult/Ads");
 		Assert.Equal(1, Global.Instance.GetInventory().GetItemFromItemId(52)._count);
 		Assert.Equal(2, popup.GetComponentsInChildren<ItemCard>().Length);
 		Assert.True(popup.transform.Find("RewardPlus").gameObject.activeSelf);

@@ -1,14 +1,10 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>Quick-send of idle explorers by dragging them onto regions (issue 13: A07).</summary>
 public class FastSearchTests
 {
-	readonly ITestOutputHelper _out;
-	public FastSearchTests(ITestOutputHelper output) { _out = output; }
-
 	static void Finger(float x, float y)
 	{
 		Input.Touches.Clear();
@@ -32,15 +28,13 @@ public class FastSearchTests
 				+ "\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1}}"));
 		Play.StartGame();
 		Global.Instance._GameData._gold = 10000;
-		Assert.True(Host.Click("Background/FastSearch"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Background/FastSearch");
 		GameObject card = PopupManager.Instance.GetPopup(PopupManager.PopupType.FastSearch).transform.Find("Info/ScrollView/Grid/Slot1/Card_11").gameObject;
 		card.SendMessage("OnPress", true);
 		Finger(100, 100);
 		Finger(100, 200);
 		Assert.NotNull(CompFastSearch._characterCardObj);
 		Finger(x, 0);
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
 		Assert.Equal(turns, turns == null ? null : Label("ToolTip/Normal/SearchTurn"));
 		Input.Touches.Clear();
 		card.SendMessage("OnPress", false);

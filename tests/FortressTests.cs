@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// Fortresses of the other world (A35): opened from their tile, then abandoned, helped by a
@@ -8,9 +7,6 @@ using Xunit.Abstractions;
 /// </summary>
 public class FortressTests
 {
-	readonly ITestOutputHelper _out;
-	public FortressTests(ITestOutputHelper output) { _out = output; }
-
 	const string Popup = "PopupRoot/Popup_Fortress_Parent/Fortress/";
 
 	static string Limit() { return ((long)(System.DateTime.UtcNow.AddHours(9).AddMinutes(150) - new System.DateTime(1970, 1, 1)).TotalMilliseconds).ToString(); }
@@ -22,12 +18,6 @@ public class FortressTests
 
 	static Transform Root() { return GameObject.Find("Root").transform; }
 
-	void Dump()
-	{
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		_out.WriteLine(Host.Show());
-	}
-
 	/// <summary>Enters world 1 with fortress 21 on tile 1 and opens it from the tile.</summary>
 	static void OpenFortress(params (string, string)[] replies)
 	{
@@ -36,8 +26,7 @@ public class FortressTests
 			("content/otherworld/getFortress.json", "{\"_result\":0,\"_fortressDataList\":[" + Fort() + "]}") };
 		files.AddRange(replies);
 		OtherWorldTests.Enter(files.ToArray());
-		Assert.True(Host.Click("Tile1/FortressObj/Fortress"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Tile1/FortressObj/Fortress");
 	}
 
 	[Fact]
@@ -45,9 +34,7 @@ public class FortressTests
 	{
 		OpenFortress(("content/otherworld/cancelFortress.json", "{\"_result\":0,\"_tileData\":{\"_idx\":11,\"_worldId\":1,\"_cityId\":1,\"_tileId\":1,\"_state\":1}}"));
 		Assert.True(Host.Click("Fortress/Cancel"));
-		Assert.True(Host.Click("MsgBox_Two/Yes"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("MsgBox_Two/Yes", 2);
 		Assert.Null(Global.Instance.GetInventory().GetFortress(21));
 		Assert.Null(PopupManager.Instance.GetPopupScript<PopupFortress>(PopupManager.PopupType.Fortress));
 		Assert.Equal(0, Global.Instance.GetInventory().GetOtherWorldTile(1)._fortIdx);
@@ -60,9 +47,7 @@ public class FortressTests
 		OpenFortress(("content/otherworld/setFortressSiegeState.json", "{\"_result\":0,\"_fortressData\":" + Fort(",\"_isSiege\":true") + "}"));
 		Assert.True(Root().Find(Popup + "CatchMonsterBtn").gameObject.activeSelf);
 		Assert.True(Host.Click("Fortress/CatchMonsterBtn"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("BuySell/Ok", 2);
 		Assert.True(Global.Instance.GetInventory().GetFortress(21)._isSiege);
 		Assert.False(Root().Find(Popup + "CatchMonsterBtn").gameObject.activeSelf);
 		Assert.True(Root().Find(Popup + "CatchMonsterUI").gameObject.activeSelf);
@@ -80,7 +65,6 @@ public class FortressTests
 	public void LastStageWonEndsTheFortressAndShowsItsRewards(bool boss, int battleType, string popup, string start)
 	{
 		WinLastStage(boss, battleType, popup, start, "");
-		Dump();
 		Assert.Equal(0, Global.Instance._GameData._fortressNeutralizationID);
 		Assert.Equal(12000, Global.Instance._GameData._gold);
 		Assert.Equal("11", Option.GetOption("BattleOtherWorldCharList1", ""));
@@ -100,9 +84,7 @@ public class FortressTests
 		Assert.Equal(1, Root().Find("PopupRoot/Popup_FortressGetMonster_Parent/FortressGetMonster/Reward/Grid").childCount);
 		Assert.NotNull(Global.Instance.GetInventory().GetMonsterData(41));
 		Assert.True(Host.Click("FortressGetMonster/Sell"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("BuySell/Ok", 2);
 		Assert.Null(Global.Instance.GetInventory().GetMonsterData(41));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FortressGetMonster));
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.FortressBattleReward));
@@ -123,16 +105,13 @@ public class FortressTests
 				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]" + caught + "}") };
 		files.AddRange(replies);
 		OpenFortress(files.ToArray());
-		Assert.True(Host.Click("Fortress/Occupy"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Fortress/Occupy");
 		Assert.Equal("Stage 2", Play.Label(popup + "/StageLabel"));
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click(popup + "/" + start));
-		EngineLoop.RunSeconds(20);
+		Play.Click(popup + "/" + start, 20);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal((Battle.BattleType)battleType, Global.Instance._battleData._battleType);
-		Assert.True(Host.Click("BattleResult/Close"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("BattleResult/Close", 5);
 		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
 	}
 }

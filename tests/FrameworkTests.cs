@@ -24,13 +24,11 @@ public class FrameworkTests
 		GameObject servicesCheck = popup.transform.Find("LeftButton/CheckBack/Check").gameObject;
 		GameObject personalCheck = popup.transform.Find("RightButton/CheckBack/Check").gameObject;
 
-		Assert.True(Host.Click("LeftButton"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("LeftButton");
 		Assert.True(servicesCheck.activeSelf);
 		Assert.False(personalCheck.activeSelf);
 
-		Assert.True(Host.Click("LeftButton"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("LeftButton");
 		Assert.False(servicesCheck.activeSelf);
 		Assert.True(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.LicenceAgreement));
 		Assert.Empty(EngineLoop.Errors);

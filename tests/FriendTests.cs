@@ -35,8 +35,7 @@ public class FriendTests
 
 	static void Click(string name)
 	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click(name, 0.5f);
 	}
 
 	/// <summary>Logs in and opens the friends popup from the world menu.</summary>
@@ -126,8 +125,7 @@ public class FriendTests
 		Click("TabRecommend/Off");
 		Assert.Equal("", Names("RecommendRoot"));
 		Transform root = GameObject.Find("Root").transform.Find(Popup + "RecommendRoot");
-		Assert.True(Host.Click("RecommendRoot/Refresh"));
-		EngineLoop.RunSeconds(0.2f);
+		Play.Click("RecommendRoot/Refresh", 0.2f);
 		Assert.Equal("Eve", Names("RecommendRoot"));
 		Assert.False(root.Find("Refresh").gameObject.activeSelf);
 		Assert.True(root.Find("RefreshWait").gameObject.activeSelf);

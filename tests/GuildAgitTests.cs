@@ -1,15 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>The guild base (issue 17: A27): the hall office, its level-up, facilities and their support.</summary>
 public class GuildAgitTests
 {
-	readonly ITestOutputHelper _out;
-	public GuildAgitTests(ITestOutputHelper output) { _out = output; }
-
 	/// <summary>Enters the own guild's base (level 101, 100 points) as its master, with the given files served.</summary>
 	void EnterAgit(params (string, string)[] files)
 	{
@@ -18,15 +14,8 @@ public class GuildAgitTests
 		Play.StartGame();
 		Global.Instance._GameData._guildId = 5;
 		Assert.True(Host.Click("Menus/Guild"));
-		Assert.True(Host.Click("Agit"));
-		EngineLoop.RunSeconds(3f);
+		Play.Click("Agit", 3f);
 		Assert.Equal("GuildAgit", EngineLoop.ActiveScene);
-	}
-
-	void Dump()
-	{
-		foreach (var e in EngineLoop.Errors) _out.WriteLine((e.InnerException ?? e).ToString());
-		_out.WriteLine(Host.Show());
 	}
 
 	/// <summary>
@@ -37,15 +26,11 @@ public class GuildAgitTests
 	public void MasterLevelsUpTheBase()
 	{
 		EnterAgit(("content/guild/AgitExtend.json", "{\"_result\":0,\"_data\":{\"_guildId\":5,\"_level\":102,\"_point\":100},\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":840}}"));
-		Assert.True(Host.Click("GuildAgitFacility"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("GuildAgitFacility", 0.5f);
 		Assert.Equal("Wolves", Label("GuildAgitOffice/GuildName/NameLabel"));
-		Assert.True(Host.Click("GuildAgitOffice/LevelUP"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("GuildAgitOffice/LevelUP", 0.5f);
 		Assert.Equal("3", Label("GuildAgitLevelUp/LevelUpInfo/TopInfo/Land/After"));
-		Assert.True(Host.Click("GuildAgitLevelUp/LevelUP"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("GuildAgitLevelUp/LevelUP");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(102, Global.Instance._GameData._agit._data._level);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitLevelUp));
@@ -75,12 +60,9 @@ public class GuildAgitTests
 	public void MasterBuildsAFacilityOnAnEmptyPlace()
 	{
 		EnterAgit(("content/guild/AgitFacilityBuild.json", "{\"_result\":0,\"_data\":{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":1,\"_workCnt\":2,\"_workMax\":5},\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":1339}}"));
-		Assert.True(Host.Click("FacilityPosition/1/Empty/Base/Select"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("FacilityPosition/1/Empty/Base/Select", 0.5f);
 		Assert.Equal("AgitFacility 1", Label("GuildAgitFacilityShop/FacilityInfo/Name/Label"));
-		Assert.True(Host.Click("GuildAgitFacilityShop/Construct"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("GuildAgitFacilityShop/Construct");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(1, Global.Instance._GameData._agit.GetFacilityCount(1));
 		Assert.Equal("AgitFacility 1", Label("FacilityPosition/1/1/Name"));
@@ -118,15 +100,11 @@ public class GuildAgitTests
 	{
 		EnterAgit(("content/guild/AgitColorsChange.json", "{\"_result\":0,\"_data\":{\"_guildId\":5,\"_level\":101,\"_colorsLook\":4,\"_colorsPattern\":2,\"_colorsCOA\":3,\"_colorsCnt\":2},\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":1240}}"));
 		Assert.True(Host.Click("GuildAgitFacility"));
-		Assert.True(Host.Click("GuildAgitOffice/EmblemChange"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("GuildAgitOffice/EmblemChange", 0.5f);
 		Assert.Equal("100", Label("GuildAgitEmblemChange/Cost/Count"));
 		Assert.True(Host.Click("LookChange/ItemScrollView/Grid/4/Image"));
-		Assert.True(Host.Click("GuildAgitEmblemChange/OK"));
-		EngineLoop.RunSeconds(0.5f);
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("GuildAgitEmblemChange/OK", 0.5f);
+		Play.Click("BuySell/Ok");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(4, Global.Instance._GameData._agit._data._colorsLook);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitEmblemChange));
@@ -153,16 +131,13 @@ public class GuildAgitTests
 	{
 		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + Facility(24) + "]}"),
 			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + Facility(24) + "}"));
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("FacilityPosition/1/1");
 		Assert.Equal("AgitFacility 1", Label("GuildAgitFacility/TopInfo/Label"));
 		Assert.Equal("70%", Label("GuildAgitFacility/FacilityInfo/Point/Label"));
 		Assert.Equal("1/4", Label("GuildAgitFacility/EquipmentSupport/CountLabel"));
 		Assert.Equal("1/2", Label("GuildAgitFacility/MaterialSupport/CountLabel"));
 		Assert.True(Host.Click("GuildAgitFacility/Delete"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Yes");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(0, Global.Instance._GameData._agit.GetFacilityCount(-1));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitFacility));
@@ -174,8 +149,7 @@ public class GuildAgitTests
 	public void ExpiredFacilityIsRemovedOnTap()
 	{
 		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + Facility(-1) + "]}"));
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("FacilityPosition/1/1");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitFacility));
 		Assert.Equal(0, Global.Instance._GameData._agit.GetFacilityCount(-1));
@@ -192,13 +166,11 @@ public class GuildAgitTests
 	{
 		EnterAgit(("content/rank/GetAgitFacilityBuildSupportRanking.json", SupportRanking("Ann", 1200)));
 		PopupGuildFacilitySupportRanking.ResetUpdate();
-		Assert.True(Host.Click("AgitMenus/Ranking"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("AgitMenus/Ranking");
 		Assert.Equal("Ann", Label("ScrollView/Grid/SupportRankingPrefab/Name"));
 		Assert.Equal("1,200 pt", Label("ScrollView/Grid/SupportRankingPrefab/Contribution"));
 		Play.Serve(("content/rank/GetAgitFacilityBuildSupportRanking.json", SupportRanking("Bob", 300)));
-		Assert.True(Host.Click("TabLastWeekRanking/Off"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("TabLastWeekRanking/Off");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal("Bob", Label("ScrollView/Grid/SupportRankingPrefab/Name"));
 		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildFacilitySupportRanking_Parent/GuildFacilitySupportRanking/TabLastWeekRanking/On").gameObject.activeSelf);
@@ -217,22 +189,15 @@ public class GuildAgitTests
 			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + Facility(24) + "}"),
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":1201,\"_count\":6}]}"),
 			("content/guild/AgitFacilityBuildSupport.json", "{\"_result\":0,\"_data\":" + after + ",\"_dataSupport\":{\"_lastSupportType\":3,\"_supportCnt\":1},\"_itemList\":[{\"_idx\":41,\"_designId\":1201,\"_count\":0}]}"));
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("MaterialSupport/GoSupportBtn"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("MaterialSupport/GoSupportBtn", 0.5f);
 		Assert.Equal("3/10", Label("GuildFacilityMaterialSupport/ItemInfo/1/Count/Label"));
-		Assert.True(Host.Click("ItemInfo/1/LevelUP"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("ItemInfo/1/LevelUP", 0.5f);
 		Assert.Equal("Still needed: 3/10", Label("GuildAgitFuel/Info/TopLabel/RemainCountLabel"));
-		Assert.True(Host.Click("ResourceList/Grid/Prefab_ItemCard"));
-		EngineLoop.RunSeconds(0.5f);
-		Assert.True(Host.Click("ItemDivide/OK"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("ResourceList/Grid/Prefab_ItemCard", 0.5f);
+		Play.Click("ItemDivide/OK", 0.5f);
 		Assert.Equal("6/7", Label("GuildAgitFuel/Info/TopLabel/AmountLabel"));
-		Assert.True(Host.Click("GuildAgitFuel/Fuel"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("GuildAgitFuel/Fuel");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildFacilityMaterialSupport));
 		Assert.Equal("76%", Label("GuildAgitFacility/FacilityInfo/Point/Label"));
@@ -250,14 +215,12 @@ public class GuildAgitTests
 		Assert.True(Host.Click("EditorMode/Off"));
 		Assert.True(Host.Click("FacilityPosition/1/1"));
 		Assert.True(Host.Click("FacilityPosition/1/1/Menu/move_circle"));
-		Assert.True(Host.Click("FacilityPosition/2/PosSelect/Base/Select"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("FacilityPosition/2/PosSelect/Base/Select");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(31, Global.Instance._GameData._agit.GetFacility(2)._idx);
 		Assert.Equal("AgitFacility 1", Label("FacilityPosition/2/2/Name"));
 		Assert.True(Host.Click("FacilityPosition/2/2"));
-		Assert.True(Host.Click("FacilityPosition/2/2/Menu/flip_circle"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("FacilityPosition/2/2/Menu/flip_circle");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(1, Global.Instance._GameData._agit.GetFacility(2)._direction);
 		Assert.Equal(UIBasicSprite.Flip.Horizontally, GameObject.Find("Root").transform.Find("Prefab_GuildAgitScene/BackgroundRoot/Agit/FacilityPosition/2/2/Icon").GetComponent<UISprite>().flip);
@@ -269,8 +232,7 @@ public class GuildAgitTests
 	{
 		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":1,\"_isActive\":true,\"_timeActiveDouble\":" + Time(24) + "}]}"));
 		Assert.Equal("1", Label("AgitTopInfo/Buff/Label"));
-		Assert.True(Host.Click("AgitTopInfo/Buff"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("AgitTopInfo/Buff", 0.5f);
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal("0", GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildAgitBuffList_Parent/GuildAgitBuffList/Info/SkillList/Grid").GetChild(0).name);
 		Assert.Equal("skill fightFunctionDescription", Label("GuildAgitBuffList/Info/Skill/SkillDesc"));
@@ -289,17 +251,12 @@ public class GuildAgitTests
 			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + before + "}"),
 			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"),
 			("content/guild/AgitFacilityBuildSupport.json", "{\"_result\":0,\"_data\":" + before.Replace("\"_workCnt\":2", "\"_workCnt\":3") + ",\"_dataSupport\":{\"_charIdx\":11,\"_lastSupportType\":1,\"_supportCnt\":1,\"_timeSupportDouble\":" + Time(1) + "}}"));
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("CharacterSupport/GoSupportBtn"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("CharacterSupport/GoSupportBtn", 0.5f);
 		Assert.True(Host.Click("CharacterList/ScrollView/Col/0/0"));
-		Assert.True(Host.Click("GuildAgitFacilityCharacter/Setting"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("GuildAgitFacilityCharacter/Setting", 0.5f);
 		Assert.Equal("Rest 1 min (1)", Label("GuildAgitFacilityConfirm/Msg"));
-		Assert.True(Host.Click("GuildAgitFacilityConfirm/Yes"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("GuildAgitFacilityConfirm/Yes");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildAgitFacilityCharacter));
 		Assert.Equal(11, Global.Instance._GameData._agit._facilityBuildSupporterCharacterList[31]);
@@ -317,16 +274,11 @@ public class GuildAgitTests
 			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + Facility(24) + "}"),
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":61,\"_designId\":1203,\"_count\":1}]}"),
 			("content/guild/AgitFacilityBuildSupport.json", "{\"_result\":0,\"_data\":" + Facility(24).Replace("\"_equipCnt\":1", "\"_equipCnt\":2") + ",\"_dataSupport\":{\"_lastSupportType\":2,\"_supportCnt\":1},\"_itemList\":[{\"_idx\":61,\"_designId\":1203,\"_count\":0}]}"));
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("EquipmentSupport/GoSupportBtn"));
-		EngineLoop.RunSeconds(0.5f);
-		Assert.True(Host.Click("ItemInfo/Sell_Auction"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("EquipmentSupport/GoSupportBtn", 0.5f);
+		Play.Click("ItemInfo/Sell_Auction", 0.5f);
 		Assert.Equal("Rest 1 min", Label("GuildAgitFacilityConfirm/Msg"));
-		Assert.True(Host.Click("GuildAgitFacilityConfirm/Yes"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("GuildAgitFacilityConfirm/Yes");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal("2/4", Label("GuildAgitFacility/EquipmentSupport/CountLabel"));
 		Assert.Null(Global.Instance.GetInventory().GetItemFromItemId(1203));

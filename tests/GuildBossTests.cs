@@ -1,15 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>The guild boss (issue 17: A26): the boss tab of the guild popup, its HP and rage shares, the fight.</summary>
 public class GuildBossTests
 {
-	readonly ITestOutputHelper _out;
-	public GuildBossTests(ITestOutputHelper output) { _out = output; }
-
 	const string Boss = "Guild/Boss/IsBoss/";
 
 	/// <summary>Now on the server's clock (UTC+9), in ms since 1970.</summary>
@@ -31,13 +27,9 @@ public class GuildBossTests
 			("content/guild/getGuildInfo.json", "{\"_result\":0,\"_position\":3,\"_data\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_joinWay\":1,\"_nationId\":1,\"_member\":12}}") }).ToArray());
 		Play.StartGame();
 		Assert.True(Host.Click("Menus/Guild"));
-		Assert.True(Host.Click("GuildMenu"));
-		EngineLoop.RunSeconds(1.5f);
+		Play.Click("GuildMenu", 1.5f);
 		Play.Serve(files.Concat(new[] { ("content/guild/getGuildTabList.json", "{\"_result\":0,\"_tab\":2," + reply + "\"_newBossAP\":3,\"_newBossAPTimeDouble\":" + Now() + ",\"_newBossSchedule\":{\"_guildId\":5,\"_schedule\":2,\"_bossId\":1501,\"_lv\":1," + schedule + "},\"_newBossUser\":{\"_rage\":" + userRage + "}}") }).ToArray());
-		Assert.True(Host.Click("ChattingBoss/Boss"));
-		EngineLoop.RunSeconds(1f);
-		foreach (var e in EngineLoop.Errors) _out.WriteLine((e.InnerException ?? e).ToString());
-		_out.WriteLine(Host.Show());
+		Play.Click("ChattingBoss/Boss");
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -78,13 +70,10 @@ public class GuildBossTests
 			("content/battle/battleNewBossMonster.json", "{\"_result\":0,\"_battleType\":101,\"_win\":2,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_lv\":1,\"_hp\":2600,\"_newBossAP\":2,\"_newBossAPTimeDouble\":" + Now() + ",\"_charIdxList\":[11]," +
 			"\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}]," +
 			"\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":3000,\"_maxHp\":3000,\"_monsterData\":{\"_idx\":21,\"_designId\":1501}}]}"));
-		Assert.True(Host.Click("IsBoss/TryBtn"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("IsBoss/TryBtn");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
 		Assert.True(Host.Click("Battle/Occupy"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3f);
-		foreach (var e in EngineLoop.Errors) _out.WriteLine((e.InnerException ?? e).ToString());
+		Play.Click("Yes", 3f);
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(2600, Global.Instance._GameData._newBossSchedule._hp);
 		Assert.Equal(2, Global.Instance._GameData._newBossAP);
@@ -119,8 +108,7 @@ public class GuildBossTests
 	{
 		OpenBossTab("\"_state\":2,\"_hp\":3000", 0, ("content/rank/GetGuildNewBossRanking.json",
 			"{\"_result\":0,\"_ranking\":[{\"_rank\":2,\"_userId\":1,\"_userName\":\"Guest\",\"_attack\":900},{\"_rank\":1,\"_userId\":7,\"_userName\":\"Ann\",\"_attack\":1500}]}"));
-		Assert.True(Host.Click("IsBoss/BossRankingBtn"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("IsBoss/BossRankingBtn");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal("Rank 2", Label("GuildBossRanking/MyInfo/Rank"));
 		Assert.Equal("900", Label("GuildBossRanking/MyInfo/Deal"));
@@ -134,8 +122,7 @@ public class GuildBossTests
 	{
 		OpenBossTab("\"_state\":1,\"_rage\":0", 0, ("content/guild/GetGuildNewBossRecord.json",
 			"{\"_result\":0,\"_data\":{\"_guildId\":5,\"_schedule\":2,\"_bossId\":1501,\"_lv\":4,\"_medal\":120,\"_rank1Name\":\"Ann\",\"_rank1Atk\":1500,\"_rank2Name\":\"Guest\",\"_rank2Atk\":900,\"_rank3Name\":\"Bob\",\"_rank3Atk\":10}}"));
-		Assert.True(Host.Click("Boss/HistoryBtn"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Boss/HistoryBtn");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal("4", Label("GuildBossHistory/IsInfo/BossInfo/Label"));
 		Assert.Equal("120", Label("GuildBossHistory/IsInfo/MedalInfo/Label"));
@@ -149,8 +136,7 @@ public class GuildBossTests
 	{
 		OpenBossTab("\"_state\":2,\"_hp\":10", 0);
 		Play.Serve(("content/guild/getGuildTabList.json", "{\"_result\":0,\"_tab\":2,\"_newBossAP\":3,\"_newBossAPTimeDouble\":" + Now() + ",\"_newBossSchedule\":{\"_guildId\":5,\"_schedule\":2,\"_bossId\":1501,\"_lv\":2,\"_state\":1,\"_rage\":0}}"));
-		Assert.True(Host.Click("ChattingBoss/Boss"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("ChattingBoss/Boss");
 		Assert.Empty(EngineLoop.Errors);
 		PopupGuildBossKillNew popup = PopupManager.Instance.GetPopupScript<PopupGuildBossKillNew>(PopupManager.PopupType.GuildBossKill_New);
 		Monster next = (Monster)popup.transform.Find("NextMonsterCard").GetComponentInChildren<MonsterCard>()._data;
@@ -165,8 +151,7 @@ public class GuildBossTests
 	public void RagePointListsTheRageSteps()
 	{
 		OpenBossTab("\"_state\":1,\"_rage\":120,\"_rageMin\":30", 30);
-		Assert.True(Host.Click("RageInfo/RageGauge"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("RageInfo/RageGauge", 0.5f);
 		Assert.Equal("From 30 rage: +0\nFrom 40 rage: +1\nFrom 120 rage: +2", Label("GuildRagePoint/Msg"));
 	}
 
@@ -178,8 +163,7 @@ public class GuildBossTests
 	public void CurrentRewardShowsTheSchedulesTable()
 	{
 		OpenBossTab("\"_schedule\":3,\"_state\":1,\"_rage\":0", 0);
-		Assert.True(Host.Click("Boss/RewardBtn"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("Boss/RewardBtn", 0.5f);
 		Assert.Empty(EngineLoop.Errors);
 		Transform root = PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildBoss_CurrentReward).transform.Find("GuideRoot/RankingRewardItem");
 		Assert.Equal(new[] { 2, 1, 1, 3, 1, 1, 1 }, Enumerable.Range(0, 7).Select(i => root.GetChild(i).Find("ScrollView/Grid").childCount));
@@ -197,8 +181,7 @@ public class GuildBossTests
 		OpenBossTab("\"_state\":2,\"_hp\":3000", 0, ("content/guild/GetGuildNewBossBattleRecord.json",
 			"{\"_result\":0,\"_list\":[{\"_char1\":1101,\"_char1Atk\":500,\"_char1Dam\":200,\"_char1Heal\":1000,\"_boss\":1501,\"_lv\":1,\"_bossAtk\":200,\"_bossDam\":500,\"_attackPoint\":7}," +
 			"{\"_char1\":1101,\"_char1Atk\":900,\"_boss\":1501,\"_lv\":2,\"_bossAtk\":0,\"_bossDam\":900,\"_attackPoint\":9}]}"));
-		Assert.True(Host.Click("Boss/BattleRecordBtn"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Boss/BattleRecordBtn");
 		Assert.Empty(EngineLoop.Errors);
 		const string Meter = "GuildBoss_BattleResult_DamageMeter/";
 		Assert.Equal("1", Label(Meter + "RightInfo/BossLv"));

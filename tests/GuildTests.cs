@@ -2,29 +2,17 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>Guilds (issue 17): the guild menu, the guild list, creating a guild.</summary>
 public class GuildTests
 {
-	readonly ITestOutputHelper _out;
-	public GuildTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		_out.WriteLine(EngineLoop.ActiveScene + " errors " + EngineLoop.Errors.Count);
-		foreach (var e in EngineLoop.Errors) { var x = e.InnerException ?? e; _out.WriteLine(x.GetType().Name + ": " + x.Message + "\n" + x.StackTrace); }
-		_out.WriteLine(Host.Show());
-	}
-
 	const string Search = "PopupRoot/Popup_GuildSearch_Parent/GuildSearch/ScrollView/Grid/5/";
 
 	const string Guilds = "{\"_result\":0,\"_listData\":[{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_joinWay\":1,\"_nationId\":1,\"_member\":12,\"_accumMedal\":340}]}";
 
 	static void Click(string name)
 	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click(name, 0.5f);
 	}
 
 	static string Label(string path)
@@ -46,7 +34,6 @@ public class GuildTests
 	public void GuildMenuWithoutGuildListsGuilds()
 	{
 		Open(("content/guild/getGuildId.json", "{\"_result\":0,\"_guildId\":0}"), ("content/guild/getGuild.json", Guilds));
-		Dump();
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal("Wolves", Label(Search + "Name"));
 		Assert.Equal("Anyone can join", Label(Search + "JoinWay"));
@@ -71,7 +58,6 @@ public class GuildTests
 	public void GuildMenuInGuildShowsInfoAndPostsChat()
 	{
 		Open(("content/guild/getGuildId.json", "{\"_result\":0,\"_guildId\":5,\"_guildName\":\"Wolves\"}"), ("content/guild/getGuildInfo.json", Info), ("content/guild/getGuildTabList.json", Chat("hello")));
-		Dump();
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(5, Global.Instance._GameData._guildId);
 		Assert.Equal("Wolves", Label(Guild + "GuildInfo/GuildName/Label"));
@@ -101,7 +87,6 @@ public class GuildTests
 		Assert.True(Host.Type("GuildCreate/NameInput", "Wolves"));
 		Click("GuildCreate/OK");
 		Click("GuildAgitEmblemChange/OK");
-		Dump();
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(9999, Global.Instance._GameData._gold);
 		Assert.Equal(5, Global.Instance._GameData._guildId);
@@ -123,7 +108,6 @@ public class GuildTests
 		Click("Menus/Guild");
 		Click("Agit");
 		EngineLoop.RunSeconds(3f);
-		Dump();
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal("GuildAgit", EngineLoop.ActiveScene);
 		Assert.True(Global.Instance._GameData._agit.CheckMyAgit());
@@ -147,7 +131,6 @@ public class GuildTests
 		EngineLoop.RunSeconds(1f);
 		Click("GuildDetail/Join");
 		EngineLoop.RunSeconds(1f);
-		Dump();
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(5, Global.Instance._GameData._guildId);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildSearch));
@@ -193,7 +176,6 @@ public class GuildTests
 		EngineLoop.RunSeconds(1f);
 		Click("Grid/88/Ok");
 		EngineLoop.RunSeconds(1f);
-		Dump();
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal("Cat", Label(Detail + "ScrollView/Grid/88/Name"));
 		Assert.Null(GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildNewMember_Parent/GuildNewMember/ScrollView/Grid/88"));
@@ -283,7 +265,6 @@ public class GuildTests
 		Click("Grid/8/MenuList/Ban");
 		Click("Yes");
 		EngineLoop.RunSeconds(1f);
-		Dump();
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Null(GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildDetail_Parent/GuildDetail/ScrollView/Grid/8"));
 	}
@@ -320,7 +301,6 @@ public class GuildTests
 		Click("Grid/7/MenuBtn");
 		Click("Grid/7/MenuList/Friends");
 		EngineLoop.RunSeconds(1f);
-		Dump();
 		Assert.Empty(EngineLoop.Errors);
 		Assert.NotNull(Global.Instance._friendsManager.GetFriendsData(FriendsManager.eFriendsType.request, 7));
 	}

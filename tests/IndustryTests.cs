@@ -1,19 +1,10 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>The industry tree (issue 14: A16): learning, level-up and reset.</summary>
 public class IndustryTests
 {
-	readonly ITestOutputHelper _out;
-	public IndustryTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("Global")) _out.WriteLine(l);
-	}
-
 	/// <summary>Starts the game and opens the industry tree from the world's Control menu.</summary>
 	static void OpenIndustry(params (string, string)[] files)
 	{
@@ -21,8 +12,7 @@ public class IndustryTests
 		Play.StartGame();
 		Host.Click("Skip");
 		Host.Click("Control");
-		Assert.True(Host.Click("Industry"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Industry");
 	}
 
 	/// <summary>
@@ -35,21 +25,14 @@ public class IndustryTests
 	{
 		OpenIndustry(("content/industry/industryChange.json", "{\"_result\":0,\"_industryPoint\":99,\"_listData\":[{\"_industryIdx\":2,\"_isEnable\":1,\"_level\":1}]}"));
 		Assert.Equal("100 / 100", Label("PointLabel"));
-		Assert.True(Host.Click("IndustrSet0/2"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("IndustrSet0/2");
 		Assert.Equal("Lv.1/5", Label("Level"));
-		Assert.True(Host.Click("Learn"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Learn");
 		Assert.Equal("99 / 100", Label("PointLabel"));
-		Assert.True(Host.Click("IndustryDetail/Close"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("IndustryDetail/Close");
 		Assert.False(System.Linq.Enumerable.Any(EngineLoop.AllObjects(), g => g.activeInHierarchy && PathOf(g.transform).EndsWith("IndustrSet0/2/Lock")));
-		Assert.True(Host.Click("Industry/Close"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("Industry/Close");
+		Play.Click("Yes", 3);
 		Assert.Equal(99, Global.Instance._GameData._industryPoint);
 		Assert.True(Global.Instance.GetInventory().GetIndustry(2)._isEnable);
 		Assert.Empty(EngineLoop.Errors);
@@ -66,11 +49,8 @@ public class IndustryTests
 	{
 		OpenIndustry(("content/industry/industryLevelUp.json", "{\"_result\":0,\"_industryIdx\":2,\"_level\":2,\"_itemList\":[]}"));
 		Global.Instance._GameData._gold = gold;
-		Assert.True(Host.Click("IndustrSet0/2"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("IndustryDetail/LevelUp"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("IndustrSet0/2");
+		Play.Click("IndustryDetail/LevelUp", 3);
 		Assert.Equal(level, (int?)Global.Instance.GetInventory().GetIndustry(2)?._level ?? 0);
 		Assert.Equal(level == 2 ? "Lv.2/5" : "Lv.1/5", Label("IndustryDetail/Level"));
 		Assert.Empty(EngineLoop.Errors);
@@ -89,13 +69,9 @@ public class IndustryTests
 			("content/industry/industryReset.json", "{\"_result\":0,\"_gold\":9999,\"_industryPoint\":100,\"_maxIndustryPoint\":100,\"_industryActionPoint\":1,\"_listData\":[{\"_industryIdx\":2,\"_level\":3}]}"));
 		Global.Instance._GameData._gold = gold;
 		Assert.Equal("99 / 100", Label("PointLabel"));
-		Assert.True(Host.Click("Industry/Reset"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Industry/Reset");
 		Assert.Equal("1", Label("Price/Label2"));
-		Assert.True(Host.Click("Ok"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("Ok", 3);
 		Assert.Equal(points == 0, !Global.Instance.GetInventory().GetIndustry(2)._isEnable);
 		Assert.Equal(points == 0 ? "100 / 100" : "99 / 100", Label("PointLabel"));
 		Assert.Equal(points == 0 ? 9999 : 0, Global.Instance._GameData._gold);

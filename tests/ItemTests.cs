@@ -28,26 +28,21 @@ public class ItemTests
 	{
 		OpenBag(("content/item/sellItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":1}],\"_gold\":10100}"));
 
-		Assert.True(Host.Click("Sell_Upgrade/Sell"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("ItemSell/PositionList/ItemList/ScrollView/Col/0/0"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Sell_Upgrade/Sell");
+		Play.Click("ItemSell/PositionList/ItemList/ScrollView/Col/0/0");
 		// The divide popup starts on the whole stack; Down takes one back.
 		PopupItemDivide divide = PopupManager.Instance.GetPopupScript<PopupItemDivide>(PopupManager.PopupType.ItemDivide);
 		Assert.Equal("5", Text(divide, "PositionAfter/Count"));
 		Assert.True(Host.Click("Down"));
 		Assert.Equal("4", Text(divide, "PositionAfter/Count"));
 		Assert.Equal("1", Text(divide, "PositionBefore/Count"));
-		Assert.True(Host.Click("OK"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("OK");
 
 		PopupItemSell sell = PopupManager.Instance.GetPopupScript<PopupItemSell>(PopupManager.PopupType.ItemSell);
 		Assert.Equal("1 / 60", Text(sell, "Info/TopLabel/ItemCount/Label"));
 		Assert.Equal("100", Text(sell, "Info/TopLabel/Result/Label"));
-		Assert.True(Host.Click("ItemSell/Sell"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("Ok"));
-		EngineLoop.RunSeconds(2f);
+		Play.Click("ItemSell/Sell");
+		Play.Click("Ok", 2f);
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetItemData(31)._count);
 		Assert.Equal(10100, Global.Instance._GameData._gold);
@@ -60,10 +55,8 @@ public class ItemTests
 	{
 		OpenBag(("content/item/useItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":32,\"_designId\":1202,\"_count\":0}],\"_characterList\":[{\"_idx\":13,\"_characterId\":1201,\"_grade\":1,\"_level\":1}]}"));
 
-		Assert.True(Host.Click("ItemInfo/PositionList/ItemList/ScrollView/Col/0/1"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("Sell_Use/Use"));
-		EngineLoop.RunSeconds(3f);
+		Play.Click("ItemInfo/PositionList/ItemList/ScrollView/Col/0/1");
+		Play.Click("Sell_Use/Use", 3f);
 
 		Assert.NotNull(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(13));
 		Assert.Null(Global.Instance.GetInventory().GetItemData(32));
@@ -91,12 +84,9 @@ public class ItemTests
 
 		Assert.Equal("25", Text(upgrade, "UpgradeRoot/Stat/Percent"));
 		// The material picker lists only the other item of the same design.
-		Assert.True(Host.Click("SubItem/ItemCard/Prefab_ItemCard"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("ItemUpgrade_Select/Select"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("UpgradeGo"));
-		EngineLoop.RunSeconds(3f);
+		Play.Click("SubItem/ItemCard/Prefab_ItemCard");
+		Play.Click("ItemUpgrade_Select/Select");
+		Play.Click("UpgradeGo", 3f);
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetItemData(33)._enchantLevel);
 		Assert.Null(Global.Instance.GetInventory().GetItemData(34));
@@ -109,11 +99,9 @@ public class ItemTests
 	{
 		PopupItemUpgrade upgrade = OpenUpgrade(("content/item/magicItem.json", "{\"_result\":0,\"_targetItemIdx\":33,\"_magicId\":5,\"_magicClientId\":1,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":3}]}"));
 
-		Assert.True(Host.Click("Tab/Enchant/Tab"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Tab/Enchant/Tab");
 		Assert.True(upgrade.transform.Find("EnchantRoot/Stat/NoEnchantStat").gameObject.activeSelf);
-		Assert.True(Host.Click("EnchantGo"));
-		EngineLoop.RunSeconds(3f);
+		Play.Click("EnchantGo", 3f);
 
 		Assert.Equal(5, Global.Instance.GetInventory().GetItemData(33)._magicId);
 		Assert.Equal(3, Global.Instance.GetInventory().GetItemData(31)._count);
@@ -164,8 +152,7 @@ public class ItemTests
 	{
 		PopupItemInfo popup = OpenBag(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":5},{\"_idx\":32,\"_designId\":1202,\"_count\":1},{\"_idx\":33,\"_designId\":1203,\"_count\":1}]}"));
 
-		Assert.True(Host.Click(filter));
-		EngineLoop.RunSeconds(1f);
+		Play.Click(filter);
 
 		Assert.Equal(shown, popup.getItemList().GetViewListCount());
 		Assert.Empty(EngineLoop.Errors);
@@ -181,8 +168,7 @@ public class ItemTests
 		Assert.Equal(TableManager.String(TableManager.Instance.GetDesignItem(1)._name), Play.Label("Prefab_ItemDropToolTip/Info/Name"));
 		Assert.Equal("10000", Play.Label("Prefab_ItemDropToolTip/Info/InvenInfo"));
 		Assert.Contains(string.Format(TableManager.String(62501), TableManager.String(62598)) + "\n", Play.Label("Prefab_ItemDropToolTip/Info/ScrollView/Label"));
-		Assert.True(Host.Click("Prefab_ItemDropToolTip/Info/ShopBuy"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("Prefab_ItemDropToolTip/Info/ShopBuy", 0.5f);
 		Assert.True(PopupManager.Instance.GetPopup(PopupManager.PopupType.ShopConfirm) != null || PopupManager.Instance.GetPopup(PopupManager.PopupType.QuickShopList) != null);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -194,18 +180,15 @@ public class ItemTests
 			("content/item/magicItem.json", "{\"_result\":0,\"_targetCharacterIdx\":11,\"_targetCharacterEquipSlot\":2,\"_magicId\":5,\"_magicClientId\":1,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":3}]}"));
 		Host.Click("Tab/Enchant/Tab");
 		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("EnchantRoot/MainItem/ItemCard/Prefab_ItemCard"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("EnchantRoot/MainItem/ItemCard/Prefab_ItemCard");
 		Assert.True(Host.Click("Tab/Equip/Tab"));
 		Assert.True(Host.Click("EquipRoot/Item/Grid/1"));
-		Assert.True(Host.Click("ItemUpgrade_Select/Select"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("ItemUpgrade_Select/Select");
 
 		System.IO.StringWriter log = new System.IO.StringWriter();
 		System.IO.TextWriter console = System.Console.Out;
 		System.Console.SetOut(log);
-		Assert.True(Host.Click("EnchantGo"));
-		EngineLoop.RunSeconds(3f);
+		Play.Click("EnchantGo", 3f);
 		System.Console.SetOut(console);
 
 		Assert.Contains("\"_targetItemIdx\":0,\"_targetItemId\":1203,", log.ToString());

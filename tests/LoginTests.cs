@@ -23,8 +23,7 @@ public class LoginTests
 		Assert.Equal(0, Global.Instance._GameData._userId);
 		PopupCheckNet popup = PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet);
 		Assert.Equal(PopupCheckNet.eState.ChangeScene, popup.getState());
-		Assert.True(Host.Click("ChangeScene"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ChangeScene");
 		Assert.Equal("Login", EngineLoop.ActiveScene);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -88,8 +87,7 @@ public class LoginTests
 		Assert.Equal(0, Global.Instance._GameData._userId);
 
 		Assert.True(Host.Click("LeftButton"));
-		Assert.True(Host.Click("RightButton"));
-		EngineLoop.RunSeconds(15);
+		Play.Click("RightButton", 15);
 		Assert.Equal("1", Option.GetOption(Option.OptionType.ServicesPolicy, "0"));
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Empty(EngineLoop.Errors);
@@ -146,8 +144,7 @@ public class LoginTests
 			if (type == ConnectParamInput.LoginType.Guest)
 			{
 				Assert.Equal("Logging in...", PopupManager.Instance.transform.Find("MsgBox_One/Msg").GetComponent<UILabel>().text);
-				Assert.True(Host.Click("MsgBox_One/Yes"));
-				EngineLoop.RunSeconds(5f);
+				Play.Click("MsgBox_One/Yes", 5f);
 			}
 
 			Assert.Equal(type, Global.Instance._loginType);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// Missions (A29): the mission popup from the world menu's mission icon, claiming rewards, the
@@ -8,18 +7,8 @@ using Xunit.Abstractions;
 /// </summary>
 public class MissionTests
 {
-	readonly ITestOutputHelper _out;
-	public MissionTests(ITestOutputHelper output) { _out = output; }
-
 	const string Popup = "PopupRoot/Popup_Mission_Parent/Mission/";
 	const string Rows = Popup + "MissionStepList/ScrollView/Wrap/";
-
-	void Dump()
-	{
-		_out.WriteLine(EngineLoop.ActiveScene + " errors " + EngineLoop.Errors.Count);
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		_out.WriteLine(Host.Show());
-	}
 
 	static string Missions(string list)
 	{
@@ -32,13 +21,7 @@ public class MissionTests
 		var files = new System.Collections.Generic.List<(string, string)>(replies) { ("content/mission/getMission.json", Missions(list)) };
 		Play.Serve(files.ToArray());
 		Play.StartGame();
-		Click("Mission/1");
-	}
-
-	static void Click(string name)
-	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(1);
+		Play.Click("Mission/1");
 	}
 
 	static GameObject Find(string path)
@@ -56,7 +39,6 @@ public class MissionTests
 	{
 		OpenMissions("{\"_missionID\":1,\"_curValue\":3,\"_maxValue\":3},{\"_missionID\":2,\"_curValue\":0,\"_maxValue\":1}",
 			("content/mission/missionReward.json", "{\"_result\":0,\"_missionID\":1,\"_itemList\":[{\"_idx\":0,\"_designId\":2,\"_count\":60}]}"));
-		Dump();
 		Assert.Equal("Adventurer's Path", Label(Popup + "Name/Label"));
 		Assert.Equal("3 / 3", Label(Rows + "1/ProgressLabel"));
 		Assert.Equal("Gem x10", Label(Rows + "1/RewardLabel"));
@@ -64,9 +46,8 @@ public class MissionTests
 		Assert.True(Find(Popup + "MissionStepList/Step/StepGrid/1/New").activeSelf);
 		Assert.False(Find(Popup + "MissionStepList/Step/StepGrid/3").activeSelf);
 
-		Click("Wrap/1/GetReward");
+		Play.Click("Wrap/1/GetReward");
 
-		Dump();
 		Assert.Equal(60, Global.Instance._GameData._eventCash);
 		Assert.True(Global.Instance.GetInventory().GetMission(1)._isReward);
 		Assert.True(Find(Rows + "1/RewardClear").activeSelf);
@@ -87,9 +68,8 @@ public class MissionTests
 			("content/mission/missionReward.json", "{\"_result\":0,\"_isGroup\":true,\"_missionID\":1,\"_itemList\":[{\"_idx\":0,\"_designId\":2,\"_count\":80}]}"));
 		Assert.True(Find(Popup + "CompleteReward/GetReward").activeSelf);
 
-		Click("CompleteReward/GetReward");
+		Play.Click("CompleteReward/GetReward");
 
-		Dump();
 		Assert.Equal(80, Global.Instance._GameData._eventCash);
 		Assert.True(Global.Instance.GetInventory().CheckAllMissionGroupReward(1));
 		Assert.True(Find(Popup + "CompleteReward/RewardClear").activeSelf);
@@ -103,9 +83,8 @@ public class MissionTests
 	public void GoMissionOpensTheLinkedScreen()
 	{
 		OpenMissions("");
-		Click("Wrap/1/GoMission");
+		Play.Click("Wrap/1/GoMission");
 
-		Dump();
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupMonster>(PopupManager.PopupType.Monster));
 		Assert.Null(PopupManager.Instance.GetPopupScript<PopupMission>(PopupManager.PopupType.Mission));
 		Assert.Empty(EngineLoop.Errors);
@@ -124,11 +103,9 @@ public class MissionTests
 		WWWMissionProgress.SendProgress(DesignMission.Condition.Battle_Monster, 3);
 		EngineLoop.RunSeconds(2);
 
-		Dump();
 		Assert.Equal(3, Global.Instance.GetInventory().GetMission(1)._curValue);
 		Assert.Equal("Defeat 3 monsters", Label("QuickNotice/Prefab_MissionQuickNotice/Root/Desc"));
-		Assert.True(Host.Click("Prefab_MissionQuickNotice/GotoMission"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("Prefab_MissionQuickNotice/GotoMission", 2);
 		Assert.Equal(60, Global.Instance._GameData._eventCash);
 		Assert.True(Global.Instance.GetInventory().GetMission(1)._isReward);
 		Assert.Empty(EngineLoop.Errors);

@@ -29,8 +29,7 @@ public class MonsterTests
 		Assert.Equal("2 / 100", Text(popup, "PositionList/prefab_List/TopButton/ListCount/Label"));
 		Assert.Equal("+2", Text(popup, "Prefab_Info/TopLabel/Enchant2Label"));
 
-		Assert.True(Host.Click("TopLabel/Lock"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("TopLabel/Lock");
 
 		Assert.True(Global.Instance.GetInventory().GetMonsterDataOnlyOwner(22)._isLock);
 		Assert.True(popup.transform.Find("Prefab_Info/TopLabel/Lock/On").gameObject.activeSelf);
@@ -42,20 +41,16 @@ public class MonsterTests
 	{
 		PopupMonster popup = OpenMonsters(("content/monster/sellMonster.json", "{\"_result\":0,\"_listData\":[21,22]}"));
 
-		Assert.True(Host.Click("Monster/Sell"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Monster/Sell");
 		Assert.True(Host.Click("prefab_List/ScrollView/Col/0/0"));
-		Assert.True(Host.Click("prefab_List/ScrollView/Col/0/1"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("prefab_List/ScrollView/Col/0/1");
 		Assert.Equal("2/60", Text(popup, "Prefab_SellList/TopLabel/ListCount/Label"));
 		Assert.Equal("80", Text(popup, "Prefab_SellList/TopLabel/Price/Label"));
 
-		Assert.True(Host.Click("SellNow"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("SellNow");
 		PopupBuySell confirm = PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell);
 		Assert.Equal("80", Text(confirm, "Price/Label2"));
-		Assert.True(Host.Click("Ok"));
-		EngineLoop.RunSeconds(2f);
+		Play.Click("Ok", 2f);
 
 		Assert.Equal(0, Global.Instance.GetInventory().GetMonsterCount());
 		Assert.Empty(EngineLoop.Errors);
@@ -67,18 +62,14 @@ public class MonsterTests
 		PopupMonster popup = OpenMonsters(("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1201,\"_conditionId\":1},{\"_idx\":22,\"_monsterId\":1202,\"_conditionId\":1},{\"_idx\":24,\"_monsterId\":1202,\"_conditionId\":1}]}"),
 			("content/monster/enchantMonsterAll.json", "{\"_result\":0,\"_gold\":9950}"));
 		int card = Enumerable.Range(0, 3).First(i => popup.transform.Find("PositionList/prefab_List/ScrollView/Col/0/" + i).GetComponent<MonsterCard>()._data._idx == 22);
-		Assert.True(Host.Click("Monster/PositionList/prefab_List/ScrollView/Col/0/" + card));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Monster/PositionList/prefab_List/ScrollView/Col/0/" + card);
 
-		Assert.True(Host.Click("Monster/Enchant"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Monster/Enchant");
 		PopupEnchant enchant = PopupManager.Instance.GetPopupScript<PopupEnchant>(PopupManager.PopupType.Enchant);
 		// Only the other monster of the same kind can be fed.
 		Assert.Equal(1, enchant.transform.Find("PositionList").GetComponentInChildren<MonsterList>().GetViewListCount());
-		Assert.True(Host.Click("Enchant/PositionList/Prefab_ObjectList/ScrollView/Col/0/0"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("Enchant/Enchant"));
-		EngineLoop.RunSeconds(5f);
+		Play.Click("Enchant/PositionList/Prefab_ObjectList/ScrollView/Col/0/0");
+		Play.Click("Enchant/Enchant", 5f);
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetMonsterDataOnlyOwner(22)._enchantLevel);
 		Assert.Null(Global.Instance.GetInventory().GetMonsterDataOnlyOwner(24));
@@ -95,10 +86,8 @@ public class MonsterTests
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1201,\"_count\":5}]}"),
 			("content/monster/enchantMonsterSkill.json", "{\"_result\":0,\"_skillId\":1201,\"_itemList\":[{\"_idx\":31,\"_designId\":1201,\"_count\":3}]}"));
 
-		Assert.True(Host.Click("Monster/SkillEnchant"));
-		EngineLoop.RunSeconds(1f);
-		Assert.True(Host.Click("EnchantSkill/SkillEnchant"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Monster/SkillEnchant");
+		Play.Click("EnchantSkill/SkillEnchant");
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetMonsterDataOnlyOwner(21)._skill1EnchantLevel);
 		Assert.Equal(2, Global.Instance.GetInventory().GetMonsterDataOnlyOwner(21).getDesignSkill(1)._level);
@@ -128,8 +117,7 @@ public class MonsterTests
 	{
 		PopupMonster popup = OpenMonsters(("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1201,\"_conditionId\":1},{\"_idx\":22,\"_monsterId\":1202,\"_conditionId\":1},{\"_idx\":23,\"_monsterId\":1203,\"_conditionId\":1}]}"));
 
-		Assert.True(Host.Click(filter));
-		EngineLoop.RunSeconds(1f);
+		Play.Click(filter);
 
 		Assert.Equal(shown, popup.getMonsterList().GetViewListCount());
 		Assert.Empty(EngineLoop.Errors);
@@ -145,11 +133,9 @@ public class MonsterTests
 		SceneDirector.ChangeScene("World");
 		EngineLoop.RunSeconds(3f);
 
-		Assert.True(Host.Click("MonsterGet/Sell"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("MonsterGet/Sell", 0.5f);
 		Assert.Equal("80", Text(PopupManager.Instance.GetPopupScript<PopupBuySell>(PopupManager.PopupType.BuySell), "Price/Label2"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("BuySell/Ok");
 
 		Assert.Empty(data._getMonsterIDList);
 		Assert.Equal(0, Global.Instance.GetInventory().GetMonsterCount());
@@ -171,8 +157,7 @@ public class MonsterTests
 		System.IO.StringWriter log = new System.IO.StringWriter();
 		System.IO.TextWriter console = System.Console.Out;
 		System.Console.SetOut(log);
-		Assert.True(Host.Click("TopLabel/Clear"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("TopLabel/Clear");
 		System.Console.SetOut(console);
 
 		Assert.Contains("\"_monSlot1\":0,\"_monSlot2\":21,", log.ToString());
@@ -185,8 +170,7 @@ public class MonsterTests
 	public void BookInfoOpensTheMonstersBookEntry()
 	{
 		OpenMonsters();
-		Assert.True(Host.Click("Monster/BookInfo"));
-		EngineLoop.RunSeconds(1f);
+		Play.Click("Monster/BookInfo");
 
 		string name = TableManager.String(TableManager.Instance.GetMonster(1201)._name);
 		Assert.Equal("LV.1 " + name, Play.Label("BookMonsterDetail/Info/Name"));

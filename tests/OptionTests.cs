@@ -69,8 +69,7 @@ public class OptionTests
 		UniClipboard.SetText("");
 		Assert.True(Host.Click("Option/Copy"));
 		Assert.Equal(Global.Instance.GetUserCode(), UniClipboard.GetText());
-		Assert.True(Host.Click("Option/Help"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("Option/Help", 0.5f);
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.WebView));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -115,15 +114,12 @@ public class OptionTests
 		Play.Serve(("content/account/getUserOption.json", "{\"_result\":0,\"_isPvpAutoSave\":true}"));
 		Play.StartGame();
 		Assert.True(Global.Instance._GameData._isPvpAutoSave);
-		Assert.True(Host.Click("GlobalMenu/Background/Pvp"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Pvp/PartyChange"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("GlobalMenu/Background/Pvp");
+		Play.Click("Pvp/PartyChange");
 		GameObject check = PopupManager.Instance.GetPopup(PopupManager.PopupType.PvpPartyChange).transform.Find("AutoSave/On").gameObject;
 		Assert.True(check.activeSelf);
 
-		Assert.True(Host.Click("PvpPartyChange/AutoSave"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("PvpPartyChange/AutoSave");
 		Assert.False(Global.Instance._GameData._isPvpAutoSave);
 		Assert.False(check.activeSelf);
 		Assert.Empty(EngineLoop.Errors);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// Other-world sanctums (A37) after they are opened: locked for gems, closed, recalculated on the
@@ -9,9 +8,6 @@ using Xunit.Abstractions;
 /// </summary>
 public class OtherSanctumTests
 {
-	readonly ITestOutputHelper _out;
-	public OtherSanctumTests(ITestOutputHelper output) { _out = output; }
-
 	const string Tile = "World/WorldRoot/World/Tile1/";
 
 	static string Essence(string extra, string users = OtherWorldTests.Users)
@@ -21,12 +17,6 @@ public class OtherSanctumTests
 
 	static Transform Find(string path) { return GameObject.Find("Root").transform.Find(path); }
 
-	void Dump()
-	{
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		_out.WriteLine(Host.Show());
-	}
-
 	/// <summary>A lock bought for gems closes the sanctum to others: the popup drops its Block button and the card keeps its turning axis.</summary>
 	[Fact]
 	public void LockedSanctumDropsItsBlockButton()
@@ -34,9 +24,7 @@ public class OtherSanctumTests
 		OtherWorldTests.OpenSanctum(3, OtherWorldTests.Users, ("content/newEssence/lockNewEssence.json", "{\"_result\":0,\"_itemList\":[{\"_designId\":9,\"_count\":99}],\"_essenceData\":" + Essence(",\"_isClosed\":true") + "}"));
 		Global.Instance._GameData._cash = 100;
 		Assert.True(Host.Click("Sanctum/Block"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("BuySell/Ok", 2);
 		Assert.True(Global.Instance.GetInventory().GetNewEssence(41)._isClosed);
 		Assert.Equal(99, Global.Instance._GameData._cash);
 		Assert.False(Find("PopupRoot/Popup_Sanctum_Parent/Sanctum/Block").gameObject.activeSelf);
@@ -50,9 +38,7 @@ public class OtherSanctumTests
 	{
 		OtherWorldTests.OpenSanctum(3, OtherWorldTests.Users, ("content/newEssence/closeNewEssence.json", "{\"_result\":0,\"_worldId\":1,\"_tileIdx\":11,\"_tileId\":1,\"_newEssenceIdx\":41,\"_newEssenceId\":3}"));
 		Assert.True(Host.Click("Sanctum/Cancel"));
-		Assert.True(Host.Click("MsgBox_Two/Yes"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("MsgBox_Two/Yes", 2);
 		Assert.Null(Global.Instance.GetInventory().GetNewEssence(41));
 		Assert.Equal(0, Global.Instance.GetInventory().GetOtherWorldTile(1)._newEssenceIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Sanctum));
@@ -76,7 +62,6 @@ public class OtherSanctumTests
 		Assert.True(Find(Tile + "SanctumObj/RewardTouch").gameObject.activeSelf);
 		Assert.True(Host.Click("SanctumObj/RewardTouch"));
 		EngineLoop.Step(3);
-		Dump();
 		Assert.Equal(30, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.False(Find(Tile + "SanctumObj/RewardTouch").gameObject.activeSelf);
 		Assert.Equal("+30", Play.Label("Tile1/Prefab_ExpeditionVisitorReward/Reward/Label"));
@@ -90,13 +75,10 @@ public class OtherSanctumTests
 		string placed = OtherWorldTests.Users.Replace("\"_charIdx\":11", "\"_charIdx\":13");
 		OtherWorldTests.OpenSanctum(2, OtherWorldTests.Users, ("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":13,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"),
 			("content/newEssence/deployNewEssence.json", "{\"_result\":0,\"_essenceData\":" + Essence("", placed).Replace("\"_essenceId\":3", "\"_essenceId\":2") + ",\"_userList\":" + placed + "}"));
-		Assert.True(Host.Click("Sanctum/BottomInfo/2/Player1/CharacterCardPosition/SelectedCard"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Sanctum/BottomInfo/2/Player1/CharacterCardPosition/SelectedCard");
 		CharacterCard card = System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 13);
 		card.gameObject.SendMessage("OnClick");
-		Assert.True(Host.Click("SacntumCharacter/Setting"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("SacntumCharacter/Setting");
 		Assert.Equal(13, Global.Instance.GetInventory().GetNewEssence(41).GetEventEssenceUser(1)._charIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SacntumCharacter));
 		Assert.Empty(EngineLoop.Errors);

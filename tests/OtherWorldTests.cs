@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// The other world (A34–A37): entry from the world map, the other-world map with its tiles, and
@@ -9,19 +8,9 @@ using Xunit.Abstractions;
 /// </summary>
 public class OtherWorldTests
 {
-	readonly ITestOutputHelper _out;
-	public OtherWorldTests(ITestOutputHelper output) { _out = output; }
-
 	/// <summary>Tutorial groups 1–60 and the other-world groups 500–506 done.</summary>
 	internal static readonly string Tutorials = "{\"_result\":0,\"_tutorialData\":[" + string.Join(",", System.Linq.Enumerable.Range(1, 60)) + ",500,501,502,503,504,505,506]}";
 	const string City = "{\"_worldIdx\":7,\"_worldId\":1,\"_cityId\":1,\"_lordIdx\":3}";
-
-	void Dump()
-	{
-		_out.WriteLine(EngineLoop.ActiveScene + " errors " + EngineLoop.Errors.Count);
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		_out.WriteLine(Host.Show());
-	}
 
 	static string Label(string path)
 	{
@@ -43,21 +32,18 @@ public class OtherWorldTests
 		Play.StartGame();
 		PopupManager.Instance.Show<PopupWorldMap>(PopupManager.PopupType.WorldMap, Define.PopupAnimation.None).InitPopup();
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("OtherWorld1/GoOtherWorld"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("OtherWorld1/GoOtherWorld", 5);
 	}
 
 	[Fact]
 	public void GoOtherWorldLoadsTheOtherWorldSceneWithItsTiles()
 	{
 		Enter(("content/otherworld/GetTile.json", Tiles("")));
-		Dump();
 		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
 		Assert.Equal(7, Global.Instance._GameData._otherWorldIdx);
 		Assert.Equal(TableManager.String(300079), Label("World/WorldRoot/World/Tile1/TileInfo/Normal/Name"));
 		Assert.Equal(TableManager.String(300077), Label("World/WorldRoot/World/Town/Info/Label"));
-		Assert.True(Host.Click("GlobalMenu/Background/Close"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("GlobalMenu/Background/Close", 5);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Equal(0, Global.Instance._GameData._otherWorldIdx);
 		Assert.Empty(EngineLoop.Errors);
@@ -71,9 +57,7 @@ public class OtherWorldTests
 			("content/otherworld/getFortress.json", "{\"_result\":0,\"_fortressDataList\":[{\"_fortIdx\":21,\"_fortId\":1,\"_worldId\":1,\"_cityId\":1,\"_tileId\":1,\"_stageLevel\":2,\"_state\":1,\"_timeLimitDouble\":" + limit + "}]}"));
 		Assert.Equal("Fort 1 Stage 2", Label("World/WorldRoot/World/Tile1/FortressObj/Name"));
 		Assert.Equal("02:29", Label("World/WorldRoot/World/Tile1/FortressObj/LimitTime"));
-		Assert.True(Host.Click("Tile1/FortressObj/Fortress"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Tile1/FortressObj/Fortress");
 		Assert.Equal("2 h left", Label("PopupRoot/Popup_Fortress_Parent/Fortress/TimeLabel"));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -84,9 +68,7 @@ public class OtherWorldTests
 		Enter(("content/otherworld/GetTile.json", Tiles("").Replace("\"_lordIdx\":3", "\"_lordIdx\":3,\"_isReport\":true")),
 			("content/otherworld/ReportOtherWorld.json", "{\"_result\":0,\"_cityInfo\":" + City + "}"));
 		Assert.True(GameObject.Find("Root").transform.Find("World/WorldRoot/World/Town/Report").gameObject.activeSelf);
-		Assert.True(Host.Click("Town/Report"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("Town/Report", 2);
 		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_OtherWorldReport_Parent/OtherWorldReport/AllRoot/WatchHouseProfit/NoGain").gameObject.activeSelf);
 		Assert.False(Global.Instance.GetInventory().GetCityInfo(1)._isReport);
 		Assert.False(GameObject.Find("Root").transform.Find("World/WorldRoot/World/Town/Report").gameObject.activeSelf);
@@ -106,7 +88,6 @@ public class OtherWorldTests
 		Play.Serve(("content/account/getTutorial.json", opened ? Tutorials : Tutorials.Replace(",44,", ",")),
 			("content/otherworld/createWorld.json", "{\"_result\":0,\"_cityDataList\":[" + City + "]}"));
 		Play.StartGame();
-		Dump();
 		Transform menu = GameObject.Find("Root").transform.Find("World/WorldRoot/World/OtherWorldMenu");
 		Assert.Equal(opened, menu.Find("GoOtherWorld").gameObject.activeSelf);
 		Assert.Equal(!opened, menu.Find("OpenGoOtherWorld").gameObject.activeSelf);
@@ -142,7 +123,6 @@ public class OtherWorldTests
 		Scheduler.Instance._data._totalTurn = 1000;
 		WebConnector.Instance.SendCalcSchedule();
 		EngineLoop.RunSeconds(2);
-		Dump();
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Equal(calculated, Global.Instance.GetInventory().GetCityInfo(1)._isReport);
 		Assert.Empty(EngineLoop.Errors);
@@ -161,8 +141,7 @@ public class OtherWorldTests
 			("content/newEssence/getNewEssenceDetail.json", "{\"_result\":0,\"_newEssenceIdx\":41,\"_newEssenceId\":" + design + ",\"_userList\":" + users.Replace("\"_charIdx\":12,", "\"_charIdx\":12,\"_userName\":\"B\",\"_character\":{\"_idx\":12,\"_designId\":1101},") + "}") };
 		files.AddRange(replies);
 		Enter(files.ToArray());
-		Assert.True(Host.Click("Tile1/SanctumObj/Sanctum"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("Tile1/SanctumObj/Sanctum", 2);
 	}
 
 	/// <summary>
@@ -174,7 +153,6 @@ public class OtherWorldTests
 	public void SanctumShowsItsRunsAndEachSlotsShare()
 	{
 		OpenSanctum(Users);
-		Dump();
 		Assert.Equal("4 of 5 runs left", Play.Label("Sanctum/BottomInfo/CountLabel"));
 		Assert.Equal("Next run in 39 min", Play.Label("Sanctum/BottomInfo/TimeLabel"));
 		Assert.Equal("54", Play.Label("Sanctum/BottomInfo/2/Player1/Amount"));
@@ -203,7 +181,6 @@ public class OtherWorldTests
 		EngineLoop.Step();
 		Assert.Equal(joined ? null : "Not enough materials.", Play.Label("Prefab_InstanceMsg/Msg"));
 		EngineLoop.RunSeconds(2);
-		Dump();
 		Assert.Equal(joined ? 4 : 2, Global.Instance.GetInventory().GetNewEssence(41).GetEventEssenceUser(1)._remainCount);
 		Assert.Equal(joined, PopupManager.Instance.GetPopup(PopupManager.PopupType.SanctumJoin) == null);
 		Assert.Empty(EngineLoop.Errors);
@@ -237,17 +214,13 @@ public class OtherWorldTests
 				+ "\"_tileResultParam\":{\"_idx\":14,\"_worldId\":1,\"_cityId\":1,\"_tileId\":4,\"_state\":1},\"_charIdxList\":[11],"
 				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
 				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}"));
-		Assert.True(Host.Click("Tile4/MonsterObj/Monster"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Tile4/MonsterObj/Monster");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("OtherWorldBattle/BattleStart"));
-		EngineLoop.RunSeconds(20);
+		Play.Click("OtherWorldBattle/BattleStart", 20);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal(1, Global.Instance.GetInventory().GetOtherWorldTile(4)._state);
 		Assert.Equal(4, Global.Instance._GameData._worldOpenRegionID);
-		Assert.True(Host.Click("BattleResult/Close"));
-		EngineLoop.RunSeconds(5);
-		Dump();
+		Play.Click("BattleResult/Close", 5);
 		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
 		Assert.Equal(11000, Global.Instance._GameData._gold);
 		Assert.Equal("11", Option.GetOption("BattleOtherWorldCharList1", ""));

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// The other-world town (A36): its overview, lord, registration hall and trade center, and the
@@ -8,19 +7,10 @@ using Xunit.Abstractions;
 /// </summary>
 public class OtherWorldTownTests
 {
-	readonly ITestOutputHelper _out;
-	public OtherWorldTownTests(ITestOutputHelper output) { _out = output; }
-
 	const string Town = "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_lordData\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":2},"
 		+ "\"_registrationData\":{\"_registrationIdx\":4,\"_registrationId\":1,\"_level\":1,\"_characterList\":[11]},\"_tradeCenterData\":{\"_idx\":5,\"_id\":51,\"_level\":1,\"_remainTradeCount\":3,\"_remainTradeUpdateTimeDouble\":%NOW%}}";
 
 	static string Ms(System.DateTime t) { return ((long)(t - new System.DateTime(1970, 1, 1)).TotalMilliseconds).ToString(); }
-
-	void Dump()
-	{
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		_out.WriteLine(Host.Show());
-	}
 
 	/// <summary>Enters world 1 with the test's town reply and opens the town from its marker.</summary>
 	static void OpenTown(string town, params (string, string)[] replies)
@@ -29,8 +19,7 @@ public class OtherWorldTownTests
 			("content/otherworld/getOtherTown.json", town.Replace("%NOW%", Ms(System.DateTime.UtcNow.AddHours(9)))) };
 		files.AddRange(replies);
 		OtherWorldTests.Enter(files.ToArray());
-		Assert.True(Host.Click("World/Town"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("World/Town");
 	}
 
 	/// <summary>The town shows its lord, registration use and trades left; trades last fetched before today (UTC+9) are refilled to the trade center's daily count.</summary>
@@ -40,7 +29,6 @@ public class OtherWorldTownTests
 	public void TownShowsLordLevelRegistrationUseAndTradesLeft(int daysAgo, string trades)
 	{
 		OpenTown(Town.Replace("%NOW%", Ms(System.DateTime.UtcNow.AddHours(9).AddDays(-daysAgo))));
-		Dump();
 		Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._lordData._level);
 		Assert.Equal("Lv.2", Play.Label("OtherWorldTown_Keibeon/Menu/Lord/Lv"));
 		Assert.Equal("1/10", Play.Label("OtherWorldTown_Keibeon/Menu/Registration/Count"));
@@ -60,9 +48,7 @@ public class OtherWorldTownTests
 		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Lord"));
 		Assert.Equal("1", Play.Label("LordInfo/Info/Stat/LV/LVLabel"));
 		Assert.True(Host.Click("LordInfo/Info/Stat/Upgrade"));
-		Assert.True(Host.Click("LordLVUP/LVUP"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("LordLVUP/LVUP", 2);
 		Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._lordData._level);
 		Assert.Equal("2", Play.Label("LordInfo/Info/Stat/LV/LVLabel"));
 		Assert.Equal("Lv.2", Play.Label("OtherWorldTown_Keibeon/Menu/Lord/Lv"));
@@ -85,7 +71,6 @@ public class OtherWorldTownTests
 		Host.Click("LordInfo/Info/Stat/Upgrade");
 		Host.Click("LordLVUP/LVUP");
 		EngineLoop.Step();
-		Dump();
 		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
 		Assert.Equal(level, Global.Instance.GetInventory().GetOtherTownParam()._lordData._level);
 		Assert.Empty(EngineLoop.Errors);
@@ -113,9 +98,7 @@ public class OtherWorldTownTests
 		Assert.Equal("Trades left 3", Play.Label("OtherWorldTradeCenter/ItemList/Count"));
 		Plus(2);
 		Assert.Equal("x3", Play.Label("CountSlider/Label"));
-		Assert.True(Host.Click("OtherWorldTradeCenter/MakeItemBtn"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("OtherWorldTradeCenter/MakeItemBtn", 2);
 		Assert.Equal(7000, Global.Instance._GameData._gold);
 		Assert.Equal(3, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Equal("Trades 0", Play.Label("OtherWorldTown_Keibeon/Menu/TradeCenter/Count"));
@@ -140,7 +123,6 @@ public class OtherWorldTownTests
 		Assert.Equal(count, Play.Label("CountSlider/Label"));
 		Host.Click("OtherWorldTradeCenter/MakeItemBtn");
 		EngineLoop.RunSeconds(2);
-		Dump();
 		Assert.Equal(bought, Global.Instance._GameData._gold == 1);
 		Assert.Equal(bought ? null : "Not enough materials.", Play.Label("MsgBox_One/Msg"));
 		Assert.Empty(EngineLoop.Errors);
@@ -155,8 +137,7 @@ public class OtherWorldTownTests
 			+ ",\"_list\":[{\"_idx\":13,\"_worldId\":1,\"_cityId\":1,\"_tileId\":3,\"_state\":1,\"_guardpostIdx\":31},")) };
 		files.AddRange(replies);
 		OtherWorldTests.Enter(files.ToArray());
-		Assert.True(Host.Click("Tile3/GuardPostObj/Watchhouse"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Tile3/GuardPostObj/Watchhouse");
 	}
 
 	/// <summary>The guard post shows its level, its area's tiles and its exploration; an upgrade for 2,000 gold raises its level.</summary>
@@ -169,9 +150,7 @@ public class OtherWorldTownTests
 		Assert.Equal("40/100", Play.Label("Search/GuageLabel"));
 		Assert.True(Host.Click("WatchHouse/Upgrade"));
 		Assert.Equal("Explore 15", Play.Label("WatchHouseUpgrade/Normal/UpgradeBenefit/After/Label1"));
-		Assert.True(Host.Click("WatchHouseUpgrade/Upgrade"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("WatchHouseUpgrade/Upgrade", 2);
 		Assert.Equal(2, Global.Instance.GetInventory().GetGuardPost(31)._guardpostLevel);
 		Assert.Equal("Lv2. GuardPost 1", Play.Label("WatchHouse/WatchHouseCardPosition/WatchHouse/Name"));
 		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_WatchHouseUpgrade_Parent/WatchHouseUpgrade/MaxLevel").gameObject.activeSelf);
@@ -212,15 +191,13 @@ public class OtherWorldTownTests
 			+ ",\"_list\":[{\"_idx\":13,\"_worldId\":1,\"_cityId\":1,\"_tileId\":3,\"_state\":1,\"_guardpostIdx\":31},")),
 			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":13,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}"),
 			("content/otherworld/DeployGuardpost.json", "{\"_result\":0,\"_data\":" + Post.Replace("\"_guardpostLevel\"", "\"_charIdx\":" + after + ",\"_charId\":1301,\"_guardpostLevel\"") + "}"));
-		Assert.True(Host.Click("WatchHouse/BottomInfo/Character/CardPosition/SelectedCard"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("WatchHouse/BottomInfo/Character/CardPosition/SelectedCard");
 		System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 13).gameObject.SendMessage("OnClick");
 		Assert.Equal(sum, Play.Label("WatchHouseCharacter/Character/StaticLabel4/Stat3"));
 		Assert.True(Host.Click("WatchHouseCharacter/Setting"));
 		EngineLoop.Step();
 		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
 		EngineLoop.RunSeconds(1);
-		Dump();
 		Assert.Equal(after, Global.Instance.GetInventory().GetGuardPost(31)._charIdx);
 		Assert.Equal(after != 0 ? "2" : "", Play.Label("WatchHouse/BottomInfo/Character/Stat1"));
 		Assert.Equal(notice != null, PopupManager.Instance.GetPopup(PopupManager.PopupType.WatchHouseCharacter) != null);
@@ -234,12 +211,9 @@ public class OtherWorldTownTests
 		OpenTown(Town.Replace("\"_characterList\":[11]", "\"_characterList\":[]"),
 			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
 			("content/otherworld/deployRegistration.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_characterList\":[11]}"));
-		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Registration"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("OtherWorldTown_Keibeon/Menu/Registration");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("OtherWorldRegistration/Close"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("OtherWorldRegistration/Close", 2);
 		Assert.Equal(new long[] { 11 }, Global.Instance.GetInventory().GetOtherTownParam()._registrationData._characterList);
 		Assert.Equal(new long[] { 11 }, Global.Instance.GetInventory().GetRegistration(1)._registrationData._characterList);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.OtherWorldRegistration));
@@ -258,7 +232,6 @@ public class OtherWorldTownTests
 		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
 		Host.Click("BuySell/Ok");
 		EngineLoop.RunSeconds(2);
-		Dump();
 		Assert.Equal(shown, Play.Label("OtherWorldTradeCenter/ItemList/Count"));
 		Assert.Equal(5, Global.Instance.GetInventory().GetOtherTownParam()._tradeCenterData._remainTradeCount);
 		Assert.Empty(EngineLoop.Errors);
@@ -272,9 +245,7 @@ public class OtherWorldTownTests
 		Assert.True(Host.Click("OtherWorldTradeCenter/Upgrade"));
 		Assert.Equal("6 trades a day", Play.Label("OtherWorldTradeCenterUpgrade/Normal/UpgradeBenefit/StaticLabel1"));
 		Assert.Equal(1, GameObject.Find("Root").transform.Find("PopupRoot/Popup_OtherWorldTradeCenterUpgrade_Parent/OtherWorldTradeCenterUpgrade/Normal/UpgradeBenefit/ItemPosition").childCount);
-		Assert.True(Host.Click("OtherWorldTradeCenterUpgrade/Upgrade"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("OtherWorldTradeCenterUpgrade/Upgrade", 2);
 		Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._tradeCenterData._level);
 		Assert.Equal("2", Play.Label("OtherWorldTradeCenter/TopInfo/Level/Label"));
 		Assert.Equal("Trades 6", Play.Label("OtherWorldTown_Keibeon/Menu/TradeCenter/Count"));
@@ -295,9 +266,7 @@ public class OtherWorldTownTests
 			("content/otherworld/changeActiveSkillLord.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_data\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":2,\"_activeSkillId1\":0}}"));
 		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Lord"));
 		if (pick) Assert.True(Host.Click("LordInfo/Info/Skill/Grid/6"));
-		Assert.True(Host.Click("LordInfo/Close"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("LordInfo/Close", 2);
 		Assert.Equal(active1, Global.Instance.GetInventory().GetOtherTownParam()._lordData._activeSkillId1);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.LordInfo));
 		Assert.Empty(EngineLoop.Errors);
@@ -316,14 +285,12 @@ public class OtherWorldTownTests
 			("content/otherworld/getWaitBattleTIme.json", "{\"_result\":0,\"_waitBattleTimeList\":[{\"_characterIdx\":11,\"_limitTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9).AddMinutes(minutesLeft)) + "}]}"),
 			("content/otherworld/InitWaitBattleTIme.json", "{\"_result\":0,\"_itemList\":[{\"_designId\":9,\"_count\":99}]}"));
 		Global.Instance._GameData._cash = 100;
-		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Registration"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("OtherWorldTown_Keibeon/Menu/Registration");
 		Assert.True(Host.Click("OtherWorldRegistration/Revive"));
 		EngineLoop.Step();
 		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
 		Host.Click("BuySell/Ok");
 		EngineLoop.RunSeconds(2);
-		Dump();
 		Assert.False(Global.Instance.GetInventory().ExistwWaitBattleTime());
 		Assert.Equal(notice == null ? 99 : 100, Global.Instance._GameData._cash);
 		Assert.Empty(EngineLoop.Errors);
@@ -335,14 +302,11 @@ public class OtherWorldTownTests
 	{
 		OpenTown(Town.Replace("\"_registrationId\":1", "\"_registrationId\":61"), ("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
 			("content/otherworld/upgradeRegistration.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_level\":2,\"_itemList\":[{\"_designId\":1,\"_count\":8000}]}"));
-		Assert.True(Host.Click("OtherWorldTown_Keibeon/Menu/Registration"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("OtherWorldTown_Keibeon/Menu/Registration");
 		Assert.True(Host.Click("OtherWorldRegistration/Upgrade"));
 		Assert.Equal("Revive in 1.5 h", Play.Label("OtherWorldRegistrationUpgrade/Normal/UpgradeBenefit/Now/Label2"));
 		Assert.Equal("12 slots", Play.Label("OtherWorldRegistrationUpgrade/Normal/UpgradeBenefit/After/Label1"));
-		Assert.True(Host.Click("OtherWorldRegistrationUpgrade/Upgrade"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("OtherWorldRegistrationUpgrade/Upgrade", 2);
 		Assert.Equal(2, Global.Instance.GetInventory().GetOtherTownParam()._registrationData._level);
 		Assert.Equal(8000, Global.Instance._GameData._gold);
 		Assert.Equal("1/12", Play.Label("OtherWorldTown_Keibeon/Menu/Registration/Count"));
@@ -364,9 +328,7 @@ public class OtherWorldTownTests
 		OpenLordSkillEnchant(Town, ("content/otherworld/upgradeLordSkill.json", "{\"_result\":0,\"_worldId\":1,\"_cityId\":1,\"_lordIdx\":3,\"_lordId\":1,"
 			+ "\"_data\":{\"_lordIdx\":3,\"_lordId\":1,\"_level\":2,\"_skillLevel1\":1},\"_itemList\":[{\"_designId\":1,\"_count\":9700}]}"));
 		Assert.Equal("Lv.1", Play.Label("LordSkillEnchant/SkillEnchantInfo/BottomInfo/SkillLevel"));
-		Assert.True(Host.Click("LordSkillEnchant/SkillEnchant"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("LordSkillEnchant/SkillEnchant", 2);
 		Assert.Equal(1, Global.Instance.GetInventory().GetOtherTownParam()._lordData._skillLevel1);
 		Assert.Equal(9700, Global.Instance._GameData._gold);
 		Assert.Equal("Lv.2", Play.Label("LordSkillEnchant/SkillEnchantInfo/BottomInfo/SkillLevel"));
@@ -385,7 +347,6 @@ public class OtherWorldTownTests
 		Global.Instance._GameData._gold = gold;
 		Host.Click("LordSkillEnchant/SkillEnchant");
 		EngineLoop.Step();
-		Dump();
 		Assert.Equal(notice, Play.Label("Prefab_InstanceMsg/Msg"));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_SkillEnchant));
 		Assert.Empty(EngineLoop.Errors);

@@ -58,6 +58,13 @@ public static class Play
 					if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral) field.SetValue(null, null);
 	}
 
+	/// <summary>A tap on the active button whose path ends with NAME, then SECONDS of frames.</summary>
+	public static void Click(string name, float seconds = 1f)
+	{
+		Assert.True(Host.Click(name), name);
+		EngineLoop.RunSeconds(seconds);
+	}
+
 	/// <summary>Text of the last active label whose path ends with the given path.</summary>
 	public static string Label(string path)
 	{

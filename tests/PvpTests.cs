@@ -23,8 +23,7 @@ public class PvpTests
 		all.AddRange(files);
 		Play.Serve(all.ToArray());
 		Play.StartGame();
-		Assert.True(Host.Click("GlobalMenu/Background/Pvp"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("GlobalMenu/Background/Pvp");
 	}
 
 	/// <summary>Cards of the defense party being picked (an empty slot shows its Off side).</summary>
@@ -62,15 +61,13 @@ public class PvpTests
 	public void DefensePartyIsPickedAndSaved()
 	{
 		OpenLobby(("content/Pvp/pvpChangeParty.json", "{\"_result\":0,\"_pvpParty\":{\"_characterIdx1\":11,\"_characterIdx2\":12,\"_monsterIdx1\":21}}"));
-		Assert.True(Host.Click("Pvp/PartyChange"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Pvp/PartyChange");
 		Assert.Equal(2, Picked());
 
 		Assert.True(Host.Click("ScrollView/Grid/1"));
 		Assert.Equal(3, Picked());
 		Assert.True(Host.Click("PvpPartyChange/BattleStart"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Yes");
 
 		Assert.Equal(new long[] { 11, 12, 21 }, new[] { Global.Instance._GameData._pvpParty._characterIdx1, Global.Instance._GameData._pvpParty._characterIdx2, Global.Instance._GameData._pvpParty._monsterIdx1 });
 		Assert.Empty(EngineLoop.Errors);
@@ -85,8 +82,7 @@ public class PvpTests
 			"{\"_name\":\"C\",\"_rankPoint\":1200,\"_winCount\":2}," +
 			"{\"_name\":\"A\",\"_rankPoint\":1500,\"_winCount\":5,\"_loseCount\":1}," +
 			"{\"_name\":\"B\",\"_rankPoint\":1500,\"_winCount\":5,\"_loseCount\":1}]}"));
-		Assert.True(Host.Click("Pvp/RankingButton"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Pvp/RankingButton");
 
 		Assert.Equal(new[] { "#1 A", "#1 B", "#3 C" }, Enumerable.Range(0, 3)
 			.Select(i => Play.Label("Grid/" + i + "/On/Info/Ranking") + " " + Play.Label("Grid/" + i + "/On/Info/Name")).ToArray());
@@ -102,16 +98,14 @@ public class PvpTests
 	{
 		OpenLobby(("content/Pvp/getPvpRecord.json", "{\"_result\":0,\"_updateRecordIdx\":5,\"_listData\":[{\"_idx\":5,\"_strEventTime\":\"2026-01-01 00:00:00\"," +
 			"\"_otherName\":\"Rival\",\"_otherRankPoint\":1190,\"_result\":1,\"_rankPoint\":1200,\"_getRankPoint\":16,\"_myCharacter1Id\":1101,\"_myCharacter1Grade\":1,\"_otherCharacter1Id\":1101,\"_otherCharacter1Grade\":1}]}"));
-		Assert.True(Host.Click("PvpInfo/RecordButton"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("PvpInfo/RecordButton");
 
 		Assert.Equal("Rival", Play.Label("Grid/0/On/Info/Name"));
 		Assert.Equal("Win", Play.Label("Grid/0/On/Info/Result"));
 		Assert.Equal("1,200 ( +16 )", Play.Label("Grid/0/On/Info/RankPoint"));
 		Assert.DoesNotContain(EngineLoop.AllObjects(), g => g.activeInHierarchy && Play.PathOf(g.transform).EndsWith("RecordButton/New"));
 
-		Assert.True(Host.Click("Grid/0/On/Info/GetParty"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Grid/0/On/Info/GetParty");
 		Assert.Equal("1190 RP", Play.Label("PvpRecordParty/EnemyInfo/RankingPoint"));
 		Assert.Contains(EngineLoop.AllObjects(), g => g.activeInHierarchy && Play.PathOf(g.transform).EndsWith("PvpRecordParty/Win1"));
 		Assert.True(Host.Click("PvpRecordParty/Back"));
@@ -128,8 +122,7 @@ public class PvpTests
 			("content/Pvp/getPvpReward.json", "{\"_result\":0,\"_recvlistData\":[{\"_designId\":1201,\"_count\":2}]}"));
 		Assert.Equal("Silver", Play.Label("RewardInfo/WeeklyGrade/RankingLabel"));
 
-		Assert.True(Host.Click("WeeklyGrade/RecvButton"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("WeeklyGrade/RecvButton");
 
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupPvpGetReward>(PopupManager.PopupType.PvpGetReward));
 		Assert.True(Global.Instance._GameData._prevPvpInfo._isWeeklyGradeReward);
@@ -158,13 +151,11 @@ public class PvpTests
 	{
 		string page = "{\"_result\":0,\"_listData\":[" + string.Join(",", Enumerable.Range(1, 20).Select(i => "{\"_userId\":" + (100 + i) + ",\"_name\":\"P" + i + "\",\"_rankPoint\":" + (3000 - i) + "}")) + "]}";
 		OpenLobby(("content/Pvp/getPvpRank2.json", page));
-		Assert.True(Host.Click("TabTopRank/Off"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("TabTopRank/Off");
 		Assert.Equal("No. 20", Play.Label("TopRankInfo/ScrollView/Grid/19/On/RankingLabel"));
 
 		Play.Serve(("content/Pvp/getPvpRank2.json", "{\"_result\":0,\"_listData\":[{\"_userId\":1,\"_name\":\"Guest\",\"_rankPoint\":100}]}"));
-		Assert.True(Host.Click("TopRankInfo/ScrollView/Grid/20/Off/MoreBtn"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("TopRankInfo/ScrollView/Grid/20/Off/MoreBtn");
 
 		Assert.Equal("No. 21", Play.Label("TopRankInfo/ScrollView/Grid/20/On/RankingLabel"));
 		Assert.Equal(2, Global.Instance._loadedPageNumberPvp);
@@ -184,8 +175,7 @@ public class PvpTests
 				"\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1101}}]}"));
 		Assert.True(Host.Click("BottomInfo/AutoPVP"));
 		Assert.True(Host.Click("Pvp/Ready"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("Yes", 3);
 		for (int i = 0; i < 5; i++) Assert.True(Host.Click("ScrollView/Grid/" + i));
 		for (int t = 0; t < 400 && (Global.Instance._GameData._autoPVPCount == 0 || PopupManager.Instance.GetPopupScript<PopupPvp>(PopupManager.PopupType.Pvp) == null); t++) EngineLoop.RunSeconds(0.25f);
 
@@ -225,19 +215,16 @@ public class PvpTests
 		string match = "{\"_result\":0,\"_cash\":CASH,\"_pvpActionPoint\":4,\"_strPvpActionPointUpdateTime\":\"2026-01-01 00:00:00\",\"_matchInfo\":{\"_state\":1,\"_otherUserId\":2,\"_otherUserName\":\"NAME\",\"_otherCharSlot1\":{\"_idx\":31,\"_designId\":1101,\"_grade\":1,\"_level\":1}}}";
 		OpenLobby(("content/Pvp/pvpMatching.json", match.Replace("NAME", "Rival").Replace("CASH", "100")));
 		Assert.True(Host.Click("Pvp/Ready"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Yes");
 		Assert.False(Host.Click("PvpReady/RenewalCash"));
 
 		Play.Serve(("content/Pvp/pvpMatching.json", match.Replace("NAME", "Rival2").Replace("CASH", "100")));
-		Assert.True(Host.Click("PvpReady/Renewal"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("PvpReady/Renewal");
 		Assert.Equal("Rival2", Play.Label("EnemyInfo/Name"));
 		Assert.False(Host.Click("PvpReady/Renewal"));
 
 		Play.Serve(("content/Pvp/pvpMatching.json", match.Replace("NAME", "Rival3").Replace("CASH", "99")));
-		Assert.True(Host.Click("PvpReady/RenewalCash"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("PvpReady/RenewalCash");
 
 		Assert.Equal("Rival3", Play.Label("EnemyInfo/Name"));
 		Assert.Equal(99, Global.Instance._GameData._cash);
@@ -258,8 +245,7 @@ public class PvpTests
 		Assert.True(Host.Click("Yes"));
 		Assert.Equal("500", Play.Label("BuySell/Price/Label2"));
 
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("BuySell/Ok");
 
 		Assert.Equal("Rival", Play.Label("EnemyInfo/Name"));
 		Assert.Equal(9500, Global.Instance._GameData._gold);

@@ -22,22 +22,18 @@ public class RankingTests
 			("content/world/getWorldUser.json", "{\"_result\":0,\"_otherUserId\":5,\"_step\":8,\"_type\":5}"));
 		Play.StartGame();
 		GameObject.Find("Root").transform.Find("GlobalTop/Background/Mark").gameObject.SendMessage("OnPress", false);
-		Assert.True(Host.Click("HonorInfo/Ranking"));
-		EngineLoop.RunSeconds(0.5f);
-		Assert.True(Host.Click("LevelRanking/Search"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("HonorInfo/Ranking", 0.5f);
+		Play.Click("LevelRanking/Search", 0.5f);
 		Assert.Equal(TableManager.String(63512), Play.Label("Input/Msg"));
 		Assert.True(Host.Type("Input/Input", typed));
 		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
 		visit._townState._townId = 1; // the town step, which one served file can't give in turn
-		Assert.True(Host.Click("Input/OK"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("Input/OK", 5);
 		Assert.Equal(visits, visit._isExpedition);
 		Assert.Equal(visits ? ExpeditionInfo.eType.levelRanking : ExpeditionInfo.eType.none, visit._type);
 		if (visits)
 		{
-			Assert.True(Host.Click("GlobalFriendMenu/Back"));
-			EngineLoop.RunSeconds(10);
+			Play.Click("GlobalFriendMenu/Back", 10);
 			Assert.False(visit._isExpedition);
 			Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.LevelRanking));
 		}
@@ -62,25 +58,21 @@ public class RankingTests
 		Host.Click("Domain");
 		Host.Click("Town");
 		EngineLoop.RunSeconds(10);
-		Assert.True(Host.Click("UI/Ranking"));
-		EngineLoop.RunSeconds(0.5f);
-		Assert.True(Host.Click("IncomeRanking/Search"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("UI/Ranking", 0.5f);
+		Play.Click("IncomeRanking/Search", 0.5f);
 		Assert.True(Host.Type("Input/Input", "Top"));
 		Global.Instance._GameData._expeditionInfo._townState._townId = 1; // the town step, which one served file can't give in turn
 		System.IO.StringWriter log = new System.IO.StringWriter();
 		System.IO.TextWriter console = System.Console.Out;
 		System.Console.SetOut(log);
-		Assert.True(Host.Click("Input/OK"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("Input/OK", 5);
 		System.Console.SetOut(console);
 		Assert.Contains("/content/world/getWorldUser/ {\"_otherUserId\":5,\"_step\":1,\"_type\":4", log.ToString());
 		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.True(visit._isExpedition);
 		Assert.Equal(ExpeditionInfo.eType.incomeRanking, visit._type);
-		Assert.True(Host.Click("GlobalFriendMenu/Back"));
-		EngineLoop.RunSeconds(10);
+		Play.Click("GlobalFriendMenu/Back", 10);
 		Assert.Equal("Town", EngineLoop.ActiveScene);
 		Assert.False(visit._isExpedition);
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.IncomeRanking));
@@ -94,8 +86,7 @@ public class RankingTests
 		Play.Serve(("content/Pvp/getPvpMyRank.json", "{\"_result\":0,\"_curPvpInfo\":{\"_strStartTime\":\"2026-01-01 00:00:00\",\"_strEndTime\":\"2030-01-01 00:00:00\",\"_strDailyGradeRewardTime\":\"2026-01-01 00:00:00\",\"_rankPoint\":1200},"
 			+ "\"_prevPvpInfo\":{\"_strStartTime\":\"2025-01-01 00:00:00\",\"_strEndTime\":\"2026-01-01 00:00:00\"}}"));
 		Play.StartGame();
-		Assert.True(Host.Click("GlobalMenu/Background/Pvp"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("GlobalMenu/Background/Pvp");
 		Assert.Equal("Rank None", Play.Label("PvpInfo/BottomInfo/RankingLabel"));
 		Assert.Empty(EngineLoop.Errors);
 	}

@@ -79,8 +79,7 @@ public class RequestTests
 		if (checkNet)
 		{
 			Assert.Equal(PopupCheckNet.eState.ChangeScene, CheckNetPopup().getState());
-			Assert.True(Host.Click("ChangeScene"));
-			EngineLoop.RunSeconds(1);
+			Play.Click("ChangeScene");
 			Assert.Equal("Login", EngineLoop.ActiveScene);
 		}
 	}

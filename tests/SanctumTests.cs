@@ -35,8 +35,7 @@ public class SanctumTests
 			("content/eventEssence/deployEventEssence.json", Detail(1, 103)),
 			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":102,\"_characterId\":1301,\"_grade\":1,\"_level\":1},{\"_idx\":103,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}")}, more)));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/DungeonPosition/SanctumObj/Sanctum"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/SanctumObj/Sanctum");
 	}
 
 	/// <summary>The sanctum on the map opens PopupEventSanctum: runs left, yield a run, and each slot's share of it by stat (rank bonus 100 each: 140, 120, 100 of 360).</summary>
@@ -62,8 +61,7 @@ public class SanctumTests
 		Assert.True(Host.Click("EventSanctum/JoinBtn"));
 		for (int i = 0; i < 3; i++) { Assert.True(Host.Click("EventSanctumJoin/Plus")); EngineLoop.RunSeconds(1); }
 		Assert.Equal("3", Label("EventSanctumJoin/Count/Label"));
-		Assert.True(Host.Click("EventSanctumJoin/OK"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("EventSanctumJoin/OK");
 		Assert.Equal(left, Global.Instance.GetInventory().GetItemFromItemId(51)._count);
 		Assert.Equal(stock == left, PopupManager.Instance.GetPopup(PopupManager.PopupType.EventSanctumJoin) != null);
 		Assert.Equal(stock == left ? 1 : 4, Global.Instance.GetInventory().GetEventEssence(41).GetEventEssenceUser(1)._remainCount);
@@ -75,16 +73,14 @@ public class SanctumTests
 	public void PlaceASanctumCharacter()
 	{
 		OpenSanctum(10);
-		Assert.True(Host.Click("EventSanctum/BottomInfo/3/Player1/CharacterCardPosition/SelectedCard"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("EventSanctum/BottomInfo/3/Player1/CharacterCardPosition/SelectedCard");
 		Assert.Equal(2, Global.Instance.GetInventory().GetCharacterData(101).getProduce());
 		Assert.Equal("29% share", Label("EventSanctumCharacter/EssenceInfo/ShareLabel"));
 		Assert.Equal("107 for you a run", Label("EventSanctumCharacter/EssenceInfo/GainLabel"));
 		Assert.Equal("Produce 1 needed", Label("EventSanctumCharacter/EssenceInfo/LimitLabel"));
 		CharacterCard card = System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 103);
 		card.gameObject.SendMessage("OnClick");
-		Assert.True(Host.Click("EventSanctumCharacter/Setting"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("EventSanctumCharacter/Setting");
 		Assert.Equal(103, Global.Instance.GetInventory().GetEventEssence(41).GetEventEssenceUser(1)._charIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.EventSanctumCharacter));
 		Assert.Empty(EngineLoop.Errors);
@@ -105,8 +101,7 @@ public class SanctumTests
 			("content/eventEssence/lockEventEssence.json", "{\"_result\":0,\"_essenceData\":" + one.Replace("\"_essenceState\":1", "\"_essenceState\":1,\"_isClosed\":true") + "}"));
 		Global.Instance._GameData._cash = 100;
 		Assert.True(Host.Click("EventSanctum/Block"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("BuySell/Ok");
 		Assert.Equal(locked, Global.Instance.GetInventory().GetEventEssence(41)._isClosed);
 		Assert.Equal(!locked, Host.Click("EventSanctum/Block"));
 		Assert.Empty(EngineLoop.Errors);
@@ -118,8 +113,7 @@ public class SanctumTests
 	{
 		OpenSanctum(10, ("content/eventEssence/closeEventEssence.json", "{\"_result\":0,\"_worldId\":2}"));
 		Assert.True(Host.Click("EventSanctum/Cancel"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Yes");
 		Assert.Null(Global.Instance.GetInventory().GetEventEssence(41));
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._eventEssenceIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.EventSanctum));
@@ -146,17 +140,14 @@ public class SanctumTests
 				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":101,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
 				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1301}}]}")).ToArray());
 		Assert.Equal(2, GameObject.Find("InviteSanctumOccupy").transform.Find("BottomInfo/MonsterCardPosition").childCount);
-		Assert.True(Host.Click("InviteSanctumOccupy/Occupy"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("InviteSanctumOccupy/Occupy");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/Occupy"));
-		EngineLoop.RunSeconds(20);
+		Play.Click("Battle/Occupy", 20);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal(5, Global.Instance._GameData._cash);
 		Assert.Equal(3, Global.Instance.GetInventory().GetEventEssence(41)._essenceState);
 		Play.Serve(InState(3));
-		Assert.True(Host.Click("BattleResult/Close"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("BattleResult/Close", 5);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Equal(3, Global.Instance.GetInventory().GetEventEssence(41)._essenceState);
 		Assert.Empty(EngineLoop.Errors);
@@ -169,8 +160,7 @@ public class SanctumTests
 			("content/eventEssence/GetEventEssenceRequest.json", "{\"_result\":0,\"_requestList\":[" + Request(accepted) + "],\"_essenceList\":[" + site + "]}"),
 			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}")}.Concat(more).ToArray());
 		Play.StartGame();
-		Assert.True(Host.Click("Background/InviteSacntum"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Background/InviteSacntum");
 		Assert.Equal("Invited by Bo", Label("InviteSanctumList/5/Info/Name"));
 	}
 
@@ -188,8 +178,7 @@ public class SanctumTests
 	public void AnswerAnInvitation(string button, string request)
 	{
 		OpenInvites(false, Shared(), ("content/eventEssence/" + request + ".json", "{\"_result\":0,\"_requestList\":[" + Request(true) + "],\"_essenceList\":[" + Shared() + "]}"));
-		Assert.True(Host.Click("InviteSanctumList/5/Info/" + button));
-		EngineLoop.RunSeconds(1);
+		Play.Click("InviteSanctumList/5/Info/" + button);
 		bool accept = button == "Accept";
 		Assert.Equal(accept, Global.Instance._GameData.FindEventEssenceInviteRequest(5)?._isAccept == true);
 		Assert.Equal(accept, Label("InviteSanctumList/5/Info/IngLabel") != null);
@@ -206,8 +195,7 @@ public class SanctumTests
 		string site = Shared().Replace("\"_makeCount\":1", "\"_makeCount\":" + made).Replace("\"_remainCount\":1}", "\"_remainCount\":1,\"_getEssence\":" + toCollect + "}");
 		OpenInvites(true, site, ("content/eventEssence/getEventEssenceProduction.json", "{\"_result\":0,\"_getEssence\":30,\"_itemList\":[{\"_idx\":1,\"_designId\":1,\"_count\":130}],\"_essenceData\":" + Shared() + "}"),
 			("content/eventEssence/closeInviteEventEssence.json", "{\"_result\":0,\"_requestList\":[" + Request(true, 0) + "]}"));
-		Assert.True(Host.Click("InviteSanctumList/5/Info/SanctumCardPosition/5/" + (toCollect > 0 ? "RewardTouch" : "NoReward")));
-		EngineLoop.RunSeconds(0.05f);
+		Play.Click("InviteSanctumList/5/Info/SanctumCardPosition/5/" + (toCollect > 0 ? "RewardTouch" : "NoReward"), 0.05f);
 		if (toCollect > 0)
 		{
 			Assert.Equal(130, Global.Instance.GetInventory().GetItemFromItemId(1)._count);
@@ -225,11 +213,9 @@ public class SanctumTests
 	{
 		OpenInvites(true, Shared(state), ("content/eventEssence/getEventEssenceDetail.json", Detail(1).Replace(":41,", ":43,").Replace("\"_essenceState\":1", "\"_essenceState\":" + state)),
 			("content/eventEssence/giveUpEventEssence.json", "{\"_result\":0,\"_requestList\":[" + Request(true, 0) + "]}"));
-		Assert.True(Host.Click("InviteSanctumList/5/Info/SanctumCardPosition/5/" + button));
-		EngineLoop.RunSeconds(1);
+		Play.Click("InviteSanctumList/5/Info/SanctumCardPosition/5/" + button);
 		Assert.True(Host.Click(popup + "/Cancel"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Yes");
 		Assert.Null(Global.Instance._GameData.FindEventEssenceInviteRequestData(43));
 		Assert.Null(PopupManager.Instance.GetPopup(popup));
 		Assert.Empty(EngineLoop.Errors);
@@ -260,8 +246,7 @@ public class SanctumTests
 		OpenSanctum(10, ("content/eventEssence/getEventEssence.json", "{\"_result\":0,\"_eventEssenceDataList\":[" + ready + "]}"), ("content/eventEssence/getEventEssenceDetail.json", Detail(1).Replace(Essence(1), ready)),
 			("content/eventEssence/calcEventEssence.json", "{\"_result\":0,\"_essenceData\":" + ready + "}"),
 			("content/eventEssence/getEventEssenceProduction.json", "{\"_result\":0,\"_getEssence\":30,\"_itemList\":[{\"_idx\":1,\"_designId\":1,\"_count\":130}],\"_essenceData\":" + Essence(1) + "}"));
-		Assert.True(Host.Click("Area2/DungeonPosition/SanctumObj/RewardTouch"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/SanctumObj/RewardTouch");
 		Assert.Equal(130, Global.Instance.GetInventory().GetItemFromItemId(1)._count);
 		Assert.Equal(0, Global.Instance.GetInventory().GetEventEssence(41).GetEventEssenceUser(1)._getEssence);
 		Assert.False(Host.Click("Area2/DungeonPosition/SanctumObj/RewardTouch"));
@@ -284,8 +269,7 @@ public class SanctumTests
 	public void PreviewASharedSiteCharacter()
 	{
 		OpenSanctum(10, InState(3));
-		Assert.True(Host.Click("InviteSanctum/BottomInfo/3/Player1/CharacterCardPosition/SelectedCard"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("InviteSanctum/BottomInfo/3/Player1/CharacterCardPosition/SelectedCard");
 		Assert.Equal("Shared sanctum", Label("EventSanctumCharacter/Title/Label"));
 		Assert.Equal("Produce power, shared", Label("EventSanctumCharacter/EssenceInfo/SanctumTypeLabel"));
 		Assert.Equal("[FF0000]Produce 5 needed[-]", Label("EventSanctumCharacter/EssenceInfo/LimitLabel"));

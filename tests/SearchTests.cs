@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>
@@ -8,15 +7,6 @@ using static Play;
 /// </summary>
 public class SearchTests
 {
-	readonly ITestOutputHelper _out;
-	public SearchTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("/Col/") && !l.Contains("Global")) _out.WriteLine(l);
-	}
-
 	const string Chars = "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}";
 	const string Exploring = "{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1}";
 
@@ -30,13 +20,9 @@ public class SearchTests
 		Host.Click("Domain");
 		Host.Click("Search");
 		Host.Click("Area2");
-		Assert.True(Host.Click("Search/Search"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Search/Search");
 		Assert.Equal("20", Label("SearchInfo/SearchTurn"));
-		Assert.True(Host.Click("Searching"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("Searching", 2);
 		Assert.Equal(11, Global.Instance.GetInventory().GetWorld(2)._charIdx);
 		Assert.Equal(9900, Global.Instance._GameData._gold);
 		Assert.Equal("Scout: 20 turns left", Label("Normal/Searching/Label"));
@@ -58,8 +44,7 @@ public class SearchTests
 		Host.Click("Domain");
 		Host.Click("Search");
 		Host.Click("Area2");
-		Assert.True(Host.Click("Search/Search"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Search/Search");
 		Assert.Equal(turns, Label("SearchInfo/SearchTurn"));
 		Assert.Equal(monsterOdds, Label("SearchInfo/SearchChance"));
 		Assert.Equal(dungeonOdds, Label("SearchInfo/SearchDangerous"));
@@ -93,18 +78,13 @@ public class SearchTests
 		Host.Click("Search");
 		Host.Click("Area2");
 		Assert.Equal("Finished", Label("Normal/Searching/Label"));
-		Assert.True(Host.Click("SearchComplete"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("SearchComplete", 2);
 		Assert.Equal(10500, Global.Instance._GameData._gold);
 		Assert.Equal("20", Label("SearchResult/SearchTurn"));
-		Assert.True(Host.Click("SearchResult/Close"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("SearchResult/Close");
 		Assert.Equal("Slime", Label("FindMonster/Name"));
 		Assert.Equal("0/10", Label("FindMonster/Intimacy/Label"));
-		Assert.True(Host.Click("FindMonster/Greeting"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("FindMonster/Greeting", 2);
 		Assert.Equal(12, Global.Instance.GetInventory().GetWorld(2)._intimacy);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FindMonster));
 		Assert.Empty(EngineLoop.Errors);
@@ -117,13 +97,10 @@ public class SearchTests
 		Play.Serve(World2(",\"_findMonsterId\":1302,\"_findMonsterLimitDouble\":" + Later()),
 			("content/world/fleeExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3}}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/Monster"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/EtcPosition/Etc/Monster");
 		Assert.Equal("Fallen Wolf", Label("FindMonster/Name"));
 		Assert.False(Host.Click("FindMonster/Greeting"));
-		Assert.True(Host.Click("FindMonster/Flee"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("FindMonster/Flee", 2);
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findMonsterId);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FindMonster));
 		Assert.Empty(EngineLoop.Errors);
@@ -142,9 +119,7 @@ public class SearchTests
 		Host.Click("Domain");
 		Host.Click("Search");
 		Host.Click("Area2");
-		Assert.True(Host.Click("Search/DropInfoBtn"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Search/DropInfoBtn");
 		Assert.Equal("World 2", Label("SearchDropInfo/AreaInfo/Normal/Name/Label"));
 		Assert.Equal("★", Label("SearchDropInfo/AreaInfo/Normal/Info/Mobility"));
 		Assert.Equal("Intimacy 2", Label("ItemList/ScrollView/Grid/Prefab_ItemCard/On/DropIntimacy/Label"));
@@ -153,8 +128,7 @@ public class SearchTests
 		Assert.Equal("Found after 1 explorations", Label("DungeonList/ScrollView/Grid/Prefab_DungeonCard/DropIntimacy/Label"));
 		Assert.True(Host.Click("SearchDropInfo/Tab/Monster/Off"));
 		Assert.Equal("Slime[-]", Label("MonsterList/ScrollView/Grid/Prefab_MonsterCard/On/Name"));
-		Assert.True(Host.Click("SearchDropInfo/Search"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("SearchDropInfo/Search");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchDropInfo));
 		Assert.Equal("20", Label("SearchInfo/SearchTurn"));
 		Assert.Empty(EngineLoop.Errors);
@@ -171,15 +145,11 @@ public class SearchTests
 			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
 			("content/world/cancelExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3}}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/SearchCharacter/Searching"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/EtcPosition/Etc/SearchCharacter/Searching");
 		Assert.Equal("15 turns left of 20", Label("SearchInfo/SearchTurn"));
 		Assert.Equal("15", Label("SearchInfo/Finish/Cost"));
-		Assert.True(Host.Click("SearchInfo/Cancel"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("SearchInfo/Cancel");
+		Play.Click("Yes", 2);
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._charIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchInfo));
 		Assert.Empty(EngineLoop.Errors);
@@ -203,9 +173,7 @@ public class SearchTests
 		Assert.True(Host.Click("Area2/EtcPosition/Etc/SearchCharacter/Searching"));
 		Assert.True(Host.Click("SearchInfo/Finish"));
 		Assert.Equal("15", Label("BuySell/Price/Label2"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("BuySell/Ok", 2);
 		Assert.Equal(charIdx, Global.Instance.GetInventory().GetWorld(2)._charIdx);
 		Assert.Equal(cashAfter, Global.Instance._GameData._cash);
 		Assert.Equal(charIdx != 0, Host.Click("No"));
@@ -226,14 +194,10 @@ public class SearchTests
 		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
 			World2(",\"_findMonsterId\":1301,\"_findMonsterLimitDouble\":" + Later()), ("content/battle/battleCatchMonster.json", reply));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/Monster"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("FindMonster/Catch"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/Monster");
+		Play.Click("FindMonster/Catch");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/Occupy"));
-		EngineLoop.RunSeconds(10);
-		Dump();
+		Play.Click("Battle/Occupy", 10);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.NotNull(Global.Instance.GetInventory().GetMonsterData(41));
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findMonsterId);
@@ -256,12 +220,9 @@ public class SearchTests
 				+ "\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":1}],\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_intimacy\":12}}]}"));
 		Play.StartGame();
 		Option.SetOption(Option.OptionType.GreetingFilter, filter);
-		Assert.True(Host.Click("Background/MonsterReport"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Background/MonsterReport");
 		Assert.Equal("Slime[-]", Label("MonsterReport/ScrollView/Grid/2/On/Name"));
-		Assert.True(Host.Click("MonsterReport/GreetingAll"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("MonsterReport/GreetingAll", 2);
 		Assert.Equal(intimacy, Global.Instance.GetInventory().GetWorld(2)._intimacy);
 		Assert.Equal(intimacy > 0, PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchReportGreeting) != null);
 		Assert.Empty(EngineLoop.Errors);
@@ -278,12 +239,9 @@ public class SearchTests
 			("content/world/quickCatchMonster.json", "{\"_result\":0,\"_cash\":100,\"_maxHonorPoint\":100,\"_listMonData\":[{\"_idx\":42,\"_monsterId\":1101}],"
 				+ "\"_dataList\":[{\"_idx\":2,\"_worldId\":2,\"_state\":3}]}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/Monster"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/Monster");
 		Assert.False(Host.Click("FindMonster/Catch"));
-		Assert.True(Host.Click("AfterSkipButtons/SkipBattle"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("AfterSkipButtons/SkipBattle", 3);
 		Assert.NotNull(Global.Instance.GetInventory().GetMonsterData(42));
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findMonsterId);
 		Assert.Empty(EngineLoop.Errors);
@@ -302,9 +260,7 @@ public class SearchTests
 				+ "\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":2}],\"_resultItemList\":[{\"_designId\":1301,\"_count\":2}],\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3}}"),
 			("content/world/exploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_gold\":10000,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":30}}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Background/SearchReport"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("Background/SearchReport", 3);
 		Assert.Equal(9, Global.Instance._GameData._exploreActionPoint);
 		Assert.Equal("Reports left: 9", Label("SearchReport/LimitCount"));
 		Assert.Equal(2, Global.Instance.GetInventory().GetItemCount(1301));
@@ -331,12 +287,9 @@ public class SearchTests
 			("content/world/cancelOccupyDungeonAll.json", "{\"_result\":0,\"_list\":[{\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":30}}]}"));
 		Play.StartGame();
 		Option.SetOption(Option.OptionType.DungeonOccupyCancelFilter, filter);
-		Assert.True(Host.Click("Background/SearchReport"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("Background/SearchReport", 3);
 		Assert.Equal("Dungeons 1", Label("AllRoot/Labels/DungeonLabel"));
-		Assert.True(Host.Click("SearchReport/MoveDungeon"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("SearchReport/MoveDungeon", 2);
 		Assert.Equal(found, Global.Instance.GetInventory().GetWorld(2)._findDungeonId);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -354,16 +307,12 @@ public class SearchTests
 			("content/world/shortenExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_itemList\":[{\"_idx\":32,\"_designId\":1302,\"_count\":0}],"
 				+ "\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1,\"_shortenTurn\":10}}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/SearchCharacter/Searching"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("SearchInfo/Speed"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/EtcPosition/Etc/SearchCharacter/Searching");
+		Play.Click("SearchInfo/Speed");
 		Assert.Equal("15 turns", Label("TurnLeft/Before"));
 		Assert.Equal("5 turns", Label("TurnLeft/After"));
 		Assert.Equal("x2", Label("SearchSpeedUp/Count/Label"));
-		Assert.True(Host.Click("SearchSpeedUp/Speed"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("SearchSpeedUp/Speed", 2);
 		Assert.Equal(10, Global.Instance.GetInventory().GetWorld(2)._shortenTurn);
 		Assert.Equal(0, Global.Instance.GetInventory().GetItemCount(1302));
 		Assert.Empty(EngineLoop.Errors);
@@ -392,24 +341,18 @@ public class SearchTests
 		Host.Click("Domain");
 		Host.Click("Search");
 		Host.Click("Area2");
-		Assert.True(Host.Click("SearchComplete"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("SearchComplete", 2);
 		Assert.True(Host.Click("SearchResult/Close"));
 		Assert.Equal("Flame Tyrant blocks the way!", Label("BossEncounter/NameLabel"));
 		EngineLoop.RunSeconds(1);
-		Dump();
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.BossEncounter));
 		Assert.Equal("600 / 1,000", Label("FindMonster/Boss/Hp/Label"));
 		Assert.False(Host.Click("FindMonster/Catch"));
-		Assert.True(Host.Click("FindMonster/Boss/Fight"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("FindMonster/Boss/Fight");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/Occupy"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Battle/Occupy");
 		Assert.Equal("4", Label("BuySell/Price/Label2"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(10);
-		Dump();
+		Play.Click("BuySell/Ok", 10);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal(200, Global.Instance.GetInventory().GetWorld(2)._findMonsterHp);
 		Assert.Empty(EngineLoop.Errors);
@@ -428,15 +371,11 @@ public class SearchTests
 			("content/world/CalmdownWorldBoss.json", "{\"_result\":0,\"_gold\":9996,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
 		Play.StartGame();
 		Global.Instance._GameData._gold = gold;
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/Monster"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("FindMonster/Boss/GiveUp"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/Monster");
+		Play.Click("FindMonster/Boss/GiveUp");
 		Assert.Equal("Pay to calm the boss down?", Label("BuySell/Label"));
 		Assert.Equal("4", Label("BuySell/Price/Label2"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("BuySell/Ok", 2);
 		Assert.Equal(monster, Global.Instance.GetInventory().GetWorld(2)._findMonsterId);
 		Assert.Equal(goldAfter, Global.Instance._GameData._gold);
 		Assert.Equal(monster != 0, PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.FindMonster));
@@ -458,17 +397,13 @@ public class SearchTests
 		Play.Serve(World2(",\"_findMonsterId\":1301,\"_findMonsterLimitDouble\":" + Later()));
 		Play.StartGame();
 		Option.SetOption(Option.OptionType.GreetingFilter, 4);
-		Assert.True(Host.Click("Background/MonsterReport"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("MonsterReport/Option"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Background/MonsterReport");
+		Play.Click("MonsterReport/Option");
 		foreach (string button in clicks.Split(','))
 		{
-			Assert.True(Host.Click("GreetingOption/Filter1/" + button));
-			EngineLoop.RunSeconds(0.5f);
+			Play.Click("GreetingOption/Filter1/" + button, 0.5f);
 		}
-		Assert.True(Host.Click("SearchReportOption/" + close));
-		EngineLoop.RunSeconds(1);
+		Play.Click("SearchReportOption/" + close);
 		Assert.Equal(filter, Option.GetOption(Option.OptionType.GreetingFilter));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchReportOption));
 		Assert.Empty(EngineLoop.Errors);
@@ -486,8 +421,7 @@ public class SearchTests
 		Play.Serve(World2(",\"_findMonsterId\":1301,\"_findMonsterLimitDouble\":" + Later()),
 			("content/world/getMonsterEvent.json", "{\"_result\":0,\"_monsterEventList\":[{\"_idx\":61,\"_worldId\":2,\"_eventId\":" + eventId + "}]}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/Monster"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/Monster");
 		Assert.True(Host.Click("FindMonster/Greeting"));
 		Assert.Equal(sentIdx, WebConnector.Instance.GetComponent<WWWGreetingExploreWorld>()._inputParam._monsterEventIdx);
 		Assert.Equal(sentIdx != 0, Global.Instance._GameData._monsterEventList.ContainsKey(2));
@@ -505,15 +439,12 @@ public class SearchTests
 				+ "{\"_idx\":12,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":13,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}"),
 			World2(",\"_charIdx\":13,\"_charId\":1301,\"_totalTurn\":1"));
 		Play.StartGame();
-		Assert.True(Host.Click("Background/FastSearch"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Background/FastSearch");
 		Transform grid = PopupManager.Instance.GetPopup(PopupManager.PopupType.FastSearch).transform.Find("Info/ScrollView/Grid");
 		Assert.NotNull(grid.Find("Slot1/Card_11"));
 		Assert.Null(grid.Find("Slot2/Card_12") ?? grid.Find("Slot2/Card_13"));
 		Assert.Equal("Exploring 1/1 (full)", Label("FastSearch/Info/SearchCountLabel"));
-		Assert.True(Host.Click("FastSearch/Close"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("FastSearch/Close");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FastSearch));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -533,17 +464,13 @@ public class SearchTests
 			("content/monster/sellMonster.json", "{\"_result\":0,\"_listData\":[42]}"));
 		Play.StartGame();
 		Option.SetOption(Option.OptionType.CatchMonsterFilter, 1);
-		Assert.True(Host.Click("Background/MonsterReport"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("MonsterReport/Skip"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("Background/MonsterReport");
+		Play.Click("MonsterReport/Skip", 2);
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findMonsterId);
 		Assert.Equal("1 monsters caught", Label("SearchReportSkipResult/Monster/CountLabel"));
 		Assert.Equal("+0", Label("SearchReportSkipResult/Exp/ExpScore"));
 		Assert.True(Host.Click("SearchReportSkipResult/Sell"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("BuySell/Ok", 2);
 		Assert.Null(Global.Instance.GetInventory().GetMonsterData(42));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchReportSkipResult));
 		Assert.Empty(EngineLoop.Errors);
@@ -567,14 +494,10 @@ public class SearchTests
 		Host.Click("Domain");
 		Host.Click("Search");
 		Assert.True(Host.Click("Area4"));
-		Dump();
 		Assert.Equal("Slime[-]", Label("Monster/Grid/Monster1/CardObj/On/Name"));
-		Assert.True(Host.Click("Search/SelectCharacter"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Search/SelectCharacter");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/Occupy"));
-		EngineLoop.RunSeconds(10);
-		Dump();
+		Play.Click("Battle/Occupy", 10);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal(4, Global.Instance.GetInventory().GetWorld(4)._state);
 		Assert.Equal(10500, Global.Instance._GameData._gold);

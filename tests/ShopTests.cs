@@ -14,15 +14,9 @@ public class ShopTests
 	static void OpenShop()
 	{
 		Play.StartGame();
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Normal");
+		Play.Click("Menus/Shop");
+		Play.Click("SubMenus/Shop/Normal");
 		EngineLoop.RunSeconds(3);
-	}
-
-	static void Click(string name)
-	{
-		Assert.True(Host.Click(name), name);
-		EngineLoop.RunSeconds(1);
 	}
 
 	/// <summary>The body of the first request to PATH that the clicks send.</summary>
@@ -31,7 +25,7 @@ public class ShopTests
 		System.IO.StringWriter log = new System.IO.StringWriter();
 		System.IO.TextWriter console = System.Console.Out;
 		System.Console.SetOut(log);
-		try { foreach (string name in clicks) Click(name); EngineLoop.RunSeconds(1); }
+		try { foreach (string name in clicks) Play.Click(name); EngineLoop.RunSeconds(1); }
 		finally { System.Console.SetOut(console); }
 		return log.ToString().Split('\n').First(l => l.StartsWith("POST /" + path));
 	}
@@ -53,14 +47,14 @@ public class ShopTests
 		OpenShop();
 		Assert.Equal("5 left", Label("PopupRoot/Popup_Shop_Parent/Shop/" + Cell + "1/2/Limit/Label"));
 
-		Click(Cell + "1/2");
+		Play.Click(Cell + "1/2");
 		// 100 gems pay for 3 at 30 each: Plus stops there.
-		Click("CountSlider/Plus");
-		Click("CountSlider/Plus");
-		Click("CountSlider/Plus");
+		Play.Click("CountSlider/Plus");
+		Play.Click("CountSlider/Plus");
+		Play.Click("CountSlider/Plus");
 		Assert.Equal("3", Label("PopupRoot/Popup_ShopConfirm_Parent/ShopConfirm/CountSlider/Label"));
 		Assert.Equal("90", Label("PopupRoot/Popup_ShopConfirm_Parent/ShopConfirm/PositionCard/2/Cost/Label"));
-		Click("ShopConfirm/Buy");
+		Play.Click("ShopConfirm/Buy");
 
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(10, Global.Instance._GameData._cash);
@@ -69,8 +63,8 @@ public class ShopTests
 		Assert.Equal("10", Label("PopupRoot/Popup_Shop_Parent/Shop/Cash/Count"));
 		Assert.Equal("2 left", Label("PopupRoot/Popup_Shop_Parent/Shop/" + Cell + "1/2/Limit/Label"));
 
-		Click("MsgBox_One/Yes");
-		Click("Shop/Close");
+		Play.Click("MsgBox_One/Yes");
+		Play.Click("Shop/Close");
 		EngineLoop.RunSeconds(5);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 	}
@@ -90,11 +84,11 @@ public class ShopTests
 		OpenShop();
 		Global.Instance._GameData._cash = cash;
 
-		Click(Cell + cell);
-		Click("ShopConfirm/Buy");
+		Play.Click(Cell + cell);
+		Play.Click("ShopConfirm/Buy");
 
 		Assert.Contains("Msg: " + message, Host.Show());
-		Click("MsgBox_" + (bought == 0 ? "Two" : "One") + "/Yes");
+		Play.Click("MsgBox_" + (bought == 0 ? "Two" : "One") + "/Yes");
 		Assert.Equal(cash, Global.Instance._GameData._cash);
 		Assert.Equal(30, Global.Instance._GameData._actionPoint);
 		Assert.Equal(bought == 0 ? PopupShop.Tab.TabCash : PopupShop.Tab.TabPromotion, Shop()._curTab);
@@ -111,8 +105,8 @@ public class ShopTests
 		Play.Serve(("content/item/buyItem.json", "{\"_result\":0,\"_error\":1,\"_shopId\":2,\"_gold\":10000,\"_cash\":200,\"_actionPoint\":30}"));
 		OpenShop();
 
-		Click(Cell + "0/1");
-		Click("ShopConfirm/Buy");
+		Play.Click(Cell + "0/1");
+		Play.Click("ShopConfirm/Buy");
 		EngineLoop.RunSeconds(3);
 		Assert.Equal(100, Global.Instance._GameData._cash);
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupShopConfirm>(PopupManager.PopupType.ShopConfirm));
@@ -132,9 +126,9 @@ public class ShopTests
 		Play.Serve(("content/item/buyItem.json", "{\"_result\":0,\"_shopId\":5,\"_gold\":10000,\"_cash\":50,\"_actionPoint\":50}"));
 		OpenShop();
 
-		Click(Cell + "2/4");
+		Play.Click(Cell + "2/4");
 		Assert.Equal("1 kinds of items", Label("PopupRoot/Popup_ShopPackageConfirm_Parent/ShopPackageConfirm/Count"));
-		Click("ShopPackageConfirm/Buy");
+		Play.Click("ShopPackageConfirm/Buy");
 
 		Assert.Equal(50, Global.Instance._GameData._cash);
 		Assert.Equal(50, Global.Instance._GameData._actionPoint);
@@ -150,9 +144,9 @@ public class ShopTests
 		Play.Serve(("content/Monthly/getMonthly.json", "{\"_result\":0,\"_listData\":[{\"_shopID\":4,\"_startTimeDouble\":" + start.ToString(System.Globalization.CultureInfo.InvariantCulture) + "}]}"));
 		OpenShop();
 
-		Click(Cell + "1/3");
+		Play.Click(Cell + "1/3");
 		Assert.Equal("Day 1/3", Label("PopupRoot/Popup_ShopMonthlyConfirm_Parent/ShopMonthlyConfirm/DayCount"));
-		Click("ShopMonthlyConfirm/Buy");
+		Play.Click("ShopMonthlyConfirm/Buy");
 
 		Assert.Contains("Msg: The pass is active: it can be bought again in 3 days.", Host.Show());
 		Assert.Empty(EngineLoop.Errors);
@@ -168,11 +162,11 @@ public class ShopTests
 		Play.Serve(("content/item/buyItem.json", "{\"_result\":0,\"_shopId\":3,\"_gold\":10000,\"_cash\":70,\"_actionPoint\":35,\"_dataShopBuyCount\":{\"_shopId\":3,\"_count\":1}}"));
 		Play.StartGame();
 
-		Click("Background/Ticket");
+		Play.Click("Background/Ticket");
 		Assert.Equal("5 Tickets", Label("PopupRoot/Popup_QuickShopList_Parent/QuickShopList/ScrollView/Grid/3/Name"));
 		Assert.Equal("Ticket Package", Label("PopupRoot/Popup_QuickShopList_Parent/QuickShopList/ScrollView/Grid/5/Name"));
-		Click("Grid/3");
-		Click("ShopConfirm/Buy");
+		Play.Click("Grid/3");
+		Play.Click("ShopConfirm/Buy");
 
 		Assert.Equal(70, Global.Instance._GameData._cash);
 		Assert.Equal(35, Global.Instance._GameData._actionPoint);
@@ -200,7 +194,7 @@ public class ShopTests
 		};
 		Play.Serve(files.ToArray());
 		Play.StartGame();
-		Click("Menus/Mail");
+		Play.Click("Menus/Mail");
 	}
 
 	[Fact]
@@ -210,8 +204,8 @@ public class ShopTests
 		Assert.Equal(3, Global.Instance.GetInventory().GetStorageCount(Storage.eType.eNormal));
 		Assert.Equal("No expiry", Label(Mail + "ScrollView/Wrap/2/On/Period"));
 
-		Click("Mail/OK");
-		Click("MsgBox_Two/Yes");
+		Play.Click("Mail/OK");
+		Play.Click("MsgBox_Two/Yes");
 
 		Assert.Equal(10500, Global.Instance._GameData._gold);
 		Assert.Equal(120, Global.Instance._GameData._cash);
@@ -243,16 +237,16 @@ public class ShopTests
 			("gacha/b.png", "png"),
 			("content/character/gachaCharacter.json", "{\"_result\":0,\"_gachaId\":1,\"_gold\":10000,\"_cash\":70,\"_listData\":[" + characters + "]}"));
 		Play.StartGame();
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Gatcha");
+		Play.Click("Menus/Shop");
+		Play.Click("SubMenus/Shop/Gatcha");
 		EngineLoop.RunSeconds(3);
 		Assert.Equal("30", Label("PopupRoot/Popup_ShopGatcha_Parent/ShopGatcha/Buy1Btn/Buy/Cost/Label"));
 
-		Click("Buy1Btn/Buy");
-		Click("ShopGatchaConfirm/Buy");
+		Play.Click("Buy1Btn/Buy");
+		Play.Click("ShopGatchaConfirm/Buy");
 		EngineLoop.RunSeconds(3);
 		if (drawn > 1)
-			Click("Character10GachaResult/AllOpen");
+			Play.Click("Character10GachaResult/AllOpen");
 
 		Assert.Equal("Gatcha", EngineLoop.ActiveScene);
 		Assert.Equal(70, Global.Instance._GameData._cash);
@@ -260,10 +254,10 @@ public class ShopTests
 		Assert.Equal("Character 1[-]", Label("PopupRoot/Popup_" + popup + "_Parent/" + popup + "/" + nameLabel));
 		Assert.Empty(EngineLoop.Errors);
 
-		Click(popup + "/" + close);
+		Play.Click(popup + "/" + close);
 		EngineLoop.RunSeconds(3);
 		Assert.Equal("Shop", EngineLoop.ActiveScene);
-		Click("ShopGatcha/Close");
+		Play.Click("ShopGatcha/Close");
 		EngineLoop.RunSeconds(3);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 	}
@@ -274,14 +268,14 @@ public class ShopTests
 	{
 		Play.Serve(("content/item/buyItem.json", "{\"_result\":0,\"_shopId\":5,\"_gold\":10000,\"_cash\":50,\"_actionPoint\":50}"));
 		Play.StartGame();
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Special");
+		Play.Click("Menus/Shop");
+		Play.Click("SubMenus/Shop/Special");
 		EngineLoop.RunSeconds(3);
 
 		Assert.Equal("ShopSpecial", EngineLoop.ActiveScene);
 		Assert.Equal("Ticket Package", Label("PopupRoot/Popup_ShopSpecial_Parent/ShopSpecial/List1/ScrollView/Row/1/3/Name"));
-		Click("List1/ScrollView/Row/1/3");
-		Click("ShopPackageConfirm/Buy");
+		Play.Click("List1/ScrollView/Row/1/3");
+		Play.Click("ShopPackageConfirm/Buy");
 
 		Assert.Equal(50, Global.Instance._GameData._actionPoint);
 		Assert.Equal("50", Label("PopupRoot/Popup_ShopSpecial_Parent/ShopSpecial/Cash/Count"));
@@ -299,8 +293,8 @@ public class ShopTests
 		EngineLoop.RunSeconds(3);
 		Assert.Equal("50", Label("PopupRoot/Popup_ShopAgit_Parent/ShopAgit/EventMoney/Count"));
 
-		Click("List1/ScrollView/Row/0/0");
-		Click("ShopConfirm/Buy");
+		Play.Click("List1/ScrollView/Row/0/0");
+		Play.Click("ShopConfirm/Buy");
 
 		Assert.Equal(40, Global.Instance.GetInventory().GetItemCount(1433));
 		Assert.Equal(35, Global.Instance._GameData._actionPoint);
@@ -316,8 +310,8 @@ public class ShopTests
 	{
 		OpenMail(("content/Storage/recvStorage.json", "{\"_result\":0,\"_gold\":11500,\"_normalStorageCount\":2}"));
 
-		Click("Mail/" + tab);
-		Click(Mail + "ScrollView/Wrap/" + row + "/On/GetMailBtn");
+		Play.Click("Mail/" + tab);
+		Play.Click(Mail + "ScrollView/Wrap/" + row + "/On/GetMailBtn");
 
 		Assert.Equal(11500, Global.Instance._GameData._gold);
 		Assert.Equal(left, Global.Instance.GetInventory().GetStorageCount(type));
@@ -333,11 +327,11 @@ public class ShopTests
 		string bag = string.Join(",", System.Linq.Enumerable.Range(41, 13).Select(i => "{\"_idx\":" + i + ",\"_designId\":20001,\"_count\":1}"));
 		Play.Serve(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[" + bag + "]}"));
 		Play.StartGame();
-		Click("Control");
-		Click("Item");
-		Click("Sell_Upgrade/Sell");
+		Play.Click("Control");
+		Play.Click("Item");
+		Play.Click("Sell_Upgrade/Sell");
 		for (int i = 0; i < 13; i++)
-			Click("ItemSell/PositionList/ItemList/ScrollView/Col/0/0");
+			Play.Click("ItemSell/PositionList/ItemList/ScrollView/Col/0/0");
 
 		string body = Sent("content/item/sellItem/", "ItemSell/Sell", "Ok");
 		Newtonsoft.Json.Linq.JObject sent = Newtonsoft.Json.Linq.JObject.Parse(body.Substring(body.IndexOf('{')));
@@ -355,9 +349,9 @@ public class ShopTests
 		Play.Serve(("content/Gacha/GetGachaList.json", "{\"_result\":0,\"_list\":[{\"_idx\":1,\"_name\":\"Hero Draw\",\"_nameEng\":\"Hero Draw\",\"_saleType\":2,\"_price\":30,\"_bannerGroupId\":1,"
 			+ "\"_gachaDataList\":[{\"_characterId\":1,\"_characterSeed\":1},{\"_characterId\":1301,\"_characterSeed\":1},{\"_characterId\":1401,\"_characterSeed\":1}]}]}"));
 		Play.StartGame();
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Gatcha");
-		Click("Buy1Btn/Buy/ProbabilityInfo");
+		Play.Click("Menus/Shop");
+		Play.Click("SubMenus/Shop/Gatcha");
+		Play.Click("Buy1Btn/Buy/ProbabilityInfo");
 
 		const string Odds = "PopupRoot/Popup_ShopGatchaProbability_Parent/ShopGatchaProbability/";
 		Assert.Equal("66.666%", Label(Odds + "RankProbability/NormalSlot/NoviceNormal"));
@@ -367,8 +361,8 @@ public class ShopTests
 		Assert.Equal("-", Label(Odds + "CharacterProbability/ScrollView/Grid/1401/LastSlotLabel"));
 		Assert.Empty(EngineLoop.Errors);
 		// Leaving the draw shop by its Close clears the flag that sends the shop menu to the draws.
-		Click("ShopGatchaProbability/No");
-		Click("ShopGatcha/Close");
+		Play.Click("ShopGatchaProbability/No");
+		Play.Click("ShopGatcha/Close");
 	}
 
 
@@ -378,11 +372,11 @@ public class ShopTests
 	{
 		Play.Serve(("content/ads/playAds.json", "{\"_result\":0,\"_dataShopBuyCount\":{\"_shopId\":7,\"_count\":1}}"));
 		OpenShop();
-		Click("TabETC/Off");
+		Play.Click("TabETC/Off");
 		Assert.Equal("Free Gold", Label("PopupRoot/Popup_Shop_Parent/Shop/EtcList/ScrollView/Row/0/0/Name"));
 
-		Click("EtcList/ScrollView/Row/0/0");
-		Click("ShopConfirm/Buy");
+		Play.Click("EtcList/ScrollView/Row/0/0");
+		Play.Click("ShopConfirm/Buy");
 
 		Assert.Equal(1, Global.Instance.GetInventory().GetShopBuyCount(7)._count);
 		Assert.Equal("2 left", Label("PopupRoot/Popup_Shop_Parent/Shop/EtcList/ScrollView/Row/0/0/Limit/Label"));
@@ -402,10 +396,10 @@ public class ShopTests
 			("content/Storage/recvStorage.json", "{\"_result\":0,\"_userName\":\"Hero\"}"));
 		Play.StartGame();
 		Global.Instance._GameData._userName = "Guest";
-		Click("Menus/Mail");
-		Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
+		Play.Click("Menus/Mail");
+		Play.Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
 		Assert.True(Host.Type("NameInput/Input", typed));
-		Click("NameInput/OK");
+		Play.Click("NameInput/OK");
 		EngineLoop.RunSeconds(2);
 
 		Assert.Equal(name, Global.Instance._GameData._userName);
@@ -423,8 +417,8 @@ public class ShopTests
 			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_listData\":[{\"_idx\":1,\"_itemId\":70002,\"_count\":1,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}]}"),
 			("content/Storage/recvStorage.json", "{\"_result\":0,\"_listData\":[{\"_idx\":62,\"_designId\":70003,\"_count\":1}]}"));
 		Play.StartGame();
-		Click("Menus/Mail");
-		Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
+		Play.Click("Menus/Mail");
+		Play.Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
 		Assert.Equal("Sabre", Label("PopupRoot/Popup_ItemChooseGet_Parent/ItemChooseGet/Info/TopLabel/Name"));
 		Assert.True(Host.Click("ItemChooseGet/PositionList/Prefab_BookitemList/ScrollView/Col/0/0"));
 		Assert.False(Host.Click("ItemChooseGet/PositionList/Prefab_BookitemList/ScrollView/Col/0/1"));
@@ -449,19 +443,19 @@ public class ShopTests
 		Play.Serve(("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1}"),
 			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_listData\":[{\"_idx\":1,\"_itemId\":" + box + ",\"_count\":1,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}]}"));
 		Play.StartGame();
-		Click("Menus/Mail");
-		Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
+		Play.Click("Menus/Mail");
+		Play.Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
 		Transform row = UnityEngine.GameObject.Find("Root").transform.Find("PopupRoot/Popup_" + cards.Split('/')[0] + "_Parent/" + cards + "0").parent;
 		int shown = Enumerable.Range(0, row.parent.childCount).Sum(r => Enumerable.Range(0, row.parent.GetChild(r).childCount).Count(i => row.parent.GetChild(r).GetChild(i).gameObject.activeSelf));
 		if (box == 70004)
 		{
 			Assert.Equal(TableManager.Instance.GetDesignCharacter().Values.Count(c => c._isAlbum && TableManager.Instance.GetDesignCharacterJob(c._job)._type == (int)CharacterJob.Type.SEARCH), shown);
-			Click("Filter/Battle");
+			Play.Click("Filter/Battle");
 			Assert.Equal(shown, Enumerable.Range(0, row.childCount).Count(i => row.GetChild(i).gameObject.activeSelf));
 		}
 		else
 			Assert.Equal(TableManager.Instance.GetMonsterListFromAlbum().Count(m => m._fightType == 1), shown);
-		Click(cards + "1");
+		Play.Click(cards + "1");
 		int picked = row.Find("1").GetComponent<BaseCard>()._data._designId;
 		Play.Serve(("content/Storage/recvStorage.json", "{\"_result\":0,\"" + given.Replace("{0}", picked.ToString()) + "}"));
 
@@ -484,8 +478,8 @@ public class ShopTests
 			("content/Monthly/getMonthly.json", "{\"_result\":0,\"_listData\":[{\"_shopID\":4,\"_startTimeDouble\":1}]}"),
 			("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":7,\"_normalStorageLastIdx\":7}"),
 			("content/dimensionCube/getDimensionCube.json", "{\"_result\":0,\"_cubeAP\":7}"));
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Normal");
+		Play.Click("Menus/Shop");
+		Play.Click("SubMenus/Shop/Normal");
 		EngineLoop.RunSeconds(3);
 		Inventory inventory = Global.Instance.GetInventory();
 		Assert.Equal(2, inventory._loginEventID);
@@ -529,8 +523,8 @@ public class ShopTests
 			("content/account/getGatchaBuyCount.json", "{\"_result\":0,\"_dataList\":[{\"_gatchaId\":1,\"_buyCount\":2}]}"),
 			("content/character/getGachaCharacterFreeTime.json", "{\"_result\":0,\"_listData\":[" + (drawnNow ? "{\"_gachaId\":1,\"_buyTime\":" + now.ToString(System.Globalization.CultureInfo.InvariantCulture) + "}" : "") + "]}"));
 		Play.StartGame();
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Gatcha");
+		Play.Click("Menus/Shop");
+		Play.Click("SubMenus/Shop/Gatcha");
 		EngineLoop.RunSeconds(3);
 
 		const string Draw = "PopupRoot/Popup_ShopGatcha_Parent/ShopGatcha/";
@@ -538,7 +532,7 @@ public class ShopTests
 		Assert.Equal("3 left", Label(Draw + "Buy1Btn/Buy/LimitLabel"));
 		Assert.Equal(!drawnNow, GameObject.Find("Root").transform.Find(Draw + "ScrollView/Grid/1/Free").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
-		Click("ShopGatcha/Close");
+		Play.Click("ShopGatcha/Close");
 	}
 
 	/// <summary>
@@ -552,10 +546,10 @@ public class ShopTests
 		Play.Serve(("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":25,\"_normalStorageLastIdx\":25}"),
 			("content/Storage/getStorage.json", mails(1, 20)));
 		Play.StartGame();
-		Click("Menus/Mail");
+		Play.Click("Menus/Mail");
 		Play.Serve(("content/Storage/getStorage.json", mails(21, 5)));
 
-		Click(Mail + "ScrollView/Wrap/20/Off/MoreBtn");
+		Play.Click(Mail + "ScrollView/Wrap/20/Off/MoreBtn");
 		Assert.Equal(25, Global.Instance.GetInventory().GetStorageCount(Storage.eType.eNormal));
 		Assert.False(Host.Click("MoreBtn"));
 
@@ -579,11 +573,11 @@ public class ShopTests
 			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_listData\":[{\"_idx\":1,\"_itemId\":" + ticket + ",\"_count\":1,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}]}"),
 			("content/Storage/recvStorage.json", "{\"_result\":0,\"_chooseIdx\":11,\"_promotionGrade\":2}"));
 		Play.StartGame();
-		Click("Menus/Mail");
-		Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
+		Play.Click("Menus/Mail");
+		Play.Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn");
 		Assert.Equal(gain, Label("PopupRoot/Popup_" + popup + "_Parent/" + popup + "/" + stat));
 
-		Click(popup + "/" + button);
+		Play.Click(popup + "/" + button);
 		Assert.Contains("\"_chooseIdx\":11", Sent("content/Storage/recvStorage/", "MsgBox_Two/Yes"));
 		Character character = Global.Instance.GetInventory().GetCharacterDataOnlyOwner(11);
 		Assert.Equal(grade, character._grade);
@@ -606,24 +600,24 @@ public class ShopTests
 			("gacha/b.png", "png"),
 			("content/character/gachaCharacter.json", "{\"_result\":0,\"_gachaId\":1,\"_gold\":10000,\"_cash\":70,\"_getGatchaBuyCountData\":{\"_gatchaId\":1,\"_buyCount\":1},\"_listData\":[{\"_idx\":100,\"_characterId\":1,\"_grade\":1,\"_level\":1}]}"));
 		Play.StartGame();
-		Click("Menus/Shop");
-		Click("SubMenus/Shop/Gatcha");
+		Play.Click("Menus/Shop");
+		Play.Click("SubMenus/Shop/Gatcha");
 		EngineLoop.RunSeconds(3);
-		Click("Buy1Btn/Buy");
-		Click("ShopGatchaConfirm/Buy");
+		Play.Click("Buy1Btn/Buy");
+		Play.Click("ShopGatchaConfirm/Buy");
 		EngineLoop.RunSeconds(3);
 		Play.Serve(("content/character/gachaCharacter.json", "{\"_result\":0,\"_gachaId\":1,\"_gold\":10000,\"_cash\":40,\"_getGatchaBuyCountData\":{\"_gatchaId\":1,\"_buyCount\":2},\"_listData\":[{\"_idx\":102,\"_characterId\":1,\"_grade\":1,\"_level\":1}]}"));
 
-		Click("CharacterGachaResult/Onemore");
+		Play.Click("CharacterGachaResult/Onemore");
 		EngineLoop.RunSeconds(3);
 
 		Assert.Equal(cash, Global.Instance._GameData._cash);
 		Assert.Equal(drawnAgain, Global.Instance.GetInventory().GetCharacterData(102) != null);
 		Assert.Equal("Gatcha", EngineLoop.ActiveScene);
 		Assert.Empty(EngineLoop.Errors);
-		Click("CharacterGachaResult/Close1btn");
+		Play.Click("CharacterGachaResult/Close1btn");
 		EngineLoop.RunSeconds(3);
-		Click("ShopGatcha/Close");
+		Play.Click("ShopGatcha/Close");
 	}
 
 	/// <summary>
@@ -635,9 +629,9 @@ public class ShopTests
 	{
 		Play.Serve();
 		OpenShop();
-		Click("TabPackage/Off");
-		Click("PackageList/ScrollView/Row/2/4");
-		Click("ShopPackageConfirm/StaticLabel/ProbabilityInfo");
+		Play.Click("TabPackage/Off");
+		Play.Click("PackageList/ScrollView/Row/2/4");
+		Play.Click("ShopPackageConfirm/StaticLabel/ProbabilityInfo");
 
 		Transform grid = GameObject.Find("Root").transform.Find("PopupRoot/Popup_ShopProductProbability_Parent/ShopProductProbability/ProductProbability/ScrollView/Grid");
 		Assert.Equal("Mystery Box contents", grid.Find("70008_1/NameLabel").GetComponent<UILabel>().text);
@@ -661,7 +655,7 @@ public class ShopTests
 		Assert.True(badge.activeSelf);
 		Assert.True(auctionNew.activeSelf);
 
-		Click("Mail/eAuction");
+		Play.Click("Mail/eAuction");
 
 		Assert.False(badge.activeSelf);
 		Assert.False(auctionNew.activeSelf);
@@ -684,13 +678,12 @@ public class ShopTests
 		Application.platform = platform;
 		try
 		{
-			Click(Cell + "0/1");
-			Assert.True(Host.Click("ShopConfirm/Buy"));
-			EngineLoop.RunSeconds(0.5f);
+			Play.Click(Cell + "0/1");
+			Play.Click("ShopConfirm/Buy", 0.5f);
 			Assert.Contains(shown, Host.Show());
 			if (shown.EndsWith("to buy."))
 			{
-				Click("MsgBox_One/Yes");
+				Play.Click("MsgBox_One/Yes");
 				Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.Option));
 			}
 		}

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>
@@ -9,15 +8,6 @@ using static Play;
 /// </summary>
 public class SupplierTests
 {
-	readonly ITestOutputHelper _out;
-	public SupplierTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		foreach (var e in EngineLoop.Errors) _out.WriteLine(e.ToString());
-		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("/Col/") && !l.Contains("Global")) _out.WriteLine(l);
-	}
-
 	/// <summary>World 2 holding the owned essence site 31 (design 1, 40 of 100 produced); characters 101-103.</summary>
 	static readonly (string, string)[] Owned =
 	{
@@ -44,15 +34,11 @@ public class SupplierTests
 		Play.StartGame();
 		Assert.Single(Global.Instance.GetInventory().GetEssenceList());
 		Host.Click("Domain");
-		Assert.True(Host.Click("SubMenus/Domain/Supplier"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("SubMenus/Domain/Supplier");
 		Assert.Equal("EssenceProduction 1", Label("Grid/31/Name"));
 		Assert.Equal("Lv.1", Label("Grid/31/Lv"));
 		Assert.Equal("60 left (60%)", Label("Grid/31/EssenceSum"));
-		Assert.True(Host.Click("MoveSupplier"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("MoveSupplier");
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupSupplier>(PopupManager.PopupType.Supplier));
 		Assert.Equal("60 left (60%)", Label("Supplier/SupplierInfo/EssenceSum/Label"));
 		Assert.Equal("Hidden 0/0", Label("Supplier/CharacterInfo/HideCount/Label"));
@@ -65,12 +51,9 @@ public class SupplierTests
 	{
 		Play.Serve(("content/Expedition/ExpeditionMatching.json", "{\"_result\":0,\"_expeditionUserId\":7,\"_gold\":9999,\"_actionPoint\":4}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Background/Expedition"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Background/Expedition");
 		Assert.Equal("1", Label("Expedition/Search/Cost"));
-		Assert.True(Host.Click("Expedition/Search"));
-		EngineLoop.RunSeconds(2);
-		Dump();
+		Play.Click("Expedition/Search", 2);
 		Assert.Equal(9999, Global.Instance._GameData._gold);
 		Assert.Equal(4, Global.Instance._GameData._actionPoint);
 	}
@@ -86,15 +69,12 @@ public class SupplierTests
 			("content/camp/getInfoCamp.json", "{\"_result\":0,\"_camp\":" + Camp + "}"),
 			("content/camp/demolishCamp.json", "{\"_result\":0,\"_camp\":" + Camp + "}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/Camp/CampIcon"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Area2/EtcPosition/Etc/Camp/CampIcon");
 		Assert.Equal("WorldCamp 1", Label("CampInfo/CampIconPosition/Camp/CampIcon/Name"));
 		Assert.Equal("Finds up to 1", Label("CampInfo/InfoLabels/Count"));
 		Assert.Equal("Holds 1", Label("CampInfo/InfoLabels/MaxCount"));
 		Assert.True(Host.Click("CampInfo/Demolish"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("Yes", 2);
 		Assert.Null(Global.Instance.GetInventory().GetWorldCamp(2));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.CampInfo));
 		Assert.Empty(EngineLoop.Errors);
@@ -107,15 +87,13 @@ public class SupplierTests
 		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/essence/deployEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_isManager\":true,\"_mngSlot1\":102}"));
 		Play.StartGame();
 		OpenOwnedSite();
-		Assert.True(Host.Click("Supplier/EssenceInfo/CharacterPosition/1"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Supplier/EssenceInfo/CharacterPosition/1");
 		Assert.True(Host.Click("CharacterList/ScrollView/Col/0/0"));
 		Character picked = (Character)GameObject.Find("CharacterList").transform.Find("ScrollView/Col/0/0").GetComponent<CharacterCard>()._data;
 		Assert.Equal("Every 10 s", Label("SupplierCharacter/EssenceInfo/TimeLabel"));
 		Assert.Equal((1000 + picked.getExcavate()) + " a time", Label("SupplierCharacter/EssenceInfo/AmountLabel"));
 		Assert.Equal("Holds " + (1000 + picked.getTransport()), Label("SupplierCharacter/EssenceInfo/MaxLabel"));
-		Assert.True(Host.Click("SupplierCharacter/Setting"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("SupplierCharacter/Setting", 2);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierCharacter));
 		Assert.Equal(1, Global.Instance.GetInventory().GetEssence(31)._owner._userId);
 		Assert.Empty(EngineLoop.Errors);
@@ -131,8 +109,7 @@ public class SupplierTests
 			("content/essence/addEssenceFuel.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_essenceId\":1,\"_setMaterial\":6,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":0},{\"_idx\":52,\"_designId\":52,\"_count\":0}]}"));
 		Play.StartGame();
 		OpenOwnedSite();
-		Assert.True(Host.Click("Supplier/FuelBtn"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Supplier/FuelBtn");
 		foreach (int item in new[] { 51, 52 })
 		{
 			ItemCard card = System.Linq.Enumerable.Last(GameObject.Find("ItemList").GetComponentsInChildren<ItemCard>(), c => c._data != null && ((Item)c._data)._designId == item);
@@ -143,8 +120,7 @@ public class SupplierTests
 		Assert.True(Host.Click("SupplierFuel/Fuel"));
 		Assert.Equal("5", Label("SupplierFuelConfirm/Essence/Count"));
 		Assert.Equal("6", Label("SupplierFuelConfirm/Fuel/Count"));
-		Assert.True(Host.Click("SupplierFuelConfirm/Ok"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("SupplierFuelConfirm/Ok", 2);
 		Assert.Equal(6, Global.Instance.GetInventory().GetEssence(31)._owner._manager._setMaterial);
 		Assert.Null(Global.Instance.GetInventory().GetItemFromItemId(52));
 		Assert.Empty(EngineLoop.Errors);
@@ -161,8 +137,7 @@ public class SupplierTests
 			("content/essence/getEssenceProduction.json", "{\"_result\":0,\"_essenceIdx\":31,\"_getEssence\":50,\"_isClose\":" + (close ? "true" : "false") + ",\"_itemList\":[{\"_idx\":0,\"_designId\":1,\"_count\":12345}]}"),
 			("content/essence/closeEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence", 0.5f);
 		Assert.Equal(12345, Global.Instance._GameData._gold);
 		if (close)
 		{
@@ -197,8 +172,7 @@ public class SupplierTests
 		Play.StartGame();
 		OpenOwnedSite();
 		Assert.True(Host.Click("Supplier/Cancel"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Yes");
 		Assert.Empty(Global.Instance.GetInventory().GetEssenceList());
 		Assert.Null(Global.Instance.GetInventory().GetWorldByEssenceIdx(31));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Supplier));
@@ -216,8 +190,7 @@ public class SupplierTests
 		Assert.True(Host.Click("Supplier/CharacterInfo/Buff/Change"));
 		Assert.Equal(2, PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierBuff).GetComponentsInChildren<SkillCard>().Length);
 		Assert.True(Host.Click("SupplierBuff/IconPosition/Grid/1201"));
-		Assert.True(Host.Click("SupplierBuff/OK"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("SupplierBuff/OK");
 		Assert.Equal(1201, Global.Instance.GetInventory().GetEssence(31)._owner._defSkill);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierBuff));
 		Assert.Empty(EngineLoop.Errors);
@@ -234,21 +207,17 @@ public class SupplierTests
 				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":101,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
 				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1101}}]}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/Essence/Supplier");
 		Assert.Equal("Owner Rival", Label("SupplierOccupy/SupplierInfo/Owner"));
 		Assert.Equal("100", Label("SupplierOccupy/EssenceInfo/OccupyResource/Label"));
-		Assert.True(Host.Click("SupplierOccupy/Occupy"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("SupplierOccupy/Occupy");
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Assert.True(Host.Click("Battle/Occupy"));
-		EngineLoop.RunSeconds(20);
+		Play.Click("Battle/Occupy", 20);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal(10100, Global.Instance._GameData._gold);
 		Assert.Equal(30, Global.Instance._GameData._occupyEssenceCount);
 		Play.Serve(Owned);
-		Assert.True(Host.Click("BattleResult/Close"));
-		EngineLoop.RunSeconds(5);
+		Play.Click("BattleResult/Close", 5);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierGet));
 		Assert.Equal(1, Global.Instance.GetInventory().GetEssence(31)._owner._userId);
@@ -265,8 +234,7 @@ public class SupplierTests
 			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"" + field + "\":2")),
 			("content/essence/" + request + ".json", "{\"_result\":0,\"_essenceIdx\":31" + reply + "}"));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier/" + badge));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/DungeonPosition/Essence/Supplier/" + badge);
 		EssenceOwner owner = Global.Instance.GetInventory().GetEssence(31)._owner;
 		Assert.Equal(0, owner._getDefence + owner._getOffense);
 		Assert.Equal(badge == "Win" ? 12000 : 10000, Global.Instance._GameData._gold);
@@ -283,15 +251,13 @@ public class SupplierTests
 			("content/essence/extendEssenceHide.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_essenceId\":3,\"_gold\":9900,\"_maxBlind\":2}"));
 		Play.StartGame();
 		OpenOwnedSite();
-		Assert.True(Host.Click("HideBtn/1/Off"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("HideBtn/1/Off");
 		Assert.Equal("Hidden 1/1", Label("Supplier/CharacterInfo/HideCount/Label"));
 		Assert.True(Host.Click("HideBtn/2/Off"));
 		Assert.Equal("No more defenders can be hidden", Label("Prefab_InstanceMsg/Msg"));
 		Assert.True(Host.Click("HideCount/Plus"));
 		Assert.Equal("100", Label("BuySell/Price/Label2"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("BuySell/Ok");
 		Assert.Equal(9900, Global.Instance._GameData._gold);
 		Assert.Equal("Hidden 1/2", Label("Supplier/CharacterInfo/HideCount/Label"));
 		Assert.True(Global.Instance.GetInventory().GetEssence(31)._owner._defencer[0]._isBlind);
@@ -313,8 +279,7 @@ public class SupplierTests
 		Assert.Equal("180 min", Label("SupplierShieldShop/ItemPosition/Grid/2/TimeLabel"));
 		Assert.True(Host.Click("SupplierShieldShop/ItemPosition/Grid/2"));
 		Assert.Equal("30", Label("BuySell/Price/Label2"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("BuySell/Ok");
 		Assert.Equal(70, Global.Instance._GameData._cash);
 		Assert.Equal("Shield 3 h left", Label("SupplierShieldShop/TimeLabel"));
 		Assert.Equal("Shield 3 h", Label("Supplier/SupplierInfo/ShieldLabel/Label"));

@@ -38,22 +38,19 @@ public class SuppressorTests
 	{
 		Play.Serve(World(Stored(9), ("content/suppressor/addFuelSuppressor.json", "{\"_result\":0,\"_data\":" + Data(10) + ",\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":0}]}")));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
 		Assert.Equal("Stage 0", Label("Suppressor/AreaInfo/Stability/Desc"));
 		Assert.Equal("2 / 3", Label("Suppressor/AreaInfo/Stability/Label"));
 		Assert.Equal("10 fuel a cycle", Label("Suppressor/BottomInfo/UseResourceLabel"));
 		Assert.Equal("0 cycles ready", Label("Suppressor/BottomInfo/AmountLabel"));
-		Assert.True(Host.Click("Suppressor/Ready"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Suppressor/Ready");
 		Assert.Equal("1 cycles to go", Label("SuppressorFuel/Info/TopLabel/RemainCountLabel"));
 		Assert.Equal("0 / 1", Label("SuppressorFuel/Info/TopLabel/AmountLabel"));
 		ClickCard("SuppressorFuel/ResourceList", 51);
 		ClickCard("SuppressorFuel/ResourceList", 52);
 		Assert.Equal("1 / 1", Label("SuppressorFuel/Info/TopLabel/AmountLabel"));
 		Assert.Equal("1 cycles", Label("SuppressorFuel/Info/TopLabel/CountLabel"));
-		Assert.True(Host.Click("SuppressorFuel/Fuel"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("SuppressorFuel/Fuel", 2);
 		Assert.Equal(10, Global.Instance.GetInventory().GetSuppressor(9)._setMaterial);
 		Assert.Equal("1 cycles ready", Label("Suppressor/BottomInfo/AmountLabel"));
 		Assert.Equal(1, Global.Instance.GetInventory().GetItemFromItemId(52)._count);
@@ -66,17 +63,14 @@ public class SuppressorTests
 	{
 		Play.Serve(World(Stored(0, 0), ("content/suppressor/deploySuppressor.json", "{\"_result\":0,\"_data\":" + Data(0, 103) + "}")));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
 		Assert.Equal("Idle", Label("Suppressor/BottomInfo/NextTimeLabel"));
-		Assert.True(Host.Click("Suppressor/BottomInfo/CharacterCardPosition/Prefab_CharacterCard"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Suppressor/BottomInfo/CharacterCardPosition/Prefab_CharacterCard");
 		CharacterCard card = System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 103);
 		card.gameObject.SendMessage("OnClick");
 		Assert.Equal("60 min a cycle", Label("SuppressorCharacter/EssenceInfo/TimeLabel"));
 		Assert.Equal("10 fuel a cycle", Label("SuppressorCharacter/EssenceInfo/UseResourceLabel"));
-		Assert.True(Host.Click("SuppressorCharacter/Setting"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("SuppressorCharacter/Setting");
 		Assert.Equal(103, Global.Instance.GetInventory().GetSuppressor(9)._characterIdx);
 		Assert.Equal("60 min a cycle", Label("Suppressor/BottomInfo/TimeLabel"));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SuppressorCharacter));
@@ -89,11 +83,9 @@ public class SuppressorTests
 	{
 		Play.Serve(World(Stored(9), ("content/suppressor/destroySuppressor.json", "{\"_result\":0,\"_idx\":9}")));
 		Play.StartGame();
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
 		Assert.True(Host.Click("Suppressor/Cancel"));
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("Yes", 3);
 		Assert.Null(Global.Instance.GetInventory().GetSuppressor(9));
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._suppressorIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Suppressor));
@@ -110,12 +102,10 @@ public class SuppressorTests
 		Play.Serve(World(Stored(9), ("content/suppressor/boostSuppressor.json", "{\"_result\":0,\"_data\":" + Data(9).Replace("\"_state\"", "\"_isBoost\":true,\"_state\"") + "}")));
 		Play.StartGame();
 		Global.Instance._GameData._cash = cash;
-		Assert.True(Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
 		Assert.True(Host.Click("Suppressor/SpeedUp"));
 		Assert.Equal("30", Label("BuySell/Price/Label2"));
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("BuySell/Ok");
 		Assert.Equal(boosted, Global.Instance.GetInventory().GetSuppressor(9)._isBoost);
 		Assert.Equal(boosted ? "30 min a cycle" : "60 min a cycle", Label("Suppressor/BottomInfo/TimeLabel"));
 		Assert.Equal(!boosted, Host.Click("Suppressor/SpeedUp"));
@@ -174,8 +164,7 @@ public class SuppressorTests
 		Play.StartGame();
 		Host.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Suppressor/Ready"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Suppressor/Ready");
 		Assert.Equal(amount, Label("SuppressorFuel/Info/TopLabel/AmountLabel"));
 	}
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>
@@ -9,14 +8,6 @@ using static Play;
 /// </summary>
 public class TownTests
 {
-	readonly ITestOutputHelper _out;
-	public TownTests(ITestOutputHelper output) { _out = output; }
-
-	void Dump()
-	{
-		foreach (string l in Host.Show().Split('\n')) if (!l.Contains("Global")) _out.WriteLine(l);
-	}
-
 	static (string, string) TownList(string list) { return ("content/world/getTown.json", "{\"_result\":0,\"_listData\":[" + list + "]}"); }
 
 	/// <summary>Starts the game and enters the town from the world's Domain menu.</summary>
@@ -39,17 +30,12 @@ public class TownTests
 	{
 		Play.Serve(("content/town/buildFacility.json", "{\"_result\":0,\"_gold\":9000,\"_cash\":100,\"_data\":{\"_idx\":11,\"_slot\":2,\"_facilityId\":1,\"_level\":1}}"));
 		EnterTown();
-		Assert.True(Host.Click("Build"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Build");
 		Assert.Equal("Inn", Label("FacilityInfo/Name/Label"));
 		Assert.Equal("1000", Label("FacilityInfo/Cost/Cost"));
 		Assert.Equal("500", Label("FacilityInfo/Profit/Profit"));
-		Assert.True(Host.Click("Construct"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("FacilityPosition/2/PosSelect/Base/Select"));
-		EngineLoop.RunSeconds(5);
-		Dump();
+		Play.Click("Construct");
+		Play.Click("FacilityPosition/2/PosSelect/Base/Select", 5);
 		Assert.Equal(1, Global.Instance.GetInventory().GetTownFacility((short)2)._facilityId);
 		Assert.Equal(9000, Global.Instance._GameData._gold);
 		Assert.Equal("Inn", Label("FacilityPosition/2/2/Name"));
@@ -77,16 +63,11 @@ public class TownTests
 		Play.Serve(Pub()[0], Pub()[1],
 			("content/character/gachaPubCharacter.json", "{\"_result\":0,\"_slot\":1,\"_gold\":8500,\"_listData\":[{\"_idx\":31,\"_characterId\":1201,\"_grade\":2,\"_level\":1}]}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("FacilityPosition/1/1");
 		Assert.Equal("Character 1", Label("Infomation/On/Name/Label"));
 		Assert.Equal("Next in 60 min", Label("TopInfo/RefrashLabel"));
-		Assert.True(Host.Click("CharacterGetBtn"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("CharacterGetBtn");
+		Play.Click("Yes", 3);
 		Assert.NotNull(Global.Instance.GetInventory().GetCharacterData(31));
 		Assert.Empty(Global.Instance.GetInventory().GetPubCharacterList());
 		Assert.Equal(8500, Global.Instance._GameData._gold);
@@ -103,9 +84,7 @@ public class TownTests
 		Play.Serve(TownList("{\"_idx\":13,\"_slot\":1,\"_facilityId\":3,\"_level\":1,\"_period\":2}"),
 			("content/town/ProfitFacility.json", "{\"_result\":0,\"_data\":{\"_idx\":13,\"_slot\":1,\"_facilityId\":3,\"_level\":1,\"_period\":0},\"_itemList\":[{\"_idx\":41,\"_designId\":1301,\"_count\":1}]}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1/Reward"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("FacilityPosition/1/1/Reward", 3);
 		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Equal(0, Global.Instance.GetInventory().GetTownFacility((short)1)._period);
 		Assert.False(Host.Click("FacilityPosition/1/1/Reward"));
@@ -126,16 +105,11 @@ public class TownTests
 			("content/town/upgradeFacility.json", "{\"_result\":0,\"_gold\":7000,\"_data\":{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":2}}"));
 		EnterTown();
 		Global.Instance._GameData._gold = gold;
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("FacilityInfo/Upgrade"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("FacilityInfo/Upgrade");
 		Assert.Equal("Supply 10 / demand 0", Label("UpgradeBenefit/Now"));
 		Assert.Equal("Supply 20 / demand 0", Label("UpgradeBenefit/Then"));
-		Assert.True(Host.Click("FacilityUpgrade/Upgrade"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("FacilityUpgrade/Upgrade", 3);
 		Assert.Equal(level, Global.Instance.GetInventory().GetTownFacility((short)1)._level);
 		Assert.Equal(level == 2 ? 7000 : gold, Global.Instance._GameData._gold);
 		Assert.Empty(EngineLoop.Errors);
@@ -154,14 +128,10 @@ public class TownTests
 		Play.Serve(TownList("{\"_idx\":14,\"_slot\":1,\"_facilityId\":4,\"_level\":1}"),
 			("content/world/productionTown.json", "{\"_result\":0,\"_productionId\":1,\"_gold\":2000,\"_itemList\":[{\"_idx\":51,\"_designId\":1301,\"_count\":2}]}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("FacilityPosition/1/1");
 		for (int i = 0; i < plus; i++) { Assert.True(Host.Click("CountSlider/Plus")); EngineLoop.RunSeconds(1); }
-		Dump();
 		Assert.Equal(string.Format(TableManager.String(51268), plus + 1), Label("CountSlider/Label"));
-		Assert.True(Host.Click("MakeItemBtn"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("MakeItemBtn", 3);
 		Assert.Equal(made, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Equal(made > 0 ? 2000 : 10000, Global.Instance._GameData._gold);
 		Assert.Empty(EngineLoop.Errors);
@@ -198,19 +168,13 @@ public class TownTests
 			("content/world/getPub.json", "{\"_result\":0,\"_updateTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9)) + ",\"_charList\":[{\"_slot\":1,\"_charId\":1201,\"_charGrade\":2},{\"_slot\":2,\"_charId\":1201,\"_charGrade\":2},{\"_slot\":3,\"_charId\":1201,\"_charGrade\":2}]}"),
 			("content/character/gachaPubCharacterAll.json", "{\"_result\":0,\"_gold\":7000,\"_slotList\":[1,3],\"_listData\":[{\"_idx\":31,\"_characterId\":1201,\"_grade\":2,\"_level\":1},{\"_idx\":32,\"_characterId\":1201,\"_grade\":2,\"_level\":1}]}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("AllGetBtn"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("AllGetBtn");
 		Assert.Equal("4,500", Label("MoneyPosition/1/Count"));
-		Assert.True(Host.Click("CharacterCardList/2"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("CharacterCardList/2");
 		Assert.Equal("3,000", Label("MoneyPosition/1/Count"));
-		Assert.True(Host.Click("PubAllGet/OK"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("PubAllGet/OK");
+		Play.Click("Yes", 3);
 		Assert.NotNull(Global.Instance.GetInventory().GetCharacterData(32));
 		Assert.Equal(new[] { 2 }, Global.Instance.GetInventory().GetPubCharacterList().Keys);
 		Assert.Equal(7000, Global.Instance._GameData._gold);
@@ -260,16 +224,11 @@ public class TownTests
 		Play.StartGame();
 		WebConnector.Instance.Add<WWWGetGeneralStore>().Req();
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Seller"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("Seller");
 		Assert.Equal("2,000", Label("Row/0/0/Cost/Label"));
 		Assert.Equal("0", Label("Row/0/1/Cost/Label"));
-		Assert.True(Host.Click("Row/0/0"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("Row/0/0");
+		Play.Click("Yes", 3);
 		Assert.Equal(3, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Equal(8000, Global.Instance._GameData._gold);
 		Assert.True(Global.Instance.GetInventory()._generalStore._isGeneralStore1);
@@ -290,14 +249,10 @@ public class TownTests
 			("content/world/extendTown.json", "{\"_result\":0,\"_townId\":2,\"_gold\":10000,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":0}],\"_data\":{\"_townId\":2,\"_townName\":\"Guest Town\"}}"));
 		EnterTown();
 		Assert.Equal(stones == 2, System.Linq.Enumerable.Any(EngineLoop.AllObjects(), g => g.activeInHierarchy && PathOf(g.transform).EndsWith("UI/LevelUp/New")));
-		Assert.True(Host.Click("UI/LevelUp"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("UI/LevelUp");
 		Assert.Equal("4", Label("Land/Before"));
 		Assert.Equal("6", Label("Land/After"));
-		Assert.True(Host.Click("LevelUP"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("LevelUP", 3);
 		Assert.Equal(town, Global.Instance.GetInventory().GetTownState()._townId);
 		Assert.Equal(town == 2, Host.Show().Contains("FacilityPosition/6/Empty"));
 		Assert.Empty(EngineLoop.Errors);
@@ -310,13 +265,9 @@ public class TownTests
 		Play.Serve(TownList("{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}"),
 			("content/town/destoryFacility.json", "{\"_result\":0,\"_data\":{\"_idx\":11,\"_slot\":1,\"_facilityId\":1,\"_level\":1}}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("FacilityInfo/Demolish"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("FacilityInfo/Demolish");
+		Play.Click("Yes", 3);
 		Assert.Equal(0, Global.Instance.GetInventory().GetTownCount());
 		Assert.Contains("FacilityPosition/1/Empty", Host.Show());
 		Assert.Empty(EngineLoop.Errors);
@@ -330,11 +281,8 @@ public class TownTests
 			("content/town/rotateFacility.json", "{\"_result\":0,\"_slot\":1,\"_direction\":1}"));
 		EnterTown();
 		Assert.True(Host.Click("EditorMode/Off"));
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Menu/flip_circle"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("Menu/flip_circle", 3);
 		Assert.Equal(1, Global.Instance.GetInventory().GetTownFacility((short)1)._direction);
 		Assert.Equal(UIBasicSprite.Flip.Horizontally, System.Linq.Enumerable.First(EngineLoop.AllObjects(), g => PathOf(g.transform).EndsWith("FacilityPosition/1/1/Icon")).GetComponent<UISprite>().flip);
 		Assert.Empty(EngineLoop.Errors);
@@ -351,13 +299,10 @@ public class TownTests
 			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21}]}"),
 			("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1390}]}"));
 		EnterTown();
-		Assert.True(Host.Click("UI/StatInfo"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("UI/StatInfo");
 		Assert.Equal("Inn", Label("ManageRoot/ScrollView/Grid/Prefab_FacilityProvideGraph/FacilityLabel"));
 		Assert.Equal("Income 5000", Label("Income/NowProfit"));
-		Assert.True(Host.Click("VisitorTob/Off"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("VisitorTob/Off");
 		Assert.Equal("4", Label("VisitorInfoSet/Prefab_VisitorInfoSet/Count"));
 		Assert.Equal("Inn", Label("VisitorInfoSet/Prefab_VisitorInfoSet/FacilitySet/1/Label"));
 		Assert.Empty(EngineLoop.Errors);
@@ -373,15 +318,11 @@ public class TownTests
 		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_characterId\":1204,\"_grade\":2,\"_level\":1}]}"),
 			("content/world/deployTown.json", "{\"_result\":0,\"_townId\":1,\"_charList\":[31],\"_data\":{\"_townId\":1,\"_charSlot1\":31}}"));
 		EnterTown();
-		Assert.True(Host.Click("UI/Character"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("UI/Character");
 		Assert.Equal("0/1", Label("EffectDesc/CountLabel"));
-		Assert.True(Host.Click("TownCharacter/CharaterRoot/Prefab_CharacterListBot/Prefab_ObjectListBottom/ScrollView/Grid/0"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("TownCharacter/CharaterRoot/Prefab_CharacterListBot/Prefab_ObjectListBottom/ScrollView/Grid/0");
 		Assert.Equal("1/1", Label("EffectDesc/CountLabel"));
-		Assert.True(Host.Click("TownCharacter/Close"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("TownCharacter/Close", 3);
 		Assert.Equal(31, Global.Instance.GetInventory().GetTownState()._charSlot1);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -396,13 +337,9 @@ public class TownTests
 			("content/town/moveFacility.json", "{\"_result\":0,\"_afterData\":{\"_idx\":11,\"_slot\":3,\"_facilityId\":1,\"_level\":1}}"));
 		EnterTown();
 		Assert.True(Host.Click("EditorMode/Off"));
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Menu/move_circle"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("FacilityPosition/3/PosSelect/Base/Select"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("Menu/move_circle");
+		Play.Click("FacilityPosition/3/PosSelect/Base/Select", 3);
 		Assert.Equal(11, Global.Instance.GetInventory().GetTownFacility((short)3)._idx);
 		Assert.Equal("Inn", Label("FacilityPosition/3/3/Name"));
 		Assert.Contains("FacilityPosition/1/Empty", Host.Show());
@@ -427,13 +364,9 @@ public class TownTests
 		EnterTown();
 		Global.Instance._GameData._cash = cash;
 		Global.Instance._GameData._eventCash = 0;
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Pub/Refrash"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("BuySell/Ok"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("Pub/Refrash");
+		Play.Click("BuySell/Ok", 3);
 		Assert.Equal(candidates, Global.Instance.GetInventory().GetPubCharacterList().Count);
 		Assert.Equal(cash == 0 ? 0 : 99, Global.Instance._GameData._cash);
 		Assert.Equal(cash == 0, Host.Show().Contains("MsgBox"));
@@ -446,11 +379,8 @@ public class TownTests
 	{
 		Play.Serve(Pub()[0], Pub()[1], ("content/ads/playAds.json", "{\"_result\":0,\"_type\":5," + NewRoster() + "}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(2);
-		Assert.True(Host.Click("Pub/Ads"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("FacilityPosition/1/1", 2);
+		Play.Click("Pub/Ads", 3);
 		Assert.Equal(2, Global.Instance.GetInventory().GetPubCharacterList().Count);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -466,18 +396,13 @@ public class TownTests
 		Play.StartGame();
 		WebConnector.Instance.Add<WWWGetGeneralStore>().Req();
 		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Seller"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("GeneralStore/Ads"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("Seller");
+		Play.Click("GeneralStore/Ads", 3);
 		Assert.False(Global.Instance.GetInventory()._generalStore._isGeneralStore1);
 		string gone = "{\"_strStartTime\":\"2000-01-01 00:00:00\",\"_strEndTime\":\"2000-01-01 00:00:00\"}";
 		Play.Serve(("content/item/getGeneralStore.json", "{\"_result\":0,\"_generalStoreData\":" + gone + "}"));
-		Assert.True(Host.Click("GeneralStore/Leave"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("GeneralStore/Leave");
+		Play.Click("Yes", 3);
 		Assert.DoesNotContain("popup: ", Host.Show());
 		Assert.False(Host.Click("Seller"));
 		Assert.Empty(EngineLoop.Errors);
@@ -496,12 +421,9 @@ public class TownTests
 			("content/industry/getIndustry.json", "{\"_result\":0,\"_listData\":[{\"_industryIdx\":2,\"_isEnable\":" + learned + ",\"_level\":1}]}"),
 			("content/world/productionTown.json", "{\"_result\":0,\"_productionId\":3,\"_gold\":9000,\"_itemList\":[{\"_idx\":51,\"_designId\":1301,\"_count\":1}]}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("FacilityPosition/1/1");
 		Assert.Equal(learned == 1 ? "Industry 1" : "[ff0000]Industry 1[-]", Label("Facility/Infomation/On/Condition/Label"));
-		Assert.True(Host.Click("Facility/MakeItemBtn"));
-		EngineLoop.RunSeconds(3);
-		Dump();
+		Play.Click("Facility/MakeItemBtn", 3);
 		Assert.Equal(made, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Equal(made == 1 ? 9000 : 10000, Global.Instance._GameData._gold);
 		Assert.Empty(EngineLoop.Errors);
@@ -516,15 +438,11 @@ public class TownTests
 		Play.Serve(TownList("{\"_idx\":13,\"_slot\":1,\"_facilityId\":3,\"_level\":1,\"_period\":1}"),
 			("content/town/destoryFacility.json", "{\"_result\":0,\"_data\":{\"_idx\":13,\"_slot\":1,\"_facilityId\":3,\"_level\":1}}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Dump();
+		Play.Click("FacilityPosition/1/1");
 		Assert.Equal("A reward every 2 turns", Label("RewardItemFacility/TurnLabel"));
 		Assert.Equal("1 / 2 turns left", Label("RewardItemFacility/ProgressLabel"));
-		Assert.True(Host.Click("FacilityInfo_Special/Demolish"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Yes"));
-		EngineLoop.RunSeconds(3);
+		Play.Click("FacilityInfo_Special/Demolish");
+		Play.Click("Yes", 3);
 		Assert.Equal(0, Global.Instance.GetInventory().GetTownCount());
 		Assert.Contains("FacilityPosition/1/Empty", Host.Show());
 		Assert.Empty(EngineLoop.Errors);
@@ -559,13 +477,10 @@ public class TownTests
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":20001,\"_count\":1,\"_enchantLevel\":1},{\"_idx\":42,\"_designId\":20001,\"_count\":1}]}"),
 			("content/world/productionTown.json", "{\"_result\":0,\"_productionId\":4,\"_gold\":10000,\"_itemList\":[{\"_idx\":51,\"_designId\":1301,\"_count\":1},{\"_idx\":42,\"_designId\":20001,\"_count\":0}]}"));
 		EnterTown();
-		Assert.True(Host.Click("FacilityPosition/1/1"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Facility/MakeItemBtn"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("Facility/MakeItemBtn");
 		Assert.Equal("+1", Label("ItemUpgrade_Select/InventoryRoot/PositionList/ItemList/ScrollView/Col/0/0/On/UpgradeCount"));
-		Assert.True(Host.Click("ItemUpgrade_Select/InventoryRoot/PositionList/ItemList/ScrollView/Col/0/1"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("ItemUpgrade_Select/InventoryRoot/PositionList/ItemList/ScrollView/Col/0/1");
 		System.IO.StringWriter log = new System.IO.StringWriter();
 		System.IO.TextWriter console = System.Console.Out;
 		System.Console.SetOut(log);
@@ -593,10 +508,8 @@ public class TownTests
 		Play.Serve(TownList(town));
 		EnterTown();
 		Global.Instance._GameData._gold = gold;
-		Assert.True(Host.Click("Build"));
-		EngineLoop.RunSeconds(1);
-		Assert.True(Host.Click("Construct"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Build");
+		Play.Click("Construct");
 		Assert.Equal(offered, Host.Show().Contains("PosSelect"));
 		Assert.Empty(EngineLoop.Errors);
 	}

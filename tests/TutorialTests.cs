@@ -19,16 +19,14 @@ public class TutorialTests
 
 		foreach (string button in buttons)
 		{
-			Assert.True(Host.Click(button));
-			EngineLoop.RunSeconds(1);
+			Play.Click(button);
 		}
 
 		Assert.False(Tutorial.IsTutorial());
 		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.FirstWorld));
 		GameObject reward = PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet);
 		Assert.Equal(TableManager.String(TableManager.Instance.GetDesignItem(1)._name) + "[-]", reward.transform.Find("ItemPosition/Prefab_ItemCard/On/NameLabel").GetComponent<UILabel>().text);
-		Assert.True(Host.Click("TutorialRewardGet/Close"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("TutorialRewardGet/Close");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -60,8 +58,7 @@ public class TutorialTests
 		Assert.Equal(TableManager.String(300088), dialogue.Find("Message").GetComponent<UILabel>().text);
 
 		Assert.True(Host.Click("ScenarioObject/Skip"));
-		Assert.True(Host.Click("MsgBox_Two/Yes"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("MsgBox_Two/Yes");
 		Assert.False(Scenario.IsScenario());
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet));
 		Assert.Empty(EngineLoop.Errors);
@@ -72,8 +69,7 @@ public class TutorialTests
 	{
 		Play.Serve();
 		Play.StartGame();
-		Assert.True(Host.Click("TutorialObject/Next"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("TutorialObject/Next");
 		Host.Click("TutorialRewardGet/Close");
 
 		SceneDirector.ChangeScene("World");
@@ -90,8 +86,7 @@ public class TutorialTests
 		OtherWorldTests.OpenSanctum(OtherWorldTests.Users, ("content/account/guideReward.json", "{\"_result\":0,\"_guideID\":18,\"_gold\":5000,\"_cash\":60}"));
 		Assert.Equal("resourceicon-gem", GameObject.Find("Guide").GetComponent<UIButton>().normalSprite);
 
-		Assert.True(Host.Click("Sanctum/Title/Guide"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Sanctum/Title/Guide");
 
 		Assert.Equal("Characters sent to a sanctum share each run's output.", Play.Label("PopupGuide/Msg"));
 		Assert.True(Global.Instance.GetInventory().IsRewardGuide(18));

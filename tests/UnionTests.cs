@@ -1,15 +1,11 @@
 using System;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Play;
 
 /// <summary>Unions (issue 17: A28): founding, investing, progress reports, the level bonus.</summary>
 public class UnionTests
 {
-	readonly ITestOutputHelper _out;
-	public UnionTests(ITestOutputHelper output) { _out = output; }
-
 	const string New = "PopupRoot/Popup_Union_New_Parent/Union_New/";
 
 	static string Unions(bool established, int level, int curValue)
@@ -25,8 +21,7 @@ public class UnionTests
 		WebConnector.Instance.Add<WWWGetUnion>().Req();
 		EngineLoop.RunSeconds(1f);
 		Assert.True(Host.Click("Menus/Control"));
-		Assert.True(Host.Click("Control/Union"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("Control/Union", 0.5f);
 	}
 
 	static (string, string)[] Append((string, string)[] files, (string, string) file)
@@ -35,12 +30,6 @@ public class UnionTests
 		files.CopyTo(all, 0);
 		all[files.Length] = file;
 		return all;
-	}
-
-	void Dump()
-	{
-		foreach (var e in EngineLoop.Errors) { var x = e.InnerException ?? e; _out.WriteLine(x.GetType().Name + ": " + x.Message + "\n" + x.StackTrace); }
-		_out.WriteLine(Host.Show());
 	}
 
 	/// <summary>
@@ -52,18 +41,13 @@ public class UnionTests
 	{
 		Open(Unions(false, 1, 1), ("content/union/unionEstablish.json", "{\"_result\":0,\"_union\":{\"_unionId\":1,\"_isEstablished\":true,\"_level\":1,\"_curValue\":1}}"));
 		Assert.True(GameObject.Find("Root").transform.Find(New + "MakeUnion/New").gameObject.activeSelf);
-		Assert.True(Host.Click("Union_New/MakeUnion"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("Union_New/MakeUnion", 0.5f);
 		Assert.Equal("1/1", Label("UnionMake/ScrollView/Grid/1/ProgressLabel"));
-		Assert.True(Host.Click("Grid/1/Info"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("Grid/1/Info", 0.5f);
 		Assert.Equal("Union 1", Label("UnionDetail/UnionInfo/Name"));
 		Assert.Equal("union needConditionDescription", Label("UnionDetail/BeforeMake/Condition/ConditionLabel"));
-		Assert.True(Host.Click("UnionDetail/Close"));
-		EngineLoop.RunSeconds(0.5f);
-		Assert.True(Host.Click("Grid/1/MakeUnion"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("UnionDetail/Close", 0.5f);
+		Play.Click("Grid/1/MakeUnion");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.True(UnionManager.Instance.GetUnion(1)._isEstablished);
 		Assert.Equal("1/2", Label("Union_New/ScrollView/Grid/1/LV"));
@@ -75,9 +59,7 @@ public class UnionTests
 	{
 		Open(Unions(true, 1, 1), ("content/union/unionInvest.json", "{\"_result\":0,\"_unionId\":1,\"_unionLevel\":2,\"_itemList\":[{\"_idx\":0,\"_designId\":1,\"_count\":9500}]}"));
 		Assert.Equal("1/2", Label("Union_New/ScrollView/Grid/1/LV"));
-		Assert.True(Host.Click("AfterMake/LevelUp"));
-		EngineLoop.RunSeconds(1f);
-		Dump();
+		Play.Click("AfterMake/LevelUp");
 		Assert.Empty(EngineLoop.Errors);
 		Assert.Equal(9500, Global.Instance._GameData._gold);
 		Assert.Equal(2, UnionManager.Instance.GetUnion(1)._level);

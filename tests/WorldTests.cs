@@ -127,12 +127,10 @@ public class WorldTests
 		Play.Serve(("content/World/getRumor.json", "{\"_result\":0,\"_rumorScheduleId\":2,\"_strRumorOpenDate\":\"2026-01-01 00:00:00\"}"));
 		Play.StartGame();
 
-		Assert.True(Host.Click("Rumor"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Rumor");
 		string world = TableManager.String(TableManager.Instance.GetWorld(1)._name), item = TableManager.String(TableManager.Instance.GetDesignItem(1)._name);
 		Assert.Equal("Rumor: " + item + " in [u][url=2,1]" + world + "[/url][/u]\n\n", PopupManager.Instance.GetPopup(PopupManager.PopupType.Rumor).transform.Find("Label").GetComponent<UILabel>().text);
-		Assert.True(Host.Click("Rumor/Close"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Rumor/Close");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Rumor));
 	}
 
@@ -170,8 +168,7 @@ public class WorldTests
 		for (int i = 0; i < 300 && Global.Instance._GameData._missionQuickNoticeData.Count > 0; i++)
 			EngineLoop.RunSeconds(0.1f);
 		EngineLoop.RunSeconds(0.2f);
-		Assert.True(Host.Click("QuickNotice/Prefab_MissionQuickNotice/GotoMission"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("QuickNotice/Prefab_MissionQuickNotice/GotoMission");
 
 		Assert.True(Global.Instance.GetInventory().GetMission(1, false)._isReward);
 		Assert.Equal(0, Find("QuickNotice").transform.childCount);
@@ -193,8 +190,7 @@ public class WorldTests
 		StringWriter log = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(log);
-		Assert.True(Host.Click("Town/Report"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Town/Report");
 		Console.SetOut(console);
 		Assert.Equal(10500, Global.Instance._GameData._gold);
 		Assert.Contains("Currency/gold_increase_quantity/WWWReportTown/500", log.ToString());
@@ -204,8 +200,7 @@ public class WorldTests
 		Assert.True(Host.Click("VillageDetailBtn/Off"));
 		Assert.True(report.Find("VillageDetailRoot").gameObject.activeSelf);
 		Assert.False(report.Find("AllRoot").gameObject.activeSelf);
-		Assert.True(Host.Click("Report/OK"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Report/OK");
 		Assert.False(Find("World/WorldRoot/World/Town/Report").activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -229,8 +224,7 @@ public class WorldTests
 		Assert.False(panel.activeSelf);
 
 		Find("GlobalTop/Background/Mark").SendMessage("OnPress", false);
-		Assert.True(Host.Click("HonorInfo/EssenceGuide"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("HonorInfo/EssenceGuide", 0.5f);
 		Assert.Equal("Suppliers on the map produce essences of five colours.", Find("PopupRoot/Popup_Guide_Parent/PopupGuide/Msg").GetComponent<UILabel>().text);
 		Assert.True(Host.Click("PopupGuide/Close"));
 		Assert.Empty(EngineLoop.Errors);
@@ -245,8 +239,7 @@ public class WorldTests
 		Play.StartGame();
 		int shops = TableManager.Instance.getShopFromItemIdToShopList(item).Count;
 
-		Assert.True(Host.Click(button));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click(button, 0.5f);
 		Assert.Equal(shops == 1, PopupManager.Instance.GetPopup(PopupManager.PopupType.ShopConfirm) != null);
 		Assert.Equal(shops > 1, PopupManager.Instance.GetPopup(PopupManager.PopupType.QuickShopList) != null);
 		Assert.Empty(EngineLoop.Errors);
@@ -261,12 +254,10 @@ public class WorldTests
 		Play.Serve(("content/account/tutorial.json", "{\"_result\":0,\"_tutorialGroup\":44}"));
 		Play.StartGame();
 
-		Assert.True(Host.Click("OtherWorldMenu/OpenGoOtherWorld"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("OtherWorldMenu/OpenGoOtherWorld", 2);
 		Assert.True(Tutorial.IsTutorialComplete(DesignTutorial.Group.GoOtherWorld_Open));
 		Assert.False(Find("World/WorldRoot/World/OtherWorldMenu/OpenGoOtherWorld").activeSelf);
-		Assert.True(Host.Click("OtherWorldMenu/GoOtherWorld"));
-		EngineLoop.RunSeconds(0.5f);
+		Play.Click("OtherWorldMenu/GoOtherWorld", 0.5f);
 		Transform map = PopupManager.Instance.GetPopup(PopupManager.PopupType.WorldMap).transform;
 		Assert.Equal(TableManager.String(TableManager.Instance.getOtherWorld(1)._name), map.Find("WorldRoot/World/OtherWorld1/GoOtherWorld/Name").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
@@ -334,8 +325,7 @@ public class WorldTests
 			EngineLoop.RunSeconds(0.1f);
 		Assert.Equal(TableManager.String(90308), Play.Label("Prefab_UnionQuickNotice/Root/Desc"));
 		Assert.Empty(Global.Instance._GameData._unionNotiDataList);
-		Assert.True(Host.Click("Prefab_UnionQuickNotice/GotoUnion"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("Prefab_UnionQuickNotice/GotoUnion");
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.Union_New));
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -353,8 +343,7 @@ public class WorldTests
 		Host.Click("FriendJoinBtn/FriendJoin");
 		EngineLoop.RunSeconds(1);
 
-		Assert.True(Host.Click("LeaderView"));
-		EngineLoop.RunSeconds(1);
+		Play.Click("LeaderView");
 
 		Assert.Equal("LV.3 " + TableManager.String(TableManager.Instance.GetDesignCharacter(1)._name), Play.Label("Info/TopLabel/Name"));
 		Assert.Equal(55, Global.Instance._friendsManager.getLeaderObjectByGettingTime(7)._characterData._idx);
@@ -376,8 +365,7 @@ public class WorldTests
 		EngineLoop.RunSeconds(28);
 		Assert.Equal(GameData.BannerState.Close, Global.Instance._GameData._isBannerShow);
 		Assert.Equal(-230f, menu.localPosition.x);
-		Assert.True(Host.Click("BannerMenu/Arrow2"));
-		EngineLoop.RunSeconds(2);
+		Play.Click("BannerMenu/Arrow2", 2);
 
 		Assert.Equal(0f, menu.localPosition.x);
 		Assert.True(menu.Find("Arrow1").gameObject.activeSelf);
