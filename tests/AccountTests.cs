@@ -80,12 +80,18 @@ public class AccountTests
 		}
 		finally
 		{
-			Application.platform = RuntimePlatform.LinuxPlayer;
-			LocalUser.Account = null;
-			FB.Account = null;
-			NPBinding.GameServices.LocalUser.SignOut((success, error) => { });
-			FacebookManager.Instance.Logout(true);
+			BackToDesktop();
 		}
+	}
+
+	/// <summary>Puts the desktop player back, with no sign-in account and nobody signed in.</summary>
+	internal static void BackToDesktop()
+	{
+		Application.platform = RuntimePlatform.LinuxPlayer;
+		LocalUser.Account = null;
+		FB.Account = null;
+		NPBinding.GameServices.LocalUser.SignOut((success, error) => { });
+		FacebookManager.Instance.Logout(true);
 	}
 
 	/// <summary>The start, then the first world tutorial ended; on Android a guest is then warned to link the account.</summary>

@@ -15,12 +15,7 @@ public class AlchemyTests
 	static void OpenLab(string lab, params (string, string)[] files)
 	{
 		Play.Serve(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(files, ("content/world/getTown.json", "{\"_result\":0,\"_listData\":[" + lab + "]}"))));
-		TownScene._editorMode = TownScene.EditorMode.Off;
-		Play.StartGame();
-		Host.Click("Skip");
-		Host.Click("Domain");
-		Host.Click("Town");
-		EngineLoop.RunSeconds(10);
+		TownTests.EnterTown();
 		Play.Click("FacilityPosition/1/1");
 	}
 

@@ -38,6 +38,16 @@ public class DimensionTests
 		return Root().Find(path).GetComponent<UILabel>().text;
 	}
 
+	/// <summary>Confirms the start, plays the battle and closes its result.</summary>
+	static void FightTheFloor()
+	{
+		Play.Click("MsgBox_Two/Yes");
+		EngineLoop.RunSeconds(20);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Play.Click("BattleResult/Close");
+		EngineLoop.RunSeconds(5);
+	}
+
 	/// <summary>Logs in with the dimension tutorials done and the test's replies, then taps the world map's Dimension.</summary>
 	static void OpenEntrance(params (string, string)[] replies)
 	{
@@ -123,11 +133,7 @@ public class DimensionTests
 		Play.Click("RightInfo/StartBtn");
 		Play.Click("ScrollView/Grid/0");
 		Play.Click("DimensionTower/DimensionTowerStart");
-		Play.Click("MsgBox_Two/Yes");
-		EngineLoop.RunSeconds(20);
-		Assert.Equal("Battle", EngineLoop.ActiveScene);
-		Play.Click("BattleResult/Close");
-		EngineLoop.RunSeconds(5);
+		FightTheFloor();
 
 		Assert.Equal("DimensionTower", EngineLoop.ActiveScene);
 		Assert.Equal(10500, Global.Instance._GameData._gold);
@@ -279,11 +285,7 @@ public class DimensionTests
 		Play.Click("RightInfo/StartBtn");
 		Play.Click("ScrollView/Grid/0");
 		Play.Click("DimensionCubeBattle/Occupy");
-		Play.Click("MsgBox_Two/Yes");
-		EngineLoop.RunSeconds(20);
-		Assert.Equal("Battle", EngineLoop.ActiveScene);
-		Play.Click("BattleResult/Close");
-		EngineLoop.RunSeconds(5);
+		FightTheFloor();
 
 		Assert.Equal("DimensionCube", EngineLoop.ActiveScene);
 		Assert.Equal(2, Root().Find("PopupRoot/Popup_DimensionCubeReward_Parent/DimensionCubeReward/Reward/Grid").childCount);
@@ -386,11 +388,7 @@ public class DimensionTests
 		Play.Click("ScrollView/Grid/0");
 		Play.Click("DimensionTower/DimensionTowerStart");
 		Play.Click("DimensionFragmentCost/Ok");
-		Play.Click("MsgBox_Two/Yes");
-		EngineLoop.RunSeconds(20);
-		Assert.Equal("Battle", EngineLoop.ActiveScene);
-		Play.Click("BattleResult/Close");
-		EngineLoop.RunSeconds(5);
+		FightTheFloor();
 
 		Assert.Equal("DimensionFragment", EngineLoop.ActiveScene);
 		Assert.Equal(10300, Global.Instance._GameData._gold);

@@ -370,12 +370,7 @@ public class FriendTests
 	{
 		PopupIncomeRanking.ResetUpdate();
 		Play.Serve(("content/rank/getIncomeRanking.json", "{\"_result\":0,\"_ranking\":[{\"_rank\":1,\"_userId\":5,\"_userName\":\"Rich\",\"_guildName\":\"G\",\"_profit\":123456},{\"_rank\":3,\"_userId\":1,\"_userName\":\"Guest\",\"_profit\":99}]}"));
-		TownScene._editorMode = TownScene.EditorMode.Off;
-		Play.StartGame();
-		Host.Click("Skip");
-		Host.Click("Domain");
-		Host.Click("Town");
-		EngineLoop.RunSeconds(10);
+		TownTests.EnterTown();
 		Click("UI/Ranking");
 		const string popup = "PopupRoot/Popup_IncomeRanking_Parent/IncomeRanking/";
 		Assert.Equal("123,456", Label(popup + "ScrollView/Grid/Prefab_IncomeRankingSet/On/Info/Income"));

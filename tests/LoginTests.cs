@@ -154,11 +154,7 @@ public class LoginTests
 		}
 		finally
 		{
-			Application.platform = RuntimePlatform.LinuxPlayer;
-			LocalUser.Account = null;
-			FB.Account = null;
-			NPBinding.GameServices.LocalUser.SignOut((success, error) => { });
-			FacebookManager.Instance.Logout(true);
+			AccountTests.BackToDesktop();
 		}
 	}
 	/// <summary>The start-of-game notice loads its event page, then offers Close; a tab switches the page; Close runs the caller's end call.</summary>

@@ -52,12 +52,7 @@ public class RankingTests
 		Play.Serve(("content/rank/getIncomeRanking.json", "{\"_result\":0,\"_ranking\":[]}"),
 			("content/world/getUser.json", "{\"_result\":0,\"_OtherUserId\":5}"),
 			("content/world/getWorldUser.json", "{\"_result\":0,\"_otherUserId\":5,\"_step\":8,\"_type\":4}"));
-		TownScene._editorMode = TownScene.EditorMode.Off;
-		Play.StartGame();
-		Host.Click("Skip");
-		Host.Click("Domain");
-		Host.Click("Town");
-		EngineLoop.RunSeconds(10);
+		TownTests.EnterTown();
 		Play.Click("UI/Ranking", 0.5f);
 		Play.Click("IncomeRanking/Search", 0.5f);
 		Assert.True(Host.Type("Input/Input", "Top"));

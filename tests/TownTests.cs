@@ -11,7 +11,7 @@ public class TownTests
 	static (string, string) TownList(string list) { return ("content/world/getTown.json", "{\"_result\":0,\"_listData\":[" + list + "]}"); }
 
 	/// <summary>Starts the game and enters the town from the world's Domain menu.</summary>
-	static void EnterTown()
+	internal static void EnterTown()
 	{
 		TownScene._editorMode = TownScene.EditorMode.Off;
 		Play.StartGame();
