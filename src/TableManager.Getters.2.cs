@@ -574,13 +574,14 @@ public partial class TableManager
 	/// </summary>
 	private DesignRankingReward FindRankReward(DesignRankingReward.eType type, int value)
 	{
-		DesignRankingReward result = null;
+		DesignRankingReward reached = null;
+		DesignRankingReward lowest = null;
 		foreach (DesignRankingReward data in getRankReward(type))
 		{
-			bool reached = data._rewardCondition <= value;
-			if (result == null || (reached ? (result._rewardCondition > value || data._rewardCondition > result._rewardCondition) : (result._rewardCondition > value && data._rewardCondition < result._rewardCondition))) { result = data; }
+			if (data._rewardCondition <= value && (reached == null || data._rewardCondition > reached._rewardCondition)) { reached = data; }
+			if (lowest == null || data._rewardCondition < lowest._rewardCondition) { lowest = data; }
 		}
-		return result;
+		return reached ?? lowest;
 	}
 
 	public DesignRankingReward getWeeklyGradeReward(int rankPoint) { return FindRankReward(DesignRankingReward.eType.weeklyGrade, rankPoint); }
@@ -594,13 +595,14 @@ public partial class TableManager
 	public DesignRankingReward getWeeklyRankReward(int rank, int totalCount)
 	{
 		int percent = (rank < 1 || totalCount < 1) ? int.MaxValue : (int)Math.Ceiling(rank * 100.0 / totalCount);
-		DesignRankingReward result = null;
+		DesignRankingReward within = null;
+		DesignRankingReward widest = null;
 		foreach (DesignRankingReward data in getRankReward(DesignRankingReward.eType.weeklyRank))
 		{
-			bool within = percent <= data._rewardCondition;
-			if (result == null || (within ? (result._rewardCondition < percent || data._rewardCondition < result._rewardCondition) : (result._rewardCondition < percent && data._rewardCondition > result._rewardCondition))) { result = data; }
+			if (percent <= data._rewardCondition && (within == null || data._rewardCondition < within._rewardCondition)) { within = data; }
+			if (widest == null || data._rewardCondition > widest._rewardCondition) { widest = data; }
 		}
-		return result;
+		return within ?? widest;
 	}
 
 	public Dictionary<int, DesignRankingReward> getRankRewardFromItemIdToRankingRewardList(int itemId) { return FindList(_dicDesignRankingRewardFromItemIdToRankingRewardList, itemId); }

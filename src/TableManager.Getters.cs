@@ -97,15 +97,14 @@ public partial class TableManager
 	/// </summary>
 	public DesignHonor GetDesignHonorByPoint(int point)
 	{
-		DesignHonor result = null;
+		DesignHonor above = null;
+		DesignHonor last = null;
 		foreach (DesignHonor data in _dicDesignHonor.Values)
 		{
-			if (result == null || (data._point > point && (result._point <= point || data._point < result._point)) || (result._point <= point && data._point > result._point))
-			{
-				result = data;
-			}
+			if (data._point > point && (above == null || data._point < above._point)) { above = data; }
+			if (last == null || data._point > last._point) { last = data; }
 		}
-		return result;
+		return above ?? last;
 	}
 
 	/// <summary>
