@@ -49,20 +49,18 @@ public class ExpeditionTests
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionQuickSetting));
 		Assert.Empty(EngineLoop.Errors);
 	}
-	/// <summary>In quick mode QuickExpedition warns first; Check stores the "don't warn" option and Yes runs it (ExpeditionQuick): action points and items applied, then the schedule's 2 new turns end in the effect that opens PopupExpeditionReport on the reply's reward, dungeon and opponent.</summary>
+	/// <summary>In quick mode QuickExpedition warns first; Check stores the "don't warn" option and Yes runs it (ExpeditionQuick): action points and items applied, then the next schedule's 2 new turns (its 6th call) end in the effect that opens PopupExpeditionReport on the reply's reward, dungeon and opponent.</summary>
 	[Fact]
 	public void RunAQuickExpedition()
 	{
-		var tutorial = ("content/account/getTutorial.json", "{\"_result\":0,\"_tutorialData\":[43]}");
-		Play.Serve(tutorial);
+		Play.Serve(("content/account/getTutorial.json", "{\"_result\":0,\"_tutorialData\":[43]}"), ("content/Expedition/ExpeditionQuick.json", "{\"_result\":0,\"_actionPoint\":4,\"_dungeonId\":1301,\"_userName\":\"Rival\",\"_honorPoint\":150,\"_rewardList\":[{\"_itemId\":51,\"_itemCount\":3}],\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":3}]}"),
+			("content/schedule/schedule.6.json", "{\"_result\":0,\"_year\":1,\"_cycle\":1,\"_month\":1,\"_turn\":2,\"_totalTurn\":3,\"_boost\":1,\"_addTurn\":2}"));
 		Play.StartGame();
 		Global.Instance._GameData._actionPoint = 5;
 		Host.Click("Background/ExpeditionChange");
 		EngineLoop.RunSeconds(5);
 		Assert.True(Host.Click("Background/QuickExpedition"));
 		Assert.True(Host.Click("ExpeditionQuickWarning/Check"));
-		Play.Serve(tutorial, ("content/Expedition/ExpeditionQuick.json", "{\"_result\":0,\"_actionPoint\":4,\"_dungeonId\":1301,\"_userName\":\"Rival\",\"_honorPoint\":150,\"_rewardList\":[{\"_itemId\":51,\"_itemCount\":3}],\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":3}]}"),
-			("content/schedule/schedule.json", "{\"_result\":0,\"_year\":1,\"_cycle\":1,\"_month\":1,\"_turn\":2,\"_totalTurn\":3,\"_boost\":1,\"_addTurn\":2}"));
 		Play.Click("ExpeditionQuickWarning/Yes", 3);
 		Assert.Equal(1, Option.GetOption(Option.OptionType.ExpeditionQuickWarning, 0));
 		Assert.Equal(4, Global.Instance._GameData._actionPoint);
@@ -76,7 +74,32 @@ public class ExpeditionTests
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionReport));
 		Assert.Empty(EngineLoop.Errors);
 	}
-	/// <summary>The visited world's dungeon list (dungeon 7: design 1301, style 4 of size 10) picks the first card; MoveDungeon fetches it (ExpeditionGetDungeon: monster 31 in slot 1) and opens PopupExpeditionDungeon; Ready opens PopupBattle for it, character 11 is picked and ExpeditionStart sends battleExpedition; the battle plays back, its result's Close returns to World, which leaves visit mode with a schedule whose reply opens PopupExpeditionBattleResult on the battle's rewards (a win).</summary>
+	/// <summary>Expedition and Search match user 7 (ExpeditionMatching: gold 9000), whose world comes in getWorldUser's eight steps, a file a call: the user Rival, world 2 holding dungeon 7 (design 1301), the town; the given files answer the rest.</summary>
+	static void StartExpedition(params (string, string)[] files)
+	{
+		var served = new List<(string, string)>(files) { ("content/Expedition/ExpeditionMatching.json", "{\"_result\":0,\"_expeditionUserId\":7,\"_gold\":9000,\"_actionPoint\":5}") };
+		string[] steps = { ",\"_userName\":\"Rival\"", "", "", ",\"_worldList\":[{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":7}]", ",\"_dungeonList\":[{\"_idx\":7,\"_dungeonId\":1301}]", "", ",\"_townState\":{\"_townId\":1}", "" };
+		for (int step = 1; step <= 8; step++)
+			served.Add(("content/world/getWorldUser." + step + ".json", "{\"_result\":0,\"_otherUserId\":7,\"_step\":" + step + ",\"_type\":2" + steps[step - 1] + "}"));
+		Play.Serve(served.ToArray());
+		Play.StartGame();
+		Play.Click("Background/Expedition");
+		Play.Click("Expedition/Search", 10);
+	}
+
+	/// <summary>Search matches user 7 and the chain's eight replies arrive a step a call: the World scene opens visiting Rival's world, which holds dungeon 7 in world 2.</summary>
+	[Fact]
+	public void StartAnExpedition()
+	{
+		StartExpedition();
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("World of Rival", Label("GlobalFriendMenu/Background/Name"));
+		Assert.True(Global.Instance._GameData._expeditionInfo._isExpedition);
+		Assert.Equal(2, Global.Instance._GameData._expeditionInfo.GetDungeon(7)._worldId);
+		Assert.Equal(9000, Global.Instance._GameData._gold);
+	}
+
+	/// <summary>In the expedition the visited world's DungeonList (dungeon 7: design 1301, style 4 of size 10) picks the first card; MoveDungeon fetches it (ExpeditionGetDungeon: monster 31 in slot 1) and opens PopupExpeditionDungeon; Ready opens PopupBattle for it, character 11 is picked and ExpeditionStart sends battleExpedition; the battle plays back, its result's Close returns to World, which leaves visit mode with a schedule (its 5th call) whose reply opens PopupExpeditionBattleResult on the battle's rewards (a win).</summary>
 	[Fact]
 	public void ExpeditionDungeonBattleAndItsResult()
 	{
@@ -85,16 +108,11 @@ public class ExpeditionTests
 				+ "\"_rewardList\":[{\"_itemId\":51,\"_itemCount\":3}],\"_itemList\":[{\"_idx\":51,\"_designId\":51,\"_count\":3}],"
 				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
 				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":31,\"_designId\":1101}}]}"),
-			("content/Expedition/ExpeditionGetDungeon.json", "{\"_result\":0,\"_isExists\":true,\"_dungeonIdx\":7,\"_dungeonId\":1301,\"_monster1\":{\"_idx\":31,\"_monsterId\":1101,\"_conditionId\":1}}") };
-		Play.Serve(files.ToArray());
-		Play.StartGame();
-		files.Add(("content/schedule/schedule.json", "{\"_result\":0,\"_year\":1,\"_cycle\":1,\"_month\":1,\"_turn\":2,\"_totalTurn\":3,\"_boost\":1,\"_addTurn\":2}"));
-		Play.Serve(files.ToArray());
-		Global.Instance._GameData._actionPoint = 5;
+			("content/Expedition/ExpeditionGetDungeon.json", "{\"_result\":0,\"_isExists\":true,\"_dungeonIdx\":7,\"_dungeonId\":1301,\"_monster1\":{\"_idx\":31,\"_monsterId\":1101,\"_conditionId\":1}}"),
+			("content/schedule/schedule.5.json", "{\"_result\":0,\"_year\":1,\"_cycle\":1,\"_month\":1,\"_turn\":2,\"_totalTurn\":3,\"_boost\":1,\"_addTurn\":2}") };
+		StartExpedition(files.ToArray());
 		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
-		visit._isExpedition = true;
-		visit.AddDungeon(new Dungeon { _idx = 7, _dungeonId = 1301 });
-		PopupManager.Instance.Show<PopupExpeditionDungeonList>(PopupManager.PopupType.ExpeditionDungeonList, Define.PopupAnimation.Open, true).InitPopup();
+		Play.Click("GlobalFriendMenu/DungeonList");
 		Assert.Equal("4/10 DungeonState 1", Label("ExpeditionDungeonList/ScrollView/Grid/7/Demand"));
 		Play.Click("ExpeditionDungeonList/MoveDungeon");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionDungeonList));

@@ -130,12 +130,11 @@ public class GuildBossTests
 		Assert.Equal("10", Label("GuildBossHistory/IsInfo/RankingInfo/3/Deal"));
 	}
 
-	/// <summary>When the boss tab's next answer has a higher boss level (2 after 1), the killed boss and the next one are shown; OK closes it.</summary>
+	/// <summary>When the boss tab's next answer (its 2nd call) has a higher boss level (2 after 1), the killed boss and the next one are shown; OK closes it.</summary>
 	[Fact]
 	public void KilledBossShowsTheNextBoss()
 	{
-		OpenBossTab("\"_state\":2,\"_hp\":10", 0);
-		Play.Serve(("content/guild/getGuildTabList.json", "{\"_result\":0,\"_tab\":2,\"_newBossAP\":3,\"_newBossAPTimeDouble\":" + Now() + ",\"_newBossSchedule\":{\"_guildId\":5,\"_schedule\":2,\"_bossId\":1501,\"_lv\":2,\"_state\":1,\"_rage\":0}}"));
+		OpenBossTab("\"_state\":2,\"_hp\":10", 0, ("content/guild/getGuildTabList.2.json", "{\"_result\":0,\"_tab\":2,\"_newBossAP\":3,\"_newBossAPTimeDouble\":" + Now() + ",\"_newBossSchedule\":{\"_guildId\":5,\"_schedule\":2,\"_bossId\":1501,\"_lv\":2,\"_state\":1,\"_rage\":0}}"));
 		Play.Click("ChattingBoss/Boss");
 		Assert.Empty(EngineLoop.Errors);
 		PopupGuildBossKillNew popup = PopupManager.Instance.GetPopupScript<PopupGuildBossKillNew>(PopupManager.PopupType.GuildBossKill_New);

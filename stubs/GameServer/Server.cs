@@ -1,10 +1,12 @@
 // Stand-in for the game's server: a small HTTP server on 127.0.0.1. GET serves the config documents
 // (the connect config is made here and points back at this server; other files come from the data
-// folder). POST answers each API request with the JSON file for its path in the data folder, e.g.
-// POST /content/item/useItem/ -> data/content/item/useItem.json, or {"_result":0} when there is
-// none; that plain success gives back the subject ids the request sent (Echoed). Every request's
+// folder). POST answers the n-th request to a path with the JSON file for its path and number in the
+// data folder, else the file for its path, e.g. the 2nd POST /content/item/useItem/ ->
+// data/content/item/useItem.2.json, else data/content/item/useItem.json, or {"_result":0} when there
+// is neither; that plain success gives back the subject ids the request sent (Echoed). Every request's
 // method, path and body is printed.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -20,6 +22,8 @@ namespace GameServer
 
 		HttpListener _listener;
 		string _dataFolder;
+		/// <summary>Calls so far to each POST path.</summary>
+		readonly Dictionary<string, int> _calls = new Dictionary<string, int>();
 
 		public int Port { get; private set; }
 
@@ -63,7 +67,10 @@ namespace GameServer
 			string reply;
 			if (request.HttpMethod == "POST")
 			{
-				string file = DataFile(path.Trim('/') + ".json");
+				string name = path.Trim('/');
+				_calls[name] = _calls.GetValueOrDefault(name) + 1;
+				string file = DataFile(name + "." + _calls[name] + ".json");
+				if (!File.Exists(file)) file = DataFile(name + ".json");
 				reply = File.Exists(file) ? File.ReadAllText(file) : Success(body);
 			}
 			else if (path == "/")
