@@ -15,6 +15,11 @@ public class LoginScene : SceneBase
 
 	UILabel _stateLabel;
 
+	/// <summary>
+	/// The account-move popup (WWWConnect opens it on an invalid platform) was open last frame.
+	/// </summary>
+	bool _isAccountMove;
+
 	public override void InitScene()
 	{
 		InitSceneStart();
@@ -31,6 +36,20 @@ public class LoginScene : SceneBase
 		WebConfigManager.Instance.GetDownLoadEnvironment(EndDownLoadEnvironment);
 
 		EnterSceneEnd();
+	}
+
+	/// <summary>
+	/// The account-move popup closed after resetting WebConnector (PopupAccountMovePWInput does so
+	/// on a move and on Close): the login goes on, as after the terms popup, with the moved account.
+	/// </summary>
+	void Update()
+	{
+		bool isOpen = PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.AccountMovePWInput);
+		if (_isAccountMove && !isOpen)
+		{
+			Invoke("StartLogin", 0.2f);
+		}
+		_isAccountMove = isOpen;
 	}
 
 	/// <summary>
@@ -152,8 +171,8 @@ public class LoginScene : SceneBase
 
 	/// <summary>
 	/// The account's data that no other screen requests: characters, monsters, items, town, world,
-	/// missions, tutorials, options, shop and gacha counts, collections, events and the other
-	/// world's city list, and the turn clock (the Scheduler counts only after its first answer).
+	/// missions, tutorials, options, shop and gacha counts, collections, events, unions and the
+	/// other world's city list, and the turn clock (the Scheduler counts only after its first answer).
 	/// </summary>
 	void SendInitData()
 	{
@@ -196,6 +215,7 @@ public class LoginScene : SceneBase
 		WebConnector.Instance.Add<WWWGetDungeonCloseAds>().Req();
 		WebConnector.Instance.Add<WWWGetCityInfo>().Req();
 		WebConnector.Instance.Add<WWWGetRegistration>().Req();
+		WebConnector.Instance.Add<WWWGetUnion>().Req();
 		WebConnector.Instance.SendSchedule();
 	}
 }

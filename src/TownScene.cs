@@ -3,9 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// The town screen: the facilities on their slots (FacilityMenu on each), building on an empty
-/// slot or one picked in the facility shop, moving and flipping in editor mode, and the town's
-/// popups (level up, characters, stats, income ranking). While visiting a friend's town the
-/// inventory answers with that town and nothing can be changed.
+/// slot or one picked in the facility shop, moving and flipping in editor mode, renaming the
+/// town, and the town's popups (level up, characters, stats, income ranking). While visiting a
+/// friend's town the inventory answers with that town and nothing can be changed.
 /// </summary>
 public class TownScene : SceneBase
 {
@@ -368,6 +368,21 @@ public class TownScene : SceneBase
 		else if (Global.Instance._GameData._expeditionInfo._isExpedition)
 		{
 			InstanceMsg.Instance.AddMsg(60485, InstanceMsg.Position.Top, 1f);
+		}
+		else if (btn.gameObject.name.Equals("ChangeName"))
+		{
+			// The typed name is sent (an empty one refused, as PopupNameInput refuses it); the
+			// reply's name is shown by UpdateTownInfo.
+			string name = btn.transform.parent.Find("Input").GetComponent<UIInput>().value;
+			if (name.Length == 0)
+			{
+				MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, TableManager.String(54864));
+				return;
+			}
+			WWWChangeTownName www = WebConnector.Instance.Add<WWWChangeTownName>();
+			www._inputParam._townName = name;
+			www._reqButton = btn;
+			www.Req();
 		}
 		else if (btn.gameObject.name.Equals("Build"))
 		{

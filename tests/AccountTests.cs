@@ -44,11 +44,27 @@ public class AccountTests
 	}
 
 	/// <summary>
-	/// A login on a platform the account is not tied to asks for the account password (8 letters or
-	/// digits, upper-cased) to move it here, or offers a new guest account.
+	/// A login on a platform the account is not tied to asks for the account password; once the
+	/// server has moved the account here, the login goes on and reaches World with it.
+	/// </summary>
+	[Fact]
+	public void MovedAccountLogsIn()
+	{
+		Play.Serve(("connect.json", "{\"_result\":2,\"_userInfo\":{\"_userCode\":\"1-010101\"}}"));
+		Play.StartGame();
+		Host.Type("AccountMovePWInput/BottomInfo/PWConfirm/Input", "abcd1234");
+		Play.Serve();
+		Play.Click("AccountMovePWInput/AccountMoveBtn", 10);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Equal("GUEST0001", Global.Instance._GameData._userInfo._userCode);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The account password must be 8 letters or digits (upper-cased), else the popup stays; a new
+	/// guest account is offered instead.
 	/// </summary>
 	[Theory]
-	[InlineData("abcd1234", "AccountMoveBtn", false, false)]
 	[InlineData("abc", "AccountMoveBtn", true, false)]
 	[InlineData("", "GuestBtn", false, true)]
 	public void InvalidPlatformAsksToMoveTheAccount(string password, string button, bool stays, bool newGuest)

@@ -44,6 +44,21 @@ public class TownTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>ChangeName refuses an empty name; a typed one is sent and the name the reply gives back is shown.</summary>
+	[Fact]
+	public void RenameTheTown()
+	{
+		Play.Serve(("content/world/changeTownName.json", "{\"_result\":0,\"_townName\":\"Rivertown\"}"));
+		EnterTown();
+		Play.Click("TownInfo/ChangeName");
+		Assert.Equal(TableManager.String(54864), Label("MsgBox_One/Msg"));
+		Host.Click("MsgBox_One/Yes");
+		Host.Type("TownInfo/Input", "River");
+		Play.Click("TownInfo/ChangeName");
+		Assert.Equal("Rivertown", Label("TownInfo/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	static string Ms(System.DateTime t) { return ((long)(t - new System.DateTime(1970, 1, 1)).TotalMilliseconds).ToString(); }
 
 	/// <summary>The pub (facility 2) on slot 1, its roster refreshed now with one grade 2 candidate on slot 1.</summary>

@@ -13,13 +13,11 @@ public class UnionTests
 		return "{\"_result\":0,\"_listData\":[{\"_unionId\":1,\"_isEstablished\":" + (established ? "true" : "false") + ",\"_level\":" + level + ",\"_curValue\":" + curValue + "}]}";
 	}
 
-	/// <summary>Logs in with the user's unions served and loaded, then opens the Control menu's Union.</summary>
+	/// <summary>Logs in with the user's unions served (the login loads them), then opens the Control menu's Union.</summary>
 	void Open(string unions, params (string, string)[] files)
 	{
 		Play.Serve(Append(files, ("content/union/getUnion.json", unions)));
 		Play.StartGame();
-		WebConnector.Instance.Add<WWWGetUnion>().Req();
-		EngineLoop.RunSeconds(1f);
 		Assert.True(Host.Click("Menus/Control"));
 		Play.Click("Control/Union", 0.5f);
 	}
@@ -98,8 +96,6 @@ public class UnionTests
 		Play.Serve(("content/union/getUnion.json", "{\"_result\":0,\"_listData\":[{\"_unionId\":3,\"_curValue\":4}]}"),
 			("content/union/unionProgressList.json", "{\"_result\":0,\"_dataParamList\":[{\"_unionId\":3,\"_curValue\":10}]}"));
 		Play.StartGame();
-		WebConnector.Instance.Add<WWWGetUnion>().Req();
-		EngineLoop.RunSeconds(1f);
 		UnionManager.Instance.SendProgress(DesignUnion.Condition.Battle_Monster, 0, 6);
 		EngineLoop.RunSeconds(1f);
 		Assert.Empty(EngineLoop.Errors);
