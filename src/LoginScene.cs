@@ -15,11 +15,6 @@ public class LoginScene : SceneBase
 
 	UILabel _stateLabel;
 
-	/// <summary>
-	/// The account-move popup (WWWConnect opens it on an invalid platform) was open last frame.
-	/// </summary>
-	bool _isAccountMove;
-
 	public override void InitScene()
 	{
 		InitSceneStart();
@@ -36,20 +31,6 @@ public class LoginScene : SceneBase
 		WebConfigManager.Instance.GetDownLoadEnvironment(EndDownLoadEnvironment);
 
 		EnterSceneEnd();
-	}
-
-	/// <summary>
-	/// The account-move popup closed after resetting WebConnector (PopupAccountMovePWInput does so
-	/// on a move and on Close): the login goes on, as after the terms popup, with the moved account.
-	/// </summary>
-	void Update()
-	{
-		bool isOpen = PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.AccountMovePWInput);
-		if (_isAccountMove && !isOpen)
-		{
-			Invoke("StartLogin", 0.2f);
-		}
-		_isAccountMove = isOpen;
 	}
 
 	/// <summary>

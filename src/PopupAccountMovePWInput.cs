@@ -158,5 +158,7 @@ public class PopupAccountMovePWInput : PopupBase
         // 초기화
         WebConnector.Instance.init();
         PopupManager.Instance.Close(gameObject, Define.PopupAnimation.Close);
+        // The login goes on with the moved account, as after the terms popup.
+        SceneDirector.GetCurScene().Invoke("StartLogin", 0.2f);
     }
 }
