@@ -152,8 +152,8 @@ public class LoginScene : SceneBase
 
 	/// <summary>
 	/// The account's data that no other screen requests: characters, monsters, items, town, world,
-	/// missions, tutorials, options, shop and gacha counts, collections, events and the other
-	/// world's city list, and the turn clock (the Scheduler counts only after its first answer).
+	/// missions, tutorials, options, shop and gacha counts, collections, events, unions and the
+	/// other world's city list, and the turn clock (the Scheduler counts only after its first answer).
 	/// </summary>
 	void SendInitData()
 	{
@@ -196,6 +196,7 @@ public class LoginScene : SceneBase
 		WebConnector.Instance.Add<WWWGetDungeonCloseAds>().Req();
 		WebConnector.Instance.Add<WWWGetCityInfo>().Req();
 		WebConnector.Instance.Add<WWWGetRegistration>().Req();
+		WebConnector.Instance.Add<WWWGetUnion>().Req();
 		WebConnector.Instance.SendSchedule();
 	}
 }
