@@ -1,8 +1,9 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in, the Graph API's friend list and
 // the app invite. No Facebook app exists here: the login dialog signs in the account a test names in
-// FB.Account, else the player cancels it. The access token is kept in PlayerPrefs, as the SDK keeps it
-// on the device, so a later start is still logged in until LogOut. /me/friends answers the friends who
-// play the game that a test names in FB.AppFriends (none by default); an app invite is only logged.
+// FB.Account (at the start the environment variable FACEBOOK_ACCOUNT), else the player cancels it. The
+// access token is kept in PlayerPrefs, as the SDK keeps it on the device, so a later start is still
+// logged in until LogOut. /me/friends answers the friends who play the game that a test names in
+// FB.AppFriends (none by default); an app invite is only logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -49,8 +50,8 @@ namespace Facebook.Unity
 			public bool Cancelled { get; set; }
 		}
 
-		/// The account the player logs in with in the login dialog; null (the default) cancels it. Only a test sets it.
-		public static string Account;
+		/// The account the player logs in with in the login dialog; null cancels it. A test sets it; it starts as FACEBOOK_ACCOUNT.
+		public static string Account = Environment.GetEnvironmentVariable("FACEBOOK_ACCOUNT");
 
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 

@@ -1,9 +1,9 @@
 // Stand-in for Voxel Busters Native Plugins' GameServices and LocalUser (VoxelBusters.NativePlugins):
 // Google Play Games / Game Center sign-in and achievements. The service exists only on a phone build
 // (Application.platform Android or IPhonePlayer). Its sign-in dialog signs in the account a test names
-// in LocalUser.Account, else the player cancels it; a signed-in user has no achievements and the game
-// none published. Every request that needs a signed-in user answers without one with an error, so the
-// game's own fallbacks run.
+// in LocalUser.Account (at the start the environment variable GAMESERVICES_ACCOUNT), else the player
+// cancels it; a signed-in user has no achievements and the game none published. Every request that
+// needs a signed-in user answers without one with an error, so the game's own fallbacks run.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -78,8 +78,8 @@ namespace VoxelBusters.NativePlugins
 	/// The player signed in to the platform game service.
 	public class LocalUser
 	{
-		/// The account the player picks in the sign-in dialog; null (the default) cancels it. Only a test sets it.
-		public static string Account;
+		/// The account the player picks in the sign-in dialog; null cancels it. A test sets it; it starts as GAMESERVICES_ACCOUNT.
+		public static string Account = Environment.GetEnvironmentVariable("GAMESERVICES_ACCOUNT");
 
 		public string Identifier { get; private set; } = string.Empty;
 		public string Name { get { return Identifier; } }
