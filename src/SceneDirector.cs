@@ -303,6 +303,7 @@ public class SceneDirector : MonoBehaviour
 	/// </summary>
 	public void InitIAP()
 	{
+		AndroidPluginManager.GetInstance();
 		OneStoreBilling.GetInstance().InAppInit();
 	}
 

@@ -120,6 +120,33 @@ public class ShopTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// On an Android phone, signed in, a real-money Buy asks the store; its unpaid answer grants
+	/// nothing, releases the billing lock and removes the shop indicator, so the confirmation closes.
+	/// </summary>
+	[Fact]
+	public void UnpaidStoreAnswerGrantsNothingAndLetsTheConfirmClose()
+	{
+		Play.Serve();
+		OpenShop();
+		Application.platform = RuntimePlatform.Android;
+		Facebook.Unity.FB.Account = "fb-1";
+		try
+		{
+			FacebookManager.Instance.Login(null);
+			Play.Click(Cell + "0/1");
+			Play.Click("ShopConfirm/Buy");
+
+			Assert.False(AndroidPluginManager._billingLock);
+			Assert.False(WebConnector.Instance.transform.Find("ShopIndicator").gameObject.activeSelf);
+			Play.Click("ShopConfirm/Close");
+			Assert.Null(PopupManager.Instance.GetPopupScript<PopupShopConfirm>(PopupManager.PopupType.ShopConfirm));
+		}
+		finally { AccountTests.BackToDesktop(); }
+		Assert.Equal(100, Global.Instance._GameData._cash);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	[Fact]
 	public void PackageConfirmShowsItsContentsAndBuys()
 	{
