@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays rewarded video ads. Show reports the result to the caller's ADsMessage: 0 when no ad
-/// could be shown, 1 when the ad was watched to the end. The callers send the reward request on
-/// any value other than 0 and 2.
+/// Plays rewarded video ads through the ad network (AdNetwork). Show reports the result to the
+/// caller's ADsMessage: 0 when no ad could be shown, 1 when the ad was watched to the end. The
+/// callers send the reward request on any value other than 0 and 2.
 /// </summary>
 public class AdsIntegration : MonoBehaviour
 {
@@ -42,27 +42,16 @@ public class AdsIntegration : MonoBehaviour
 		}
 	}
 
-	private bool _isInitialize = false;
-
 	/// <summary>
 	/// Called after each server login; ads can be shown from then on.
 	/// </summary>
 	public void Initialize()
 	{
-		_isInitialize = true;
+		AdNetwork.Initialize();
 	}
 
 	public void Show(eType type, ADsMessage del)
 	{
-		// Before Initialize no ad is ready, so the caller is told none was shown.
-		if (false == _isInitialize)
-		{
-			Log.Normal("AdsIntegration.Show " + type + " : not initialized");
-			del(0);
-			return;
-		}
-
-		Log.Normal("AdsIntegration.Show " + type + " : watched");
-		del(1);
+		AdNetwork.Show(type.ToString(), watched => del(watched ? 1 : 0));
 	}
 }
