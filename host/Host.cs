@@ -1,5 +1,6 @@
 // The start: does Unity's part and no more. Registers a builder for each scene name the game changes
-// to, loads the first scene (Title), runs frames, passes taps and text, and shows the screen as text.
+// to, loads the first scene (Title, or the one an editor run names), runs frames, passes taps, presses,
+// drags, text, submits and the app's pause, and shows the screen as text.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,11 +37,11 @@ public static class Host
 		scene._root = root;
 	}
 
-	/// <summary>Starts the game as Unity does: the first scene, Title.</summary>
-	public static void Start()
+	/// <summary>Starts the game as Unity does: the first scene, Title (the editor plays the scene that is open).</summary>
+	public static void Start(string scene = "Title")
 	{
 		RegisterScenes();
-		EngineLoop.LoadScene("Title");
+		EngineLoop.LoadScene(scene);
 	}
 
 	static string PathOf(Transform t)
@@ -62,6 +63,78 @@ public static class Host
 		if (button == null) return false;
 		button.gameObject.SendMessage("OnClick");
 		return true;
+	}
+
+	/// <summary>A tap on the active object whose path ends with NAME, as NGUI sends it to the object under the finger.</summary>
+	public static bool Tap(string name)
+	{
+		Transform t = FindActive<Transform>(name);
+		if (t == null) return false;
+		t.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		t.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		t.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>The object a press holds until Release.</summary>
+	static GameObject _pressed;
+
+	static void Finger(Vector3 position)
+	{
+		Input.Touches.Clear();
+		Input.Touches.Add(new Touch { position = position });
+	}
+
+	/// <summary>A finger put down on the active object whose path ends with NAME and held: a touch at it and OnPress(true).</summary>
+	public static bool Press(string name)
+	{
+		Transform t = FindActive<Transform>(name);
+		if (t == null) return false;
+		_pressed = t.gameObject;
+		Finger(t.position);
+		_pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>Lifts the finger of a press: no touch, and OnPress(false) to the pressed object.</summary>
+	public static void Release()
+	{
+		if (_pressed == null) return;
+		Input.Touches.Clear();
+		_pressed.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		_pressed = null;
+	}
+
+	/// <summary>A press on FROM whose finger moves to TO's position in ten steps of two frames, then lifts.</summary>
+	public static bool Drag(string from, string to)
+	{
+		Transform target = FindActive<Transform>(to);
+		if (target == null || !Press(from)) return false;
+		Vector3 start = _pressed.transform.position;
+		for (int i = 1; i <= 10; i++)
+		{
+			Finger(start + (target.position - start) * (i / 10f));
+			EngineLoop.Step(2);
+		}
+		Release();
+		return true;
+	}
+
+	/// <summary>The return key on the active UIInput whose path ends with NAME: its onSubmit runs.</summary>
+	public static bool Submit(string name)
+	{
+		UIInput input = FindActive<UIInput>(name);
+		if (input == null) return false;
+		input.Submit();
+		return true;
+	}
+
+	/// <summary>The app goes to the background and comes back: OnApplicationPause(true), then (false), to every active object.</summary>
+	public static void Pause()
+	{
+		foreach (bool paused in new[] { true, false })
+			foreach (GameObject g in EngineLoop.AllObjects().Where(g => g.activeInHierarchy))
+				g.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>Text typed into the active UIInput whose path ends with NAME.</summary>
@@ -92,22 +165,44 @@ public static class Host
 	static void Main(string[] args)
 	{
 		if (args.Length > 0) Application.platform = Enum.Parse<RuntimePlatform>(args[0]);
-		Start();
+		Start(args.Length > 1 ? args[1] : "Title");
 		EngineLoop.RunSeconds(10f);
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
 			string[] parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 			if (parts.Length == 0) continue;
+			// A press is held while show reads the screen; any other command lifts it first.
+			if (parts[0] != "show") Release();
 			switch (parts[0])
 			{
 				case "click":
 					if (parts.Length < 2 || !Click(parts[1])) Console.WriteLine("no active button " + (parts.Length > 1 ? parts[1] : ""));
-					EngineLoop.RunSeconds(2f);
+					EngineLoop.RunSeconds(0.5f);
+					break;
+				case "tap":
+					if (parts.Length < 2 || !Tap(parts[1])) Console.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
+					EngineLoop.RunSeconds(0.5f);
+					break;
+				case "press":
+					if (parts.Length < 2 || !Press(parts[1])) Console.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
+					EngineLoop.RunSeconds(1f);
+					break;
+				case "drag":
+					if (parts.Length < 3 || !Drag(parts[1], parts[2])) Console.WriteLine("no active objects " + string.Join(" ", parts.Skip(1)));
+					EngineLoop.RunSeconds(0.5f);
 					break;
 				case "type":
 					if (parts.Length < 3 || !Type(parts[1], parts[2])) Console.WriteLine("no active input " + (parts.Length > 1 ? parts[1] : ""));
 					EngineLoop.Step();
+					break;
+				case "submit":
+					if (parts.Length < 2 || !Submit(parts[1])) Console.WriteLine("no active input " + (parts.Length > 1 ? parts[1] : ""));
+					EngineLoop.RunSeconds(0.5f);
+					break;
+				case "pause":
+					Pause();
+					EngineLoop.RunSeconds(0.5f);
 					break;
 				case "wait":
 					EngineLoop.RunSeconds(parts.Length > 1 && float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float s) ? s : 1f);
@@ -118,7 +213,7 @@ public static class Host
 				case "quit":
 					return;
 				default:
-					Console.WriteLine("commands: click NAME, type NAME TEXT, wait SECONDS, show, quit");
+					Console.WriteLine("commands: click NAME, tap NAME, press NAME, drag NAME NAME, type NAME TEXT, submit NAME, pause, wait SECONDS, show, quit");
 					break;
 			}
 		}

@@ -109,6 +109,25 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// A23 in the editor: the battle menu's Pause button, shown only there, stops the battle's clock.
+	[Fact]
+	public void EditorPauseButtonStopsTheBattle()
+	{
+		Application.platform = RuntimePlatform.WindowsEditor;
+		try
+		{
+			StartRegionBattle();
+			EngineLoop.RunSeconds(2);
+			Play.Click("Menu/Pause");
+			string time = Label("Time/Label");
+			EngineLoop.RunSeconds(3);
+			Assert.Equal(time, Label("Time/Label"));
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
+	}
+
 	// A23: a battle that cost the world's intimacy offers an ad; watching it wins the loss back (the server's
 	// intimacy is kept, the loss struck through) and the offer goes.
 	[Fact]

@@ -245,9 +245,9 @@ public class BookTests
 	}
 
 	/// <summary>
-	/// The developer panel offers its tools only in the editor: in this player build it opens with
-	/// Close alone. With the editor's buttons shown, AddItem sends the typed item and count and adds
-	/// the granted item, and Gold&amp;Cash takes the server's totals.
+	/// The developer panel offers its tools only in the editor: this player build hides the world menu's
+	/// DevelopTest, an editor run shows it and it opens the panel with its tools. AddItem sends the typed
+	/// item and count and adds the granted item, and Gold&amp;Cash takes the server's totals.
 	/// </summary>
 	[Fact]
 	public void DeveloperPanelGrantsGoldAndItemsInTheEditor()
@@ -256,24 +256,25 @@ public class BookTests
 			("test/testAddItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":88,\"_designId\":1,\"_count\":7}]}"));
 		Play.StartGame();
 		Assert.False(Find("GlobalMenu/DevelopTest").gameObject.activeSelf);
-		PopupDevelopTest popup = PopupManager.Instance.Show<PopupDevelopTest>(PopupManager.PopupType.DevelopTest, Define.PopupAnimation.Open, true);
-		popup.InitPopup();
-		Assert.Equal(new[] { "Close" }, Enumerable.Range(0, popup.transform.childCount).Select(i => popup.transform.GetChild(i)).Where(c => c.gameObject.activeSelf).Select(c => c.name));
-
-		foreach (Transform child in popup.transform) child.gameObject.SetActive(true);
-
-		Click("DevelopTest/AddItem");
-		Assert.True(Host.Type("InputSet/Input1", "1"));
-		Assert.True(Host.Type("InputSet/Input2", "7"));
-		Assert.True(Host.Type("InputSet/Input3", "0"));
-		Assert.True(Host.Type("InputSet/Input4", "0"));
-		Click("DevelopTestInput/OK");
-		Assert.Equal(7, Global.Instance.GetInventory().GetItemData(88)._count);
-		OpenPanel(true);
-		Click("DevelopTest/Gold&Cash");
-		Assert.Equal(999999, Global.Instance._GameData._gold);
-		Assert.Equal("999,999", Find("GlobalTop/Background/Money/Count").GetComponent<UILabel>().text);
-		Assert.Empty(EngineLoop.Errors);
+		Application.platform = RuntimePlatform.WindowsEditor;
+		try
+		{
+			Play.StartGame();
+			Click("GlobalMenu/DevelopTest");
+			Click("DevelopTest/AddItem");
+			Assert.True(Host.Type("InputSet/Input1", "1"));
+			Assert.True(Host.Type("InputSet/Input2", "7"));
+			Assert.True(Host.Type("InputSet/Input3", "0"));
+			Assert.True(Host.Type("InputSet/Input4", "0"));
+			Click("DevelopTestInput/OK");
+			Assert.Equal(7, Global.Instance.GetInventory().GetItemData(88)._count);
+			Click("GlobalMenu/DevelopTest");
+			Click("DevelopTest/Gold&Cash");
+			Assert.Equal(999999, Global.Instance._GameData._gold);
+			Assert.Equal("999,999", Find("GlobalTop/Background/Money/Count").GetComponent<UILabel>().text);
+			Assert.Empty(EngineLoop.Errors);
+		}
+		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
-// Stand-in for Unity's platform and device side (UnityEngine): Application (a desktop player unless set), Screen,
-// Input (the touches a test sets), Debug (console, switchable), SystemInfo, and their enums.
+// Stand-in for Unity's platform and device side (UnityEngine): Application (a desktop player unless set; an
+// editor platform is the editor), Screen, Input (the touches a test or the host sets), Debug (console, switchable),
+// SystemInfo, and their enums.
 using System;
 using System.Globalization;
 using System.IO;
@@ -12,10 +13,11 @@ namespace UnityEngine
 	public static class Application
 	{
 		static string _persistentDataPath;
-		/// <summary>The build target: a desktop player unless the start or a test sets a phone.</summary>
+		/// <summary>The build target: a desktop player unless the start or a test sets a phone or an editor.</summary>
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isEditor { get { return false; } }
+		/// <summary>True when the build target is an editor (WindowsEditor, OSXEditor), as Unity's editor reports.</summary>
+		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
 		public static string version { get { return "1.0.0"; } }
@@ -72,7 +74,7 @@ namespace UnityEngine
 	}
 	public enum KeyCode { E = 101, W = 119 }
 
-	/// <summary>Touches are the ones a test puts in Touches (none by default); no mouse or keyboard input reaches the game.</summary>
+	/// <summary>Touches are the ones a test or the host puts in Touches (none by default); no mouse or keyboard input reaches the game.</summary>
 	public static class Input
 	{
 		/// <summary>The fingers on the screen now, first one first; EngineLoop.Reset lifts them all.</summary>
