@@ -74,4 +74,19 @@ public class TableTests
 		Assert.Equal(found, Tables().getShopFromItemIdToShopList(itemId).ContainsKey(1));
 		Assert.Equal(found, Tables().CheckShopFromItemIdToShopList(itemId));
 	}
+
+	/// <summary>Every string id that src/ passes as a literal (TableManager.String, MsgBox.Show, InstanceMsg.AddMsg) has a language row.</summary>
+	[Fact]
+	public void EveryLiteralStringIdHasARow()
+	{
+		TableManager tables = Tables();
+		string root = System.AppContext.BaseDirectory;
+		while (!System.IO.Directory.Exists(System.IO.Path.Combine(root, "src")))
+			root = System.IO.Path.GetDirectoryName(root.TrimEnd('/', '\\'));
+		var ids = System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "src"), "*.cs", System.IO.SearchOption.AllDirectories)
+			.SelectMany(f => System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(f), @"(?:\bString\(|AddMsg\(|MSGBOXTYPE\.\w+\s*,)\s*(\d+)\s*[,)]"))
+			.Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToList();
+		Assert.NotEmpty(ids);
+		Assert.Empty(ids.Where(id => tables.GetLanguage(id) == null));
+	}
 }
