@@ -66,10 +66,11 @@ public class OtherWorldTests
 	public void TownReportCollectsTheEarningsAndClearsTheReport()
 	{
 		Enter(("content/otherworld/GetTile.json", Tiles("").Replace("\"_lordIdx\":3", "\"_lordIdx\":3,\"_isReport\":true")),
-			("content/otherworld/ReportOtherWorld.json", "{\"_result\":0,\"_cityInfo\":" + City + "}"));
+			("content/otherworld/ReportOtherWorld.json", "{\"_result\":0,\"_cityInfo\":" + City + ",\"_list\":[{\"_idx\":41,\"_worldId\":1,\"_cityId\":1,\"_guardpostId\":1,\"_exploreCount\":2,\"_exploreProfit\":50}]}"));
 		Assert.True(GameObject.Find("Root").transform.Find("World/WorldRoot/World/Town/Report").gameObject.activeSelf);
 		Play.Click("Town/Report", 2);
-		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_OtherWorldReport_Parent/OtherWorldReport/AllRoot/WatchHouseProfit/NoGain").gameObject.activeSelf);
+		Assert.Equal("GuardPost 1", Play.Label("WatchHouseProfit/ItemList/Grid/Prefab_OtherWorldReportItem/Name"));
+		Assert.Equal(0, Global.Instance.GetInventory().GetGuardPost(41)._exploreProfit);
 		Assert.False(Global.Instance.GetInventory().GetCityInfo(1)._isReport);
 		Assert.False(GameObject.Find("Root").transform.Find("World/WorldRoot/World/Town/Report").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);

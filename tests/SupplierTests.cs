@@ -179,6 +179,22 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A defender slot opens PopupSupplierDefenseParty; a character picked from the list fills its first card; BattleStart asks first (fewer than four) and Yes sends deployEssence, whose reply closes the views.</summary>
+	[Fact]
+	public void SetSupplierDefenders()
+	{
+		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/essence/deployEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2}"));
+		Play.StartGame();
+		OpenOwnedSite();
+		Play.Click("Supplier/CharacterInfo/CharacterPosition/Grid/1");
+		Play.Click("SupplierDefenseParty/ObjectList/Prefab_ObjectListBottom/ScrollView/Grid/0");
+		Assert.IsType<Character>(GameObject.Find("SupplierDefenseParty").transform.Find("Character/Grid/0").GetComponent<CharacterCard>()._data);
+		Play.Click("SupplierDefenseParty/BattleStart");
+		Play.Click("Yes", 2);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierDefenseParty));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>Buff's Change opens PopupSupplierBuff on site design 2's skills (1, 1201) with the current one (1) picked; card 1201 and OK send changeEssenceSkill: the reply's skill goes to the owned site and the view closes.</summary>
 	[Fact]
 	public void ChooseASupplierBuff()
