@@ -74,7 +74,7 @@ public class GuildTests
 	}
 
 	/// <summary>
-	/// Creating a guild: the search popup's Sell opens the form, its OK the emblem choice, whose OK
+	/// Creating a guild: the search popup's Sell opens the form (its Nation the nation list), its OK the emblem choice, whose OK
 	/// sends the request; the reply's gold and guild are stored and the guild popup replaces the forms.
 	/// </summary>
 	[Fact]
@@ -85,6 +85,9 @@ public class GuildTests
 			("content/guild/getGuildInfo.json", Info));
 		Click("Sell");
 		Assert.True(Host.Type("GuildCreate/NameInput", "Wolves"));
+		Click("GuildCreate/Nation");
+		Click("GuildNation/ScrollView/Grid/1");
+		Click("GuildNation/OK");
 		Click("GuildCreate/OK");
 		Click("GuildAgitEmblemChange/OK");
 		Assert.Empty(EngineLoop.Errors);
