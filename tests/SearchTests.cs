@@ -272,11 +272,12 @@ public class SearchTests
 
 	/// <summary>
 	/// A search report that found a dungeon: MoveDungeon abandons the found dungeons the cancel filter picks
-	/// (0: none set, 1: all) in one cancelOccupyDungeonAll request.
+	/// (0: none set, 1: all, the bit of its grade 3) in one cancelOccupyDungeonAll request.
 	/// </summary>
 	[Theory]
 	[InlineData(1, 0)]
 	[InlineData(0, 1301)]
+	[InlineData(1 << 3, 0)]
 	public void AbandonTheFoundDungeonsOfAReport(int filter, int found)
 	{
 		string world = "{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1301,\"_findDungeonLimitDouble\":" + Later();
