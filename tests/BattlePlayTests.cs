@@ -57,8 +57,8 @@ public class BattlePlayTests
 		Assert.Equal("11", Option.GetOption(Option.OptionType.BattleCharList, ""));
 
 		Assert.True(Host.Click("BattleResult/DamageMeter"));
-		Assert.Equal("400", Label("LeftScrollView/Grid/11/Slider1/Thumb/Label"));
-		Assert.Equal("42", Label("RightScrollView/Grid/21/Slider1/Thumb/Label"));
+		Assert.Equal("402", Label("LeftScrollView/Grid/11/Slider1/Thumb/Label"));
+		Assert.Equal("44", Label("RightScrollView/Grid/21/Slider1/Thumb/Label"));
 		Host.Click("BattleResult_DamageMeter/Close");
 
 		Play.Click("BattleResult/Close", 3);

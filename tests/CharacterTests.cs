@@ -50,10 +50,14 @@ public class CharacterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	[Fact]
-	public void SellSumsTheGemsAndRemovesTheSoldCharacters()
+	/// <summary>Every shipped character has its sale row: 1202 sells as 1201 does.</summary>
+	[Theory]
+	[InlineData(1201)]
+	[InlineData(1202)]
+	public void SellSumsTheGemsAndRemovesTheSoldCharacters(int characterId)
 	{
-		OpenInventory(("content/character/sellCharacter.json", "{\"_result\":0,\"_idxList\":[11,12]}"));
+		OpenInventory(("content/character/getCharacter.json", TwoCharacters.Replace("1201", characterId.ToString())),
+			("content/character/sellCharacter.json", "{\"_result\":0,\"_idxList\":[11,12]}"));
 
 		Play.Click("Sell");
 		Assert.True(Host.Click("CharacterSell/PositionList/CharacterList/ScrollView/Col/0/0"));
@@ -141,14 +145,14 @@ public class CharacterTests
 	[Fact]
 	public void HonorVestitureShowsTheRankPerWorld()
 	{
-		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5,\"_honorVestiture1\":1}]}"));
+		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5,\"_honorVestiture1\":2}]}"));
 
 		Play.Click("CharacterInfo/HonorVestiture");
 
 		PopupHonorVestiture popup = PopupManager.Instance.GetPopupScript<PopupHonorVestiture>(PopupManager.PopupType.HonorVestiture);
 		Assert.Equal("Guest Town", Text(popup, "ScrollView/Grid/Default/Name"));
 		Assert.Equal("otherWorld nationName", Text(popup, "ScrollView/Grid/Akeatalos/Name"));
-		Assert.Equal("Honor 1 honor subName", Text(popup, "ScrollView/Grid/Akeatalos/LV"));
+		Assert.Equal("Honor 2 honor subName", Text(popup, "ScrollView/Grid/Akeatalos/LV"));
 		// No row for the next rank: the world shows its top mark and offers no promotion.
 		Assert.True(popup.transform.Find("ScrollView/Grid/Akeatalos/Max").gameObject.activeSelf);
 		Assert.False(popup.transform.Find("ScrollView/Grid/Akeatalos/LevelUp").gameObject.activeSelf);
