@@ -3,9 +3,11 @@
 // FB.Account (at the start the environment variable FACEBOOK_ACCOUNT), else the player cancels it. The
 // access token is kept in PlayerPrefs, as the SDK keeps it on the device, so a later start is still
 // logged in until LogOut. /me/friends answers the friends who play the game that a test names in
-// FB.AppFriends (none by default); an app invite is only logged.
+// FB.AppFriends (at the start those FACEBOOK_FRIENDS names as id=name pairs split by commas, else none);
+// an app invite is only logged.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -76,8 +78,9 @@ namespace Facebook.Unity
 			public IDictionary<string, object> ResultDictionary { get; set; }
 		}
 
-		/// The logged-in account's friends who play the game, id to name. Only a test sets them.
-		public static Dictionary<string, string> AppFriends = new Dictionary<string, string>();
+		/// The logged-in account's friends who play the game, id to name. A test sets them; they start as FACEBOOK_FRIENDS.
+		public static Dictionary<string, string> AppFriends = (Environment.GetEnvironmentVariable("FACEBOOK_FRIENDS") ?? "")
+			.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split('=', 2)).ToDictionary(f => f[0], f => f[f.Length - 1]);
 
 		/// Answers /me/friends with {"data":[{"id","name"}, ...]}; any other query, or no login, with an error.
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
