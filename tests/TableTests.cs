@@ -84,7 +84,7 @@ public class TableTests
 		while (!System.IO.Directory.Exists(System.IO.Path.Combine(root, "src")))
 			root = System.IO.Path.GetDirectoryName(root.TrimEnd('/', '\\'));
 		var ids = System.IO.Directory.GetFiles(System.IO.Path.Combine(root, "src"), "*.cs", System.IO.SearchOption.AllDirectories)
-			.SelectMany(f => System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(f), @"(?:\bString\(|AddMsg\(|MSGBOXTYPE\.\w+\s*,)\s*(\d+)\s*[,)]"))
+			.SelectMany(f => System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(f), @"(?:\bString\s*\(|AddMsg\s*\(|MSGBOXTYPE\.\w+\s*,)\s*(\d+)\s*[,)]"))
 			.Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToList();
 		Assert.NotEmpty(ids);
 		Assert.Empty(ids.Where(id => tables.GetLanguage(id) == null));
