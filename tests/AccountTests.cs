@@ -45,15 +45,14 @@ public class AccountTests
 
 	/// <summary>
 	/// A login on a platform the account is not tied to asks for the account password; once the
-	/// server has moved the account here, the login goes on and reaches World with it.
+	/// server has moved the account here (its next connect answers it), the login goes on and reaches World with it.
 	/// </summary>
 	[Fact]
 	public void MovedAccountLogsIn()
 	{
-		Play.Serve(("connect.json", "{\"_result\":2,\"_userInfo\":{\"_userCode\":\"1-010101\"}}"));
+		Play.Serve(("connect.1.json", "{\"_result\":2,\"_userInfo\":{\"_userCode\":\"1-010101\"}}"));
 		Play.StartGame();
 		Host.Type("AccountMovePWInput/BottomInfo/PWConfirm/Input", "abcd1234");
-		Play.Serve();
 		Play.Click("AccountMovePWInput/AccountMoveBtn", 10);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Equal("GUEST0001", Global.Instance._GameData._userInfo._userCode);
