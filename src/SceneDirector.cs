@@ -54,6 +54,11 @@ public class SceneDirector : MonoBehaviour
 	/// </summary>
 	bool _isButtonMsgTracking = false;
 	List<UIButton> _lockButtons = new List<UIButton>();
+	/// <summary>
+	/// When the locked buttons are enabled again, in real time: a button that stops the clock (the
+	/// battle's Pause) can be pressed again.
+	/// </summary>
+	float _lockReleaseTime = 0f;
 
 	/// <summary>
 	/// Called by the first scene: starts with no change running, no tracking and no locked buttons.
@@ -236,7 +241,13 @@ public class SceneDirector : MonoBehaviour
 
 		btn.isEnabled = false;
 		_lockButtons.Add(btn);
-		Invoke("ReleaseButtonLock", BUTTON_LOCK_TIME);
+		_lockReleaseTime = Time.realtimeSinceStartup + BUTTON_LOCK_TIME;
+	}
+
+	void Update()
+	{
+		if (_lockButtons.Count > 0 && Time.realtimeSinceStartup >= _lockReleaseTime)
+			ReleaseButtonLock();
 	}
 
 	void ReleaseButtonLock()

@@ -109,7 +109,8 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A23 in the editor: the battle menu's Pause button, shown only there, stops the battle's clock.
+	// A23 in the editor: the battle menu's Pause button, shown only there, stops the battle's clock;
+	// pressed again, it gives the speed back.
 	[Fact]
 	public void EditorPauseButtonStopsTheBattle()
 	{
@@ -123,6 +124,9 @@ public class BattlePlayTests
 			EngineLoop.RunSeconds(3);
 			Assert.Equal(time, Label("Time/Label"));
 			Assert.Equal(0f, Time.timeScale);
+			Play.Click("Menu/Pause");
+			EngineLoop.RunSeconds(3);
+			Assert.NotEqual(time, Label("Time/Label"));
 			Assert.Empty(EngineLoop.Errors);
 		}
 		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
