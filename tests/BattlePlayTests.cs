@@ -290,6 +290,31 @@ public class BattlePlayTests
 		}
 	}
 
+	// A53: the 8-a-side test battle: character 11 on both sides (each side's list keeps its own picks), monster 21
+	// with it on side 1; the battle is fought on the device, sent as test/battleTest/ and its answer played back.
+	[Fact]
+	public void EightASideTestBattleIsPlayedAndSent()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars),
+			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1101,\"_conditionId\":1}]}"));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupDevelopBattle8>(PopupManager.PopupType.DevelopBattle8, Define.PopupAnimation.Open, true).InitPopup();
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ObjectListPlayer1/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+		Play.Click("ObjectListPlayer1/Prefab_ObjectListBottom/Button/Monster");
+		Assert.True(Host.Click("ObjectListPlayer1/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+		Play.Click("DevelopBattle8/Change");
+		Assert.True(Host.Click("ObjectListPlayer2/Prefab_ObjectListBottom/ScrollView/Grid/0"));
+		Play.Click("DevelopBattle8/Start", 20);
+
+		BattleTestParamInput sent = ((WWWBattleTest)Global.Instance._battleWWWData)._inputParam;
+		Assert.Equal(("11", "21", "11", ""), (string.Join(",", sent._charIdxList), string.Join(",", sent._monIdxList), string.Join(",", sent._charIdxList2), string.Join(",", sent._monIdxList2)));
+		Assert.IsType<BattleTestParamOutput>(Global.Instance._battleData);
+		Assert.Equal(1, Global.Instance._battleData._win);
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// A53: an other-world test battle: a party each side, and player 1's lord (slot 5) typed in by hand; the battle
 	// is fought on the device (the character of side 1 with its lord beats the monster of side 2) and played back.
 	[Fact]

@@ -74,7 +74,8 @@ namespace UnityEngine
 
 		/// <summary>Objects are remapped, lists and arrays copied element by element; in fields Unity serializes
 		/// (public or [SerializeField]) [Serializable] classes of the game are copied field by field too;
-		/// other references are shared, delegates left to the copy's own.</summary>
+		/// other collections (Dictionary, HashSet, ...), which Unity never serializes, and delegates are left
+		/// to the copy's own; other references are shared.</summary>
 		static bool CloneValue(object v, Dictionary<object, object> map, bool deep, out object result)
 		{
 			result = v;
@@ -101,6 +102,7 @@ namespace UnityEngine
 				result = copy;
 				return true;
 			}
+			if (v is IEnumerable) return false;
 			if (deep && type.IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable) && type.Namespace?.StartsWith("System") != true)
 			{
 				object copy = RuntimeHelpers.GetUninitializedObject(type);
