@@ -348,12 +348,14 @@ public class DimensionTests
 
 	/// <summary>
 	/// The fragment map lays out the event's stages: stage 1 is cleared, stage 2 (opened by it)
-	/// shows its monster, whose tap opens the stage's info with its entry cost.
+	/// shows its monster, whose tap opens the stage's info with its entry cost. Its menu's DevelopTest,
+	/// left out of a player build, opens the developer panel in an editor run.
 	/// </summary>
 	[Fact]
 	public void FragmentMapShowsTheOpenStageAndItsInfo()
 	{
 		OpenFragment();
+		Assert.Null(Root().Find("GlobalMenu/DevelopTest"));
 
 		Assert.Equal("DimensionFragment", EngineLoop.ActiveScene);
 		Assert.Equal("3 / 3", Label("GlobalTop/Background/Ticket/Count"));
@@ -364,6 +366,15 @@ public class DimensionTests
 		Assert.Equal("Shattered Realm", Label(FragmentInfo + "FloorLabel"));
 		Assert.True(Root().Find(FragmentInfo + "StartBtn").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
+
+		Application.platform = RuntimePlatform.WindowsEditor;
+		try
+		{
+			OpenFragment();
+			Play.Click("GlobalMenu/DevelopTest");
+			Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDevelopTest>(PopupManager.PopupType.DevelopTest));
+		}
+		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
 	}
 
 	/// <summary>
