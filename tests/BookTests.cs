@@ -353,7 +353,8 @@ public class BookTests
 
 	/// <summary>
 	/// The popup test bench loads the tables, says so, and then shows the popups it names: the PvP
-	/// rank change (closing itself when its animation ends) and the server notice ticker.
+	/// rank change (closing itself when its animation ends), the server notice ticker, and the
+	/// receive-all summary of items 2 to 186 (2, 3 and 9 are counted, not carded; equipment first).
 	/// </summary>
 	[Fact]
 	public void TestSceneShowsThePopupsItNames()
@@ -371,6 +372,12 @@ public class BookTests
 		Assert.Null(PopupManager.Instance.GetPopupScript<PopupRankUp>(PopupManager.PopupType.RankUp));
 		Click("NoticeMsg");
 		Assert.True(NoticeMsg.Instance.gameObject.activeSelf);
+		Click("MailGetAll");
+		Transform mail = Find("PopupRoot/Popup_MailGetAll_Parent/MailGetAll");
+		Assert.Equal("1", mail.Find("Money/Count").GetComponent<UILabel>().text);
+		int[] ids = mail.GetComponentsInChildren<ItemCard>().Select(c => ((Item)c._data)._designId).ToArray();
+		Assert.Equal(182, ids.Length);
+		Assert.Equal(new[] { 51, 52, 4, 5 }, ids.Take(4));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }
