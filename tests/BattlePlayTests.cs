@@ -200,6 +200,17 @@ public class BattlePlayTests
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
 		Assert.Null(Label("Reward/RewardTxt1"));
 		Assert.Null(Label("BattleResult/Exp/ExpTxt"));
+
+		// A second match in the session: its ready list picks the tapped unit afresh (issue 32).
+		Play.Click("BattleResult/Close", 5);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		PopupManager.Instance.Show<PopupPvpSearching>(PopupManager.PopupType.PvpSearching, Define.PopupAnimation.Open, true)
+			.InitPopup(PopupPvpReady.eMatchType.friend, PvpMatchingInput.eConsumeType.none, 0, 7);
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("PvpReady/BattleStart"));
+		Play.Click("Yes", 20);
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupBattleResult>(PopupManager.PopupType.BattleResult));
 		Assert.Empty(EngineLoop.Errors);
 	}
 

@@ -179,16 +179,21 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>A defender slot opens PopupSupplierDefenseParty; a character picked from the list fills its first card; BattleStart asks first (fewer than four) and Yes sends deployEssence, whose reply closes the views.</summary>
+	/// <summary>A defender slot opens PopupSupplierDefenseParty; a character picked from the list fills its first card, then a monster from the monster list (its own picks, issue 32) the second; BattleStart asks first (fewer than four) and Yes sends deployEssence, whose reply closes the views.</summary>
 	[Fact]
 	public void SetSupplierDefenders()
 	{
-		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/essence/deployEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2}"));
+		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/essence/deployEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2}"),
+			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1101,\"_conditionId\":1}]}"));
 		Play.StartGame();
 		OpenOwnedSite();
 		Play.Click("Supplier/CharacterInfo/CharacterPosition/Grid/1");
 		Play.Click("SupplierDefenseParty/ObjectList/Prefab_ObjectListBottom/ScrollView/Grid/0");
-		Assert.IsType<Character>(GameObject.Find("SupplierDefenseParty").transform.Find("Character/Grid/0").GetComponent<CharacterCard>()._data);
+		Transform party = GameObject.Find("SupplierDefenseParty").transform;
+		Assert.IsType<Character>(party.Find("Character/Grid/0").GetComponent<CharacterCard>()._data);
+		Play.Click("Button/Monster");
+		Play.Click("SupplierDefenseParty/ObjectList/Prefab_ObjectListBottom/ScrollView/Grid/0");
+		Assert.Equal(21, party.Find("Character/Grid").GetComponentInChildren<MonsterCard>()?._data._idx);
 		Play.Click("SupplierDefenseParty/BattleStart");
 		Play.Click("Yes", 2);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierDefenseParty));

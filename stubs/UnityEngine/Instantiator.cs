@@ -1,5 +1,6 @@
 // Stand-in for Unity's Object.Instantiate (UnityEngine): a deep copy of a hierarchy with its components'
-// field values; references to objects and components inside the copied hierarchy point at the copies.
+// serialized field values (a field Unity does not serialize keeps what the copy's own initializer made);
+// references to objects and components inside the copied hierarchy point at the copies.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,16 +67,28 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute));
-					if (CloneValue(f.GetValue(src), map, serialized, out object v)) f.SetValue(dst, v);
+					// The stand-ins' own private fields stand for serialized ones of the engine and plug-ins (NGUI, Spine).
+					bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.DeclaringType.Assembly.GetName().Name is "UnityEngine" or "Plugins";
+					if (f.IsInitOnly || !serialized || f.IsDefined(typeof(NonSerializedAttribute)) || !Serializable(f.FieldType, true)) continue;
+					if (CloneValue(f.GetValue(src), map, out object v)) f.SetValue(dst, v);
 				}
 		}
 
-		/// <summary>Objects are remapped, lists and arrays copied element by element; in fields Unity serializes
-		/// (public or [SerializeField]) [Serializable] classes of the game are copied field by field too;
-		/// other references are shared, delegates left to the copy's own.</summary>
-		static bool CloneValue(object v, Dictionary<object, object> map, bool deep, out object result)
+		/// <summary>A type Unity serializes: primitives, enums, strings, engine structs, object references,
+		/// [Serializable] classes and structs of the game, and arrays and lists of those; no dictionary,
+		/// set, queue, interface or delegate.</summary>
+		static bool Serializable(Type t, bool collection)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (collection && t.IsArray && t.GetArrayRank() == 1) return Serializable(t.GetElementType(), false);
+			if (collection && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], false);
+			if (t.IsValueType && t.Namespace == "UnityEngine") return true;
+			return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && t.Namespace?.StartsWith("System") != true;
+		}
+
+		/// <summary>Objects are remapped, lists and arrays copied element by element, [Serializable] classes of
+		/// the game field by field; other references are shared, delegates left to the copy's own.</summary>
+		static bool CloneValue(object v, Dictionary<object, object> map, out object result)
 		{
 			result = v;
 			if (v == null || v is string || v.GetType().IsValueType) return true;
@@ -88,7 +101,7 @@ namespace UnityEngine
 				Array copy = Array.CreateInstance(type.GetElementType(), arr.Length);
 				map[v] = copy;
 				for (int i = 0; i < arr.Length; i++)
-					if (CloneValue(arr.GetValue(i), map, deep, out object e)) copy.SetValue(e, i);
+					if (CloneValue(arr.GetValue(i), map, out object e)) copy.SetValue(e, i);
 				result = copy;
 				return true;
 			}
@@ -97,17 +110,17 @@ namespace UnityEngine
 				IList copy = (IList)Activator.CreateInstance(type);
 				map[v] = copy;
 				foreach (object item in (IList)v)
-					copy.Add(CloneValue(item, map, deep, out object e) ? e : null);
+					copy.Add(CloneValue(item, map, out object e) ? e : null);
 				result = copy;
 				return true;
 			}
-			if (deep && type.IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable) && type.Namespace?.StartsWith("System") != true)
+			if (type.IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable) && type.Namespace?.StartsWith("System") != true)
 			{
 				object copy = RuntimeHelpers.GetUninitializedObject(type);
 				map[v] = copy;
 				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (CloneValue(f.GetValue(v), map, true, out object e)) f.SetValue(copy, e);
+						if (CloneValue(f.GetValue(v), map, out object e)) f.SetValue(copy, e);
 				result = copy;
 				return true;
 			}
