@@ -174,7 +174,8 @@ public class TownTests
 
 	/// <summary>
 	/// AllGetBtn lists every candidate with the total recruit price (1500 gold each); a tapped card is
-	/// dropped and the total falls; OK, Yes hires the rest: the server's characters join and their slots empty.
+	/// dropped and the total falls; OK, Yes hires the rest: the server's characters join and their slots empty;
+	/// their cards come face up, so no AllOpen is offered, and Close1btn closes them.
 	/// </summary>
 	[Fact]
 	public void HireTheCandidatesAtOnce()
@@ -193,6 +194,9 @@ public class TownTests
 		Assert.NotNull(Global.Instance.GetInventory().GetCharacterData(32));
 		Assert.Equal(new[] { 2 }, Global.Instance.GetInventory().GetPubCharacterList().Keys);
 		Assert.Equal(7000, Global.Instance._GameData._gold);
+		Assert.False(Host.Click("Character10GachaResultPub/AllOpen"));
+		Play.Click("Character10GachaResultPub/Close1btn");
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Character10GachaResultPub));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
