@@ -163,6 +163,24 @@ public class ShopTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A finger held on a package's content card in the Shop scene shows that item's tooltip.</summary>
+	[Fact]
+	public void PackageContentCardShowsItsTooltipWhenHeld()
+	{
+		Play.Serve();
+		OpenShop();
+		Play.Click(Cell + "2/4");
+		GameObject card = GameObject.Find("Root").transform.Find("PopupRoot/Popup_ShopPackageConfirm_Parent/ShopPackageConfirm/ScrollView/Grid/Prefab_ItemCard").gameObject;
+		Input.Touches.Add(new Touch { position = new Vector2(100, 100) });
+		card.SendMessage("OnPress", true);
+		EngineLoop.RunSeconds(1);
+		Input.Touches.Clear();
+		card.SendMessage("OnPress", false);
+
+		Assert.Equal("Ticket", Play.Label("ShopPackageConfirm/Prefab_ItemToolTip/Info/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>A monthly pass still running (bought today, 3 days) refuses a repurchase with the days to wait.</summary>
 	[Fact]
 	public void MonthlyPassWarnsWhileRunning()
