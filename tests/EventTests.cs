@@ -187,6 +187,7 @@ public class EventTests
 		Click("EventList/Icon");
 		const string grid = "PopupRoot/Popup_EventList_Parent/EventList/EventPosition/41/Prefab_EventList_TimeLogin/RewardList/ScrollView/Grid/";
 		Assert.True(Find(grid + "2/StaticLabel").gameObject.activeSelf);
+		Assert.Matches(@": \d+ days$", Play.Label("Prefab_EventList_TimeLogin/Labels/TimeLabel"));
 		Click("1/GetRewardBtn");
 		Assert.Contains("Msg: Reward received", Host.Show());
 		Assert.True(Find(grid + "1/AfterRewardBtn").gameObject.activeSelf);

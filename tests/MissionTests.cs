@@ -78,6 +78,19 @@ public class MissionTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A daily group opens in the daily popup, whose notice counts down to the reset at midnight (UTC+9).</summary>
+	[Fact]
+	public void DailyGroupCountsDownToItsReset()
+	{
+		Play.Serve(("content/mission/getMission.json", Missions("")));
+		Play.StartGame();
+		TableManager.Instance.GetMissionGroup(1)._type = DesignMissionGroup.MissionType.Daily;
+		Play.Click("Mission/1");
+
+		Assert.Matches(@"^Resets in \d+h \d+m$", Label("PopupRoot/Popup_MissionDaily_Parent/MissionDaily/ResetNotice/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>GoMission opens the popup its row links to (5: the monster list) and closes the mission popup.</summary>
 	[Fact]
 	public void GoMissionOpensTheLinkedScreen()

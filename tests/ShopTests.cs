@@ -364,6 +364,23 @@ public class ShopTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A character entry (item 1202) is not received while the character list (100) is full: the game says so and the entry stays.</summary>
+	[Fact]
+	public void MailCharacterEntryWaitsWhileTheListIsFull()
+	{
+		string characters = string.Join(",", Enumerable.Range(1, 100).Select(i => "{\"_idx\":" + i + ",\"_characterId\":1,\"_grade\":1,\"_level\":1}"));
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[" + characters + "]}"),
+			("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1}"),
+			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_listData\":[{\"_idx\":1,\"_itemId\":1202,\"_count\":1,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":1}]}"));
+		Play.StartGame();
+		Play.Click("Menus/Mail");
+		Play.Click(Mail + "ScrollView/Wrap/0/On/GetMailBtn", 0.5f);
+
+		Assert.Contains("Msg: The character list is full.", Host.Show());
+		Assert.Equal(1, Global.Instance.GetInventory().GetStorageCount(Storage.eType.eNormal));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 
 	/// <summary>Selling 13 single items sends them in batches of 12 a request entry: 12 and 1.</summary>
 	[Fact]
