@@ -30,14 +30,14 @@ public class CompIndustry : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Level and learned look from the popup's working list.
+	/// Level and learned look from the popup's working list (the level as Level() gives it).
 	/// </summary>
 	public void UpdateState()
 	{
 		Industry industry = GetIndustry();
 
 		UILabel label = transform.Find("Level").GetComponent<UILabel>();
-		label.text = (industry == null) ? string.Empty : string.Format("Lv.{0}", industry._level);
+		label.text = (industry == null) ? string.Empty : string.Format("Lv.{0}", Level());
 
 		UpdateEnableButton();
 	}
@@ -58,10 +58,19 @@ public class CompIndustry : MonoBehaviour
 		return industry;
 	}
 
+	/// <summary>
+	/// The saved level, as a level-up is saved at once past the working list's copy; else the
+	/// working list's (a node learned there starts at 1); 1 for one not learned.
+	/// </summary>
+	byte Level()
+	{
+		Industry industry = Global.Instance.GetInventory().GetIndustry(_industryID) ?? GetIndustry();
+		return (industry == null) ? (byte)1 : industry._level;
+	}
+
 	void SelectIndustry(UIButton btn)
 	{
-		Industry industry = GetIndustry();
 		PopupIndustryDetail popup = PopupManager.Instance.Show<PopupIndustryDetail>(PopupManager.PopupType.IndustryDetail, Define.PopupAnimation.Open, true);
-		popup.InitPopup(_industryID, (industry == null) ? (byte)1 : industry._level);
+		popup.InitPopup(_industryID, Level());
 	}
 }

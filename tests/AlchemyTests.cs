@@ -82,7 +82,10 @@ public class AlchemyTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>Upgrade shows the work time now and after (60, 50 min); its Upgrade sends upgradeFacility and the lab shows the reply's level.</summary>
+	/// <summary>
+	/// Upgrade shows the work time now and after (60, 50 min); its Upgrade sends upgradeFacility and the lab shows the reply's level.
+	/// At the top level (2) the lab's Upgrade only says so.
+	/// </summary>
 	[Fact]
 	public void UpgradeTheLab()
 	{
@@ -93,6 +96,9 @@ public class AlchemyTests
 		Play.Click("AlchemyUpgrade/Upgrade", 3);
 		Assert.Equal(2, Global.Instance.GetInventory().GetTownFacility((short)1)._level);
 		Assert.Equal("2", Label("TopInfo/Level/Label"));
+		Play.Click("AlchemyUpgrade/Close");
+		Play.Click("Alchemy/Upgrade");
+		Assert.Equal("This facility is at its top level", Label("Prefab_InstanceMsg/Msg"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 

@@ -40,7 +40,8 @@ public class IndustryTests
 
 	/// <summary>
 	/// LevelUp checks the next level's price (industryPromotion: 5000 gold, CheckConsumeIndustryLevelUp):
-	/// with the gold industryLevelUp is sent and the reply's level shows in the detail; without it nothing is sent.
+	/// with the gold industryLevelUp is sent and the reply's level shows in the detail, and again when the
+	/// node is opened anew; without it nothing is sent.
 	/// </summary>
 	[Theory]
 	[InlineData(10000, 2)]
@@ -52,6 +53,9 @@ public class IndustryTests
 		Play.Click("IndustrSet0/2");
 		Play.Click("IndustryDetail/LevelUp", 3);
 		Assert.Equal(level, (int?)Global.Instance.GetInventory().GetIndustry(2)?._level ?? 0);
+		Assert.Equal(level == 2 ? "Lv.2/5" : "Lv.1/5", Label("IndustryDetail/Level"));
+		Play.Click("IndustryDetail/Close");
+		Play.Click("IndustrSet0/2");
 		Assert.Equal(level == 2 ? "Lv.2/5" : "Lv.1/5", Label("IndustryDetail/Level"));
 		Assert.Empty(EngineLoop.Errors);
 	}

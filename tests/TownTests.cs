@@ -232,8 +232,8 @@ public class TownTests
 	}
 
 	/// <summary>
-	/// With the merchant in town (getGeneralStore), GlobalMenu Seller lists its slots with their prices;
-	/// a tapped slot, Yes buys it: buyGeneralStore's items, gold and stock apply and the slot shows sold.
+	/// With the merchant in town (getGeneralStore), GlobalMenu Seller shows the hours it stays and lists its
+	/// slots with their prices; a tapped slot, Yes buys it: buyGeneralStore's items, gold and stock apply and the slot shows sold.
 	/// </summary>
 	[Fact]
 	public void BuyFromTheWanderingMerchant()
@@ -243,6 +243,7 @@ public class TownTests
 		Play.StartGame();
 		WebConnector.Instance.Add<WWWGetGeneralStore>().Req();
 		EngineLoop.RunSeconds(1);
+		Assert.Equal("1 h", Label("Seller/Label"));
 		Play.Click("Seller");
 		Assert.Equal("2,000", Label("Row/0/0/Cost/Label"));
 		Assert.Equal("0", Label("Row/0/1/Cost/Label"));
