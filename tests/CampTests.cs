@@ -10,7 +10,7 @@ public class CampTests
 	const string Camp = "{\"_campIdx\":5,\"_campId\":1,\"_worldId\":2,\"_level\":1,\"_endTimeDouble\":4102444800000}";
 	const string Suppressor = "{\"_idx\":9,\"_suppressorId\":1,\"_worldId\":2,\"_stabilityPoint\":0,\"_stabilityPointLimit\":3,\"_stabilityLevel\":0}";
 
-	/// <summary>PopupSearch Camp opens PopupCampShop on region 2 (intimacy enough); Construct on the camp tab builds camp 1 (constructCamp) and shows PopupCampInfo after the effect; on the ETC tab it builds a suppressor (constructSuppressor) and shows PopupSuppressor. The reply's gold is applied.</summary>
+	/// <summary>PopupSearch Camp (offering to set one up) opens PopupCampShop on region 2 (intimacy enough); Construct on the camp tab builds camp 1 (constructCamp) and shows PopupCampInfo after the effect; on the ETC tab it builds a suppressor (constructSuppressor) and shows PopupSuppressor. The reply's gold is applied; the map icon shows neither the camp's find stack nor the suppressor's level-up badge, which their own states raise.</summary>
 	[Theory]
 	[InlineData("TabCamp/On", "CampInfo/CampIconPosition/Camp/CampIcon/Name", "WorldCamp 1")]
 	[InlineData("TabETC/Off", "Suppressor/AreaInfo/Stability/Label", "0 / 3")]
@@ -30,6 +30,8 @@ public class CampTests
 		Assert.Equal(500, Global.Instance._GameData._gold);
 		Assert.Equal(text, Label(label));
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.CampShop));
+		Assert.DoesNotContain("CampIcon/RewardStack", Host.Show());
+		Assert.DoesNotContain("CampIcon/SuppressorState/SuppressorLVUP", Host.Show());
 		Assert.Empty(EngineLoop.Errors);
 	}
 

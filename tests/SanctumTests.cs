@@ -171,13 +171,15 @@ public class SanctumTests
 
 	static string Shared(int state = 3) { return Essence(1).Replace(":41,", ":43,").Replace("\"_essenceState\":1", "\"_essenceState\":" + state); }
 
-	/// <summary>An open invitation shows Accept and Reject: Accept sends acceptEventEssence and the accepted request and site replace it (the slot shows it under way); Reject sends rejectEventEssence and the request leaves, the slot waiting again.</summary>
+	/// <summary>An open invitation shows Accept and Reject (its card no collect or close badge): Accept sends acceptEventEssence and the accepted request and site replace it (the slot shows it under way); Reject sends rejectEventEssence and the request leaves, the slot waiting again.</summary>
 	[Theory]
 	[InlineData("Accept", "acceptEventEssence")]
 	[InlineData("Reject", "rejectEventEssence")]
 	public void AnswerAnInvitation(string button, string request)
 	{
 		OpenInvites(false, Shared(), ("content/eventEssence/" + request + ".json", "{\"_result\":0,\"_requestList\":[" + Request(true) + "],\"_essenceList\":[" + Shared() + "]}"));
+		Assert.DoesNotContain("SanctumCardPosition/5/NoReward", Host.Show());
+		Assert.DoesNotContain("SanctumCardPosition/5/RewardTouch", Host.Show());
 		Play.Click("InviteSanctumList/5/Info/" + button);
 		bool accept = button == "Accept";
 		Assert.Equal(accept, Global.Instance._GameData.FindEventEssenceInviteRequest(5)?._isAccept == true);
