@@ -53,10 +53,10 @@ public class Agit
 		
         foreach(AgitFacilityPramOutPutData data in list)
         {
-            SetAgitInfo(data);
-
-            // Converts the raw timestamp before the active check reads it.
+            // Converts the raw timestamp before the stored copy and the active check read it.
             data._timeActive = Util.gettimeof64bit(data._timeActiveDouble);		
+
+            SetAgitInfo(data);
 			
 			if(data._isActive == true)
 			{

@@ -226,11 +226,19 @@ public class GuildAgitTests
 		Assert.Equal(UIBasicSprite.Flip.Horizontally, GameObject.Find("Root").transform.Find("Prefab_GuildAgitScene/BackgroundRoot/Agit/FacilityPosition/2/2/Icon").GetComponent<UISprite>().flip);
 	}
 
-	/// <summary>Buff counts and lists the skills of the base's active facilities (facility 1: skill 1) and describes the first.</summary>
+	/// <summary>
+	/// Buff counts and lists the skills of the base's active facilities (facility 1: skill 1) and describes the first.
+	/// The active facility (24 h left) is not taken for expired: no Delete mark, and the master's tap opens it.
+	/// </summary>
 	[Fact]
 	public void BuffListShowsTheActiveFacilitiesSkills()
 	{
-		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":1,\"_isActive\":true,\"_timeActiveDouble\":" + Time(24) + "}]}"));
+		string active = "{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":1,\"_isActive\":true,\"_timeActiveDouble\":" + Time(24) + "}";
+		EnterAgit(("content/guild/AgitFacilityListGet.json", "{\"_result\":0,\"_data\":[" + active + "]}"), ("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + active + "}"));
+		Assert.False(GameObject.Find("Root").transform.Find("Prefab_GuildAgitScene/BackgroundRoot/Agit/FacilityPosition/1/1/Delete").gameObject.activeSelf);
+		Play.Click("FacilityPosition/1/1");
+		Assert.Equal(1, Global.Instance._GameData._agit.GetFacilityCount(-1));
+		Play.Click("GuildAgitFacility/Close", 0.5f);
 		Assert.Equal("1", Label("AgitTopInfo/Buff/Label"));
 		Play.Click("AgitTopInfo/Buff", 0.5f);
 		Assert.Empty(EngineLoop.Errors);

@@ -35,7 +35,7 @@ public class GuildBossTests
 
 	/// <summary>
 	/// In the fight the tab shows the boss's HP against the table HP × HP_BALANCE (3000), the
-	/// percent truncated; no HP left shows 0.
+	/// percent truncated; no HP left shows 0. Its countdown is to the fight's end.
 	/// </summary>
 	[Theory]
 	[InlineData(1500, "50%")]
@@ -48,6 +48,7 @@ public class GuildBossTests
 		Assert.Equal(percent, Label(Boss + "BossHpInfo/HpLabel"));
 		Assert.Equal(hp + "/3000", Label(Boss + "BossHpInfo/HpText"));
 		Assert.Equal("3", Label(Boss + "ApInfo/Ap"));
+		Assert.Equal("Ends in", Label(Boss + "AutoStartInfo/StaticLabel"));
 	}
 
 	/// <summary>While rage gathers, the tab shows the player's share of the guild's rage (30 of 120 is 25%).</summary>
