@@ -114,14 +114,14 @@ public class CharacterTests
 	[Fact]
 	public void EquipPutsTheBagItemInTheSlotAndSendsTheChange()
 	{
-		OpenInventory(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":1,\"_count\":1}]}"),
-			("content/item/equipCharacterItem.json", "{\"_result\":0,\"_characterIdx\":12,\"_listData\":[{\"_idx\":41,\"_designId\":1,\"_count\":0}]}"));
+		OpenInventory(("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":51,\"_count\":1}]}"),
+			("content/item/equipCharacterItem.json", "{\"_result\":0,\"_characterIdx\":12,\"_listData\":[{\"_idx\":41,\"_designId\":51,\"_count\":0}]}"));
 
 		Play.Click("Item/Grid/itemCard1");
 		Play.Click("ItemEquip/PositionList/ItemList/ScrollView/Col/0/0");
 		Play.Click("ItemEquip/Ok", 2f);
 
-		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._itemSlot1._designId);
+		Assert.Equal(51, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._itemSlot1._designId);
 		Assert.Null(Global.Instance.GetInventory().GetItemData(41));
 		Assert.Empty(EngineLoop.Errors);
 	}

@@ -166,7 +166,7 @@ public class GuildBossTests
 		Assert.Empty(EngineLoop.Errors);
 		Transform root = PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildBoss_CurrentReward).transform.Find("GuideRoot/RankingRewardItem");
 		Assert.Equal(new[] { 2, 1, 1, 3, 1, 1, 1 }, Enumerable.Range(0, 7).Select(i => root.GetChild(i).Find("ScrollView/Grid").childCount));
-		Assert.Equal(new[] { 52, 1, 1201 }, root.GetChild(3).Find("ScrollView/Grid").GetComponentsInChildren<ItemCard>().Select(c => c._data._designId));
+		Assert.Equal(new[] { 52, 1201, 1 }, root.GetChild(3).Find("ScrollView/Grid").GetComponentsInChildren<ItemCard>().Select(c => c._data._designId));
 		Assert.Equal(206, root.GetChild(6).GetComponentInChildren<ItemCard>()._data._designId);
 	}
 

@@ -699,7 +699,7 @@ public class ShopTests
 		Assert.Equal("Mystery Box contents", grid.Find("70008_1/NameLabel").GetComponent<UILabel>().text);
 		string[] rows = Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i)).Where(t => t.gameObject.activeSelf && t.name == "70008_3")
 			.Select(t => t.Find("NameLabel").GetComponent<UILabel>().text + " " + t.Find("ProbabilityLabel").GetComponent<UILabel>().text).ToArray();
-		Assert.Equal(new[] { "Item 1 33.333%", "Gem 66.666%" }, rows);
+		Assert.Equal(new[] { "Gold 33.333%", "Gem 66.666%" }, rows);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
