@@ -28,6 +28,19 @@ public class DungeonTests
 		Play.Click("MoveDungeon");
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDungeon>(PopupManager.PopupType.Dungeon));
 		Assert.Equal("Fire Palace", Label("Dungeon/Name"));
+		Assert.Equal("5 / 12", Label("State/State/Demand"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>An owned fortress on the map opens its detail, PopupDungeonFortress, with the guardians' demand against its size.</summary>
+	[Fact]
+	public void OpenAnOwnedFortress()
+	{
+		Play.Serve(Owned[0], ("content/world/getDungeon.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_dungeonId\":1401,\"_extend\":1}]}"));
+		Start();
+		Play.Click("Area2/DungeonPosition/Fortress/Dungeon");
+		Assert.Equal("Stone Fortress", Label("DungeonFortress/Name"));
+		Assert.Equal("5 / 12", Label("DungeonFortress/State/State/Demand"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
