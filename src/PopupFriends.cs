@@ -615,6 +615,8 @@ public class PopupFriends : PopupBase
 		// The success flag is not checked, so the list is laid out from whatever the manager holds
 		// in either case.
 		_refeshFriends.SetActive(false);
+		_facebookFriendCount.text = string.Format(TableManager.String(63003), FacebookManager.Instance.GetAppFriendCount());
+		_noAppFriends.SetActive(FacebookManager.Instance.GetAppFriendCount() == 0);
 
 		Log.Normal("PopupFriends.callbackRefreshFriendList - 2");
 

@@ -212,8 +212,8 @@ public class FriendTests
 
 	/// <summary>
 	/// On a phone signed in to Facebook, the Facebook tab loads the Facebook friends who play the game, then their game
-	/// records: one shows with the game name, one who never played as such; the tab opened again counts them from
-	/// the cache. Invite opens Facebook's invite with the game's link.
+	/// records: one shows with the game name, one who never played as such; the tab counts them once loaded and,
+	/// opened again, from the cache. Invite opens Facebook's invite with the game's link.
 	/// </summary>
 	[Fact]
 	public void FacebookTabListsTheAppFriendsAndInvites()
@@ -228,6 +228,8 @@ public class FriendTests
 			FacebookManager.Instance.Login(null);
 			Click("TabFacebook/Off");
 			EngineLoop.RunSeconds(1);
+			Assert.Equal("Facebook friends 2", Label(Popup + "FacebookRoot/Count/Label"));
+			Assert.False(GameObject.Find("Root").transform.Find(Popup + "FacebookRoot/NoFriends").gameObject.activeSelf);
 			Click("TabFriendsList/Off");
 			Click("TabFacebook/Off");
 			Assert.Equal("Facebook friends 2", Label(Popup + "FacebookRoot/Count/Label"));

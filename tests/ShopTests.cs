@@ -121,19 +121,25 @@ public class ShopTests
 	}
 
 	/// <summary>
-	/// On an Android phone, signed in, a real-money Buy asks the store; its unpaid answer grants
-	/// nothing, releases the billing lock and removes the shop indicator, so the confirmation closes.
+	/// On an Android phone or an iPhone, signed in, the real-money offer shows its store price and Buy
+	/// asks the store; its unpaid answer grants nothing, releases the billing lock and removes the
+	/// shop indicator, so the confirmation closes.
 	/// </summary>
-	[Fact]
-	public void UnpaidStoreAnswerGrantsNothingAndLetsTheConfirmClose()
+	[Theory]
+	[InlineData(RuntimePlatform.Android)]
+	[InlineData(RuntimePlatform.IPhonePlayer)]
+	public void UnpaidStoreAnswerGrantsNothingAndLetsTheConfirmClose(RuntimePlatform platform)
 	{
 		Play.Serve();
-		OpenShop();
-		Application.platform = RuntimePlatform.Android;
+		Play.StartGame();
+		Application.platform = platform;
 		Facebook.Unity.FB.Account = "fb-1";
 		try
 		{
 			FacebookManager.Instance.Login(null);
+			Play.Click("Menus/Shop");
+			Play.Click("SubMenus/Shop/Normal", 3);
+			Assert.Equal("$0.99", Label("PopupRoot/Popup_Shop_Parent/Shop/" + Cell + "0/1/Cost/Label"));
 			Play.Click(Cell + "0/1");
 			Play.Click("ShopConfirm/Buy");
 
