@@ -167,7 +167,7 @@ public class AuctionTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>Listing two swords picked from the bag (ItemSellect, Sell_Auction): OK, then the fee confirmation, sends the total and applies the server's bag and free listings.</summary>
+	/// <summary>Listing two swords picked from the bag (ItemSellect, Sell_Auction): the form shows the free listings held (5) beside the daily allowance (AUCTION_DEFAULTTICKET 1); OK, then the fee confirmation, sends the total and applies the server's bag and free listings.</summary>
 	[Fact]
 	public void AuctionListsAnItemForSale()
 	{
@@ -175,6 +175,8 @@ public class AuctionTests
 			("content/auction/sellAuction.json", "{\"_result\":0,\"_itemIdx\":5,\"_itemId\":20001,\"_gold\":10000,\"_cash\":100,\"_auctionActionPoint\":4,\"_itemList\":[{\"_idx\":5,\"_designId\":20001,\"_count\":18}]}"));
 		Play.Click("Auction/ItemSellect");
 		Play.Click("ItemInfo/Sell_Auction");
+		Assert.Equal("5 free", Play.Label("AuctionSell/Charge/Label"));
+		Assert.Equal("Free listings a day: 1", Play.Label("AuctionSell/ChargeFreeLabel"));
 		Play.Click("AuctionSell/Count/Plus");
 
 		Play.Click("AuctionSell/OK");
