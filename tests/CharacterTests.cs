@@ -164,13 +164,17 @@ public class CharacterTests
 	{
 		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5},{\"_idx\":17,\"_characterId\":1,\"_grade\":1,\"_level\":1}]}"),
 			("content/character/honorVestiture.json", "{\"_result\":0,\"_afterLevel\":1}"));
+		Global.Instance._GameData._myLeaderInfo._characterIdx = 17;
 		Play.Click("CharacterInfo/HonorVestiture");
 
 		Play.Click("ScrollView/Grid/Akeatalos");
 		// The first rank asks for a character of design 1: the picker offers the other character.
 		Play.Click("NoSelect");
 		Play.Click("HonorVestitureStuffCharacter/OK");
-		Play.Click("HonorVestiturePromotion/Promotion", 2f);
+		// The material is the showcase leader: a warning asks first.
+		Play.Click("HonorVestiturePromotion/Promotion");
+		Assert.Equal(TableManager.String(63305), Play.Label("DeleteObjectConfirm/Grid/MsgClone"));
+		Play.Click("DeleteObjectConfirm/Yes", 2f);
 
 		Assert.Null(Global.Instance.GetInventory().GetCharacterDataOnlyOwner(17));
 		Assert.Equal(1, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12).GetHonorVestitureLevel(DesignOtherWorld.WorldID.Akeatalos));
@@ -211,6 +215,11 @@ public class CharacterTests
 		PopupCharacterPromotion promotion = PopupManager.Instance.GetPopupScript<PopupCharacterPromotion>(PopupManager.PopupType.CharacterPromotion);
 		Assert.Equal("20", Text(promotion, "Info/PromotionInfo/MaxLevel/Label2"));
 		Assert.Equal("CharacterGrade 2", Text(promotion, "Condition/GradeSellect/ConditionLabel"));
+		// LevelUp aims at the next grade, named by its own row; LevelDown goes back.
+		Play.Click("LevelUp");
+		Assert.Equal("30", Text(promotion, "Info/PromotionInfo/MaxLevel/Label2"));
+		Assert.Equal("CharacterGrade 3", Text(promotion, "Info/PromotionInfo/AfterJobLabel"));
+		Play.Click("LevelDown");
 		Play.Click("CharacterPromotion/Promotion", 3f);
 
 		Assert.Equal(2, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(16)._grade);
