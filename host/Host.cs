@@ -56,23 +56,27 @@ public static class Host
 			.LastOrDefault(c => PathOf(c.transform) == name || PathOf(c.transform).EndsWith("/" + name));
 	}
 
-	/// <summary>A tap on the active button whose path ends with NAME (the newest when several match).</summary>
+	/// <summary>A tap on the active button whose path ends with NAME (the newest when several match): a finger on it while it is clicked, as a phone has.</summary>
 	public static bool Click(string name)
 	{
 		UIButton button = FindActive<UIButton>(name);
 		if (button == null) return false;
+		Finger(button.transform.position);
 		button.gameObject.SendMessage("OnClick");
+		Input.Touches.Clear();
 		return true;
 	}
 
-	/// <summary>A tap on the active object whose path ends with NAME, as NGUI sends it to the object under the finger.</summary>
+	/// <summary>A tap on the active object whose path ends with NAME, as NGUI sends it to the object under the finger (on it while it is tapped).</summary>
 	public static bool Tap(string name)
 	{
 		Transform t = FindActive<Transform>(name);
 		if (t == null) return false;
+		Finger(t.position);
 		t.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		t.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		t.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Input.Touches.Clear();
 		return true;
 	}
 

@@ -23,6 +23,17 @@ public class CharacterTests
 
 	static string Text(Component root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;
 
+	// A tap on the stat detail shows the character's battle stats beside the finger.
+	[Fact]
+	public void StatDetailShowsTheBattleStats()
+	{
+		OpenInventory();
+		Play.Click("Info/Stat/StatDetail/On");
+
+		Assert.Equal("Melee attack", Play.Label("Prefab_BattleStatToolTip/Info/Stat/StatName2"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	[Fact]
 	public void InventoryListsCharactersAndSortsByLevel()
 	{
