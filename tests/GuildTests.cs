@@ -74,7 +74,8 @@ public class GuildTests
 	}
 
 	/// <summary>
-	/// Creating a guild: the search popup's Sell opens the form (its Nation the nation list), its OK the emblem choice, whose OK
+	/// Creating a guild: the search popup's Sell opens the form (its Nation the nation list; a name past 12 characters is
+	/// refused with the allowed length), its OK the emblem choice, whose OK
 	/// sends the request; the reply's gold and guild are stored and the guild popup replaces the forms.
 	/// </summary>
 	[Fact]
@@ -84,6 +85,10 @@ public class GuildTests
 			("content/guild/createGuild.json", "{\"_result\":0,\"_gold\":9999,\"_data\":{\"_guildId\":5,\"_guildName\":\"Wolves\"},\"_dataAgit\":{}}"),
 			("content/guild/getGuildInfo.json", Info));
 		Click("Sell");
+		Assert.True(Host.Type("GuildCreate/NameInput", "WolvesOfNorth"));
+		Click("GuildCreate/OK");
+		Assert.Equal("The guild name must be 2 to 12 characters long.", Play.Label("MsgBox_One/Msg"));
+		Click("MsgBox_One/Yes");
 		Assert.True(Host.Type("GuildCreate/NameInput", "Wolves"));
 		Click("GuildCreate/Nation");
 		Click("GuildNation/ScrollView/Grid/1");
@@ -95,6 +100,19 @@ public class GuildTests
 		Assert.Equal(5, Global.Instance._GameData._guildId);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.GuildSearch));
 		Assert.Equal("Wolves", Label(Guild + "GuildInfo/GuildName/Label"));
+	}
+
+	/// <summary>The guild popup's RankingBtn lists the week's guilds by medals, the player's own guild in its MyRecord header.</summary>
+	[Fact]
+	public void RankingFromTheGuildShowsTheOwnGuild()
+	{
+		Open(("content/guild/getGuildId.json", "{\"_result\":0,\"_guildId\":5,\"_guildName\":\"Wolves\"}"), ("content/guild/getGuildInfo.json", Info), ("content/guild/getGuildTabList.json", Chat("hello")),
+			("content/rank/getGuildMedalRanking.json", "{\"_result\":0,\"_ranking\":[{\"_rank\":1,\"_guildId\":9,\"_guildName\":\"Lions\",\"_nationId\":1,\"_member\":20,\"_medal\":5400},{\"_rank\":2,\"_guildId\":5,\"_guildName\":\"Wolves\",\"_nationId\":1,\"_member\":12,\"_medal\":340}]}"));
+		Click("Guild/RankingBtn");
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("Rank 2", Play.Label("GuildRanking/MyRecord/Ranking"));
+		Assert.Equal("Wolves", Play.Label("GuildRanking/MyRecord/Name"));
+		Assert.Equal("5,400", Play.Label("GuildRanking/ScrollView/Grid/9/On/Info/Record"));
 	}
 
 	/// <summary>

@@ -32,15 +32,20 @@ public class UnionTests
 
 	/// <summary>
 	/// A union whose condition is met is offered under MakeUnion, its Info showing the condition
-	/// and bonus; founding it puts its card in the union popup with its level out of the table's levels.
+	/// and bonus (as an unmet one's Info does, under its own name); founding it puts its card in the union popup with its level out of the table's levels.
 	/// </summary>
 	[Fact]
 	public void FoundAUnionWhoseConditionIsMet()
 	{
-		Open(Unions(false, 1, 1), ("content/union/unionEstablish.json", "{\"_result\":0,\"_union\":{\"_unionId\":1,\"_isEstablished\":true,\"_level\":1,\"_curValue\":1}}"));
+		Open(Unions(false, 1, 1).Replace("}]}", "},{\"_unionId\":4,\"_curValue\":2}]}"), ("content/union/unionEstablish.json", "{\"_result\":0,\"_union\":{\"_unionId\":1,\"_isEstablished\":true,\"_level\":1,\"_curValue\":1}}"));
 		Assert.True(GameObject.Find("Root").transform.Find(New + "MakeUnion/New").gameObject.activeSelf);
 		Play.Click("Union_New/MakeUnion", 0.5f);
 		Assert.Equal("1/1", Label("UnionMake/ScrollView/Grid/1/ProgressLabel"));
+		Assert.Equal("Union 4", Label("UnionMake/ScrollView/Grid/4/NameLabel"));
+		Play.Click("Grid/4/Info", 0.5f);
+		Assert.Equal("Union 4", Label("UnionDetail/UnionInfo/Name"));
+		Assert.Empty(EngineLoop.Errors);
+		Play.Click("UnionDetail/Close", 0.5f);
 		Play.Click("Grid/1/Info", 0.5f);
 		Assert.Equal("Union 1", Label("UnionDetail/UnionInfo/Name"));
 		Assert.Equal("union needConditionDescription", Label("UnionDetail/BeforeMake/Condition/ConditionLabel"));
