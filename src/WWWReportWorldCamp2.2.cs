@@ -66,6 +66,14 @@ public class WWWReportWorldCamp2 : WWWData
 		// The list now holds only real items, so gold is never added to the inventory as an item.
 		Global.Instance._GameData._inventory.changeItemListData(_outputParam._itemList);
 
+		// A report from the search report spends an exploration AP; the reply holds what is left.
+		if (_inputParam._useExploreAP)
+		{
+			_outputParam._exploreAPTime = 1 > _outputParam._exploreAPTimeDouble ? DateTime.MinValue : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._exploreAPTimeDouble);
+			Global.Instance._GameData._exploreActionPoint = _outputParam._exploreAP;
+			Global.Instance._GameData._exploreActionPointUpdateTime = _outputParam._exploreAPTime;
+		}
+
 		// A value below 1 ms means no limit and maps to DateTime.MinValue. Otherwise it is
 		// milliseconds since 1970-01-01, e.g. 86400000 gives 1970-01-02.
 		_outputParam._data._findDungeonLimit		= 1 > _outputParam._data._findDungeonLimitDouble	? DateTime.MinValue : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._data._findDungeonLimitDouble);

@@ -213,6 +213,11 @@ public class CharacterTests
 
 		Assert.Equal(1203, Global.Instance._GameData._titleId);
 		Assert.Equal("Title: Lord of Tests", Text(popup, "NowTitleName/Label"));
+		// A locked title's Info tells how to earn it.
+		Play.Click("Grid/1202/Info");
+		Assert.Equal("Complete the collection Collection 1.", Play.Label("TitleNameGetInfo/Condition"));
+		Play.Click("TitleNameGetInfo/Close");
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.TitleNameGetInfo));
 		Assert.Empty(EngineLoop.Errors);
 	}
 

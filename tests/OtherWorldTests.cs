@@ -43,6 +43,9 @@ public class OtherWorldTests
 		Assert.Equal(7, Global.Instance._GameData._otherWorldIdx);
 		Assert.Equal(TableManager.String(300079), Label("World/WorldRoot/World/Tile1/TileInfo/Normal/Name"));
 		Assert.Equal(TableManager.String(300077), Label("World/WorldRoot/World/Town/Info/Label"));
+		// The menus show no button of the world map's that their handlers ignore.
+		Assert.DoesNotContain("GlobalMenu/Background/Seller", Host.Show());
+		Assert.DoesNotContain("GlobalTop/Background/EventList", Host.Show());
 		Play.Click("GlobalMenu/Background/Close", 5);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Equal(0, Global.Instance._GameData._otherWorldIdx);

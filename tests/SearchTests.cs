@@ -249,24 +249,30 @@ public class SearchTests
 
 	/// <summary>
 	/// GlobalMenu SearchReport (its tutorial done) collects every finished exploration with an exploration AP (resultExploreWorld,
-	/// _useExploreAP), lists the finds in PopupSearchReport and sends the character out again (exploreWorld).
+	/// _useExploreAP), lists the finds in PopupSearchReport and sends the character out again (exploreWorld); then the ended
+	/// camp's report (reportCamp2), whose AP left (8) is applied and whose finds the camp tab lists.
 	/// </summary>
 	[Fact]
 	public void CollectAllFinishedExplorationsAndReExplore()
 	{
+		const string Camp = "{\"_campIdx\":5,\"_campId\":1,\"_worldId\":2,\"_level\":1,\"_itemCount\":2,\"_endTimeDouble\":1000}";
 		Play.Serve(("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"),
-			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"), ("content/account/getTutorial.json", "{\"_result\":0,\"_tutorialData\":[34]}"),
+			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1,\"_campId\":5"), ("content/account/getTutorial.json", "{\"_result\":0,\"_tutorialData\":[34]}"),
+			("content/camp/getInfoCamp.json", "{\"_result\":0,\"_camp\":" + Camp + "}"),
+			("content/camp/reportCamp2.json", "{\"_result\":0,\"_camp\":" + Camp + ",\"_resultCount\":2,\"_exploreAP\":8,\"_resultItemList\":[{\"_designId\":1301,\"_count\":2}],\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":4}],\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":30,\"_campId\":5}}"),
 			("content/world/resultExploreWorld.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_exploreAP\":9,"
 				+ "\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":2}],\"_resultItemList\":[{\"_designId\":1301,\"_count\":2}],\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3}}"),
 			("content/world/exploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_gold\":10000,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":30}}"));
 		Play.StartGame();
 		Play.Click("Background/SearchReport", 3);
-		Assert.Equal(9, Global.Instance._GameData._exploreActionPoint);
-		Assert.Equal("Reports left: 9", Label("SearchReport/LimitCount"));
-		Assert.Equal(2, Global.Instance.GetInventory().GetItemCount(1301));
+		Assert.Equal(8, Global.Instance._GameData._exploreActionPoint);
+		Assert.Equal("Reports left: 8", Label("SearchReport/LimitCount"));
+		Assert.Equal(4, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.StartsWith("Palace", Label("ItemScrollView/Grid/Prefab_ItemCard/On/NameLabel"));
 		Assert.Equal(30, Global.Instance.GetInventory().GetWorld(2)._totalTurn);
 		Assert.Equal(11, Global.Instance.GetInventory().GetWorld(2)._charIdx);
+		Play.Click("CampDetailBtn/Off");
+		Assert.Equal("World 2 - WorldCamp 1x2", Label("CampRoot/ScrollView/Grid/World 2 Report/LocationLabel"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
