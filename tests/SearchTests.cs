@@ -7,7 +7,7 @@ using static Play;
 /// </summary>
 public class SearchTests
 {
-	const string Chars = "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}";
+	internal const string Chars = "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}";
 	const string Exploring = "{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1}";
 
 	/// <summary>Search map, region 2 picked, Search → PopupSearchCharacter with the first card chosen, Searching.</summary>
@@ -55,7 +55,7 @@ public class SearchTests
 	static double Later() { return (System.DateTime.UtcNow.AddHours(33) - new System.DateTime(1970, 1, 1)).TotalMilliseconds; }
 
 	/// <summary>World 2 as getWorld lists it (state 4, explored), with the given extra fields.</summary>
-	static (string, string) World2(string fields)
+	internal static (string, string) World2(string fields)
 	{
 		return ("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4" + fields + "}]}");
 	}

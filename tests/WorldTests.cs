@@ -66,6 +66,12 @@ public class WorldTests
 			Assert.Equal(locked, Find("GlobalMenu/Background/SubMenus/Control/Industry/Lock").activeSelf);
 			Assert.Equal(locked, Find("GlobalMenu/Background/SubMenus/Control/Union/Lock").activeSelf);
 			Assert.Equal(!locked, Find("GlobalMenu/Background/SubMenus/Control/Union/Label").activeSelf);
+			if (locked)
+			{
+				Assert.Equal("Opens at Honor 2 honor subName", Play.Label("Pvp/Lock/Label"));
+				Assert.Equal("Opens at Honor 2 honor subName", Play.Label("Industry/Lock/Label"));
+				Assert.Equal("Locked", Play.Label("Union/Lock/StaticLabel"));
+			}
 		}
 		finally
 		{
@@ -128,8 +134,12 @@ public class WorldTests
 		Play.StartGame();
 
 		Play.Click("Rumor");
-		string world = TableManager.String(TableManager.Instance.GetWorld(1)._name), item = TableManager.String(TableManager.Instance.GetDesignItem(1)._name);
-		Assert.Equal("Rumor: " + item + " in [u][url=2,1]" + world + "[/url][/u]\n\n", PopupManager.Instance.GetPopup(PopupManager.PopupType.Rumor).transform.Find("Label").GetComponent<UILabel>().text);
+		string world = TableManager.String(TableManager.Instance.GetWorld(2)._name), item = TableManager.String(TableManager.Instance.GetDesignItem(1)._name);
+		Assert.Equal("Rumor: " + item + " in [u][url=2,2]" + world + "[/url][/u]\n\n", PopupManager.Instance.GetPopup(PopupManager.PopupType.Rumor).transform.Find("Label").GetComponent<UILabel>().text);
+		Assert.True(Host.Tap("Rumor/Label"));
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(world, Play.Label("AreaInfo/Normal/Name/Label"));
+		Assert.True(Host.Click("Search/Close"));
 		Play.Click("Rumor/Close");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Rumor));
 	}
@@ -227,6 +237,32 @@ public class WorldTests
 		Play.Click("HonorInfo/EssenceGuide", 0.5f);
 		Assert.Equal("Suppliers on the map produce essences of five colours.", Find("PopupRoot/Popup_Guide_Parent/PopupGuide/Msg").GetComponent<UILabel>().text);
 		Assert.True(Host.Click("PopupGuide/Close"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+	/// <summary>
+	/// SearchReport with no report ticket left says when the next comes and offers the ticket shop:
+	/// Yes opens its product (shop 8) and Buy gives the reply's tickets. With a full item inventory it says so instead.
+	/// </summary>
+	[Fact]
+	public void SearchReportWithoutTicketsOffersTheTicketShop()
+	{
+		Play.Serve(("content/character/getCharacter.json", SearchTests.Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"),
+			SearchTests.World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"), ("content/account/getTutorial.json", "{\"_result\":0,\"_tutorialData\":[34]}"),
+			("content/item/buyItem.json", "{\"_result\":0,\"_shopId\":8,\"_gold\":10000,\"_cash\":70,\"_itemList\":[{\"_designId\":6,\"_count\":5}]}"));
+		Play.StartGame();
+		Global.Instance._GameData._exploreActionPoint = 0;
+		Global.Instance._GameData._exploreActionPointUpdateTime = DateTime.UtcNow.AddHours(9);
+		Play.Click("Background/SearchReport");
+		Assert.Equal("No report tickets left. The next comes in 0 min (one every 1 min). Buy tickets?", Play.Label("MsgBox_Two/Msg"));
+		Play.Click("MsgBox_Two/Yes");
+		Play.Click("ShopConfirm/Buy", 2);
+		Assert.Equal(5, Global.Instance._GameData._exploreActionPoint);
+		Assert.Equal(70, Global.Instance._GameData._cash);
+		Host.Click("MsgBox_One/Yes");
+
+		Global.Instance._GameData._itemStorageMax = (short)(-int.Parse(TableManager.Instance.GetGameConfig("ITEMINVENTORY_DEFAULT")));
+		Play.Click("Background/SearchReport", 0.5f);
+		Assert.Equal("The item inventory is full.", Play.Label("Msg_Top/Prefab_InstanceMsg/Msg"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 	/// <summary>A currency in the top bar opens its quick buy: the one shop that sells it, or the list of them.</summary>
