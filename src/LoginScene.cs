@@ -19,6 +19,10 @@ public class LoginScene : SceneBase
 	{
 		InitSceneStart();
 
+		// A login starts a new session: back here from PopupCheckNet ("returning to the title"), the
+		// last session's state is dropped as Title drops it, with the flag that stopped the world's timers.
+		Global.Instance._GameData.Init();
+
 		_stateLabel = _root.transform.Find("State").GetComponent<UILabel>();
 
 		InitSceneEnd();

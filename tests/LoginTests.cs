@@ -1,3 +1,4 @@
+using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
@@ -25,6 +26,24 @@ public class LoginTests
 		Assert.Equal(PopupCheckNet.eState.ChangeScene, popup.getState());
 		Play.Click("ChangeScene");
 		Assert.Equal("Login", EngineLoop.ActiveScene);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A request answered as from an expired session (invalid request key) sends the player back to
+	/// Login through PopupCheckNet; logged in again, the world runs its timers again: the owned site's
+	/// production is recalculated.
+	/// </summary>
+	[Fact]
+	public void ExpiredSessionLogsInAgainAndTheWorldGoesOn()
+	{
+		Play.Serve(SupplierTests.Managed.Append(("content/essence/calcEssence.1.json", "{\"_result\":1}")).ToArray());
+		Play.StartGame();
+		Assert.Equal(PopupCheckNet.eState.ChangeScene, PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet).getState());
+
+		Play.Click("ChangeScene", 20);
+		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Equal(50, Global.Instance.GetInventory().GetEssence(31)._owner._manager._getEssence);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

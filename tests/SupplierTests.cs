@@ -16,6 +16,15 @@ public class SupplierTests
 		("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":101,\"_characterId\":1101,\"_grade\":1,\"_level\":1},{\"_idx\":102,\"_characterId\":1301,\"_grade\":1,\"_level\":1},{\"_idx\":103,\"_characterId\":1302,\"_grade\":1,\"_level\":1}]}"),
 	};
 
+	/// <summary>Owned, with a manager on site 31 and the player its last owner, so the map asks calcEssence; the reply says 50 produced.</summary>
+	internal static readonly (string, string)[] Managed =
+	{
+		Owned[2],
+		(Owned[0].Item1, Owned[0].Item2.Replace("\"_findEssenceIdx\":31", "\"_findEssenceIdx\":31,\"_findEssenceLastOwner\":1")),
+		("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_manager\":{\"_mngSlot1\":101,\"_setMaterial\":10}")),
+		("content/essence/calcEssence.json", "{\"_result\":0,\"_essenceIdx\":31,\"_essence\":{\"_idx\":31,\"_essenceId\":1,\"_essence\":40,\"_maxEssence\":100,\"_limitTimeDouble\":4102444800000,\"_owner\":{\"_userId\":1,\"_manager\":{\"_mngSlot1\":101,\"_setMaterial\":10,\"_getEssence\":50}}}}"),
+	};
+
 	/// <summary>Opens the owned site's management view from GlobalMenu Supplier.</summary>
 	static void OpenOwnedSite()
 	{
@@ -154,10 +163,7 @@ public class SupplierTests
 	[Fact]
 	public void RecalculateSupplierProduction()
 	{
-		Play.Serve(Owned[2],
-			(Owned[0].Item1, Owned[0].Item2.Replace("\"_findEssenceIdx\":31", "\"_findEssenceIdx\":31,\"_findEssenceLastOwner\":1")),
-			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_manager\":{\"_mngSlot1\":101,\"_setMaterial\":10}")),
-			("content/essence/calcEssence.json", "{\"_result\":0,\"_essenceIdx\":31,\"_essence\":{\"_idx\":31,\"_essenceId\":1,\"_essence\":40,\"_maxEssence\":100,\"_limitTimeDouble\":4102444800000,\"_owner\":{\"_userId\":1,\"_manager\":{\"_mngSlot1\":101,\"_setMaterial\":10,\"_getEssence\":50}}}}"));
+		Play.Serve(Managed);
 		Play.StartGame();
 		Assert.Equal(50, Global.Instance.GetInventory().GetEssence(31)._owner._manager._getEssence);
 		Assert.True(Host.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence"));

@@ -43,7 +43,7 @@ public class TutorialTests
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.Empty(EngineLoop.Errors);
 	}
-	/// <summary>A story scenario shows its dialogue, is reported when it starts, and on a confirmed Skip ends with its reward.</summary>
+	/// <summary>A story scenario shows its dialogue, is reported when it starts, and on a confirmed Skip (asked in words that fit a story, not only a tutorial) ends with its reward.</summary>
 	[Fact]
 	public void ScenarioPlaysAndEndsWithItsReward()
 	{
@@ -58,6 +58,7 @@ public class TutorialTests
 		Assert.Equal(TableManager.String(300088), dialogue.Find("Message").GetComponent<UILabel>().text);
 
 		Assert.True(Host.Click("ScenarioObject/Skip"));
+		Assert.Equal("Skip this?", Play.Label("MsgBox_Two/Msg"));
 		Play.Click("MsgBox_Two/Yes");
 		Assert.False(Scenario.IsScenario());
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet));
