@@ -132,15 +132,16 @@ public class BattlePlayTests
 		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
 	}
 
-	// A23: a battle that cost the world's intimacy offers an ad; watching it wins the loss back (the server's
-	// intimacy is kept, the loss struck through) and the offer goes.
+	// A23: a battle that cost the world's intimacy (and honor, shown with its minus once) offers an ad; watching it
+	// wins the loss back (the server's intimacy is kept, the loss struck through) and the offer goes.
 	[Fact]
 	public void AnAdWinsBackTheIntimacyLost()
 	{
-		StartRegionBattle(",\"_battleReward\":{\"_getIntimacy\":-5,\"_intimacyWorldId\":1}",
+		StartRegionBattle(",\"_battleReward\":{\"_getIntimacy\":-5,\"_intimacyWorldId\":1,\"_getHonorPoint\":-3}",
 			("content/ads/playAds.json", "{\"_result\":0,\"_type\":7,\"_intimacyWorld\":1,\"_intimacy\":50}"));
 		EngineLoop.RunSeconds(20);
 		Assert.Equal("Intimacy -5", Label("Reward/RewardScore1"));
+		Assert.Equal("-3", Label("Exp/ExpScore"));
 
 		Play.Click("BattleResult/Ads");
 

@@ -175,6 +175,7 @@ public class PvpTests
 				"\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1101}}]}"));
 		Assert.True(Host.Click("BottomInfo/AutoPVP"));
 		Assert.True(Host.Click("Pvp/Ready"));
+		Assert.Equal("Start auto battle? It fights on until you stop it.", Play.Label("MsgBox_Two/Msg"));
 		Play.Click("Yes", 3);
 		for (int i = 0; i < 5; i++) Assert.True(Host.Click("ScrollView/Grid/" + i));
 		for (int t = 0; t < 400 && (Global.Instance._GameData._autoPVPCount == 0 || PopupManager.Instance.GetPopupScript<PopupPvp>(PopupManager.PopupType.Pvp) == null); t++) EngineLoop.RunSeconds(0.25f);
