@@ -90,6 +90,7 @@ public class DimensionStartCondition : MonoBehaviour {
             {
                 GameObject prefabItemCard = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
                 Transform pivot = transform.Find("CostItem");
+                pivot.gameObject.SetActive(true);
                 Util.RemoveChild(pivot, true);
 
                 Item costItem = new Item();

@@ -348,7 +348,8 @@ public class DimensionTests
 
 	/// <summary>
 	/// The fragment map lays out the event's stages: stage 1 is cleared, stage 2 (opened by it)
-	/// shows its monster, whose tap opens the stage's info with its entry cost. Its menu's DevelopTest,
+	/// shows its monster, whose tap opens the stage's info with its entry cost (the cost icons show
+	/// their items). Its menu's DevelopTest,
 	/// left out of a player build, opens the developer panel in an editor run.
 	/// </summary>
 	[Fact]
@@ -364,6 +365,7 @@ public class DimensionTests
 
 		Play.Click("TileParent/2/MonsterObj/Monster");
 		Assert.Equal("Shattered Realm", Label(FragmentInfo + "FloorLabel"));
+		Assert.Equal("100", Play.Label("IconGrid/Prefab_DimensionProhibitionIcon/CostItem/Prefab_ItemCard/On/StackLabel"));
 		Assert.True(Root().Find(FragmentInfo + "StartBtn").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 

@@ -68,7 +68,7 @@ public class OtherSanctumTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>The player's slot card opens PopupSacntumCharacter; character 13 (a manager) picked from the list and Setting send deployNewEssence, whose reply places it and closes the popup.</summary>
+	/// <summary>The player's slot card opens PopupSacntumCharacter; character 13 (a manager) picked from the list can be equipped there (ItemEquipt), and Setting sends deployNewEssence, whose reply places it and closes the popup.</summary>
 	[Fact]
 	public void PlaceACharacterInTheSanctum()
 	{
@@ -78,6 +78,8 @@ public class OtherSanctumTests
 		Play.Click("Sanctum/BottomInfo/2/Player1/CharacterCardPosition/SelectedCard");
 		CharacterCard card = System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 13);
 		card.gameObject.SendMessage("OnClick");
+		Play.Click("SacntumCharacter/ItemEquipt");
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.ItemEquip));
 		Play.Click("SacntumCharacter/Setting");
 		Assert.Equal(13, Global.Instance.GetInventory().GetNewEssence(41).GetEventEssenceUser(1)._charIdx);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SacntumCharacter));
