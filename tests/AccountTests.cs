@@ -140,7 +140,7 @@ public class AccountTests
 			StartAndEndTheTutorial();
 			if (platform == RuntimePlatform.Android)
 			{
-				Assert.Equal("Play as guest?", Play.Label("GuestLogin/Msg"));
+				Assert.Equal("You are playing as a guest. Link an account in the options?", Play.Label("GuestLogin/Msg"));
 				Play.Click("GuestLogin/Yes", 0.5f);
 			}
 			else

@@ -436,7 +436,7 @@ public class DimensionTests
 
 		Assert.Equal(price, Label("PopupRoot/Popup_DimensionFragmentBuffBuy_Parent/DimensionFragmentBuffBuy/Price/Label"));
 		Play.Click("DimensionFragmentBuffBuy/Ok");
-		Assert.Contains("Msg: Not enough materials.", Host.Show());
+		Assert.Contains("Msg: Not enough resources.", Host.Show());
 		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupDimensionFragmentBuffBuy>(PopupManager.PopupType.DimensionFragmentBuffBuy));
 	}
 
@@ -458,7 +458,7 @@ public class DimensionTests
 		Assert.Equal(2, Root().Find("PopupRoot/Popup_DimensionFragmentCost_Parent/DimensionFragmentCost/ItemPosition").childCount);
 
 		Play.Click("DimensionFragmentCost/Ok");
-		Assert.Equal(!pays, Host.Show().Contains("Msg: Not enough materials."));
+		Assert.Equal(!pays, Host.Show().Contains("Msg: Not enough resources."));
 		Assert.Equal(!pays, PopupManager.Instance.GetPopupScript<PopupDimensionFragmentCost>(PopupManager.PopupType.DimensionFragmentCost) != null);
 		Assert.Empty(EngineLoop.Errors);
 	}

@@ -183,7 +183,7 @@ public class OtherWorldTests
 		Assert.Equal("2", Play.Label("SanctumJoin/Count/Label"));
 		Host.Click("SanctumJoin/OK");
 		EngineLoop.Step();
-		Assert.Equal(joined ? null : "Not enough materials.", Play.Label("Prefab_InstanceMsg/Msg"));
+		Assert.Equal(joined ? null : "Not enough resources.", Play.Label("Prefab_InstanceMsg/Msg"));
 		EngineLoop.RunSeconds(2);
 		Assert.Equal(joined ? 4 : 2, Global.Instance.GetInventory().GetNewEssence(41).GetEventEssenceUser(1)._remainCount);
 		Assert.Equal(joined, PopupManager.Instance.GetPopup(PopupManager.PopupType.SanctumJoin) == null);

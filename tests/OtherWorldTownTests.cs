@@ -62,7 +62,7 @@ public class OtherWorldTownTests
 	[Theory]
 	[InlineData(2, 10000, "More guard posts needed")]
 	[InlineData(3, 10000, "No further level up")]
-	[InlineData(1, 499, "Level up conditions not met")]
+	[InlineData(1, 499, "Not enough to pay the cost.")]
 	public void LordLevelUpIsRefused(int level, long gold, string notice)
 	{
 		OpenTown(Town.Replace("\"_lordId\":1,\"_level\":2", "\"_lordId\":1,\"_level\":" + level), ("content/otherworld/GetTile.json", TilesWithPost));
@@ -124,7 +124,7 @@ public class OtherWorldTownTests
 		Host.Click("OtherWorldTradeCenter/MakeItemBtn");
 		EngineLoop.RunSeconds(2);
 		Assert.Equal(bought, Global.Instance._GameData._gold == 1);
-		Assert.Equal(bought ? null : "Not enough materials.", Play.Label("MsgBox_One/Msg"));
+		Assert.Equal(bought ? null : "Not enough resources.", Play.Label("MsgBox_One/Msg"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -159,8 +159,8 @@ public class OtherWorldTownTests
 
 	/// <summary>A guard post upgrade needs the next level's row (else "max level") and its 2,000 gold (CheckConsumeWatchHouseUpgrade).</summary>
 	[Theory]
-	[InlineData(1, 1999, "Level up conditions not met")]
-	[InlineData(2, 10000, "Max level")]
+	[InlineData(1, 1999, "Not enough to pay the cost.")]
+	[InlineData(2, 10000, "Already at the maximum.")]
 	public void WatchHouseUpgradeIsRefused(int level, long gold, string notice)
 	{
 		OpenWatchHouse(("content/otherworld/GetTile.json", OtherWorldTests.Tiles("").Replace("\"_list\":[", "\"_guardpost\":" + Post.Replace("\"_guardpostLevel\":1", "\"_guardpostLevel\":" + level)
@@ -183,7 +183,7 @@ public class OtherWorldTownTests
 	[Theory]
 	[InlineData(2, 0, 13, "6", null)]
 	[InlineData(2, 13, 0, null, null)]
-	[InlineData(3, 0, 0, "[FF0000]6", "Explore stats too low")]
+	[InlineData(3, 0, 0, "[FF0000]6", "Stats too low")]
 	public void GuardPostCharacterIsAssignedOrCleared(int design, long placed, long after, string sum, string notice)
 	{
 		string post = Post.Replace("\"_guardpostId\":2,\"_guardpostLevel\"", "\"_guardpostId\":" + design + ",\"_charIdx\":" + placed + ",\"_guardpostLevel\"");
@@ -340,7 +340,7 @@ public class OtherWorldTownTests
 	/// <summary>A lord skill at its last table level, or short of the next level's items (CheckConsumeEnchantSkill), is not raised.</summary>
 	[Theory]
 	[InlineData(1, 10000, "Already at max level")]
-	[InlineData(0, 299, "Not enough materials.")]
+	[InlineData(0, 299, "Not enough resources.")]
 	public void LordSkillLevelUpIsRefused(int skillLevel, long gold, string notice)
 	{
 		OpenLordSkillEnchant(Town.Replace("\"_level\":2}", "\"_level\":2,\"_skillLevel1\":" + skillLevel + "}"));
