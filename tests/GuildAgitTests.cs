@@ -193,7 +193,7 @@ public class GuildAgitTests
 		Play.Click("MaterialSupport/GoSupportBtn", 0.5f);
 		Assert.Equal("3/10", Label("GuildFacilityMaterialSupport/ItemInfo/1/Count/Label"));
 		Play.Click("ItemInfo/1/LevelUP", 0.5f);
-		Assert.Equal("Still needed: 3/10", Label("GuildAgitFuel/Info/TopLabel/RemainCountLabel"));
+		Assert.Equal("Supplied 3/10", Label("GuildAgitFuel/Info/TopLabel/RemainCountLabel"));
 		Play.Click("ResourceList/Grid/Prefab_ItemCard", 0.5f);
 		Play.Click("ItemDivide/OK", 0.5f);
 		Assert.Equal("6/7", Label("GuildAgitFuel/Info/TopLabel/AmountLabel"));
