@@ -11,6 +11,8 @@ using Xunit;
 public class BattlePlayTests
 {
 	const string Chars = "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}";
+	/// <summary>The player's own monster 21 (design 1101), for the developer test battles.</summary>
+	const string Monsters = "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1101,\"_conditionId\":1}]}";
 
 	/// <summary>A battle reply: type, the server's winner, seed 7, our character 11 against monster 1101.</summary>
 	static string Reply(int type, int win, string extra = "")
@@ -280,7 +282,7 @@ public class BattlePlayTests
 	public void DeveloperBattleIsFoughtAHundredTimesOnTheDevice()
 	{
 		Play.Serve(("content/character/getCharacter.json", Chars),
-			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1101,\"_conditionId\":1}]}"));
+			("content/monster/getMonster.json", Monsters));
 		Play.StartGame();
 		WWWBattleTest._isOnlyServerData = false;
 		WWWBattleTest._isBattle100 = true;
@@ -312,7 +314,7 @@ public class BattlePlayTests
 	public void EightASideTestBattleIsPlayedAndSent()
 	{
 		Play.Serve(("content/character/getCharacter.json", Chars),
-			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1101,\"_conditionId\":1}]}"));
+			("content/monster/getMonster.json", Monsters));
 		Play.StartGame();
 		PopupManager.Instance.Show<PopupDevelopBattle8>(PopupManager.PopupType.DevelopBattle8, Define.PopupAnimation.Open, true).InitPopup();
 		EngineLoop.RunSeconds(1);
@@ -337,7 +339,7 @@ public class BattlePlayTests
 	public void OtherWorldTestBattleTakesALordTypedInByHand()
 	{
 		Play.Serve(("content/character/getCharacter.json", Chars),
-			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1101,\"_conditionId\":1}]}"));
+			("content/monster/getMonster.json", Monsters));
 		Play.StartGame();
 		PopupManager.Instance.Show<PopupDevelopOtherWorldBattle>(PopupManager.PopupType.DevelopBattle, Define.PopupAnimation.Open, true).InitPopup();
 		EngineLoop.RunSeconds(1);
