@@ -138,19 +138,28 @@ public class DungeonTests
 	}
 
 	/// <summary>
+	/// World 2 with the found dungeon 1301, character 11 and the won occupation battle's reply (adds dungeon 21 to
+	/// world 2), beside the given files.
+	/// </summary>
+	static void ServeFoundDungeon(params (string, string)[] files)
+	{
+		string reply = "{\"_result\":0,\"_battleType\":8,\"_win\":1,\"_player1\":1,\"_player2\":1301,\"_startFightRandomSeed\":7,\"_worldId\":2,\"_gold\":10000,\"_cash\":100,\"_charIdxList\":[11],"
+			+ "\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21},\"_dataDungeon\":{\"_idx\":21,\"_dungeonId\":1301},"
+			+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+			+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}";
+		Play.Serve(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(files, new[] { ("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1301,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
+			("content/battle/battleOccupyDungeon.json", reply) })));
+	}
+
+	/// <summary>
 	/// Occupy a found dungeon: PopupDungeonOccupy Occupy opens PopupBattle (Battle_Occupy_Dungeon) against its default
 	/// monsters; the won battle's reply adds the dungeon to the world.
 	/// </summary>
 	[Fact]
 	public void OccupyAFoundDungeonByBattle()
 	{
-		string reply = "{\"_result\":0,\"_battleType\":8,\"_win\":1,\"_player1\":1,\"_player2\":1301,\"_startFightRandomSeed\":7,\"_worldId\":2,\"_gold\":10000,\"_cash\":100,\"_charIdxList\":[11],"
-			+ "\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":21},\"_dataDungeon\":{\"_idx\":21,\"_dungeonId\":1301},"
-			+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
-			+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}";
-		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
-			("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1301,\"_findDungeonLimitDouble\":" + Later() + "}]}"),
-			("content/battle/battleOccupyDungeon.json", reply));
+		ServeFoundDungeon();
 		Start();
 		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
 		Play.Click("DungeonOccupy/Occupy");
@@ -158,6 +167,30 @@ public class DungeonTests
 		Play.Click("Battle/Occupy", 10);
 		Assert.Equal("Battle", EngineLoop.ActiveScene);
 		Assert.Equal(2, Global.Instance.GetInventory().GetDungeon(21)._worldId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The guild base's active facility (its skill serves every battle type) shows in the occupation's preparation:
+	/// AgitBuff counts it and lists it; the battle shows its buff card too.
+	/// </summary>
+	[Fact]
+	public void BattlePreparationShowsTheBasesBuff()
+	{
+		string connect = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "connect.json"));
+		ServeFoundDungeon(("connect.json", connect.Replace("\"_result\": 0,", "\"_result\": 0, \"_guildId\": 8,")), ("content/guild/AgitFacilityActiveGet.json", "{\"_result\":0,\"_data\":[{\"_idx\":31,\"_guildId\":8,\"_facilityId\":1,\"_slot\":1,\"_isActive\":true,\"_timeActiveDouble\":" + Later() + "}]}"));
+		Start();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("DungeonOccupy/Occupy");
+		Assert.Equal("1", Label("Battle/AgitBuff/Count"));
+		Play.Click("Battle/AgitBuff", 0.5f);
+		Transform list = GameObject.Find("Root").transform.Find("PopupRoot/Popup_GuildAgitBuffList_Parent/GuildAgitBuffList/Info/SkillList/Grid");
+		Assert.Equal(1, list.childCount);
+		Assert.Equal("Guild Base Buff", TableManager.String(list.GetChild(0).GetComponent<SkillCard>()._designSkill._name));
+		Play.Click("GuildAgitBuffList/Close", 0.5f);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Play.Click("Battle/Occupy", 10);
+		Assert.Equal("1", Label("Grid/AgitBuff/Count"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 

@@ -227,7 +227,7 @@ public class GuildAgitTests
 	}
 
 	/// <summary>
-	/// Buff counts and lists the skills of the base's active facilities (facility 1: skill 1) and describes the first.
+	/// Buff counts and lists the skills of the base's active facilities (facility 1: skill 2) and describes the first.
 	/// The active facility (24 h left) is not taken for expired: no Delete mark, and the master's tap opens it.
 	/// </summary>
 	[Fact]
