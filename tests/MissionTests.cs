@@ -15,13 +15,15 @@ public class MissionTests
 		return "{\"_result\":0,\"_listData\":[" + list + "]}";
 	}
 
-	/// <summary>Logs in with the given mission records, then taps the world menu's icon of group 1.</summary>
-	static void OpenMissions(string list, params (string path, string text)[] replies)
+	/// <summary>Logs in with the given mission records, then taps the world menu's icon of the group (1 unless named).</summary>
+	static void OpenMissions(string list, params (string path, string text)[] replies) { OpenMissions(list, "1", replies); }
+
+	static void OpenMissions(string list, string group, params (string path, string text)[] replies)
 	{
 		var files = new System.Collections.Generic.List<(string, string)>(replies) { ("content/mission/getMission.json", Missions(list)) };
 		Play.Serve(files.ToArray());
 		Play.StartGame();
-		Play.Click("Mission/1");
+		Play.Click("Mission/" + group);
 	}
 
 	static GameObject Find(string path)
@@ -74,20 +76,41 @@ public class MissionTests
 		Assert.True(Global.Instance.GetInventory().CheckAllMissionGroupReward(1));
 		Assert.True(Find(Popup + "CompleteReward/RewardClear").activeSelf);
 		Assert.Equal("Mission group complete!", Label("PopupRoot/Popup_MissionRewardGet_Parent/MissionRewardGet/Label"));
-		Assert.Equal(0, Find("GlobalMenu/Background/Mission").transform.childCount);
+		Assert.Null(Find("GlobalMenu/Background/Mission").transform.Find("1"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>A daily group opens in the daily popup, whose notice counts down to the reset at midnight (UTC+9).</summary>
+	/// <summary>
+	/// The daily group (3) opens in the daily popup, whose notice counts down to the reset at
+	/// midnight (UTC+9); its mission claimed yesterday is open again.
+	/// </summary>
 	[Fact]
-	public void DailyGroupCountsDownToItsReset()
+	public void DailyGroupCountsDownToItsResetAndReopensYesterdaysMission()
+	{
+		double yesterday = (System.DateTime.UtcNow.AddHours(9).AddDays(-1) - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
+		OpenMissions("{\"_missionID\":5,\"_curValue\":1,\"_maxValue\":1,\"_isReward\":true,\"_progressTime\":" + (long)yesterday + "}", "3");
+		const string Daily = "PopupRoot/Popup_MissionDaily_Parent/MissionDaily/";
+
+		Assert.Matches(@"^Resets in \d+h \d+m$", Label(Daily + "ResetNotice/Label"));
+		Assert.Equal("Fight 1 PvP battle", Label(Daily + "NoStepList/ScrollView/Wrap/5/Desc"));
+		Assert.Equal("0 / 1", Label(Daily + "NoStepList/ScrollView/Wrap/5/ProgressLabel"));
+		Assert.True(Find(Daily + "NoStepList/ScrollView/Wrap/5/GoMission").activeSelf);
+		Assert.False(Find(Daily + "NoStepList/ScrollView/Wrap/5/RewardClear").activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The beginner group's icon (2) shows its notice until it opens the beginner popup.</summary>
+	[Fact]
+	public void BeginnerGroupOpensItsPopupAndClearsTheNotice()
 	{
 		Play.Serve(("content/mission/getMission.json", Missions("")));
 		Play.StartGame();
-		TableManager.Instance.GetMissionGroup(1)._type = DesignMissionGroup.MissionType.Daily;
-		Play.Click("Mission/1");
+		Assert.True(Find("GlobalMenu/Background/Mission/2/Notice").activeSelf);
 
-		Assert.Matches(@"^Resets in \d+h \d+m$", Label("PopupRoot/Popup_MissionDaily_Parent/MissionDaily/ResetNotice/Label"));
+		Play.Click("Mission/2");
+
+		Assert.Equal("Join a guild", Label("PopupRoot/Popup_MissionBeginner_Parent/MissionBeginner/MissionStepList/ScrollView/Wrap/4/Desc"));
+		Assert.False(Find("GlobalMenu/Background/Mission/2/Notice").activeSelf);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
