@@ -54,12 +54,15 @@ public class GuildAgitTests
 
 	/// <summary>
 	/// The master taps an empty place of the base, picks the facility in the shop and constructs it:
-	/// the built facility (under construction, 2 of 5 works: 20%) stands in that place and the medals are paid.
+	/// the built facility (under construction, 2 of 5 works: 20%) stands in that place and the medals are paid;
+	/// a tap opens it with its equipment support.
 	/// </summary>
 	[Fact]
 	public void MasterBuildsAFacilityOnAnEmptyPlace()
 	{
-		EnterAgit(("content/guild/AgitFacilityBuild.json", "{\"_result\":0,\"_data\":{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":1,\"_workCnt\":2,\"_workMax\":5},\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":1339}}"));
+		string built = "{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":1,\"_workCnt\":2,\"_workMax\":5,\"_equipMax\":4,\"_timeLimitDouble\":" + Time(24) + "}";
+		EnterAgit(("content/guild/AgitFacilityBuild.json", "{\"_result\":0,\"_data\":" + built + ",\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":1339}}"),
+			("content/guild/AgitFacilityGet.json", "{\"_result\":0,\"_data\":" + built + "}"));
 		Play.Click("FacilityPosition/1/Empty/Base/Select", 0.5f);
 		Assert.Equal("AgitFacility 1", Label("GuildAgitFacilityShop/FacilityInfo/Name/Label"));
 		Play.Click("GuildAgitFacilityShop/Construct");
@@ -68,6 +71,9 @@ public class GuildAgitTests
 		Assert.Equal("AgitFacility 1", Label("FacilityPosition/1/1/Name"));
 		Assert.Equal("20%", Label("FacilityPosition/1/1/NowMaking/Progress/Label"));
 		Assert.Equal("1,339", Label("AgitTopInfo/Medal/Count"));
+		Play.Click("FacilityPosition/1/1");
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("0/4", Label("GuildAgitFacility/EquipmentSupport/CountLabel"));
 	}
 
 	/// <summary>
