@@ -113,6 +113,29 @@ public class DimensionTests
 	}
 
 	/// <summary>
+	/// The event tower has its own entrance card and floors; its top bar's buttons switch to the
+	/// fallen-event tower (and back to the season's), each with its own effect.
+	/// </summary>
+	[Fact]
+	public void EventTowerCardEntersItAndItsButtonsSwitchToTheFallenTower()
+	{
+		OpenEntrance(TowerData());
+		Assert.Equal("Fallen Tower", Label(Entrance + "ScrollView/Grid/FallenEventDimensionTower/Name"));
+		Play.Click("Grid/EventDimensionTower");
+		EngineLoop.RunSeconds(3);
+		Assert.Equal("Event Tower floor 2", Label(Tower + "RightInfo/FloorLabel"));
+		Assert.True(Root().Find(Tower + "Effect/Event_effect").gameObject.activeSelf);
+
+		Play.Click("TowerBtns/Grid/3/Off");
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(3, Global.Instance._GameData._curDimensionEventID);
+		Assert.Equal("Fallen Tower floor 2", Label(Tower + "RightInfo/FloorLabel"));
+		Assert.True(Root().Find(Tower + "Effect/FallenEvent_effect").gameObject.activeSelf);
+		Assert.True(Root().Find(Tower + "TopInfo/TowerBtns/Grid/1/Off").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
 	/// The next floor is fought with the picked party: the server's win and first-clear reward come
 	/// back to the tower, which records the floor, opens the next and shows the reward.
 	/// </summary>
@@ -317,7 +340,8 @@ public class DimensionTests
 		Assert.Equal(fetched ? 3 : 0, data._dimensionCubeAP);
 	}
 
-	/// <summary>The event cube opens on level 1; level 2 stays closed until level 1 is beaten (last level 0).</summary>
+	/// <summary>The event cube opens on level 1; level 2 stays closed until level 1 is beaten (last level 0);
+	/// the top shows the event cube's tickets held (item 702).</summary>
 	[Fact]
 	public void EventCubeLocksLevelsAboveTheNextToBeat()
 	{
@@ -326,6 +350,7 @@ public class DimensionTests
 		EngineLoop.RunSeconds(3);
 
 		Assert.Equal("DimensionEventCube", EngineLoop.ActiveScene);
+		Assert.Equal("1", Label("DimensionCubeScene/TopInfo/MoneyPosition/702/Count"));
 		Assert.Equal("Normal", Label("DimensionCubeScene/RightInfo/RightTopInfo/Condition/DifficultyLabel"));
 		Assert.True(Root().Find("DimensionCubeScene/RightInfo/StartBtn").gameObject.activeSelf);
 
