@@ -137,6 +137,24 @@ public class CharacterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>An explorer's (job type 2) or a steward's (job type 3) equipment list opens on its own gear (itemType gearType 2 or 3), which it equips.</summary>
+	[Theory]
+	[InlineData(1301, 1305)]
+	[InlineData(1302, 1306)]
+	public void ExplorersAndStewardsEquipTheirOwnGear(int characterId, int gear)
+	{
+		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":" + characterId + ",\"_grade\":1,\"_level\":1}]}"),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":41,\"_designId\":51,\"_count\":1},{\"_idx\":42,\"_designId\":" + gear + ",\"_count\":1}]}"),
+			("content/item/equipCharacterItem.json", "{\"_result\":0,\"_characterIdx\":12,\"_listData\":[{\"_idx\":42,\"_designId\":" + gear + ",\"_count\":0}]}"));
+
+		Play.Click("Item/Grid/itemCard1");
+		Play.Click("ItemEquip/PositionList/ItemList/ScrollView/Col/0/0");
+		Play.Click("ItemEquip/Ok", 2f);
+
+		Assert.Equal(gear, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._itemSlot1?._designId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	[Fact]
 	public void UpgradeRaisesTheLevelAndTakesTheGold()
 	{

@@ -90,6 +90,30 @@ public class SearchTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// A finished exploration that found a special dungeon (type 3): the result's Close opens PopupDungeonOccupy with
+	/// its visitors and plays the special notice, or the fallen one (with the Fallen mark) for a fallen-event dungeon.
+	/// </summary>
+	[Theory]
+	[InlineData(1501, "Moonlit Shrine", false)]
+	[InlineData(1502, "Fallen Shrine", true)]
+	public void CollectASpecialDungeonFind(int dungeonId, string name, bool fallen)
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"),
+			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
+			("content/world/resultExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_findDungeonId\":" + dungeonId + ",\"_findDungeonLimitDouble\":" + Later() + "}}"));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("Search");
+		Host.Click("Area2");
+		Play.Click("SearchComplete", 2);
+		Play.Click("SearchResult/Close", 2);
+		Assert.Equal(name, Label("DungeonOccupy/Name"));
+		Assert.Equal("6", Label("DungeonOccupy/VisitorInfo/Grid/1/Count/Label"));
+		Assert.Equal(fallen, PopupManager.Instance.GetPopup(PopupManager.PopupType.DungeonOccupy).transform.Find("Fallen").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>A fallen monster shown on the map (Etc/Monster) offers only Flee, which clears it from the region.</summary>
 	[Fact]
 	public void FleeFromAFallenMonster()
@@ -128,6 +152,8 @@ public class SearchTests
 		Assert.Equal("Found after 1 explorations", Label("DungeonList/ScrollView/Grid/Prefab_DungeonCard/DropIntimacy/Label"));
 		Assert.True(Host.Click("SearchDropInfo/Tab/Monster/Off"));
 		Assert.Equal("Slime[-]", Label("MonsterList/ScrollView/Grid/Prefab_MonsterCard/On/Name"));
+		Assert.True(Host.Click("SearchDropInfo/Tab/Fortress/Off"));
+		Assert.Equal("Stone Fortress", Label("FortressList/ScrollView/Grid/Prefab_FortressCard/Name"));
 		Play.Click("SearchDropInfo/Search");
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchDropInfo));
 		Assert.Equal("20", Label("SearchInfo/SearchTurn"));
