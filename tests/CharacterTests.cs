@@ -239,6 +239,25 @@ public class CharacterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// A mission title is earned once its mission's reward is taken, a union title once its union is founded:
+	/// both are listed among the earned titles, before the locked collection title.
+	/// </summary>
+	[Fact]
+	public void MissionAndUnionTitlesAreEarnedByTheirMissionAndUnion()
+	{
+		Play.Serve(("content/mission/getMission.json", "{\"_result\":0,\"_listData\":[{\"_missionID\":1,\"_curValue\":3,\"_maxValue\":3,\"_isReward\":true}]}"),
+			("content/union/getUnion.json", "{\"_result\":0,\"_listData\":[{\"_unionId\":1,\"_isEstablished\":true,\"_level\":1}]}"));
+		Play.StartGame();
+		EngineLoop.AllObjects().First(g => g.GetComponent<HonorInfo>() != null).SendMessage("OnPress", false);
+		Play.Click("HonorInfo/TitleNameSetting");
+		PopupTitleNameSetting popup = PopupManager.Instance.GetPopupScript<PopupTitleNameSetting>(PopupManager.PopupType.TitleNameSetting);
+		Assert.Equal(new[] { "1", "1203", "1204", "1205", "1202" }, Enumerable.Range(0, 5).Select(i => popup.transform.Find("Grid").GetChild(i).name));
+		Assert.Equal("Monster Hunter", Text(popup, "Grid/1204/Label"));
+		Assert.Equal("Union Founder", Text(popup, "Grid/1205/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	[Fact]
 	public void PromotionRaisesTheGradeAndShowsTheLevelUp()
 	{

@@ -55,6 +55,8 @@ public class MissionTests
 		Assert.True(Find(Rows + "1/RewardClear").activeSelf);
 		Assert.Equal("Defeat 3 monsters", Label("PopupRoot/Popup_MissionRewardGet_Parent/MissionRewardGet/Label"));
 		Assert.False(Find(Popup + "MissionStepList/Step/StepGrid/1/New").activeSelf);
+		// Mission 1 earns title 1204: it is announced as new.
+		Assert.Contains(1204, Global.Instance._GameData._newTitleList);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

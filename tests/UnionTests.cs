@@ -54,6 +54,8 @@ public class UnionTests
 		Assert.Empty(EngineLoop.Errors);
 		Assert.True(UnionManager.Instance.GetUnion(1)._isEstablished);
 		Assert.Equal("1/2", Label("Union_New/ScrollView/Grid/1/LV"));
+		// Union 1 earns title 1205: it is announced as new.
+		Assert.Contains(1205, Global.Instance._GameData._newTitleList);
 	}
 
 	/// <summary>Investing pays the next level's items (500 gold) and raises the card to the last level.</summary>

@@ -165,7 +165,7 @@ public class WorldTests
 
 	/// <summary>
 	/// A mission notice raised outside the world waits in GameData and shows on entering it; its
-	/// GotoMission claims the reward and closes it.
+	/// GotoMission claims the reward and closes it (the mission's title notice follows).
 	/// </summary>
 	[Fact]
 	public void MissionNoticeWaitsForTheWorldAndClaimsTheReward()
@@ -181,7 +181,9 @@ public class WorldTests
 		Play.Click("QuickNotice/Prefab_MissionQuickNotice/GotoMission");
 
 		Assert.True(Global.Instance.GetInventory().GetMission(1, false)._isReward);
-		Assert.Equal(0, Find("QuickNotice").transform.childCount);
+		// Only the title that mission 1 earns is announced now.
+		Assert.Equal("Prefab_TitleNameQuickNotice", Find("QuickNotice").transform.GetChild(0).name);
+		Assert.Equal(1, Find("QuickNotice").transform.childCount);
 	}
 
 	/// <summary>
