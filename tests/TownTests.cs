@@ -256,7 +256,7 @@ public class TownTests
 	}
 
 	/// <summary>
-	/// The next town level (town 2: 6 slots) needs 2 palace stones (CheckConsumeTownLevelUp); with them
+	/// The next town level (town 2: 6 slots, the manor to build) needs 2 palace stones (CheckConsumeTownLevelUp); with them
 	/// LevelUp is marked New and LevelUP sends extendTown: the reply's town stands and its slots show;
 	/// with one stone nothing is sent.
 	/// </summary>
@@ -272,9 +272,53 @@ public class TownTests
 		Play.Click("UI/LevelUp");
 		Assert.Equal("4", Label("Land/Before"));
 		Assert.Equal("6", Label("Land/After"));
+		Assert.Equal("Manor", Label("LevelUpInfo/Facility/IconPosition/Grid/Prefab_FacilityCard/Name"));
 		Play.Click("LevelUP", 3);
 		Assert.Equal(town, Global.Instance.GetInventory().GetTownState()._townId);
 		Assert.Equal(town == 2, Host.Show().Contains("FacilityPosition/6/Empty"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The manor needs town 2 and industry 1: in town 1 Construct says the grade is too low, in town 2
+	/// without the industry that it is not open; with both it offers a slot.
+	/// </summary>
+	[Theory]
+	[InlineData(1, 1, 53549)]
+	[InlineData(2, 0, 53550)]
+	[InlineData(2, 1, 0)]
+	public void ConstructNeedsTheTownGradeAndIndustry(int town, int learned, int message)
+	{
+		string connect = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "connect.json"));
+		Play.Serve(("connect.json", connect.Replace("\"_townId\": 1", "\"_townId\": " + town)),
+			("content/industry/getIndustry.json", "{\"_result\":0,\"_listData\":[{\"_industryIdx\":1,\"_isEnable\":" + learned + ",\"_level\":1}]}"));
+		EnterTown();
+		Play.Click("Build");
+		Play.Click("NormalList/ScrollView/Grid/8/IconPosition/Icon");
+		Play.Click("Construct");
+		Assert.Equal(message == 0, Host.Show().Contains("PosSelect"));
+		if (message != 0)
+			Assert.Equal(TableManager.String(message), Label("Prefab_InstanceMsg/Msg"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// The pub's and the smithy's Upgrade open the upgrade with the gain of their kind (more guests; the
+	/// next level's production, 1302); its Upgrade sends upgradeFacility and the reply's level 2 stands.
+	/// </summary>
+	[Theory]
+	[InlineData(2, "Pub/Upgrade", "UpgradeBenefit/Pub: More guests visit the pub.")]
+	[InlineData(6, "Facility/Upgrade", "ProductionFacilify/ItemPosition/1302")]
+	public void UpgradeThePubOrTheSmithy(int facility, string button, string gain)
+	{
+		string data = "{\"_idx\":12,\"_slot\":1,\"_facilityId\":" + facility + ",\"_level\":";
+		Play.Serve(TownList(data + "1}"), ("content/town/upgradeFacility.json", "{\"_result\":0,\"_gold\":8000,\"_data\":" + data + "2}}"));
+		EnterTown();
+		Play.Click("FacilityPosition/1/1");
+		Play.Click(button);
+		Assert.Contains(gain, Host.Show());
+		Play.Click("FacilityUpgrade/Upgrade", 3);
+		Assert.Equal(2, Global.Instance.GetInventory().GetTownFacility((short)1)._level);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
