@@ -35,6 +35,24 @@ public class CampTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>Camp 3 is built in world group 2: on region 2 (group 1) its card is dimmed and Construct says the area is not open; nothing is built.</summary>
+	[Fact]
+	public void ACampOfAnotherAreaIsRefused()
+	{
+		Play.Serve(("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_intimacy\":40}]}"));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("Search");
+		Host.Click("Area2");
+		Play.Click("Search/Camp");
+		Play.Click("CampShop/CampList/ScrollView/Grid/3");
+		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_CampShop_Parent/CampShop/CampList/ScrollView/Grid/3/Disable").gameObject.activeSelf);
+		Play.Click("CampShop/Construct");
+		Assert.Equal(TableManager.String(53651), Label("Prefab_InstanceMsg/Msg"));
+		Assert.Empty(Global.Instance.GetInventory().GetWorldCampList());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>CheckConsumeCampLevelUp on level 2 of camp 1 (5 of item 51 and 100 gold; PopupCampUpgrade, its only user, has no opener): the first short slot decides.</summary>
 	[Theory]
 	[InlineData(5, 9999, CheckConsume.eResult.result_Completed)]
