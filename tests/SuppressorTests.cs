@@ -153,6 +153,22 @@ public class SuppressorTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>Region 2 recommends material 52 (the fuel list's icon): a piece of it counts 3 toward the cap (SUPPRESSOR_RECOMMENDMATERIALVALANCE), another material 1.</summary>
+	[Fact]
+	public void TheRecommendedMaterialCountsMore()
+	{
+		Play.Serve(World(Stored(0)));
+		Play.StartGame();
+		Play.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
+		Play.Click("Suppressor/Ready");
+		Assert.Equal(52, GameObject.Find("Root").GetComponentsInChildren<ItemCard>().Single(c => PathOf(c.transform).Contains("ResourceInfo/ItemIconPosition"))._data._designId);
+		ClickCard("SuppressorFuel/ResourceList", 52);
+		Assert.Equal("3 / 10", Label("SuppressorFuel/Info/TopLabel/AmountLabel"));
+		ClickCard("SuppressorFuel/ResourceList", 51);
+		Assert.Equal("4 / 10", Label("SuppressorFuel/Info/TopLabel/AmountLabel"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>The fuel cap (10 fuel a cycle): the cycles the missing points need, less the whole cycles loaded, less the loaded remainder; none left refuses Ready.</summary>
 	[Theory]
 	[InlineData(0, 2, "0 / 10")]
