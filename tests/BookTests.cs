@@ -172,6 +172,21 @@ public class BookTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>The dungeon book's Special tab lists the album's special dungeons and shows one's visitors instead of its stats.</summary>
+	[Fact]
+	public void DungeonBookSpecialTabShowsASpecialDungeonsVisitors()
+	{
+		Play.Serve();
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click("Grid_Bottom/DungeonBook");
+		Click("Filter/Special");
+		const string popup = "PopupRoot/Popup_BookDungeon_Parent/BookDungeon/";
+		Assert.Equal("Hidden Sanctuary", Find(popup + "Info/TopLabel/Name").GetComponent<UILabel>().text);
+		Assert.Equal("Adventurer 1", Find(popup + "Info/VisitorInfo/Grid/1/Name/Label").GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// The dungeon book's LevelUpInfo lists every level of the shown dungeon with its stats grown by level and the
 	/// items each level-up needs (a level with no extend row shows Nothing); RevolutionInfo opens the remodel tree in

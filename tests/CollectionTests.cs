@@ -46,6 +46,28 @@ public class CollectionTests
 	}
 
 	/// <summary>
+	/// The Special tab lists the table's special collections: one met (monster 1 at enchant 3) is
+	/// claimed there.
+	/// </summary>
+	[Fact]
+	public void SpecialCollectionIsClaimedFromItsTab()
+	{
+		Play.Serve(("content/Collection/CollectionList.json", "{\"_result\":0,\"_list\":[{\"_type\":2,\"_value\":1,\"_enchant\":3}]}"),
+			("content/Collection/CollectionReward.json", "{\"_result\":0,\"_itemList\":[]}"));
+		Play.StartGame();
+		Click("Menus/Menu");
+		Click("Grid_Bottom2/Collection");
+		Click("Filter/Special");
+		Transform row = GameObject.Find("Root").transform.Find("PopupRoot/Popup_Collection_Parent/Collection/List/ScrollView/Wrap/3/Root");
+		Assert.True(row.Find("FinalReward/GetRewardBtn").gameObject.activeSelf);
+
+		Click("3/Root/FinalReward/GetRewardBtn");
+		Assert.NotNull(PopupManager.Instance.GetPopupScript<PopupCollectionGetReward>(PopupManager.PopupType.CollectionGetReward));
+		Assert.Contains(3, Global.Instance._GameData._collectionRewards);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
 	/// The claimed rewards and the event collections come at login: a claimed collection shows its mark and leaves
 	/// nothing to claim, and the Event tab lists the running event collection with its time left.
 	/// </summary>

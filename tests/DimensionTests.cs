@@ -346,6 +346,20 @@ public class DimensionTests
 		EngineLoop.RunSeconds(3);
 	}
 
+	/// <summary>The fragment map's ticket counter offers the event's ticket and buys it with gems.</summary>
+	[Fact]
+	public void FragmentTicketIsBoughtFromTheTopBar()
+	{
+		OpenFragment(("content/item/buyItem.json", "{\"_result\":0,\"_shopId\":10,\"_gold\":10000,\"_cash\":80,\"_actionPoint\":30,\"_itemList\":[{\"_idx\":30,\"_designId\":1802,\"_count\":1}]}"));
+		Play.Click("GlobalTop/Background/Ticket");
+		Assert.Equal("Dimension Key", Play.Label("ShopConfirm/PositionCard/Prefab_ShopItem(Clone)/Name"));
+		Play.Click("ShopConfirm/Buy");
+
+		Assert.Equal(80, Global.Instance._GameData._cash);
+		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(1802));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// The fragment map lays out the event's stages: stage 1 is cleared, stage 2 (opened by it)
 	/// shows its monster, whose tap opens the stage's info with its entry cost (the cost icons show

@@ -225,6 +225,21 @@ public class ShopTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>The Event tab shows while the table has event goods, and sells them for the event money.</summary>
+	[Fact]
+	public void EventTabSellsItsGoods()
+	{
+		Play.Serve(("content/item/buyItem.json", "{\"_result\":0,\"_shopId\":9,\"_gold\":9500,\"_cash\":100,\"_actionPoint\":35}"));
+		OpenShop();
+		Play.Click("TabEvent/Off");
+		Assert.Equal("5 Tickets", Label("PopupRoot/Popup_Shop_Parent/Shop/EventList/ScrollView/Row/0/0/Name"));
+		Play.Click("EventList/ScrollView/Row/0/0");
+		Assert.Contains("\"_shopId\":9,", Sent("content/item/buyItem/", "ShopConfirm/Buy"));
+
+		Assert.Equal(35, Global.Instance._GameData._actionPoint);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	const string Mail = "PopupRoot/Popup_Mail_Parent/Mail/";
 
 	/// <summary>
