@@ -385,6 +385,28 @@ public class ShopTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// Mails of the other boxes show their sender and text: an attendance reward (box 12), and an
+	/// auction sale (box 3) that names the sold item (20001) in its text.
+	/// </summary>
+	[Fact]
+	public void MailShowsEachBoxSenderAndText()
+	{
+		Play.Serve(("content/Storage/getStorageCount.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_auctionStorageCount\":1,\"_auctionStorageLastIdx\":2}"),
+			("content/Storage/getStorage.json", "{\"_result\":0,\"_normalStorageCount\":1,\"_normalStorageLastIdx\":1,\"_auctionStorageCount\":1,\"_auctionStorageLastIdx\":2,\"_listData\":["
+			+ "{\"_idx\":1,\"_itemId\":2,\"_count\":20,\"_type\":0,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":12},"
+			+ "{\"_idx\":2,\"_itemId\":1,\"_count\":1500,\"_type\":1,\"_strCreateTime\":\"2026-01-01 00:00:00\",\"_mailBoxId\":3,\"_value1\":20001}]}"));
+		Play.StartGame();
+		Play.Click("Menus/Mail");
+		Assert.Equal("System", Label(Mail + "ScrollView/Wrap/0/On/Name"));
+		Assert.Equal("Attendance reward.", Label(Mail + "ScrollView/Wrap/0/On/Msg"));
+
+		Play.Click("Mail/eAuction");
+		Assert.Equal("Auction house", Label(Mail + "ScrollView/Wrap/0/On/Name"));
+		Assert.Equal("Iron Sword was sold at the auction.", Label(Mail + "ScrollView/Wrap/0/On/Msg"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>A character entry (item 1202) is not received while the character list (100) is full: the game says so and the entry stays.</summary>
 	[Fact]
 	public void MailCharacterEntryWaitsWhileTheListIsFull()
