@@ -39,6 +39,22 @@ public class IndustryTests
 	}
 
 	/// <summary>
+	/// The Trade tab (IndustrSet4) lists its node, industry 6 (monster sale price); its detail opens and Learn takes
+	/// its point.
+	/// </summary>
+	[Fact]
+	public void LearnATradeIndustry()
+	{
+		OpenIndustry();
+		Play.Click("Industry/Tab4");
+		Play.Click("IndustrSet4/6");
+		Assert.Equal("Monster Trade", Label("IndustryDetail/Industry/Name"));
+		Play.Click("Learn");
+		Assert.Equal("99 / 100", Label("PointLabel"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
 	/// LevelUp checks the next level's price (industryPromotion: 5000 gold, CheckConsumeIndustryLevelUp):
 	/// with the gold industryLevelUp is sent and the reply's level shows in the detail, and again when the
 	/// node is opened anew; without it nothing is sent.

@@ -280,6 +280,34 @@ public class TownTests
 	}
 
 	/// <summary>
+	/// Town 3 needs honor rank 2 and industry 3 besides 3 palace stones: the level-up lists both, LevelUP with
+	/// either unmet says which and sends nothing; with both it sends extendTown and town 3 stands.
+	/// </summary>
+	[Theory]
+	[InlineData(0, 1, 53556)]
+	[InlineData(300, 0, 53557)]
+	[InlineData(300, 1, 0)]
+	public void LevelUpToTownThreeNeedsHonorAndIndustry(int honor, int learned, int message)
+	{
+		string connect = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "connect.json"));
+		Play.Serve(("connect.json", connect.Replace("\"_townId\": 1", "\"_townId\": 2")),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1301,\"_count\":3}]}"),
+			("content/industry/getIndustry.json", "{\"_result\":0,\"_listData\":[{\"_industryIdx\":3,\"_isEnable\":" + learned + ",\"_level\":1}]}"),
+			("content/world/extendTown.json", "{\"_result\":0,\"_townId\":3,\"_gold\":10000,\"_itemList\":[{\"_idx\":31,\"_designId\":1301,\"_count\":0}],\"_data\":{\"_townId\":3,\"_townName\":\"Guest Town\"}}"));
+		EnterTown();
+		Global.Instance._GameData._honorPoint = honor;
+		Play.Click("UI/LevelUp");
+		Assert.Equal((honor == 0 ? "Honor: [FF0000FF]Honor 2 honor subName[-]" : "Honor: Honor 2 honor subName")
+			+ (learned == 0 ? "\nIndustry: [FF0000FF]Industry 1[-]" : "\nIndustry: Industry 1"), Label("Condition/Condition"));
+		Assert.True(Host.Click("LevelUP"));
+		if (message != 0)
+			Assert.Equal(TableManager.String(message), Label("Prefab_InstanceMsg/Msg"));
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(message == 0 ? 3 : 2, Global.Instance.GetInventory().GetTownState()._townId);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
 	/// The manor needs town 2 and industry 1: in town 1 Construct says the grade is too low, in town 2
 	/// without the industry that it is not open; with both it offers a slot.
 	/// </summary>
@@ -388,6 +416,22 @@ public class TownTests
 		Assert.Equal("1/1", Label("EffectDesc/CountLabel"));
 		Play.Click("TownCharacter/Close", 3);
 		Assert.Equal(31, Global.Instance.GetInventory().GetTownState()._charSlot1);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
+	/// A steward (character 1206, whose skill 3 raises facility income) picked for the town lists the bonus
+	/// (5% at transport 100); unpicked, the list is empty.
+	/// </summary>
+	[Fact]
+	public void TownCharactersShowTheirBonus()
+	{
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_characterId\":1206,\"_grade\":1,\"_level\":1}]}"));
+		EnterTown();
+		Play.Click("UI/Character");
+		Assert.Equal("", Label("EffectDesc/ScrollView/Effect"));
+		Play.Click("TownCharacter/CharaterRoot/Prefab_CharacterListBot/Prefab_ObjectListBottom/ScrollView/Grid/0");
+		Assert.Equal("Facility income +5%\n", Label("EffectDesc/ScrollView/Effect"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 	/// <summary>
