@@ -420,7 +420,7 @@ public class TownTests
 	}
 
 	/// <summary>
-	/// A steward (character 1206, whose skill 3 raises facility income) picked for the town lists the bonus
+	/// A steward (character 1206, whose skill 6 raises facility income) picked for the town lists the bonus
 	/// (5% at transport 100); unpicked, the list is empty.
 	/// </summary>
 	[Fact]
