@@ -135,6 +135,19 @@ public class ExpeditionTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>The visited dungeon's buff (dungeon 1301: skill 4) shows on PopupExpeditionDungeon and on the enemy side of its battle's preparation.</summary>
+	[Fact]
+	public void ExpeditionDungeonShowsItsBuff()
+	{
+		StartExpedition(("content/Expedition/ExpeditionGetDungeon.json", "{\"_result\":0,\"_isExists\":true,\"_dungeonIdx\":7,\"_dungeonId\":1301,\"_monster1\":{\"_idx\":31,\"_monsterId\":1101,\"_conditionId\":1}}"));
+		Play.Click("GlobalFriendMenu/DungeonList");
+		Play.Click("ExpeditionDungeonList/MoveDungeon");
+		Assert.Equal("LV.1 Dungeon Guard Buff", SearchTests.BuffName("ExpeditionDungeon/State/MonsterState"));
+		Play.Click("ExpeditionDungeon/Ready");
+		Assert.Equal("LV.1 Dungeon Guard Buff", SearchTests.BuffName("Battle/Monster"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>After the game: the schedule (2 turns) opens PopupExpeditionBattleResult on the battle's stored rewards, the ad offered; playAds and ExpeditionAgain answer with the given files.</summary>
 	static GameObject ShowResult(bool win, params (string, string)[] files)
 	{

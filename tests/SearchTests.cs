@@ -516,7 +516,21 @@ public class SearchTests
 	[Fact]
 	public void UnlockARegionByItsGateBattle()
 	{
-		string reply = "{\"_result\":0,\"_battleType\":9,\"_win\":1,\"_player1\":1,\"_player2\":1301,\"_startFightRandomSeed\":7,\"_worldId\":4,\"_gold\":10500,\"_cash\":100,\"_charIdxList\":[11],"
+		ServeGateBattle();
+		Assert.Equal("Slime[-]", Label("Monster/Grid/Monster1/CardObj/On/Name"));
+		Play.Click("Search/SelectCharacter");
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Play.Click("Battle/Occupy", 10);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal(4, Global.Instance.GetInventory().GetWorld(4)._state);
+		Assert.Equal(10500, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The search map with the gate region 4 picked (world 3 explored opens it); its won battle's reply, with the given fields.</summary>
+	static void ServeGateBattle(string extra = "")
+	{
+		string reply = "{\"_result\":0,\"_battleType\":9,\"_win\":1,\"_player1\":1,\"_player2\":1301,\"_startFightRandomSeed\":7,\"_worldId\":4,\"_gold\":10500,\"_cash\":100,\"_charIdxList\":[11]" + extra + ","
 			+ "\"_data\":{\"_idx\":4,\"_worldId\":4,\"_state\":4},"
 			+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
 			+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":0,\"_designId\":1301}}]}";
@@ -527,13 +541,43 @@ public class SearchTests
 		Host.Click("Domain");
 		Host.Click("Search");
 		Assert.True(Host.Click("Area4"));
-		Assert.Equal("Slime[-]", Label("Monster/Grid/Monster1/CardObj/On/Name"));
+	}
+
+	/// <summary>Name on the tooltip that a press on the buff card of the given DungeonBuff panel shows.</summary>
+	internal static string BuffName(string panel)
+	{
+		Assert.True(Host.Press(panel + "/DungeonBuff/SkillCardPosition/Grid/Prefab_SkillCard"), panel);
+		EngineLoop.RunSeconds(0.5f);
+		string name = Label("Prefab_SkillToolTip/Info/Name");
+		Host.Release();
+		return name;
+	}
+
+	/// <summary>
+	/// The gate region's buff (world 4: skill 3) shows on the enemy side of the gate battle's preparation, and on
+	/// the battle's when the reply names it.
+	/// </summary>
+	[Fact]
+	public void GateBattleShowsTheRegionsBuff()
+	{
+		ServeGateBattle(",\"_player2AdditionSkillList\":[3]");
 		Play.Click("Search/SelectCharacter");
+		Assert.Equal("LV.1 Region Guard Buff", BuffName("Battle/Monster"));
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Play.Click("Battle/Occupy", 10);
-		Assert.Equal("Battle", EngineLoop.ActiveScene);
-		Assert.Equal(4, Global.Instance.GetInventory().GetWorld(4)._state);
-		Assert.Equal(10500, Global.Instance._GameData._gold);
+		Play.Click("Battle/Occupy", 3);
+		Assert.Equal("LV.1 Region Guard Buff", BuffName("BattleTopInfo/Player2"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The found monster's capture buff (monster 1301: skill 5) shows on the enemy side of the catch battle's preparation.</summary>
+	[Fact]
+	public void CatchBattleShowsTheMonstersBuff()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars), World2(",\"_findMonsterId\":1301,\"_findMonsterLimitDouble\":" + Later()));
+		Play.StartGame();
+		Play.Click("Area2/EtcPosition/Etc/Monster");
+		Play.Click("FindMonster/Catch");
+		Assert.Equal("LV.1 Capture Battle Buff", BuffName("Battle/Monster"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }
