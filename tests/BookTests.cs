@@ -182,7 +182,7 @@ public class BookTests
 		Click("Grid_Bottom/DungeonBook");
 		Click("Filter/Special");
 		const string popup = "PopupRoot/Popup_BookDungeon_Parent/BookDungeon/";
-		Assert.Equal("Hidden Sanctuary", Find(popup + "Info/TopLabel/Name").GetComponent<UILabel>().text);
+		Assert.Equal("Moonlit Shrine", Find(popup + "Info/TopLabel/Name").GetComponent<UILabel>().text);
 		Assert.Equal("Adventurer 1", Find(popup + "Info/VisitorInfo/Grid/1/Name/Label").GetComponent<UILabel>().text);
 		Assert.Empty(EngineLoop.Errors);
 	}

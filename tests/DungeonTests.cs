@@ -170,6 +170,18 @@ public class DungeonTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A found special dungeon's DungeonBook opens the book on its own page (the Special tab lists it).</summary>
+	[Fact]
+	public void FoundSpecialDungeonsBookShowsItsPage()
+	{
+		Play.Serve(("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_findDungeonId\":1501,\"_findDungeonLimitDouble\":" + Later() + "}]}"));
+		Start();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("DungeonOccupy/DungeonBook");
+		Assert.Equal("Moonlit Shrine", Label("BookDungeon/Info/TopLabel/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// The guild base's active facility (its skill serves every battle type) shows in the occupation's preparation:
 	/// AgitBuff counts it and lists it; the battle shows its buff card too.
