@@ -33,8 +33,8 @@ public class BattlePlayTests
 	/// <summary>The region battle as PopupSearch opens it: character 11 picked from the list, then Occupy.</summary>
 	static void StartRegionBattle(string extra = "", params (string, string)[] files)
 	{
-		Play.Serve(files.Concat(new[] { ("content/character/getCharacter.json", Chars),
-			("content/battle/battleOpenRegion.json", Reply(9, 1, ",\"_worldId\":2,\"_gold\":10100,\"_cash\":100,\"_charIdxList\":[11]" + extra)) }).ToArray());
+		Play.Serve(new[] { ("content/character/getCharacter.json", Chars),
+			("content/battle/battleOpenRegion.json", Reply(9, 1, ",\"_worldId\":2,\"_gold\":10100,\"_cash\":100,\"_charIdxList\":[11]" + extra)) }.Concat(files).ToArray());
 		Play.StartGame();
 		PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle).InitPopup(2, new List<int> { 1101 }, Battle.BattleType.Battle_Open_Region);
 		EngineLoop.RunSeconds(1);
@@ -65,6 +65,40 @@ public class BattlePlayTests
 
 		Play.Click("BattleResult/Close", 3);
 		Assert.Equal("World", EngineLoop.ActiveScene);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A23: a unit with a skill for every battle (character 1102, skill 7: a pull and a double blow) fires it in the
+	// playback: the pull draws its chain from the caster to the far monster, then the blow (twice the attack) fells it
+	// at the first stroke.
+	[Fact]
+	public void ASkillFiresInThePlaybackWithItsChain()
+	{
+		StartRegionBattle("", ("content/battle/battleOpenRegion.json", Reply(9, 1, ",\"_worldId\":2").Replace("1101,\"_grade\"", "1102,\"_grade\"")));
+		bool chain = false;
+		for (int i = 0; i < 2000 && !chain; i++)
+		{
+			EngineLoop.Step();
+			chain = EngineLoop.AllObjects().Any(o => o.activeInHierarchy && o.GetComponent<BattleChain>() != null);
+		}
+		Assert.True(chain);
+		EngineLoop.RunSeconds(20);
+
+		Assert.Equal("0 / 300", Label("Player2/Hp/Label"));
+		Assert.True(Host.Click("BattleResult/DamageMeter"));
+		Assert.Equal("400", Label("LeftScrollView/Grid/11/Slider1/Thumb/Label"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A23: a won battle with bonus characters: after the win, each bonus character's card in the result gets its
+	// bonus reward (count from the reply) flown to it.
+	[Fact]
+	public void BonusCharactersGetTheirRewardOnTheResult()
+	{
+		StartRegionBattle(",\"_bonusType\":1,\"_bonusCharacterValue\":[{\"_designId\":1101,\"_count\":10}]");
+		EngineLoop.RunSeconds(25);
+
+		Assert.Equal("x10", Label("MyTeam/CharacterCard/Prefab_CharacterCard/BonusReward/RewardCount"));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
