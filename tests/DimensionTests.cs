@@ -361,6 +361,33 @@ public class DimensionTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// The event cube's boss is fought with a picked party (kept as the event cube's lineup); the
+	/// rewards come back to the event cube, which shows them.
+	/// </summary>
+	[Fact]
+	public void EventCubeBossIsFoughtAndItsRewardsShown()
+	{
+		string day = ",\"_lastUpdateTimeDouble\":" + Ms(System.DateTime.UtcNow.AddHours(9));
+		OpenEntrance(("content/dimensionCube/getDimensionEventCube.json", "{\"_result\":0,\"_lastLevel\":0" + day + ",\"_APInfo\":{\"_apDesignId\":1802,\"_apCount\":1}}"),
+			("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}"),
+			("content/battle/battleDimensionEventCube.json", "{\"_result\":0,\"_battleType\":13,\"_win\":1,\"_player1\":1,\"_player2\":2,\"_startFightRandomSeed\":7,\"_level\":1,\"_lastLevel\":1" + day + ","
+				+ "\"_rewardList\":[{\"_designId\":2,\"_count\":30}],\"_randomRewardList\":[{\"_designId\":1803,\"_count\":2}],\"_charIdxList\":[11],"
+				+ "\"_initPlayer1ObjectList\":[{\"_slot\":0,\"_isPlayer1\":true,\"_curHp\":1000,\"_maxHp\":1000,\"_characterData\":{\"_idx\":11,\"_designId\":1101,\"_grade\":1,\"_level\":1}}],"
+				+ "\"_initPlayer2ObjectList\":[{\"_slot\":0,\"_isPlayer1\":false,\"_curHp\":300,\"_maxHp\":300,\"_monsterData\":{\"_idx\":21,\"_designId\":1301}}]}"));
+		Play.Click("Grid/EventCube");
+		EngineLoop.RunSeconds(3);
+		Play.Click("RightInfo/StartBtn");
+		Play.Click("ScrollView/Grid/0");
+		Play.Click("DimensionCubeBattle/Occupy");
+		FightTheFloor();
+
+		Assert.Equal("DimensionEventCube", EngineLoop.ActiveScene);
+		Assert.Equal(2, Root().Find("PopupRoot/Popup_DimensionCubeReward_Parent/DimensionCubeReward/Reward/Grid").childCount);
+		Assert.Equal("11", Option.GetOption(Option.OptionType.BattleDemensionEventCubeCharList, ""));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	const string FragmentInfo = "PopupRoot/Popup_DimensionFragmentInfo_Parent/DimensionFragmentInfo/";
 
 	/// <summary>Enters the fragment map (stage 1 cleared, 3 of 3 tickets) from its entrance card.</summary>
@@ -388,7 +415,7 @@ public class DimensionTests
 	/// <summary>
 	/// The fragment map lays out the event's stages: stage 1 is cleared, stage 2 (opened by it)
 	/// shows its monster, whose tap opens the stage's info with its entry cost (the cost icons show
-	/// their items). Its menu's DevelopTest,
+	/// their items; a tapped icon tells its cost). Its menu's DevelopTest,
 	/// left out of a player build, opens the developer panel in an editor run.
 	/// </summary>
 	[Fact]
@@ -406,6 +433,8 @@ public class DimensionTests
 		Assert.Equal("Shattered Realm", Label(FragmentInfo + "FloorLabel"));
 		Assert.Equal("100", Play.Label("IconGrid/Prefab_DimensionProhibitionIcon/CostItem/Prefab_ItemCard/On/StackLabel"));
 		Assert.True(Root().Find(FragmentInfo + "StartBtn").gameObject.activeSelf);
+		Play.Click("IconGrid/Prefab_DimensionProhibitionIcon");
+		Assert.Equal("Costs Item 1 x100 to enter", Play.Label("DimensionProhibitionToolTip/Condition"));
 		Assert.Empty(EngineLoop.Errors);
 
 		Application.platform = RuntimePlatform.WindowsEditor;

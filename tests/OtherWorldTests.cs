@@ -79,6 +79,23 @@ public class OtherWorldTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>The world map's report badge of a world whose city has a report collects its guard posts' earnings, then turns off.</summary>
+	[Fact]
+	public void WorldMapReportBadgeCollectsTheEarnings()
+	{
+		Play.Serve(("content/account/getTutorial.json", Tutorials),
+			("content/otherworld/getCityInfo.json", "{\"_result\":0,\"_cityInfoList\":[" + City.Replace("\"_lordIdx\":3", "\"_lordIdx\":3,\"_isReport\":true") + "]}"),
+			("content/otherworld/ReportOtherWorld.json", "{\"_result\":0,\"_cityInfo\":" + City + ",\"_list\":[{\"_idx\":41,\"_worldId\":1,\"_cityId\":1,\"_guardpostId\":1,\"_exploreCount\":2,\"_exploreProfit\":50}]}"));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupWorldMap>(PopupManager.PopupType.WorldMap, Define.PopupAnimation.None).InitPopup();
+		Play.Click("UI/Report1/On", 2);
+		Assert.Equal("GuardPost 1", Play.Label("WatchHouseProfit/ItemList/Grid/Prefab_OtherWorldReportItem/Name"));
+		Assert.False(Global.Instance.GetInventory().GetCityInfo(1)._isReport);
+		Assert.True(PopupManager.Instance.GetPopup(PopupManager.PopupType.WorldMap).transform.Find("UI/Report1/Off").gameObject.activeSelf);
+		Assert.False(Host.Click("UI/Report1/On"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// On the world map the route to the other worlds opens once its tutorial (44) is done: the
 	/// worlds without a city are then created (createWorld) and the route shown; before, only the

@@ -269,6 +269,16 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>An owned site lost while away (an offense waiting at login) turns its Lose badge on, which raises the supplier quick notice naming the site.</summary>
+	[Fact]
+	public void SupplierLostWhileAwayRaisesItsQuickNotice()
+	{
+		Play.Serve(Owned[0], (Owned[1].Item1, Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_getOffense\":2")));
+		Play.StartGame(8);
+		Assert.Equal("Reward: Lv.1 EssenceProduction 1", Play.Label("Prefab_SupplierQuickNotice/Root/RewardLabel"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>Site design 3 with 1 hide slot: Off on slot 1 hides it (hideEssenceDefencer), slot 2 then stays shown (slots full); HideCount's Plus offers a slot for the design's first price (100) and Ok buys it (extendEssenceHide): the reply's gold and slot count are applied.</summary>
 	[Fact]
 	public void HideSupplierDefenders()
