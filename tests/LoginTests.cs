@@ -91,6 +91,34 @@ public class LoginTests
 		Assert.Equal(userId == 0, PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet));
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>
+	/// The network lost mid-play: a request that keeps failing pauses the queue under PopupCheckNet, which
+	/// asks the server every 2 s (CheckNet); once it answers again the popup closes and the request goes on.
+	/// </summary>
+	[Fact]
+	public void LostNetworkWaitsForTheServerThenGoesOn()
+	{
+		var files = new[] { ("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":21,\"_monsterId\":1201,\"_conditionId\":1}]}"),
+			("content/monster/lockMonster.json", "{\"_result\":0,\"_Idx\":21,\"_isLock\":true}") };
+		Play.Serve(files);
+		Play.StartGame();
+		Host.Click("Control");
+		Play.Click("Monster");
+		Play.StopServer();
+		Play.Click("TopLabel/Lock", 5);
+		Assert.Equal(PopupCheckNet.eState.CheckNet, PopupManager.Instance.GetPopupScript<PopupCheckNet>(PopupManager.PopupType.CheckNet).getState());
+
+		Play.Serve(files);
+		// The check's answer comes in real time, frames in simulated time.
+		for (int i = 0; i < 50 && !Global.Instance.GetInventory().GetMonsterDataOnlyOwner(21)._isLock; i++)
+		{
+			System.Threading.Thread.Sleep(50);
+			EngineLoop.RunSeconds(0.5f);
+		}
+		Assert.True(Global.Instance.GetInventory().GetMonsterDataOnlyOwner(21)._isLock);
+		Assert.False(PopupManager.Instance.IsOpenPopup(PopupManager.PopupType.CheckNet));
+		Assert.Empty(EngineLoop.Errors);
+	}
 	/// <summary>A first run stops at the terms popup; ticking both terms stores them and logs in to World.</summary>
 	[Fact]
 	public void FirstRunAcceptsTheTermsThenLogsIn()

@@ -38,6 +38,9 @@ public static class Play
 		_server.Start(Port, folder);
 	}
 
+	/// <summary>The server goes down (the network is lost) until the next Serve.</summary>
+	public static void StopServer() => _server?.Stop();
+
 	/// <summary>A fresh engine with the terms accepted before, then Title, run until the login settles.</summary>
 	public static void StartGame(float seconds = 20f)
 	{
