@@ -251,7 +251,7 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>The owned site's badges on the map: Win (2 defences won) collects the defence reward (getEssenceDefence: its gold applied), Lose (an offense lost) sees the result (getEssenceOffense); either clears the site's count and the badge.</summary>
+	/// <summary>The owned site's badges on the map: Win (2 defences won) collects the defence reward (getEssenceDefence: its gold applied), Lose (an offense lost) sees the result (getEssenceOffense); either clears the site's count and the badge. A loss found on entering the world also shows the site's quick notice.</summary>
 	[Theory]
 	[InlineData("Win", "_getDefence", "getEssenceDefence", ",\"_defenceCount\":2,\"_defenceGold\":2000,\"_gold\":12000")]
 	[InlineData("Lose", "_getOffense", "getEssenceOffense", ",\"_offenseCount\":1")]
@@ -260,12 +260,32 @@ public class SupplierTests
 		Play.Serve(Owned[0], Owned[2],
 			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"" + field + "\":2")),
 			("content/essence/" + request + ".json", "{\"_result\":0,\"_essenceIdx\":31" + reply + "}"));
-		Play.StartGame();
+		Play.StartGame(0);
+		string notice = null;
+		for (int i = 0; i < 40 && notice == null; i++) { EngineLoop.RunSeconds(0.5f); notice = Label("Prefab_SupplierQuickNotice/Root/RewardLabel"); }
+		Assert.Equal(badge == "Lose" ? "Reward: Lv.1 EssenceProduction 1" : null, notice);
+		EngineLoop.RunSeconds(10);
 		Play.Click("Area2/DungeonPosition/Essence/Supplier/" + badge);
 		EssenceOwner owner = Global.Instance.GetInventory().GetEssence(31)._owner;
 		Assert.Equal(0, owner._getDefence + owner._getOffense);
 		Assert.Equal(badge == "Win" ? 12000 : 10000, Global.Instance._GameData._gold);
 		Assert.False(Host.Click("Area2/DungeonPosition/Essence/Supplier/" + badge));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A site opened with defences won since it was last seen shows PopupFXSupplierDefense with their count over its management view.</summary>
+	[Fact]
+	public void OpeningASiteShowsTheDefencesWon()
+	{
+		Play.Serve(Owned[0], Owned[2], ("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_getDefence\":2")));
+		Play.StartGame();
+		Host.Click("Domain");
+		Play.Click("SubMenus/Domain/Supplier");
+		Assert.True(Host.Click("MoveSupplier"));
+		for (int i = 0; i < 60 && PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_SupplierDefense) == null; i++) EngineLoop.Step();
+		Assert.Equal("2 defenders placed!", Label("FX_SupplierDefense/text_line_mid/Label"));
+		EngineLoop.RunSeconds(2);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_SupplierDefense));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
