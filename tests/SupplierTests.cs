@@ -273,6 +273,22 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A site of production type 2 (design 4) opens the legacy view PopupSupplierOld from the map: the player's own shows its manager's production and FuelBtn opens PopupSupplierFuel; another player's shows its defence and Occupy opens PopupBattle on it.</summary>
+	[Theory]
+	[InlineData(1, "EssenceInfo/FuelBtn", PopupManager.PopupType.SupplierFuel)]
+	[InlineData(5, "OccupyInfo/Occupy", PopupManager.PopupType.Battle)]
+	public void OpenALegacySupplierSite(int owner, string button, PopupManager.PopupType opens)
+	{
+		Play.Serve(Owned[0], Owned[2], ("content/essence/getEssence.json", Managed[2].Item2.Replace("\"_essenceId\":1", "\"_essenceId\":4").Replace("\"_userId\":1", "\"_userId\":" + owner)));
+		Play.StartGame();
+		Play.Click("Area2/DungeonPosition/Essence/Supplier");
+		Assert.Equal("EssenceProduction 1", Label("SupplierOld/SupplierInfo/Name"));
+		Assert.Equal(owner == 1 ? "Every 10 s" : null, Label("SupplierOld/EssenceInfo/TimeLabel"));
+		Play.Click("SupplierOld/" + button);
+		Assert.NotNull(PopupManager.Instance.GetPopup(opens));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>A site opened with defences won since it was last seen shows PopupFXSupplierDefense with their count over its management view.</summary>
 	[Fact]
 	public void OpeningASiteShowsTheDefencesWon()
