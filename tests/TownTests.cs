@@ -516,6 +516,27 @@ public class TownTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 	/// <summary>
+	/// The smithy's scroll (production 6, an item of type 6 detail 3) picked, MakeItemBtn sends
+	/// productionTown and the reply plays the scroll crafting effect, not the item one.
+	/// </summary>
+	[Fact]
+	public void CraftAScroll()
+	{
+		Play.Serve(TownList("{\"_idx\":16,\"_slot\":1,\"_facilityId\":6,\"_level\":1}"),
+			("content/world/productionTown.json", "{\"_result\":0,\"_productionId\":6,\"_gold\":9000,\"_itemList\":[{\"_idx\":51,\"_designId\":1210,\"_count\":1}]}"));
+		EnterTown();
+		Play.Click("FacilityPosition/1/1");
+		Play.Click("Facility/ItemList/ScrollView/Grid/6");
+		Assert.Equal("Scroll", Label("Facility/Infomation/On/Name/Label"));
+		Assert.True(Host.Click("Facility/MakeItemBtn"));
+		for (int i = 0; i < 60 && PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_Scroll_Crafting) == null; i++) EngineLoop.Step();
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_Scroll_Crafting));
+		EngineLoop.RunSeconds(3);
+		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(1210));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
 	/// A tap on the smithy (a production facility) opens its production list; the first production
 	/// needs industry 2: learned, MakeItemBtn sends productionTown and the reply's items and gold
 	/// apply; not learned, its name shows red and nothing is sent.
