@@ -57,6 +57,33 @@ public class SuppressorTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>Fuel past the cap (30 for 3 missing points): 1 of the recommended item 52 (worth 3), all 26 of item 51, then the last 52 make 32; Fuel shows PopupSuppressorFuelRefund (32 in, 30 used, 2 back: 2 of item 51, the last entry that is not the recommended item) and sends addFuelSuppressor.</summary>
+	[Fact]
+	public void FuelPastTheCapShowsTheRefund()
+	{
+		Play.Serve(World(("content/suppressor/getSuppressor.json", Stored(0).Item2.Replace("\"_stabilityPoint\":2", "\"_stabilityPoint\":0")),
+			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":26},{\"_idx\":52,\"_designId\":52,\"_count\":2}]}"),
+			("content/suppressor/addFuelSuppressor.json", "{\"_result\":0,\"_data\":" + Data(30) + "}")));
+		Play.StartGame();
+		Play.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
+		Play.Click("Suppressor/Ready");
+		ClickCard("SuppressorFuel/ResourceList", 52);
+		Play.Click("ItemDivide/Down");
+		Play.Click("ItemDivide/OK");
+		ClickCard("SuppressorFuel/ResourceList", 51);
+		Play.Click("ItemDivide/OK");
+		ClickCard("SuppressorFuel/ResourceList", 52);
+		Assert.Equal("32 / 30", Label("SuppressorFuel/Info/TopLabel/AmountLabel"));
+		Play.Click("SuppressorFuel/Fuel", 2);
+		Assert.Equal("Total 32, used 30, refunded 2", Label("SuppressorFuelRefund/Value"));
+		Item back = (Item)GameObject.Find("SuppressorFuelRefund").GetComponentInChildren<ItemCard>()._data;
+		Assert.Equal((51, 2L), (back._designId, back._count));
+		Assert.Equal(30, Global.Instance.GetInventory().GetSuppressor(9)._setMaterial);
+		Play.Click("SuppressorFuelRefund/OK");
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SuppressorFuelRefund));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>With no character the suppressor idles; its card opens PopupSuppressorCharacter, where a picked character previews its cycle (60 min, 10 fuel); Setting sends deploySuppressor and PopupSuppressor shows the reply's character at work.</summary>
 	[Fact]
 	public void AssignASuppressorCharacter()
