@@ -273,6 +273,19 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A site changed since the map last saw it (its update time is not the region's) is synced when opened: updateEssence is sent and its region replaces the map's (the site gone, its mark with it).</summary>
+	[Fact]
+	public void OpeningAChangedSiteSyncsItsRegion()
+	{
+		Play.Serve(Owned[0], Owned[2], ("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_essenceId\":1,", "\"_essenceId\":1,\"_lastUpdateTimeDouble\":1000,")),
+			("content/essence/updateEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
+		Play.StartGame();
+		Play.Click("Area2/DungeonPosition/Essence/Supplier", 2);
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findEssenceIdx);
+		Assert.False(Host.Click("Area2/DungeonPosition/Essence/Supplier"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>A site of production type 2 (design 4) opens the legacy view PopupSupplierOld from the map: the player's own shows its manager's production and FuelBtn opens PopupSupplierFuel; another player's shows its defence and Occupy opens PopupBattle on it.</summary>
 	[Theory]
 	[InlineData(1, "EssenceInfo/FuelBtn", PopupManager.PopupType.SupplierFuel)]
