@@ -251,7 +251,7 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>The owned site's badges on the map: Win (2 defences won) collects the defence reward (getEssenceDefence: its gold applied), Lose (an offense lost) sees the result (getEssenceOffense); either clears the site's count and the badge.</summary>
+	/// <summary>The owned site's badges on the map: Win (2 defences won) collects the defence reward (getEssenceDefence: its gold applied), Lose (an offense lost) sees the result (getEssenceOffense); either clears the site's count and the badge. A loss found on entering the world also shows the site's quick notice.</summary>
 	[Theory]
 	[InlineData("Win", "_getDefence", "getEssenceDefence", ",\"_defenceCount\":2,\"_defenceGold\":2000,\"_gold\":12000")]
 	[InlineData("Lose", "_getOffense", "getEssenceOffense", ",\"_offenseCount\":1")]
@@ -260,7 +260,11 @@ public class SupplierTests
 		Play.Serve(Owned[0], Owned[2],
 			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"" + field + "\":2")),
 			("content/essence/" + request + ".json", "{\"_result\":0,\"_essenceIdx\":31" + reply + "}"));
-		Play.StartGame();
+		Play.StartGame(0);
+		string notice = null;
+		for (int i = 0; i < 40 && notice == null; i++) { EngineLoop.RunSeconds(0.5f); notice = Label("Prefab_SupplierQuickNotice/Root/RewardLabel"); }
+		Assert.Equal(badge == "Lose" ? "Reward: Lv.1 EssenceProduction 1" : null, notice);
+		EngineLoop.RunSeconds(10);
 		Play.Click("Area2/DungeonPosition/Essence/Supplier/" + badge);
 		EssenceOwner owner = Global.Instance.GetInventory().GetEssence(31)._owner;
 		Assert.Equal(0, owner._getDefence + owner._getOffense);
@@ -269,13 +273,48 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>An owned site lost while away (an offense waiting at login) turns its Lose badge on, which raises the supplier quick notice naming the site.</summary>
+	/// <summary>A site changed since the map last saw it (its update time is not the region's) is synced when opened: updateEssence is sent and its region replaces the map's (the site gone, its mark with it).</summary>
 	[Fact]
-	public void SupplierLostWhileAwayRaisesItsQuickNotice()
+	public void OpeningAChangedSiteSyncsItsRegion()
 	{
-		Play.Serve(Owned[0], (Owned[1].Item1, Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_getOffense\":2")));
-		Play.StartGame(8);
-		Assert.Equal("Reward: Lv.1 EssenceProduction 1", Play.Label("Prefab_SupplierQuickNotice/Root/RewardLabel"));
+		Play.Serve(Owned[0], Owned[2], ("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_essenceId\":1,", "\"_essenceId\":1,\"_lastUpdateTimeDouble\":1000,")),
+			("content/essence/updateEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":4}}"));
+		Play.StartGame();
+		Play.Click("Area2/DungeonPosition/Essence/Supplier", 2);
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findEssenceIdx);
+		Assert.False(Host.Click("Area2/DungeonPosition/Essence/Supplier"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A site of production type 2 (design 4) opens the legacy view PopupSupplierOld from the map: the player's own shows its manager's production and FuelBtn opens PopupSupplierFuel; another player's shows its defence and Occupy opens PopupBattle on it.</summary>
+	[Theory]
+	[InlineData(1, "EssenceInfo/FuelBtn", PopupManager.PopupType.SupplierFuel)]
+	[InlineData(5, "OccupyInfo/Occupy", PopupManager.PopupType.Battle)]
+	public void OpenALegacySupplierSite(int owner, string button, PopupManager.PopupType opens)
+	{
+		Play.Serve(Owned[0], Owned[2], ("content/essence/getEssence.json", Managed[2].Item2.Replace("\"_essenceId\":1", "\"_essenceId\":4").Replace("\"_userId\":1", "\"_userId\":" + owner)));
+		Play.StartGame();
+		Play.Click("Area2/DungeonPosition/Essence/Supplier");
+		Assert.Equal("EssenceProduction 1", Label("SupplierOld/SupplierInfo/Name"));
+		Assert.Equal(owner == 1 ? "Every 10 s" : null, Label("SupplierOld/EssenceInfo/TimeLabel"));
+		Play.Click("SupplierOld/" + button);
+		Assert.NotNull(PopupManager.Instance.GetPopup(opens));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>A site opened with defences won since it was last seen shows PopupFXSupplierDefense with their count over its management view.</summary>
+	[Fact]
+	public void OpeningASiteShowsTheDefencesWon()
+	{
+		Play.Serve(Owned[0], Owned[2], ("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_getDefence\":2")));
+		Play.StartGame();
+		Host.Click("Domain");
+		Play.Click("SubMenus/Domain/Supplier");
+		Assert.True(Host.Click("MoveSupplier"));
+		for (int i = 0; i < 60 && PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_SupplierDefense) == null; i++) EngineLoop.Step();
+		Assert.Equal("2 defenders placed!", Label("FX_SupplierDefense/text_line_mid/Label"));
+		EngineLoop.RunSeconds(2);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.FX_SupplierDefense));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
