@@ -331,12 +331,13 @@ public class TownTests
 	}
 
 	/// <summary>
-	/// The pub's and the smithy's Upgrade open the upgrade with the gain of their kind (more guests; the
-	/// next level's production, 1302); its Upgrade sends upgradeFacility and the reply's level 2 stands.
+	/// The pub's, the smithy's and the workshop's Upgrade open the upgrade with the gain of their kind (more
+	/// guests; the next level's production, 1302; the next level); its Upgrade sends upgradeFacility and the reply's level 2 stands.
 	/// </summary>
 	[Theory]
 	[InlineData(2, "Pub/Upgrade", "UpgradeBenefit/Pub: More guests visit the pub.")]
 	[InlineData(6, "Facility/Upgrade", "ProductionFacilify/ItemPosition/1302")]
+	[InlineData(4, "Facility2/Upgrade", "IconPosition2/icon/Name: Lv.2 Workshop")]
 	public void UpgradeThePubOrTheSmithy(int facility, string button, string gain)
 	{
 		string data = "{\"_idx\":12,\"_slot\":1,\"_facilityId\":" + facility + ",\"_level\":";
