@@ -67,7 +67,7 @@ public static class Host
 		return true;
 	}
 
-	/// <summary>A tap on the active object whose path ends with NAME, as NGUI sends it to the object under the finger (on it while it is tapped).</summary>
+	/// <summary>A tap on the active object whose path ends with NAME, as NGUI sends it to the object under the finger (on it while it is tapped, then lifted off it for a frame).</summary>
 	public static bool Tap(string name)
 	{
 		Transform t = FindActive<Transform>(name);
@@ -76,6 +76,10 @@ public static class Host
 		t.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		t.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		t.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		// The finger lifts off it for a frame: what the tap hit is NGUI's last hit.
+		UICamera.lastHit = new RaycastHit { collider = t.GetComponent<Collider>() };
+		Input.Touches[0] = new Touch { position = t.position, phase = TouchPhase.Ended };
+		EngineLoop.Step();
 		Input.Touches.Clear();
 		return true;
 	}

@@ -74,13 +74,13 @@ public class ExpeditionTests
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.ExpeditionReport));
 		Assert.Empty(EngineLoop.Errors);
 	}
+	static readonly string[] Steps = { ",\"_userName\":\"Rival\"", "", "", ",\"_worldList\":[{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":7}]", ",\"_dungeonList\":[{\"_idx\":7,\"_dungeonId\":1301}]", "", ",\"_townState\":{\"_townId\":1}", "" };
 	/// <summary>Expedition and Search match user 7 (ExpeditionMatching: gold 9000), whose world comes in getWorldUser's eight steps, a file a call: the user Rival, world 2 holding dungeon 7 (design 1301), the town; the given files answer the rest.</summary>
 	static void StartExpedition(params (string, string)[] files)
 	{
 		var served = new List<(string, string)>(files) { ("content/Expedition/ExpeditionMatching.json", "{\"_result\":0,\"_expeditionUserId\":7,\"_gold\":9000,\"_actionPoint\":5}") };
-		string[] steps = { ",\"_userName\":\"Rival\"", "", "", ",\"_worldList\":[{\"_idx\":2,\"_worldId\":2,\"_state\":4,\"_dungeonIdx\":7}]", ",\"_dungeonList\":[{\"_idx\":7,\"_dungeonId\":1301}]", "", ",\"_townState\":{\"_townId\":1}", "" };
 		for (int step = 1; step <= 8; step++)
-			served.Add(("content/world/getWorldUser." + step + ".json", "{\"_result\":0,\"_otherUserId\":7,\"_step\":" + step + ",\"_type\":2" + steps[step - 1] + "}"));
+			served.Add(("content/world/getWorldUser." + step + ".json", "{\"_result\":0,\"_otherUserId\":7,\"_step\":" + step + ",\"_type\":2" + Steps[step - 1] + "}"));
 		Play.Serve(served.ToArray());
 		Play.StartGame();
 		Play.Click("Background/Expedition");
@@ -97,6 +97,23 @@ public class ExpeditionTests
 		Assert.True(Global.Instance._GameData._expeditionInfo._isExpedition);
 		Assert.Equal(2, Global.Instance._GameData._expeditionInfo.GetDungeon(7)._worldId);
 		Assert.Equal(9000, Global.Instance._GameData._gold);
+	}
+
+	/// <summary>While visiting Rival, the menu's AgainSearch matches again past the visited user (ExpeditionMatching's 2nd call: user 8, gold 8000) and the chain's next eight replies bring the World scene visiting Other's world.</summary>
+	[Fact]
+	public void AgainSearchVisitsAnotherWorld()
+	{
+		var files = new List<(string, string)> { ("content/Expedition/ExpeditionMatching.2.json", "{\"_result\":0,\"_expeditionUserId\":8,\"_gold\":8000,\"_actionPoint\":5}") };
+		for (int step = 1; step <= 8; step++)
+			files.Add(("content/world/getWorldUser." + (step + 8) + ".json", "{\"_result\":0,\"_otherUserId\":8,\"_step\":" + step + ",\"_type\":2" + Steps[step - 1].Replace("Rival", "Other") + "}"));
+		StartExpedition(files.ToArray());
+
+		Click("GlobalFriendMenu/AgainSearch", 10);
+
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal("World of Other", Label("GlobalFriendMenu/Background/Name"));
+		Assert.True(Global.Instance._GameData._expeditionInfo._isExpedition);
+		Assert.Equal(8000, Global.Instance._GameData._gold);
 	}
 
 	/// <summary>In the expedition the visited world's DungeonList (dungeon 7: design 1301, style 4 of size 10) picks the first card; MoveDungeon fetches it (ExpeditionGetDungeon: monster 31 in slot 1) and opens PopupExpeditionDungeon; Ready opens PopupBattle for it, character 11 is picked and ExpeditionStart sends battleExpedition; the battle plays back, its result's Close returns to World, which leaves visit mode with a schedule (its 5th call) whose reply opens PopupExpeditionBattleResult on the battle's rewards (a win).</summary>

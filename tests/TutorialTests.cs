@@ -64,6 +64,22 @@ public class TutorialTests
 		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet));
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>A tap on the dialogue moves the story on: past its last step (scenario 1 has one) it ends with its reward.</summary>
+	[Fact]
+	public void TapOnTheDialogueEndsTheLastStep()
+	{
+		Play.Serve(("content/scenario/scenario.json", "{\"_result\":0,\"_scenarioID\":1}"));
+		Play.StartGame();
+		Tutorial.RemoveTutorial();
+		Scenario.CheckScenario(1);
+		EngineLoop.RunSeconds(1);
+
+		Assert.True(Host.Tap("ScenarioObject"));
+		EngineLoop.RunSeconds(1);
+		Assert.False(Scenario.IsScenario());
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.TutorialRewardGet));
+		Assert.Empty(EngineLoop.Errors);
+	}
 	/// <summary>On the shipped data, the first world tutorial once finished stays finished when the world is entered again.</summary>
 	[Fact]
 	public void FinishedFirstWorldTutorialDoesNotReplay()
