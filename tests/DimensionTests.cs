@@ -341,7 +341,7 @@ public class DimensionTests
 	}
 
 	/// <summary>The event cube opens on level 1; level 2 stays closed until level 1 is beaten (last level 0);
-	/// the top shows the event cube's tickets held (item 702).</summary>
+	/// the top shows the event cube's tickets held (item 702). Back on level 1, DropInfoBtn lists its random drops.</summary>
 	[Fact]
 	public void EventCubeLocksLevelsAboveTheNextToBeat()
 	{
@@ -358,6 +358,11 @@ public class DimensionTests
 		Assert.Equal("Hard", Label("DimensionCubeScene/RightInfo/RightTopInfo/Condition/DifficultyLabel"));
 		Assert.False(Root().Find("DimensionCubeScene/RightInfo/StartBtn").gameObject.activeSelf);
 		Assert.Equal("Fallen Wolf awaits once Normal is cleared", Label("DimensionCubeScene/RightInfo/CloseLabel"));
+
+		Play.Click("Condition/LevelDown");
+		Assert.Equal("Normal", Label("DimensionCubeScene/RightInfo/RightTopInfo/Condition/DifficultyLabel"));
+		Play.Click("Reward/DropInfoBtn");
+		Assert.Equal(2, Root().Find("PopupRoot/Popup_DimensionCubeDropInfo_Parent/DimensionCubeDropInfo/ScrollView/Grid").childCount);
 		Assert.Empty(EngineLoop.Errors);
 	}
 

@@ -91,8 +91,40 @@ public class FortressTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>
+	/// With the battle popup's skip box checked the stage's battle is not played: the result shows
+	/// at once, the choice is kept for the next fortress battle, and the rewards follow on the map.
+	/// </summary>
+	[Fact]
+	public void CheckedSkipShowsTheStagesResultAtOnce()
+	{
+		Option.SetOption(Option.OptionType.BattleSkip_Fortress, "0");
+		PickForLastStage(false, 16, "OtherWorldBattle", "");
+		Play.Click("BattleSkip/CheckBox");
+		Play.Click("OtherWorldBattle/BattleStart", 5);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Null(Root().Find("Prefab_BattleScene"));
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.BattleResult));
+		Assert.Equal("1", Option.GetOption(Option.OptionType.BattleSkip_Fortress, "0"));
+		Play.Click("BattleResult/Close", 5);
+		Assert.Equal(12000, Global.Instance._GameData._gold);
+		Assert.NotNull(PopupManager.Instance.GetPopup(PopupManager.PopupType.FortressBattleReward));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>Wins the last stage (or boss) of fortress 21 with character 11 and returns to the map.</summary>
 	static void WinLastStage(bool boss, int battleType, string popup, string start, string caught, params (string, string)[] replies)
+	{
+		PickForLastStage(boss, battleType, popup, caught, replies);
+		Play.Click(popup + "/" + start, 20);
+		Assert.Equal("Battle", EngineLoop.ActiveScene);
+		Assert.Equal((Battle.BattleType)battleType, Global.Instance._battleData._battleType);
+		Play.Click("BattleResult/Close", 5);
+		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
+	}
+
+	/// <summary>Opens the last stage (or boss) of fortress 21 and picks character 11 in its battle popup.</summary>
+	static void PickForLastStage(bool boss, int battleType, string popup, string caught, params (string, string)[] replies)
 	{
 		var files = new System.Collections.Generic.List<(string, string)> {
 			("content/otherworld/getFortress.json", "{\"_result\":0,\"_fortressDataList\":[" + Fort(",\"_isBoss\":" + (boss ? "true" : "false") + ",\"_fortressMonsterList\":[{\"_monsterId\":1301,\"_monsterHp\":300}]") + "]}"),
@@ -108,10 +140,5 @@ public class FortressTests
 		Play.Click("Fortress/Occupy");
 		Assert.Equal("Stage 2", Play.Label(popup + "/StageLabel"));
 		Assert.True(Host.Click("ScrollView/Grid/0"));
-		Play.Click(popup + "/" + start, 20);
-		Assert.Equal("Battle", EngineLoop.ActiveScene);
-		Assert.Equal((Battle.BattleType)battleType, Global.Instance._battleData._battleType);
-		Play.Click("BattleResult/Close", 5);
-		Assert.Equal("OtherWorld", EngineLoop.ActiveScene);
 	}
 }
