@@ -387,9 +387,9 @@ public class GuildAgitScene : SceneBase
 				// 건축 가능한 슬롯만 보여줌
 				if (SelectMode.BuildSelect == _selectMode)
 				{
-					// In build mode, only slots whose facility _idx is exactly 0 are offered as
-					// targets.
-					if (facilityData._idx != 0)
+					// In build mode, only slots with no facility (none listed, or _idx 0) are offered
+					// as targets.
+					if (facilityData != null && facilityData._idx != 0)
 						continue;
 				}
 				

@@ -68,6 +68,29 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// A23: the party save slots: the party picked in slot 1 is saved, slot 2 starts empty and keeps its own party,
+	// and going back to slot 1 brings its party again.
+	[Fact]
+	public void PartySlotsKeepTheirOwnParties()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars.Replace("}]}", "},{\"_idx\":12,\"_characterId\":1101,\"_grade\":1,\"_level\":1}]}")));
+		Play.StartGame();
+		PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle).InitPopup(2, new List<int> { 1101 }, Battle.BattleType.Battle_Open_Region);
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/0"));
+		Assert.True(Host.Click("PartySave/Save/Off"));
+		Assert.True(Host.Click("PartySave/2/Off"));
+		Assert.Null(Label("Character/Select/Slot1/0/On/Name"));
+		EngineLoop.RunSeconds(1);
+		Assert.True(Host.Click("ScrollView/Grid/1"));
+		Assert.True(Host.Click("PartySave/Save/Off"));
+		Assert.True(Host.Click("PartySave/1/Off"));
+		Assert.Equal("11", Option.GetOption("BattleBaseCharList_0", ""));
+		Assert.Equal("12", Option.GetOption("BattleBaseCharList_1", ""));
+		Assert.NotNull(Label("Character/Select/Slot1/0/On/Name"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// A23: a unit with a skill for every battle (character 1102, skill 7: a pull and a double blow) fires it in the
 	// playback: the pull draws its chain from the caster to the far monster, then the blow (twice the attack) fells it
 	// at the first stroke.

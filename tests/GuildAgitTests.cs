@@ -77,6 +77,23 @@ public class GuildAgitTests
 	}
 
 	/// <summary>
+	/// The menu's Build opens the shop with no place chosen; Construct then offers the empty places of the base,
+	/// and the tapped one (2) is where the facility is built.
+	/// </summary>
+	[Fact]
+	public void MasterBuildsFromTheMenuOnAChosenPlace()
+	{
+		string built = "{\"_idx\":31,\"_guildId\":5,\"_facilityId\":1,\"_slot\":2,\"_workCnt\":2,\"_workMax\":5,\"_equipMax\":4,\"_timeLimitDouble\":" + Time(24) + "}";
+		EnterAgit(("content/guild/AgitFacilityBuild.json", "{\"_result\":0,\"_data\":" + built + ",\"_dataGuild\":{\"_guildId\":5,\"_guildName\":\"Wolves\",\"_accumMedal\":1339}}"));
+		Play.Click("AgitMenus/Build", 0.5f);
+		Play.Click("GuildAgitFacilityShop/Construct", 0.5f);
+		Play.Click("FacilityPosition/2/PosSelect/Base/Select");
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(1, Global.Instance._GameData._agit.GetFacility(2)._facilityId);
+		Assert.Equal("AgitFacility 1", Label("FacilityPosition/2/2/Name"));
+	}
+
+	/// <summary>
 	/// A facility's build progress: the work, equipment and material support, each as its share of
 	/// the need weighted by AGIT_FACILITYBUILDRATE (0.5, 0.3, 0.2); materials count as their totals.
 	/// </summary>
