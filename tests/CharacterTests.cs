@@ -171,6 +171,26 @@ public class CharacterTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>UpgradeMulti raises up to ten levels at once, capped at the grade's top level (level 5 of 10: +5), in one upgradeCharacter with that count.</summary>
+	[Fact]
+	public void UpgradeMultiRaisesSeveralLevelsAtOnce()
+	{
+		OpenInventory(("content/character/upgradeCharacter.json", "{\"_result\":0,\"_idx\":12,\"_level\":10,\"_grade\":1,\"_gold\":9900}"));
+
+		Play.Click("CharacterInfo/Upgrade");
+		Assert.Equal("Upgrade +5", Play.Label("CharacterUpgrade/UpgradeMulti/Label"));
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		Play.Click("CharacterUpgrade/UpgradeMulti", 2f);
+		System.Console.SetOut(console);
+
+		Assert.Contains("\"_level\":5,\"_grade\":1,\"_upgradeCount\":5", log.ToString());
+		Assert.Equal(10, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._level);
+		Assert.Equal(9900, Global.Instance._GameData._gold);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	[Fact]
 	public void HonorVestitureShowsTheRankPerWorld()
 	{

@@ -90,6 +90,27 @@ public class SearchTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>The result's Retry sends the same character out to the same region again (exploreWorld) and closes the result.</summary>
+	[Fact]
+	public void RetryExploresTheRegionAgain()
+	{
+		Play.Serve(("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"),
+			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
+			("content/world/resultExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3}}"),
+			("content/world/exploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_gold\":9900,\"_cash\":100,\"_data\":" + Exploring + "}"));
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("Search");
+		Host.Click("Area2");
+		Play.Click("SearchComplete", 2);
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._charIdx);
+		Play.Click("SearchResult/Retry", 2);
+		Assert.Equal(11, Global.Instance.GetInventory().GetWorld(2)._charIdx);
+		Assert.Equal(9900, Global.Instance._GameData._gold);
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SearchResult));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// A finished exploration that found a special dungeon (type 3): the result's Close opens PopupDungeonOccupy with
 	/// its visitors and plays the special notice, or the fallen one (with the Fallen mark) for a fallen-event dungeon.
