@@ -61,6 +61,23 @@ public class GuildBossTests
 	}
 
 	/// <summary>
+	/// With the guild's rage past its minimum the master's TryBtn, after the confirmation, starts the fight; the boss
+	/// tab is asked again and shows the fight (HP and AP).
+	/// </summary>
+	[Fact]
+	public void MasterStartsTheFightOnceRageIsFull()
+	{
+		OpenBossTab("\"_state\":1,\"_rage\":120,\"_rageMin\":30", 30, ("content/guild/getGuildTabList.2.json", "{\"_result\":0,\"_tab\":2,\"_newBossAP\":3,\"_newBossAPTimeDouble\":" + Now() +
+			",\"_newBossSchedule\":{\"_guildId\":5,\"_schedule\":2,\"_bossId\":1501,\"_lv\":1,\"_state\":2,\"_hp\":3000},\"_newBossUser\":{\"_rage\":30}}"));
+		Play.Click("IsBoss/TryBtn");
+		Assert.Equal("Start the boss battle?", Play.Label("MsgBox_Two/Msg"));
+		Play.Click("Yes", 2f);
+		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(2, Global.Instance._GameData._newBossSchedule._state);
+		Assert.Equal("3000/3000", Label(Boss + "BossHpInfo/HpText"));
+	}
+
+	/// <summary>
 	/// In the fight TryBtn opens the party popup on the boss; after the confirmation the attack is
 	/// sent with the party, its reply (boss HP left, AP spent) is stored and the battle is played.
 	/// </summary>
