@@ -45,6 +45,24 @@ public class EventTests
 	}
 
 	/// <summary>
+	/// With the book's three days claimed, its streak reward is claimed: the stamp shows and the menu's badge goes.
+	/// </summary>
+	[Fact]
+	public void AttendanceBookClaimsTheStreakReward()
+	{
+		Play.Serve(("content/loginEvent/getLoginEvent.json", "{\"_result\":0,\"_loginEventID\":2,\"_listData\":[{\"_day\":1,\"_checkDay\":true,\"_checkDayReward\":true},{\"_day\":2,\"_checkDay\":true,\"_checkDayReward\":true},{\"_day\":3,\"_checkDay\":true,\"_checkDayReward\":true}]}"),
+			("content/loginEvent/loginEventReward.json", "{\"_result\":0,\"_loginEventID\":2,\"_day\":0,\"_rewardType\":1,\"_rewardValue\":500}"));
+		Play.StartGame();
+		Click("DailyLoginEvent");
+		Click("FinalReward/GetRewardBtn");
+		Click("DailyLoginEventGetReward/Close");
+		Assert.True(Find("PopupRoot/Popup_DailyLoginEvent_Parent/DailyLoginEvent/FinalReward/CompleteMark").gameObject.activeSelf);
+		Assert.True(Global.Instance.GetInventory().GetLoginEventReward(0)._checkDayReward);
+		Assert.False(Find("GlobalMenu/Background/DailyLoginEvent/New").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>
 	/// The attendance book and the monthly pass are fetched again on a scene change when the day
 	/// (UTC+9 calendar day, not 24 hours) has turned since the last fetch or since the last logout.
 	/// </summary>

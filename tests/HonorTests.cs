@@ -28,4 +28,25 @@ public class HonorTests
 		Assert.False(data._isHonorChange);
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	[Fact]
+	public void FirstRiseIntoTheReviewRankAsksForAStoreReview()
+	{
+		Play.Serve(("content/account/getTutorial.json", "{\"_result\":0,\"_tutorialData\":[1]}"));
+		Play.StartGame();
+		GameData data = Global.Instance._GameData;
+		data._isHonorChange = data._isFirstHonorUp = true;
+		data._prevHonorPoint = 0;
+		data._honorPoint = 100;
+
+		SceneDirector.ChangeScene("World");
+		for (int i = 0; i < 600 && Play.Label("MsgBox_Two/Msg") != TableManager.String(53748); i++)
+			EngineLoop.Step();
+		Play.Click("MsgBox_Two/Yes");
+		Assert.Equal(TableManager.String(53749), Play.Label("MsgBox_Two/Msg"));
+		Play.Click("MsgBox_Two/Yes");
+		Assert.Equal(TableManager.String(53750), Play.Label("MsgBox_One/Msg"));
+		Assert.NotEmpty(Option.GetOption(Option.OptionType.MarketReview, string.Empty));
+		Assert.Empty(EngineLoop.Errors);
+	}
 }
