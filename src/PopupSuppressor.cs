@@ -187,9 +187,8 @@ public class PopupSuppressor : PopupBase {
 		_useResourceLabel.text = string.Format(TableManager.String(106523), _oneTimeNeedMaterial);
 		// 준비된 소모 재료 갯수
 		int remainOneTime = 0;
-		// Guarded so that with no fuel loaded the division is skipped. It is still reached when
-		// fuel is present.
-		if (_suppressorData._setMaterial > 0) {
+		// Guarded so that with no fuel loaded, or no character to need any, the division is skipped.
+		if (_suppressorData._setMaterial > 0 && _oneTimeNeedMaterial > 0) {
 			// Integer division counts whole cycles only. For example, 250 fuel at 100 per cycle
 			// shows 2.
 			remainOneTime = _suppressorData._setMaterial / _oneTimeNeedMaterial;

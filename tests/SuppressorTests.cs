@@ -104,6 +104,25 @@ public class SuppressorTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>With 9 fuel in, the placed character 101 picked off in PopupSuppressorCharacter, Setting asks first and Yes sends deploySuppressor with no character; the reply's suppressor, fuel kept and no one to use it, shows idle with no cycle ready.</summary>
+	[Fact]
+	public void RemoveASuppressorCharacter()
+	{
+		Play.Serve(World(Stored(9), ("content/suppressor/deploySuppressor.json", "{\"_result\":0,\"_data\":" + Data(9, 0) + "}")));
+		Play.StartGame();
+		Play.Click("Area2/EtcPosition/Etc/SuppressorRoot/CampIcon");
+		Play.Click("Suppressor/BottomInfo/CharacterCardPosition/Prefab_CharacterCard");
+		CharacterCard card = System.Linq.Enumerable.First(GameObject.Find("PositionCharacterList").GetComponentsInChildren<CharacterCard>(), c => c._data != null && c._data._idx == 103);
+		card.gameObject.SendMessage("OnClick");
+		card.gameObject.SendMessage("OnClick");
+		Play.Click("SuppressorCharacter/Setting");
+		Play.Click("Yes");
+		Assert.Equal(0, Global.Instance.GetInventory().GetSuppressor(9)._characterIdx);
+		Assert.Equal("Idle", Label("Suppressor/BottomInfo/NextTimeLabel"));
+		Assert.Equal("0 cycles ready", Label("Suppressor/BottomInfo/AmountLabel"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>Cancel asks first; Yes sends destroySuppressor, and the reply removes the suppressor from region 2 and its mark from the map, closing the popup behind the demolish effect.</summary>
 	[Fact]
 	public void DismantleASuppressor()
