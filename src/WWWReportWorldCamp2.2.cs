@@ -69,7 +69,7 @@ public class WWWReportWorldCamp2 : WWWData
 		// A report from the search report spends an exploration AP; the reply holds what is left.
 		if (_inputParam._useExploreAP)
 		{
-			_outputParam._exploreAPTime = 1 > _outputParam._exploreAPTimeDouble ? DateTime.MinValue : new DateTime(1970, 1, 1).AddMilliseconds(_outputParam._exploreAPTimeDouble);
+			_outputParam._exploreAPTime = Util.gettimeof64bit(_outputParam._exploreAPTimeDouble);
 			Global.Instance._GameData._exploreActionPoint = _outputParam._exploreAP;
 			Global.Instance._GameData._exploreActionPointUpdateTime = _outputParam._exploreAPTime;
 		}
