@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -60,6 +61,17 @@ public class SearchTests
 		return ("content/world/getWorld.json", "{\"_result\":0,\"_listData\":[{\"_idx\":1,\"_worldId\":1,\"_state\":4},{\"_idx\":2,\"_worldId\":2,\"_state\":4" + fields + "}]}");
 	}
 
+	/// <summary>The search map with region 2 picked, its exploration by character 11 finished (a turn ago, 30 turns gone by); resultExploreWorld answers with RESULT, the given files the rest.</summary>
+	static void OpenFinished(string result, params (string, string)[] files)
+	{
+		Play.Serve(new[] { ("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"),
+			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"), ("content/world/resultExploreWorld.json", result) }.Concat(files).ToArray());
+		Play.StartGame();
+		Host.Click("Domain");
+		Host.Click("Search");
+		Host.Click("Area2");
+	}
+
 	/// <summary>
 	/// A finished exploration: SearchComplete on the map collects it, PopupSearchResult shows the finds and
 	/// its Close opens the monster found (PopupFindMonster); Greeting raises the region's intimacy.
@@ -68,15 +80,9 @@ public class SearchTests
 	public void CollectResultThenGreetTheFoundMonster()
 	{
 		string found = "{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_intimacy\":0,\"_findMonsterId\":1301,\"_findMonsterLimitDouble\":" + Later() + "}";
-		Play.Serve(("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"),
-			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
-			("content/world/resultExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_itemList\":[{\"_designId\":1,\"_count\":10500}],"
-				+ "\"_resultItemList\":[{\"_designId\":1,\"_count\":500}],\"_data\":" + found + "}"),
+		OpenFinished("{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_itemList\":[{\"_designId\":1,\"_count\":10500}],"
+				+ "\"_resultItemList\":[{\"_designId\":1,\"_count\":500}],\"_data\":" + found + "}",
 			("content/world/greetingExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_presentBook\":{\"_isResult\":true,\"_rewardItem\":{\"_designId\":1,\"_count\":1}},\"_data\":" + found.Replace("\"_intimacy\":0", "\"_intimacy\":12") + "}"));
-		Play.StartGame();
-		Host.Click("Domain");
-		Host.Click("Search");
-		Host.Click("Area2");
 		Assert.Equal("Finished", Label("Normal/Searching/Label"));
 		Play.Click("SearchComplete", 2);
 		Assert.Equal(10500, Global.Instance._GameData._gold);
@@ -94,14 +100,8 @@ public class SearchTests
 	[Fact]
 	public void RetryExploresTheRegionAgain()
 	{
-		Play.Serve(("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"),
-			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
-			("content/world/resultExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3}}"),
+		OpenFinished("{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3}}",
 			("content/world/exploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_gold\":9900,\"_cash\":100,\"_data\":" + Exploring + "}"));
-		Play.StartGame();
-		Host.Click("Domain");
-		Host.Click("Search");
-		Host.Click("Area2");
 		Play.Click("SearchComplete", 2);
 		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._charIdx);
 		Play.Click("SearchResult/Retry", 2);
@@ -120,13 +120,7 @@ public class SearchTests
 	[InlineData(1502, "Fallen Shrine", true)]
 	public void CollectASpecialDungeonFind(int dungeonId, string name, bool fallen)
 	{
-		Play.Serve(("content/character/getCharacter.json", Chars), ("content/schedule/schedule.json", "{\"_result\":0,\"_totalTurn\":30}"),
-			World2(",\"_charIdx\":11,\"_charId\":1301,\"_totalTurn\":1"),
-			("content/world/resultExploreWorld.json", "{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_findDungeonId\":" + dungeonId + ",\"_findDungeonLimitDouble\":" + Later() + "}}"));
-		Play.StartGame();
-		Host.Click("Domain");
-		Host.Click("Search");
-		Host.Click("Area2");
+		OpenFinished("{\"_result\":0,\"_worldId\":2,\"_charIdx\":11,\"_charId\":1301,\"_cash\":100,\"_data\":{\"_idx\":2,\"_worldId\":2,\"_state\":3,\"_findDungeonId\":" + dungeonId + ",\"_findDungeonLimitDouble\":" + Later() + "}}");
 		Play.Click("SearchComplete", 2);
 		Play.Click("SearchResult/Close", 2);
 		Assert.Equal(name, Label("DungeonOccupy/Name"));
