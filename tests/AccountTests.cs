@@ -22,7 +22,7 @@ public class AccountTests
 	[InlineData("Hero", 0)]
 	public void FirstNicknameIsCheckedThenSent(string name, int refusal)
 	{
-		string connect = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "connect.json")).Replace("\"_userName\": \"Guest\"", "\"_userName\": \"\"");
+		string connect = Play.Shipped("connect.json").Replace("\"_userName\": \"Guest\"", "\"_userName\": \"\"");
 		Play.Serve(("connect.json", connect), ("content/account/changeName.json", "{\"_result\":0,\"_userName\":\"Hero\"}"));
 		Play.StartGame();
 		Assert.Equal("Login", EngineLoop.ActiveScene);
@@ -197,12 +197,8 @@ public class AccountTests
 			Assert.Equal("acc-1", GameServicesManager.LoginID);
 			Assert.Equal("Account linked", Message("MsgBox_One"));
 			Assert.Null(GameObject.Find("Sign"));
-			StringWriter log = new StringWriter();
-			TextWriter console = Console.Out;
-			Console.SetOut(log);
-			Assert.True(Host.Click("Google/Menu/Achievement"));
-			Console.SetOut(console);
-			Assert.Equal("[GameServices] ShowAchievementsUI", log.ToString().Trim());
+			string log = Play.Printed(() => Assert.True(Host.Click("Google/Menu/Achievement")));
+			Assert.Equal("[GameServices] ShowAchievementsUI", log.Trim());
 
 			Play.Click("Google/Menu/SignOut");
 			Assert.Equal("", GameServicesManager.LoginID);

@@ -8,17 +8,13 @@ public class AuctionTests
 	/// <summary>The body of the first request to PATH that the clicks ("INPUT=text" types) send, or null.</summary>
 	static string Sent(string path, params string[] clicks)
 	{
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		try
+		string log = Play.Printed(() =>
 		{
 			foreach (string name in clicks)
 				if (name.Contains('=')) Assert.True(Host.Type(name.Split('=')[0], name.Split('=')[1]));
 				else Play.Click(name);
-		}
-		finally { System.Console.SetOut(console); }
-		return log.ToString().Split('\n').FirstOrDefault(l => l.StartsWith("POST /" + path));
+		});
+		return log.Split('\n').FirstOrDefault(l => l.StartsWith("POST /" + path));
 	}
 
 	/// <summary>Logs in holding 20 Iron Swords and opens the auction house on the server's listing (the replies override).</summary>

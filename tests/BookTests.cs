@@ -332,12 +332,8 @@ public class BookTests
 		Click("DevelopTest/UnionTest");
 		Assert.True(Host.Type("InputSet/Input1", "1"));
 		Assert.True(Host.Type("InputSet/Input2", "5"));
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = Console.Out;
-		Console.SetOut(log);
-		Click("DevelopTestInput/OK");
-		Console.SetOut(console);
-		Assert.Contains("\"_targetId\":1,\"_curValue\":5,\"_isReset\":false", log.ToString());
+		string log = Play.Printed(() => Click("DevelopTestInput/OK"));
+		Assert.Contains("\"_targetId\":1,\"_curValue\":5,\"_isReset\":false", log);
 		Assert.Equal(5, UnionManager.Instance.GetUnion(1)._curValue);
 		Assert.Empty(EngineLoop.Errors);
 	}

@@ -179,13 +179,9 @@ public class CharacterTests
 
 		Play.Click("CharacterInfo/Upgrade");
 		Assert.Equal("Upgrade +5", Play.Label("CharacterUpgrade/UpgradeMulti/Label"));
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		Play.Click("CharacterUpgrade/UpgradeMulti", 2f);
-		System.Console.SetOut(console);
+		string log = Play.Printed(() => Play.Click("CharacterUpgrade/UpgradeMulti", 2f));
 
-		Assert.Contains("\"_level\":5,\"_grade\":1,\"_upgradeCount\":5", log.ToString());
+		Assert.Contains("\"_level\":5,\"_grade\":1,\"_upgradeCount\":5", log);
 		Assert.Equal(10, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(12)._level);
 		Assert.Equal(9900, Global.Instance._GameData._gold);
 		Assert.Empty(EngineLoop.Errors);
@@ -499,13 +495,9 @@ public class CharacterTests
 		Host.Click("Inventory");
 		EngineLoop.RunSeconds(1f);
 
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		Play.Click("TopLabel/CancelBtn");
-		System.Console.SetOut(console);
+		string log = Play.Printed(() => Play.Click("TopLabel/CancelBtn"));
 
-		Assert.Contains("/content/world/deployTown/ {\"_townId\":1,\"_charList\":[11]", log.ToString());
+		Assert.Contains("/content/world/deployTown/ {\"_townId\":1,\"_charList\":[11]", log);
 		Assert.Equal(11, town._charSlot1);
 		Assert.Equal(0, town._charSlot2);
 		Assert.Empty(EngineLoop.Errors);

@@ -189,7 +189,7 @@ public class DungeonTests
 	[Fact]
 	public void BattlePreparationShowsTheBasesBuff()
 	{
-		string connect = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "connect.json"));
+		string connect = Play.Shipped("connect.json");
 		ServeFoundDungeon(("connect.json", connect.Replace("\"_result\": 0,", "\"_result\": 0, \"_guildId\": 8,")), ("content/guild/AgitFacilityActiveGet.json", "{\"_result\":0,\"_data\":[{\"_idx\":31,\"_guildId\":8,\"_facilityId\":1,\"_slot\":1,\"_isActive\":true,\"_timeActiveDouble\":" + Later() + "}]}"));
 		Start();
 		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");

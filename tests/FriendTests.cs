@@ -9,7 +9,7 @@ public class FriendTests
 	/// <summary>The shipped login with the player's honor raised to the rank that allows 20 friends.</summary>
 	static (string, string) Connect()
 	{
-		string text = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "data", "connect.json"));
+		string text = Play.Shipped("connect.json");
 		return ("connect.json", text.Replace("\"_result\": 0,", "\"_result\": 0, \"_honorPoint\": 100,"));
 	}
 
@@ -143,7 +143,7 @@ public class FriendTests
 	[InlineData(false, "Msg: The friends list is full")]
 	public void AskAcceptsAPendingRequestWithinTheCap(bool roomLeft, string message)
 	{
-		string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "data", "connect.json"));
+		string shipped = Play.Shipped("connect.json");
 		Open(("connect.json", roomLeft ? Connect().Item2 : shipped),
 			("content/friends/searchFriends.json", "{\"_result\":0,\"_leaderList\":[{\"_userId\":9,\"_userName\":\"Cy\",\"_honorPoint\":5,\"_strChangeTime\":\"2026-01-03 00:00:00\"}]}"),
 			("content/friends/acceptFriends.json", "{\"_result\":0,\"_list\":[{\"_otherUserId\":9,\"_strCreateTime\":\"2026-01-05 00:00:00\"}],"
@@ -240,12 +240,8 @@ public class FriendTests
 			Assert.True(grid.Find("fb-3/NoGameData").gameObject.activeSelf);
 			Assert.Equal("Ann Lee", grid.Find("fb-3/NoGameData/RealName").GetComponent<UILabel>().text);
 
-			System.IO.StringWriter log = new System.IO.StringWriter();
-			System.IO.TextWriter console = Console.Out;
-			Console.SetOut(log);
-			Click("FacebookRoot/Invite");
-			Console.SetOut(console);
-			Assert.Contains("[Facebook] AppInvite http://127.0.0.1/", log.ToString());
+			string log = Play.Printed(() => Click("FacebookRoot/Invite"));
+			Assert.Contains("[Facebook] AppInvite http://127.0.0.1/", log);
 			Assert.Empty(EngineLoop.Errors);
 		}
 		finally

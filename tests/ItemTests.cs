@@ -185,14 +185,10 @@ public class ItemTests
 		Assert.True(Host.Click("EquipRoot/Item/Grid/1"));
 		Play.Click("ItemUpgrade_Select/Select");
 
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		Play.Click("EnchantGo", 3f);
-		System.Console.SetOut(console);
+		string log = Play.Printed(() => Play.Click("EnchantGo", 3f));
 
-		Assert.Contains("\"_targetItemIdx\":0,\"_targetItemId\":1203,", log.ToString());
-		Assert.Contains("\"_targetCharacterIdx\":11,\"_targetCharacterId\":1201,\"_targetCharacterEquipSlot\":2", log.ToString());
+		Assert.Contains("\"_targetItemIdx\":0,\"_targetItemId\":1203,", log);
+		Assert.Contains("\"_targetCharacterIdx\":11,\"_targetCharacterId\":1201,\"_targetCharacterEquipSlot\":2", log);
 		Assert.Equal(5, Global.Instance.GetInventory().GetCharacterDataOnlyOwner(11)._itemSlot2._magicId);
 		Assert.Empty(EngineLoop.Errors);
 	}

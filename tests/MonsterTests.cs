@@ -154,13 +154,9 @@ public class MonsterTests
 		Host.Click("Monster");
 		EngineLoop.RunSeconds(1f);
 
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		Play.Click("TopLabel/Clear");
-		System.Console.SetOut(console);
+		string log = Play.Printed(() => Play.Click("TopLabel/Clear"));
 
-		Assert.Contains("\"_monSlot1\":0,\"_monSlot2\":21,", log.ToString());
+		Assert.Contains("\"_monSlot1\":0,\"_monSlot2\":21,", log);
 		Assert.Null(Global.Instance.GetInventory().getMonsterDungeon(22));
 		Assert.Equal(1, Global.Instance.GetInventory().getMonsterDungeon(21)._idx);
 		Assert.Empty(EngineLoop.Errors);

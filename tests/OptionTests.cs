@@ -38,13 +38,12 @@ public class OptionTests
 		Assert.Equal(0, Option.GetOption(Option.OptionType.LowQuality, 0));
 		Assert.True(Global.Instance._GameData._pushEnable);
 
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		Host.Click("Option/Close");
-		EngineLoop.RunSeconds(1);
-		Console.SetOut(console);
-		Assert.Contains("optionChange/ {\"_pushTokenType\":0,\"_pushToken\":\"Editor\",\"_pushEnable\":0,\"_pushWorldBossEnable\":1", log.ToString());
+		string log = Play.Printed(() =>
+		{
+			Host.Click("Option/Close");
+			EngineLoop.RunSeconds(1);
+		});
+		Assert.Contains("optionChange/ {\"_pushTokenType\":0,\"_pushToken\":\"Editor\",\"_pushEnable\":0,\"_pushWorldBossEnable\":1", log);
 		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.Option));
 		Assert.False(Global.Instance._GameData._pushEnable);
 		Assert.Equal(0, Option.GetOption(Option.OptionType.PushPubUpdate, 1));
@@ -84,28 +83,20 @@ public class OptionTests
 		Play.StartGame();
 		Option.SetOption(Option.OptionType.PushFullReport, option);
 
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		PushHandler.Instance.SendMessage("OnApplicationPause", true);
-		Console.SetOut(console);
+		string log = Play.Printed(() => PushHandler.Instance.SendMessage("OnApplicationPause", true));
 
-		Assert.Contains("CancelAllLocalNotification", log.ToString());
-		Assert.Equal(scheduled, log.ToString().Contains(": The town report is full"));
+		Assert.Contains("CancelAllLocalNotification", log);
+		Assert.Equal(scheduled, log.Contains(": The town report is full"));
 	}
 	/// <summary>Each reply's currency change is reported to analytics: the login brings the account's gold and cash as increases.</summary>
 	[Fact]
 	public void CurrencyChangesAreReportedToAnalytics()
 	{
 		Play.Serve();
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		Play.StartGame();
-		Console.SetOut(console);
+		string log = Play.Printed(() => Play.StartGame());
 
-		Assert.Contains("event Currency/gold_increase_quantity/WWWConnect/10000", log.ToString());
-		Assert.Contains("event Currency/cash_increase_quantity/WWWConnect/100", log.ToString());
+		Assert.Contains("event Currency/gold_increase_quantity/WWWConnect/10000", log);
+		Assert.Contains("event Currency/cash_increase_quantity/WWWConnect/100", log);
 	}
 	/// <summary>The start loads the saved PvP auto-save option; AutoSave in the PvP defense party sends the flipped option, the reply sets it and its check mark.</summary>
 	[Fact]

@@ -38,6 +38,20 @@ public static class Play
 		_server.Start(Port, folder);
 	}
 
+	/// <summary>What the game, its stand-ins and the server print while ACT runs (the server prints each request).</summary>
+	public static string Printed(Action act)
+	{
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { act(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
+	/// <summary>The shipped data folder's file at PATH (e.g. connect.json), for a test to serve changed.</summary>
+	public static string Shipped(string path) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", path));
+
 	/// <summary>The server goes down (the network is lost) until the next Serve.</summary>
 	public static void StopServer() => _server?.Stop();
 

@@ -237,7 +237,7 @@ public class PvpTests
 	[Fact]
 	public void WithoutTicketsAMatchIsBoughtForGold()
 	{
-		string login = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "connect.json")).Replace("\"_pvpActionPoint\": 5", "\"_pvpActionPoint\": 0")
+		string login = Play.Shipped("connect.json").Replace("\"_pvpActionPoint\": 5", "\"_pvpActionPoint\": 0")
 			.Replace("\"_strPvpActionPointUpdateTime\": \"2026-01-01 00:00:00\"", "\"_strPvpActionPointUpdateTime\": \"" + System.DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss") + "\"");
 		OpenLobby(("connect.json", login),
 			("content/Pvp/getPvpMyRank.json", "{\"_result\":0,\"_curPvpInfo\":{" + Season + ",\"_rankPoint\":1600},\"_prevPvpInfo\":{\"_strStartTime\":\"2025-01-01 00:00:00\",\"_strEndTime\":\"2026-01-01 00:00:00\"}}"),

@@ -57,12 +57,8 @@ public class RankingTests
 		Play.Click("IncomeRanking/Search", 0.5f);
 		Assert.True(Host.Type("Input/Input", "Top"));
 		Global.Instance._GameData._expeditionInfo._townState._townId = 1; // the town step, which one served file can't give in turn
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		Play.Click("Input/OK", 5);
-		System.Console.SetOut(console);
-		Assert.Contains("/content/world/getWorldUser/ {\"_otherUserId\":5,\"_step\":1,\"_type\":4", log.ToString());
+		string log = Play.Printed(() => Play.Click("Input/OK", 5));
+		Assert.Contains("/content/world/getWorldUser/ {\"_otherUserId\":5,\"_step\":1,\"_type\":4", log);
 		ExpeditionInfo visit = Global.Instance._GameData._expeditionInfo;
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		Assert.True(visit._isExpedition);

@@ -22,12 +22,8 @@ public class ShopTests
 	/// <summary>The body of the first request to PATH that the clicks send.</summary>
 	static string Sent(string path, params string[] clicks)
 	{
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		try { foreach (string name in clicks) Play.Click(name); EngineLoop.RunSeconds(1); }
-		finally { System.Console.SetOut(console); }
-		return log.ToString().Split('\n').First(l => l.StartsWith("POST /" + path));
+		string log = Play.Printed(() => { foreach (string name in clicks) Play.Click(name); EngineLoop.RunSeconds(1); });
+		return log.Split('\n').First(l => l.StartsWith("POST /" + path));
 	}
 
 	static string Label(string path)

@@ -289,7 +289,7 @@ public class TownTests
 	[InlineData(300, 1, 0)]
 	public void LevelUpToTownThreeNeedsHonorAndIndustry(int honor, int learned, int message)
 	{
-		string connect = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "connect.json"));
+		string connect = Play.Shipped("connect.json");
 		Play.Serve(("connect.json", connect.Replace("\"_townId\": 1", "\"_townId\": 2")),
 			("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":31,\"_designId\":1301,\"_count\":3}]}"),
 			("content/industry/getIndustry.json", "{\"_result\":0,\"_listData\":[{\"_industryIdx\":3,\"_isEnable\":" + learned + ",\"_level\":1}]}"),
@@ -317,7 +317,7 @@ public class TownTests
 	[InlineData(2, 1, 0)]
 	public void ConstructNeedsTheTownGradeAndIndustry(int town, int learned, int message)
 	{
-		string connect = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "connect.json"));
+		string connect = Play.Shipped("connect.json");
 		Play.Serve(("connect.json", connect.Replace("\"_townId\": 1", "\"_townId\": " + town)),
 			("content/industry/getIndustry.json", "{\"_result\":0,\"_listData\":[{\"_industryIdx\":1,\"_isEnable\":" + learned + ",\"_level\":1}]}"));
 		EnterTown();
@@ -611,12 +611,8 @@ public class TownTests
 		Play.Click("Facility/MakeItemBtn");
 		Assert.Equal("+1", Label("ItemUpgrade_Select/InventoryRoot/PositionList/ItemList/ScrollView/Col/0/0/On/UpgradeCount"));
 		Play.Click("ItemUpgrade_Select/InventoryRoot/PositionList/ItemList/ScrollView/Col/0/1");
-		System.IO.StringWriter log = new System.IO.StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		try { Assert.True(Host.Click("ItemUpgrade_Select/Select")); EngineLoop.RunSeconds(3); }
-		finally { System.Console.SetOut(console); }
-		string body = System.Linq.Enumerable.First(log.ToString().Split('\n'), l => l.StartsWith("POST /content/world/productionTown/"));
+		string log = Play.Printed(() => { Assert.True(Host.Click("ItemUpgrade_Select/Select")); EngineLoop.RunSeconds(3); });
+		string body = System.Linq.Enumerable.First(log.Split('\n'), l => l.StartsWith("POST /content/world/productionTown/"));
 		Assert.Contains("\"_materialEquipItemIdxList\":[42]", body);
 		Assert.Equal(1, Global.Instance.GetInventory().GetItemCount(1301));
 		Assert.Empty(EngineLoop.Errors);

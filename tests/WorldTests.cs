@@ -199,13 +199,9 @@ public class WorldTests
 		Scheduler.Instance.init(new ScheduleParamOutput { _totalTurn = 2, _boost = 1, _lastChangeTime = DateTime.UtcNow.AddHours(9) });
 		EngineLoop.Step();
 
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		Play.Click("Town/Report");
-		Console.SetOut(console);
+		string log = Play.Printed(() => Play.Click("Town/Report"));
 		Assert.Equal(10500, Global.Instance._GameData._gold);
-		Assert.Contains("Currency/gold_increase_quantity/WWWReportTown/500", log.ToString());
+		Assert.Contains("Currency/gold_increase_quantity/WWWReportTown/500", log);
 		Transform report = PopupManager.Instance.GetPopup(PopupManager.PopupType.Report).transform;
 		Assert.Equal("125", report.Find("AllRoot/GoldProfit/Income/NowProfit").GetComponent<UILabel>().text);
 		Assert.Equal(TableManager.String(TableManager.Instance.GetDesignSeason(1)._name) + " 1/2", report.Find("Season/End/Label").GetComponent<UILabel>().text);
