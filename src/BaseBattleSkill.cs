@@ -229,12 +229,16 @@ public class BaseBattleSkill
                     continue;
 
                 if (targetIndex == battleSkill._designSkill._index)
+                {
                     battleSkill.releaseSkill();
+                    battleSkill._lastDelayCheckTime = time;
+                }
             }
         }
 
         // Starts this skill's cooldown and delay and consumes one use after it fires.
         releaseSkill();
+        _lastDelayCheckTime = time;
 
         return true;
     }
@@ -557,14 +561,17 @@ public class BaseBattleSkill
         else
             _delayAmount = (decimal)_designSkill._delay;
 
-        // Reset to 0, so the next isDelayTime sees the whole battle time as elapsed since this
-        // point.
+        // Reset to 0 here; callers that release at a known battle time set it to that time
+        // afterwards.
         _lastDelayCheckTime = 0.0m;
 
         releaseCount();
 
         if (_isPrevEnemyAttackCondition)
+        {
+            _isPrevEnemyAttackCondition = false;
             initEnemyAttackCount(false, 100, 0);
+        }
 
         if (_isNormalAttackCondition)
         {
