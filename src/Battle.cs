@@ -614,6 +614,7 @@ public class Battle
 				return false;
 
 			// 이동 패킷을 넣어준다.
+			format._time = time;
 			format._actionObject = BattleObject.Copy(obj);
 			_listData.Add(format);
 
