@@ -1047,7 +1047,7 @@ public class BattlePlayer
 	public static void getRankPoint(byte _result, int curRankPoint, int curEnemyRankPoint, ref int getRankPoint)
 	{
 		// The ranking row is looked up with a floor of 1000, so players below 1000 use the 1000
-		// row. The formula below still uses the raw curRankPoint.
+		// row. The formula below uses the same floored rank point.
 		DesignRankingMode rankingMode = TableManager.Instance.getRankByPoint (Math.Max(1000, curRankPoint));
 		
 		byte result = _result;
@@ -1068,15 +1068,15 @@ public class BattlePlayer
 		{
 			// Win: (10000 / (0.4 * curRankPoint)) scales the gain down as the player's own rank
 			// point rises. Example: curRankPoint 1000, confidence 0.333, _winValue 1 gives 25 *
-			// 0.667 = 16.67, truncated to 16. curRankPoint of 0 divides by zero, which gives
-			// infinity in double arithmetic, not an exception.
-			getRankPoint = (int)(Math.Truncate((10000.0 / (0.4 * curRankPoint)) * (1.0 - confidence) * rankingMode._winValue));
+			// 0.667 = 16.67, truncated to 16. The rank point is floored at 1000 as in the row
+			// lookup, so the divisor is never zero.
+			getRankPoint = (int)(Math.Truncate((10000.0 / (0.4 * Math.Max(1000, curRankPoint))) * (1.0 - confidence) * rankingMode._winValue));
 		}
 		else
 		{
 			// Any result other than 0 or 1 takes this branch, and (0 - confidence) makes the value
 			// negative. Truncate rounds toward zero, so a loss of -8.9 becomes -8.
-			getRankPoint = (int)(Math.Truncate((10000.0 / (0.4 * curRankPoint)) * (0.0 - confidence) * rankingMode._loseValue));
+			getRankPoint = (int)(Math.Truncate((10000.0 / (0.4 * Math.Max(1000, curRankPoint))) * (0.0 - confidence) * rankingMode._loseValue));
 		}
 	}
 
