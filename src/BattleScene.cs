@@ -976,8 +976,13 @@ public class BattleScene : SceneBase
 			BattleObject obj = format._objectList[i];
 			BattleGameObject targetObject = getBattleGameObject(obj);
 			
-			// getBattleGameObject can return null for an unknown slot, and this loop does not
-			// guard against it.
+			// getBattleGameObject can return null for an unknown slot, and such a target is
+			// skipped.
+			if (null == targetObject)
+			{
+				continue;
+			}
+			
 			if (targetObject._battleObj != null)
 			{
 				actionHp = targetObject._battleObj._curHp; // 기존 방식
@@ -1098,7 +1103,10 @@ public class BattleScene : SceneBase
 				{
 					BattleObject obj = format._objectList[0];
 					BattleGameObject targetObject = getBattleGameObject(obj);
-					targetObject.CreateChainEffect(actionObject.transform, 0.5f);
+					if (null != targetObject)
+					{
+						targetObject.CreateChainEffect(actionObject.transform, 0.5f);
+					}
 				}
 			}
 		}
