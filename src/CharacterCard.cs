@@ -269,6 +269,21 @@ public class CharacterCard : BaseCard
 			setChildIng();
 		}
 
+		if (true == isChildState(eControlChild.BattleStat))
+		{
+			setChildBattleStat();
+		}
+
+		if (true == isChildState(eControlChild.ExploreStat))
+		{
+			setChildExploreStat();
+		}
+
+		if (true == isChildState(eControlChild.ManageStat))
+		{
+			setChildManageStat();
+		}
+
 		if (true == isChildState(eControlChild.Restriction))
 		{
 			setChildRestriction();
