@@ -44,10 +44,12 @@ public class CharacterCardToolTip : BaseCardToolTip
 
         Character character = _cardData._data as Character;
         DesignCharacter designCharacter = character.getDesignData();
+        if (designCharacter == null)
+            return;
         DesignCharacterJob designJob = TableManager.Instance.GetDesignCharacterJob(designCharacter._job);
         DesignCharacterGrade designGrade = TableManager.Instance.GetDesignCharacterGrade(character._grade);
-        // designCharacter is already used on the line above to look up the job, so this null check
-        // cannot protect that lookup.
+        // designCharacter is checked before the job lookup above; this check covers the job and
+        // grade.
         if (designCharacter == null || designJob == null || designGrade == null)
             return;
 
@@ -264,9 +266,8 @@ public class CharacterCardToolTip : BaseCardToolTip
                 btn.name = string.Format("skillCard{0}", i + 1);
 
                 SkillCard card = btn.GetComponent<SkillCard>();
-                // The skill delegate is bound only when the card lists are built. If the first
-                // character shown was a friend's, the reused skill cards never get OnSkillEnchant,
-                // even for the player's own characters later.
+                // The skill delegate is bound here when the card lists are built, and set again
+                // for each character when the cards are reused.
                 if ((_cardData._data as Character)._friendsUserId < 1)
                 {
                     card._cardValidDelegate = new BaseCard.CardValidDelegate(OnSkillEnchant);
@@ -282,6 +283,7 @@ public class CharacterCardToolTip : BaseCardToolTip
             foreach (SkillCard card in _skillList)
             {
                 card.Select(false);
+                card._cardValidDelegate = ((_cardData._data as Character)._friendsUserId < 1) ? new BaseCard.CardValidDelegate(OnSkillEnchant) : null;
             }
         }
 
