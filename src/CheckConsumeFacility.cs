@@ -109,8 +109,10 @@ public class CheckConsumeFacility : CheckConsume
 		long countEnchantMagic = Global.Instance.GetInventory().GetItemCountNotEnchantMagic( itemCondition._designItem._index );
 
 		// A difference means some owned copies are enchanted or magic; the id is queued so the
-		// player is asked which one to use. Each call queues the id again.
-		if( count != countEnchantMagic  )
+		// player is asked which one to use. An id already pending or already chosen is not queued again.
+		if( count != countEnchantMagic &&
+		    !_selectEquipList.Contains( itemCondition._designItem._index ) &&
+		    !_selectEquipResultIdList.Contains( itemCondition._designItem._index ) )
 		{
 			_selectEquipList.Add( itemCondition._designItem._index );
 		}
