@@ -396,6 +396,11 @@ public class CompEventAccess : CompEvent {
 		// The clock is re-read on every show so the remaining-time labels are current.
 		this._curTime = DateTime.UtcNow.AddHours(9.0);
 
+		if(this._data == null ) {
+			base.ClosePopup();
+			return;
+		}
+
 		if( this._data._eventType == EventList.eventType.access ) {
 			this.updateListAccess();
 		}
