@@ -75,12 +75,13 @@ public class CompEventTab : MonoBehaviour
         if (isState)
         {
             // Built lazily on first selection. An event type with no view returns null here, and
-            // On would then fail.
+            // is then skipped.
             if (null == _compEvent)
             {
                 _compEvent = AttachEventObj();
             }
-            _compEvent.On();
+            if (null != _compEvent)
+                _compEvent.On();
         }
         else
         {
@@ -97,8 +98,8 @@ public class CompEventTab : MonoBehaviour
             return compEvent;
         }
 
-        // The child object is created before the type check, so types with no view still leave an
-        // empty child under _viewForm.
+        // The child object is created before the type check, and is removed again for types with
+        // no view.
         GameObject instance = NGUITools.AddChild(_viewForm.gameObject);
         instance.name = string.Format("{0}", _eventData._eventIdx);
 
@@ -128,6 +129,10 @@ public class CompEventTab : MonoBehaviour
         if (null != compEvent)
         {
             compEvent.AttachPrefab(_eventData._eventIdx);
+        }
+        else
+        {
+            Destroy(instance);
         }
         return compEvent;
     }
