@@ -101,6 +101,7 @@ public class CompFastSearch : MonoBehaviour
             }
 
             _toolTip = null;
+            _selectWorld = null;
 
             if (popup != null)
             {
@@ -180,6 +181,8 @@ public class CompFastSearch : MonoBehaviour
 
         if (isToolTip == false)
         {
+            _checkCondition = 0;
+
             if (_selectWorld != null)
             {
                 _selectWorld.SelectFastSearch(true, selectWorldType);
