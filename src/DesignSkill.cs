@@ -21,7 +21,7 @@ public class DesignSkillFunction
 
 	/// <summary>
 	/// Tells getValue whether _value is stored scaled by 10000. Types not listed, including
-	/// stat_mobility and explore_essence_condition_essencetype, fall through to false and are read
+	/// stat_mobility, fall through to false and are read
 	/// as whole numbers.
 	/// </summary>
 	public bool IsDecimal()
@@ -47,6 +47,7 @@ public class DesignSkillFunction
 			case (int)DesignSkill.eSkill.explore_essence :
 			case (int)DesignSkill.eSkill.explore_essence_condition_worldgroup :
 			case (int)DesignSkill.eSkill.explore_essence_condition_worldtype :
+			case (int)DesignSkill.eSkill.explore_essence_condition_essencetype :
 			case (int)DesignSkill.eSkill.deploy_facility :
 			case (int)DesignSkill.eSkill.deploy_facility_profit :
 			case (int)DesignSkill.eSkill.deploy_facility_condition :
