@@ -131,7 +131,9 @@ public class DimensionCubeScene : SceneBase
         _selectMark = _selectInfo.transform.Find("CubeMark").GetComponent<UISprite>();
         _selectName = _selectInfo.transform.Find("CubeName").GetComponent<UILabel>();
 
-        SlideTouchInput slideTouch = gameObject.AddComponent<SlideTouchInput>();
+        SlideTouchInput slideTouch = gameObject.GetComponent<SlideTouchInput>();
+        if (slideTouch == null)
+            slideTouch = gameObject.AddComponent<SlideTouchInput>();
         slideTouch.SetDelegate(callBackSlideTouchInputDelegate);
 
         UpdateMoneyInfo();
@@ -222,6 +224,7 @@ public class DimensionCubeScene : SceneBase
 
         int position = 0;
         CompDimensionCubeSpine cubeSpine = null;
+        _cubeSpineList.Clear();
         for (DayOfWeek i = DayOfWeek.Monday; i <= DayOfWeek.Friday; i++)
         {
             positionTable.TryGetValue(i, out position);
