@@ -13,7 +13,7 @@ public class DimensionFloor : MonoBehaviour {
     // 몬스터들을 그릴 그리드
     private UIGrid _monsterGrid = null;
     // 몬스터 스파인초기화 여부
-    private bool _isMonsterSpineInit = true;
+    private bool _isMonsterSpineInit = false;
 
 	/// <summary>
 	/// Sets up both the selected and the unselected label, the background, and one reward card.
@@ -111,8 +111,8 @@ public class DimensionFloor : MonoBehaviour {
     // 몬스터 스파인 초기화
     public void MonsterSpineInit()
     {
-        // This only returns early while the flag is true, and the field starts as true, so spines
-        // are never built unless something clears the flag.
+        // This only returns early while the flag is true, which is set once the spines are built,
+        // so spines are built on the first call only.
         if (_isMonsterSpineInit)
             return;
 
