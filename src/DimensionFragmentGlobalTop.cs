@@ -30,13 +30,15 @@ public class DimensionFragmentGlobalTop : MonoBehaviour
         _money = menu.Find ("Money").Find ("Count").GetComponent<UILabel> ();
         // Cash
         _cash = menu.Find ("Cash").Find ("Count").GetComponent<UILabel> ();
-        DesignItem ticketItem = TableManager.Instance.GetDesignItem (_designFragmentEvent._needItemType);
-        UISprite ticketSprite = menu.Find ("Ticket").GetComponent<UISprite> ();
-        ticketSprite.atlas = ResManager.GetAtlas (ticketItem._roundFolder, ticketItem._roundAtlas);
-        ticketSprite.spriteName = ticketItem._roundImage;
-        UIButton ticketButton = ticketSprite.gameObject.GetComponent<UIButton>();
-        ticketButton.normalSprite = ticketItem._roundImage;
-        _ticket = ticketSprite.transform.Find ("Count").GetComponent<UILabel> ();
+        if (_designFragmentEvent != null) {
+            DesignItem ticketItem = TableManager.Instance.GetDesignItem (_designFragmentEvent._needItemType);
+            UISprite ticketSprite = menu.Find ("Ticket").GetComponent<UISprite> ();
+            ticketSprite.atlas = ResManager.GetAtlas (ticketItem._roundFolder, ticketItem._roundAtlas);
+            ticketSprite.spriteName = ticketItem._roundImage;
+            UIButton ticketButton = ticketSprite.gameObject.GetComponent<UIButton>();
+            ticketButton.normalSprite = ticketItem._roundImage;
+            _ticket = ticketSprite.transform.Find ("Count").GetComponent<UILabel> ();
+        }
         // Ticket Time
         _ticketTime = menu.transform.Find ("Ticket").Find ("Time").GetComponent<UILabel> ();
     }
