@@ -40,6 +40,9 @@ public class DimensionFragmentManager : MonoBehaviour
         SceneDirector.BuildButtonMessage (_world.gameObject, this, "Message");
 
         _designFragmentEvent = TableManager.Instance.GetFragmentEvent(Global.Instance._GameData._dimensionFragmentEventID);
+        if (_designFragmentEvent == null) {
+            return;
+        }
 
         UITexture worldBack = transform.Find ("WorldBack").GetComponent<UITexture> ();
         worldBack.mainTexture = ResManager.GetTexture2D (_designFragmentEvent._folder, _designFragmentEvent._image);
