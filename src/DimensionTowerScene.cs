@@ -268,6 +268,8 @@ public class DimensionTowerScene : SceneBase
 		
 		_scrollView = _dimensionTowerRoot.transform.Find("Tower").Find("ScrollView").GetComponent<UIScrollView>();
 		_grid = _scrollView.transform.Find("Grid").GetComponent<UIGrid>();
+		Util.RemoveChild(_grid.transform, true);
+		_floorList.Clear();
 
 		GameObject decoTopPrefab = null;
 		GameObject decoBottomPrefab = null;
@@ -422,7 +424,7 @@ public class DimensionTowerScene : SceneBase
 		UILabel label = null;
 		
 		label = _floorInfo.Find("FloorLabel").GetComponent<UILabel>();
-		if (_designDimensionEvent._eventType == DesignDimensionEvent.EventType.Season)
+		if (_designDimensionEvent._eventType == DesignDimensionEvent.EventType.Season && _designDimensionSeason != null)
 		{
 			label.text = String.Format(TableManager.String(64306), 
 			                           TableManager.String(_designDimensionSeason._name),
@@ -568,7 +570,7 @@ public class DimensionTowerScene : SceneBase
 		
 		_floorInfo.Find("Clear").gameObject.SetActive(isReached);
 		_skipBtn.SetActive(isReached);
-		_reward.SetActive(!isReached);
+		_reward.SetActive(true);
 	}
 	
 	public void OpenFloorEffect()
