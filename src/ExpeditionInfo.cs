@@ -193,9 +193,13 @@ public class ExpeditionInfo
             data._monSlot2 = param._monSlot2;
             data._monSlot3 = param._monSlot3;
             data._charSlot1 = param._charSlot1;
-            // A dungeon whose idx no world holds throws NullReferenceException here, so
-            // setWorldListData must run first.
-            data._worldId = GetWorldByDungeonIdx(data._idx)._worldId;
+            // A dungeon whose idx no world holds keeps its default _worldId, so
+            // setWorldListData should run first.
+            World world = GetWorldByDungeonIdx(data._idx);
+            if (world != null)
+            {
+                data._worldId = world._worldId;
+            }
             data._expeditionCount = param._expeditionCount;
             data._dungeonState = null;
             data._reservesRemain = param._reservesRemain;
