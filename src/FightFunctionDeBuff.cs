@@ -190,9 +190,8 @@ public class FightFunctionDeBuff : BaseFightFunction
         {
             BattleObject obj = _targetList[i];
             decimal protectionCount = 0;
-            // Protection count is read from _targetObject's active buffs, not from the current
-            // obj, and is then applied to every target.
-            List<decimal> list = _targetObject._data.getBuffList(FightFunctionBuff.eType.protection_count, _targetObject._actionBuffList);
+            // Protection count is read from the current obj's active buffs.
+            List<decimal> list = obj._data.getBuffList(FightFunctionBuff.eType.protection_count, obj._actionBuffList);
             for (int k = 0; k < list.Count; k++)
             {
                 protectionCount += list[k];
