@@ -135,11 +135,12 @@ public class FightFunctionSummon : BaseFightFunction
         decimal num3 = 0m;
         decimal time = pivotObj._player._battle._time;
         List<BattleObject> list = null;
+        bool seeded = false;
         if (pivotObj._isPlayer1)
         {
             list = pivotObj._player._battle._player2._battleObjectList;
-            // The opposing list must not be empty; element 0 is the starting point before the
-            // living units refine it.
+            // The opposing list must not be empty; element 0 is the fallback used when no unit
+            // is alive.
             num3 = pivotObj._player._battle._player2._battleObjectList[0]._pos.x - (decimal)pivotObj._player._battle._player2._battleObjectList[0]._data.getSize() / 2m;
         }
         else
@@ -156,11 +157,13 @@ public class FightFunctionSummon : BaseFightFunction
                 {
                     if (pivotObj._isPlayer1)
                     {
-                        num3 = Math.Min(num3, battleObject._pos.x - (decimal)battleObject._data.getSize() / 2m);
+                        num3 = seeded ? Math.Min(num3, battleObject._pos.x - (decimal)battleObject._data.getSize() / 2m) : battleObject._pos.x - (decimal)battleObject._data.getSize() / 2m;
+                        seeded = true;
                     }
                     else
                     {
-                        num3 = Math.Max(num3, battleObject._pos.x + (decimal)battleObject._data.getSize() / 2m);
+                        num3 = seeded ? Math.Max(num3, battleObject._pos.x + (decimal)battleObject._data.getSize() / 2m) : battleObject._pos.x + (decimal)battleObject._data.getSize() / 2m;
+                        seeded = true;
                     }
                 }
             }
