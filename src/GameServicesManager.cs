@@ -214,7 +214,8 @@ public class GameServicesManager : MonoBehaviour {
         // success.
         if( !IsAuthenticated())
         {
-            SuccessInitAchievements();
+            _lastState = LoginManager.LOGIN_STATE.LOGIN_SUCCESS;
+            Invoke("GotoUpdateState", 0.1f);
             return;
         }
 
