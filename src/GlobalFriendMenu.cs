@@ -170,7 +170,7 @@ public class GlobalFriendMenu : MonoBehaviour
         {
             if (Global.Instance._GameData._expeditionInfo._type != ExpeditionInfo.eType.expedition) return;
             DesignHonor designHonor = TableManager.Instance.GetDesignHonorByPoint(Global.Instance._GameData._honorPoint);
-            // The gold check below uses this local value, which has no event discount applied.
+            // This local value has no event discount applied; the gold check below uses the discounted price that is sent.
             int worldExplorePrice = UnionManager.CalcUnionValue(designHonor._worldExplorePrice, DesignUnionLevel.FunctionType.Expedition_Cost, 0);
 
             if (Global.Instance._GameData.isItemFull(0))
@@ -182,7 +182,7 @@ public class GlobalFriendMenu : MonoBehaviour
             {
                 InstanceMsg.Instance.AddMsg(62201, InstanceMsg.Position.Center); // 원정 참가 목걸이가 부족합니다.
             }
-            else if (Global.Instance._GameData._gold < worldExplorePrice)
+            else if (Global.Instance._GameData._gold < _worldExplorePrice)
             {
                 InstanceMsg.Instance.AddMsg(62202, InstanceMsg.Position.Center); // 원정 참가 비용이 부족합니다
             }
