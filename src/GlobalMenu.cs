@@ -462,8 +462,9 @@ public class GlobalMenu : MonoBehaviour {
 			int honorOpenLevel = int.Parse(TableManager.Instance.GetGameConfig("MENUOPEN_INDUSTRY"));
 			DesignHonor openHonor = TableManager.Instance.GetDesignHonor(honorOpenLevel);
 			// The Industry and Union popups open only when the player's honor index reaches the
-			// index of the honor row named by the config. Below it, a press does nothing.
-			if(myHonor._index >= openHonor._index) {
+			// index of the honor row named by the config, or when the config names no row. Below
+			// it, a press does nothing.
+			if(openHonor == null || myHonor._index >= openHonor._index) {
 				PopupIndustry popupIndustry = PopupManager.Instance.Show<PopupIndustry>(PopupManager.PopupType.Industry, Define.PopupAnimation.Open, true);
 				popupIndustry.InitPopup();
 			}
@@ -471,7 +472,7 @@ public class GlobalMenu : MonoBehaviour {
 			DesignHonor myHonor = TableManager.Instance.GetDesignHonorByPoint(Global.Instance._GameData._honorPoint);
 			int honorOpenLevel = int.Parse(TableManager.Instance.GetGameConfig("MENUOPEN_UNION"));
 			DesignHonor openHonor = TableManager.Instance.GetDesignHonor(honorOpenLevel);
-			if (myHonor._index >= openHonor._index) {
+			if (openHonor == null || myHonor._index >= openHonor._index) {
 				PopupUnion_New popupUnion = PopupManager.Instance.Show<PopupUnion_New>(PopupManager.PopupType.Union_New, Define.PopupAnimation.Open, true);
 				popupUnion.InitPopup();
 			}
@@ -965,7 +966,7 @@ public class GlobalMenu : MonoBehaviour {
 		DesignHonor openHonor = TableManager.Instance.GetDesignHonor(honorOpenLevel);
 		DesignHonor myHonor = TableManager.Instance.GetDesignHonorByPoint(Global.Instance._GameData._honorPoint);
 		// Below the Union unlock honor, the badges are left unchanged.
-		if (myHonor._index < openHonor._index)
+		if (openHonor != null && myHonor._index < openHonor._index)
 			return ;
 
 		Transform findSubMenu = _subMenus.Find("Control");
