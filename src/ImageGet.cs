@@ -28,7 +28,7 @@ public class ImageGet : MonoBehaviour
 			{
 				_profile._isImageLoad = true;
 				if( _profile._url != null && !_profile._url.Equals("EMPTY") && _profile._url.Length > 0 ) {
-					Invoke("DownloadTexture2D_req", 0.2f);
+					StartCoroutine(DownloadTexture2D_delay(_profile));
 				}
 			}
 			
@@ -60,7 +60,13 @@ public class ImageGet : MonoBehaviour
 		}
 	}
 
-	private void DownloadTexture2D_req()
+	private IEnumerator DownloadTexture2D_delay(cProfile profile)
+	{
+		yield return new WaitForSeconds(0.2f);
+		DownloadTexture2D_req(profile);
+	}
+
+	private void DownloadTexture2D_req(cProfile _profile)
 	{
 		// The stored URL is decrypted before the cache lookup and the download.
 		Texture2D cash_tex = ResManager.GetDownloadTexture( Crypto.AES.Decrypt(_profile._url) );
@@ -81,11 +87,12 @@ public class ImageGet : MonoBehaviour
 		yield return www; 
 		
 		if( string.IsNullOrEmpty( www.error ) ) {
-			if( www.texture != null ) {
+			Texture2D tex = www.texture;
+			if( tex != null ) {
 				// Successful downloads are cached under the decrypted URL for later
 				// GetDownloadTexture lookups.
-				DataContainer.Instance.AddData( strURL, www.texture );
-				_profile._tex = www.texture;
+				DataContainer.Instance.AddData( strURL, tex );
+				_profile._tex = tex;
 			}
 		} else {
 			_profile._tex = ResManager.GetTexture2D("Common/", "default_friend");
