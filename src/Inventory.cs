@@ -337,6 +337,7 @@ public class Inventory
         if ( _characterList.ContainsKey( data._idx ) )
         {
             Log.Normal( "Exist Character" );
+            return;
         }
 
         _characterList.Add( data._idx, data );
@@ -615,6 +616,7 @@ public class Inventory
         if ( _monsterList.ContainsKey( data._idx ) )
         {
             Log.Normal( "Exist Monster" );
+            return;
         }
 
         _monsterList.Add( data._idx, data );
