@@ -86,6 +86,7 @@ public class InviteEssenceUserData
         noneUserIdList.Clear();
         if (_userNameDictionary.Count == 0)
         {
+            noneUserIdList.AddRange(userIdList);
             return;
         }
 
