@@ -25,7 +25,7 @@ public class Item : BaseObject
 	/// </summary>
 	public static long GetMaterialDBStartIndex(int userId)
     {
-        long result = userId * 1000 + 1;
+        long result = (long)userId * 1000 + 1;
 
         return result;
     }
@@ -35,7 +35,7 @@ public class Item : BaseObject
     /// </summary>
     public static long GetMaterialDBEndIndex(int userId)
     {
-        long result = userId * 1000 + 1000;
+        long result = (long)userId * 1000 + 1000;
 
         return result;
     }
@@ -95,7 +95,8 @@ public class Item : BaseObject
 			_enchantLevel = this._enchantLevel,
 			_magicId = this._magicId,
 			_magicClientId = this._magicClientId,
-			_isAttribution = this._isAttribution
+			_isAttribution = this._isAttribution,
+			_isRumor = this._isRumor
 		};
 
 		return copy;
