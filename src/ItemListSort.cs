@@ -342,7 +342,7 @@ public class ItemListSort : MonoBehaviour
 		DesignItem bData		= ((Item)b).getDesignData();
 
 		// When design data is missing, the pair counts as equal for grade. The name comparison
-		// that follows does not check for null.
+		// that follows treats it the same way.
 		if (aData == null || bData == null)
 		{
 			return 0;
@@ -373,6 +373,11 @@ public class ItemListSort : MonoBehaviour
 
 	int SortByName(BaseObject a, BaseObject b, bool _isLast = false)
 	{
+		if (((Item)a).getDesignData() == null || ((Item)b).getDesignData() == null)
+		{
+			return 0;
+		}
+
 		int result = 0;
 
 		if (_SortAscending[(int)listSort.name])
