@@ -31,6 +31,8 @@ public class LordCardToolTip : BaseCardToolTip
 			return;
 		Character data						= (Character)_cardData._data;
 		DesignCharacter designCharacter		= data.getDesignData();
+		if(designCharacter == null)
+			return;
 		DesignCharacterJob designJobData	= TableManager.Instance.GetDesignCharacterJob(designCharacter._job);
 		DesignCharacterGrade designGradeData= TableManager.Instance.GetDesignCharacterGrade(data._grade);
 		// Any missing table row leaves the tooltip as it was.
