@@ -1170,8 +1170,9 @@ public class Monster : AliveObject
 			// Cycles the daily mood over 14 entries of the condition's day table: days elapsed
 			// since first meeting, modulo 14. Both times are truncated at the configured change
 			// hour, so the index moves once per game day. Example: 20 days after first meeting
-			// gives index 6.
-			int mod = (dayUtc9 - fMetUtc9).Days % 14;
+			// gives index 6. A first meeting after the current day (a clock behind the server's)
+			// gives a negative remainder, so 14 is added back as in weekly mode.
+			int mod = (((dayUtc9 - fMetUtc9).Days % 14) + 14) % 14;
 
 			index = mod;
 		} else if (period == (int)Global.eMonsterConditionTime.WEK) {
@@ -1180,8 +1181,8 @@ public class Monster : AliveObject
 			int c = day - fday;
 			// Weekly mode uses the same 14-entry table, indexed by weeks elapsed modulo 14. If the
 			// current week number is below the first-met week, c is negative and C# % keeps the
-			// sign, so the index would be negative.
-			int mod = c % 14;
+			// sign, so 14 is added back to keep the index in range.
+			int mod = ((c % 14) + 14) % 14;
 
 			index = mod;
 		}
