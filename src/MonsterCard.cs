@@ -942,6 +942,12 @@ public class MonsterCard : BaseCard
         if (isChildState(eControlChild.Ing) == true)
             setChildIng();
 
+        if (isChildState(eControlChild.BattleStat) == true)
+            setChildBattleStat();
+
+        if (isChildState(eControlChild.ManageStat) == true)
+            setChildManageStat();
+
         if (isChildState(eControlChild.Choose) == true)
             setChildChoose();
 
