@@ -171,7 +171,7 @@ public class OtherWorldGlobalMenu : MonoBehaviour
                 DesignHonor industryOpenGrade = TableManager.Instance.GetDesignHonor(industryOpenGradeIdx);
 
                 // With no open grade configured, the lock is hidden and the menu counts as open.
-                // The Industry button handler below still reads openGrade without this null check.
+                // The Industry button handler below treats a missing openGrade the same way.
                 if (null == industryOpenGrade)
                     industryLock.gameObject.SetActive(false);
                 else
@@ -288,7 +288,7 @@ public class OtherWorldGlobalMenu : MonoBehaviour
             DesignHonor openGrade = TableManager.Instance.GetDesignHonor(openGradeIdx);
 
             //오픈가능할 때만 연결
-            if (currentHonor._index >= openGrade._index)
+            if (null == openGrade || currentHonor._index >= openGrade._index)
             {
                 PopupIndustry popup = PopupManager.Instance.Show<PopupIndustry>(PopupManager.PopupType.Industry, Define.PopupAnimation.Open, true);
                 popup.InitPopup();
@@ -301,7 +301,7 @@ public class OtherWorldGlobalMenu : MonoBehaviour
             DesignHonor openGrade = TableManager.Instance.GetDesignHonor(openGradeIdx);
 
             //오픈가능할 때만 연결
-            if (currentHonor._index >= openGrade._index)
+            if (null == openGrade || currentHonor._index >= openGrade._index)
             {
                 var popup = PopupManager.Instance.Show<PopupUnion_New>(PopupManager.PopupType.Union_New, Define.PopupAnimation.Open, true);
                 popup.InitPopup();
@@ -416,7 +416,7 @@ public class OtherWorldGlobalMenu : MonoBehaviour
         DesignHonor currentHonor = TableManager.Instance.GetDesignHonorByPoint(Global.Instance._GameData._honorPoint);
 
         //오픈가능할 때만 연결
-        if (currentHonor._index < openGrade._index)
+        if (null != openGrade && currentHonor._index < openGrade._index)
             return;
 
         //메뉴 안에 있는 버튼 
