@@ -27,6 +27,7 @@ public class ParticleScaling : MonoBehaviour
 			startSpeedMM.constant *= scale;
 			startSpeedMM.constantMin *= scale;
 			startSpeedMM.constantMax *= scale;
+			mm.startSpeed = startSpeedMM;
 
 			ps.transform.localScale = new Vector3(
 				this.transform.localScale.x * scale,
