@@ -65,11 +65,11 @@ public class PinchZoom : MonoBehaviour {
         // 멀티 터치 
         if (Input.touchCount == 2)
         {
-            // 처음 눌렀을때
-            if (Input.GetTouch(0).phase == TouchPhase.Began)
+            // 손가락이 움직였을때
+            if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved)
             {
                 // 두번째 손가락 터치가 판단
-                if (Input.GetTouch(1).phase == TouchPhase.Began)
+                if (Input.GetTouch(0).phase != TouchPhase.Began && Input.GetTouch(1).phase != TouchPhase.Began)
                 {                    
                     _curDist = Input.GetTouch(0).position - Input.GetTouch(1).position;
                     // Each touch's previous position is its current position minus deltaPosition.
