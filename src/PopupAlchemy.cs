@@ -268,7 +268,10 @@ public class PopupAlchemy : PopupBase
 			Town town = Global.Instance.GetInventory().GetTownFacility(_facilityId);
 			// Index 0 marks a town without a server record, so no demolish request is sent for it.
 			if (town == null || town._idx == 0)
+			{
+				MsgBox.Instance.Close(popupObj);
 				return;
+			}
 
 			WWWDestoryFacility www							= WebConnector.Instance.Add<WWWDestoryFacility> ();
 			www._inputParam._data._idx						= town._idx;

@@ -477,6 +477,7 @@ public class PopupFacility : PopupBase {
 			// An idx of 0 means there is no placed facility record, so no demolish request is
 			// sent.
 			if (null == town || 0 == town._idx) {
+				MsgBox.Instance.Close(popupObj);
 				return;
 			}
 

@@ -517,9 +517,10 @@ public class PopupFacility2 : PopupBase
 		{
 			Town					townFacility	= Global.Instance.GetInventory().GetTownFacility( _facilityId );
 			// No request is sent for a missing facility or one with idx 0; the message box still
-			// closes below.
+			// closes.
 			if( null == townFacility || townFacility._idx == 0 )
 			{
+				MsgBox.Instance.Close( popupObj );
 				return;
 			}
 			

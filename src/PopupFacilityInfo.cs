@@ -279,9 +279,10 @@ public class PopupFacilityInfo : PopupBase
 		{
 			Town				townFacility		= Global.Instance.GetInventory().GetTownFacility( _slot, _facilityId );
 			// A missing facility or one with idx 0 sends no request, but the message box still
-			// closes below.
+			// closes.
 			if( null == townFacility || townFacility._idx == 0 )
 			{
+				MsgBox.Instance.Close( popupObj );
 				return;
 			}
 			

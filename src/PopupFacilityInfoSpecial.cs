@@ -180,7 +180,10 @@ public class PopupFacilityInfoSpecial : PopupBase {
 			Town TownData = Global.Instance.GetInventory().GetTownFacility( _slot , _facilityId );
 			// Nothing is sent when the slot no longer holds a built facility.
 			if (TownData == null || TownData._idx == 0)
+			{
+				MsgBox.Instance.Close(popupObj);
 				return;
+			}
 			WWWDestoryFacility www = WebConnector.Instance.Add<WWWDestoryFacility>();
 			www._inputParam._data._idx = TownData._idx;
 			www._inputParam._data._slot = TownData._slot;
