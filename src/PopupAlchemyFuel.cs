@@ -306,8 +306,8 @@ public class PopupAlchemyFuel : PopupBase
     }
 
     /// <summary>
-    /// Finds the slot by item _idx and returns its count to the cloned inventory; only the first
-    /// matching slot is cleared.
+    /// Finds the slot holding this item instance and returns its count to the cloned inventory;
+    /// only that slot is cleared.
     /// </summary>
     void delSelectedItem(Item itemData)
     {
@@ -318,7 +318,7 @@ public class PopupAlchemyFuel : PopupBase
             {
                 continue;
             }
-            if (itemData._idx == _card._data._idx )
+            if (ReferenceEquals(itemData, _card._data))
             {
                 card = _card;
                 break;
