@@ -132,8 +132,8 @@ public class PopupAuctionFilter : PopupBase
             return;
         _mainType = mainType;
 
-        // Changing category drops the subtype so a subtype from another tab is not carried over;
-        // _type is kept.
+        // Changing category drops the type and subtype so a selection from another tab is not
+        // carried over; the new tab's "0,0" entry (the whole category) is selected.
         _subType = 0; //메인타입 변경시  초기화
 
         _btnSprite[(int)eMainType.all].spriteName = (_mainType == eMainType.all) ? "bigbt01-blue" : "bigbt01-gray";
@@ -156,6 +156,9 @@ public class PopupAuctionFilter : PopupBase
         {
             _scrollview[i].gameObject.SetActive(i == (int)_mainType);
         }
+
+        _subType = -1;
+        UpdateSubType(0, 0);
     }
 
     /// <summary>
