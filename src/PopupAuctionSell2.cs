@@ -305,6 +305,7 @@ public class PopupAuctionSell2 : PopupBase
 
 			_itemPriceSum		= _itemPrice * _sellCountValue;
 			_sellPriceSum.text	= string.Format(_sellPriceSumFormat, _itemPriceSum);
+			UpdateInformation();
 		}
 		else if(btn.gameObject.name.Equals("Minus"))
 		{
@@ -324,6 +325,7 @@ public class PopupAuctionSell2 : PopupBase
 
 			_itemPriceSum		= _itemPrice * _sellCountValue;
 			_sellPriceSum.text	= string.Format(_sellPriceSumFormat, _itemPriceSum);
+			UpdateInformation();
 		}
 	}
 
@@ -387,8 +389,8 @@ public class PopupAuctionSell2 : PopupBase
 			return;
 		}
 
-		// Sum is unit price times chosen count; the Plus, Minus and slider handlers repeat this
-		// because they change the count without calling this method.
+		// Sum is unit price times chosen count; the Plus, Minus and slider handlers also set it
+		// before calling this method.
 		_itemPriceSum		= _itemPrice * _sellCountValue;
 		_sellPriceSum.text	= string.Format(_sellPriceSumFormat, _itemPriceSum);
 
@@ -423,6 +425,7 @@ public class PopupAuctionSell2 : PopupBase
 
 		_itemPriceSum		= _itemPrice * _sellCountValue;
 		_sellPriceSum.text	= string.Format(_sellPriceSumFormat, _itemPriceSum);
+		UpdateInformation();
 	}
 	public void OnSubmit()
 	{
