@@ -1874,7 +1874,7 @@ public class PopupBattle : PopupBase
 				List<int> valueList = null;
 				// A cost item condition shows the cost popup. The start continues through
 				// ContinueDimensionStartConditionCost.
-				if (_designDimensionEvent._startCondition.TryGetValue(DesignDimensionEvent.StartConditionType.CostItem, out valueList))
+				if (_designDimensionEvent != null && _designDimensionEvent._startCondition.TryGetValue(DesignDimensionEvent.StartConditionType.CostItem, out valueList))
 				{
 					Dictionary<int, int> costList = new Dictionary<int, int>();
 					// The values are id and amount pairs, so the list needs an even length. For
@@ -2942,7 +2942,8 @@ public class PopupBattle : PopupBase
 		Dictionary<DesignDimensionEvent.StartConditionType, List<int>> conditionList = null;
 		if( Battle.BattleType.Battle_DimensionTower == _battleType)
 		{
-			conditionList = _designDimensionEvent._startCondition;
+			if (_designDimensionEvent != null)
+				conditionList = _designDimensionEvent._startCondition;
 		}
 		else if (Battle.BattleType.Battle_DimensionFragment == _battleType)
 		{
