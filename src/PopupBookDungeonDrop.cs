@@ -61,9 +61,9 @@ public class PopupBookDungeonDrop : PopupBase
             {
                 txtId = 62501;
                 DesignWorld dw = TableManager.Instance.GetWorld(searchKey);
-                // A key with no world row is skipped, except key 0.
+                // A key with no world row is skipped, except key 0 when the dungeon is in every world.
                 if ( null == dw )
-                    if ( 0 != searchKey )
+                    if ( 0 != searchKey || dCheck.Count != worldCnt )
                         continue;
 
                 // When the dungeon appears in every world, one all-worlds line replaces the list,
