@@ -306,6 +306,9 @@ public class PopupBookMonster : PopupBase
 			case listSort.grade :
 				list.Sort(SortByGrade);
 				break;
+			case listSort.name :
+				list.Sort(SortByName);
+				break;
 		}
 
 		_SortList = list;
@@ -393,6 +396,13 @@ public class PopupBookMonster : PopupBase
 			_selectedObject = null;
 			_selectedId = 0;
 			Sort(listSort.grade);
+			onSortAndFilter();
+		}
+		else if (btn.gameObject.name.Equals("Level"))
+		{
+			_selectedObject = null;
+			_selectedId = 0;
+			Sort(listSort.name);
 			onSortAndFilter();
 		}
 		else if (btn.transform.parent.name.Equals("Filter"))
