@@ -231,9 +231,11 @@ public class PopupCampCharacter : PopupBase
 		UpdateCampInfo();
 		
 		if(selectIdx > 0)
-			UpdateCharacterInfo(Global.Instance.GetInventory().GetCharacterData(selectIdx));
+			_infoCharacter = Global.Instance.GetInventory().GetCharacterData(selectIdx);
 		else
-			UpdateCharacterInfo(Global.Instance.GetInventory().GetCharacterData(_worldCamp._characterIdx));
+			_infoCharacter = Global.Instance.GetInventory().GetCharacterData(_worldCamp._characterIdx);
+		
+		UpdateCharacterInfo(_infoCharacter);
 	}
 	
 	public override void Message(UIButton btn)
