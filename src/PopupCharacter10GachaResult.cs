@@ -128,7 +128,7 @@ public class PopupCharacter10GachaResult : PopupBase
 			GetGatchaBuyCountData check = Global.Instance.GetInventory().GetGatchaBuyCount(_gachaGroup._idx);
 			
 			_allOpen.SetActive(false);
-			if (check != null && check._buyCount >= _gachaGroup._limitCount)
+			if (check != null && _gachaGroup._limitCount > 0 && check._buyCount >= _gachaGroup._limitCount)
 				_Close1btn.SetActive(true);
 			else{
 				_Onemore.SetActive (true);
@@ -290,7 +290,7 @@ public class PopupCharacter10GachaResult : PopupBase
 			GetGatchaBuyCountData check = Global.Instance.GetInventory().GetGatchaBuyCount(_gachaGroup._idx);
 			
 			_allOpen.SetActive(false);
-			if (check != null && check._buyCount >= _gachaGroup._limitCount)
+			if (check != null && _gachaGroup._limitCount > 0 && check._buyCount >= _gachaGroup._limitCount)
 				_Close1btn.SetActive(true);
 			else{
 				_Onemore.SetActive (true);
