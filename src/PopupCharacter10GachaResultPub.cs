@@ -133,15 +133,15 @@ public class PopupCharacter10GachaResultPub : PopupBase
     /// </summary>
     void LoopGachaScroll()
     {
-        if (_index >= _gachaObjList.Count)
+        if (_index >= _resultCharacterList.Count)
         {
             _allOpen.SetActive(true);
             return;
         }
 
 
-        GameObject gachaObj = _gachaObjList[_index++];
-        gachaObj.transform.parent.gameObject.SetActive(true);
+        GameObject cardAxis = transform.Find(string.Format("card_axis{0:00}", ++_index)).gameObject;
+        cardAxis.SetActive(true);
 
         Invoke("LoopGachaScroll", 0.1f);
     }
@@ -159,9 +159,8 @@ public class PopupCharacter10GachaResultPub : PopupBase
             GetGatchaBuyCountData getGatchaBuyCountData = Global.Instance.GetInventory().GetGatchaBuyCount(_designGatcha._index);
 
             _allOpen.SetActive(false);
-            // There is no check here that _limitCount > 0, unlike gachaCheck. A limit of 0 with
-            // any buy record always shows only Close1btn.
-            if (getGatchaBuyCountData != null && getGatchaBuyCountData._buyCount >= _designGatcha._limitCount)
+            // As in gachaCheck, a limit of 0 means there is no limit.
+            if (getGatchaBuyCountData != null && _designGatcha._limitCount > 0 && getGatchaBuyCountData._buyCount >= _designGatcha._limitCount)
             {
                 _Close1btn.SetActive(true);
             }
@@ -337,7 +336,7 @@ public class PopupCharacter10GachaResultPub : PopupBase
             GetGatchaBuyCountData getGatchaBuyCountData = Global.Instance.GetInventory().GetGatchaBuyCount(_designGatcha._index);
 
             _allOpen.SetActive(false);
-            if (getGatchaBuyCountData != null && getGatchaBuyCountData._buyCount >= _designGatcha._limitCount)
+            if (getGatchaBuyCountData != null && _designGatcha._limitCount > 0 && getGatchaBuyCountData._buyCount >= _designGatcha._limitCount)
             {
                 _Close1btn.SetActive(true);
             }
