@@ -137,6 +137,10 @@ public class PopupCharacterChooseGet : PopupBase
 
 
         // 첫번쨰 카드를 세팅하도록한다
+        if (_viewList.Count == 0)
+        {
+            return;
+        }
         DesignCharacter firstData = _viewList[0];
         SelectInfo(firstData);
     }
