@@ -56,7 +56,7 @@ public class PopupCharacterGachaResult : PopupBase {
 		AnimationSequence animSeqScript = gameObject.AddComponent<AnimationSequence>();
 		GetGatchaBuyCountData buyData = Global.Instance.GetInventory().GetGatchaBuyCount(_gachaGroup._idx);
 		// Once the purchase limit is reached, the "_1" animation variant is played.
-		if (buyData != null && buyData._buyCount >= _gachaGroup._limitCount) {
+		if (buyData != null && _gachaGroup._limitCount > 0 && buyData._buyCount >= _gachaGroup._limitCount) {
 			animSeqScript.PlaySequence("Ani_CharacterGachaResult_" + designJob._jobGrade + "_1", AnimationEnd);
 		}
 		else {
