@@ -16,7 +16,10 @@ public class PopupCharacterGet : PopupBase {
 	/// </summary>
 	public void InitPopup(List<BaseObject> resultList, bool isEffectShow = true) {
 		// AddRange appends, so results from a call made while a queue remains are shown after
-		// those already waiting.
+		// those already waiting. A remaining queue starts with the entry that the closed popup
+		// (Show closes an open one) already showed, so that entry is not shown again.
+		if (0 < _resultList.Count)
+			_resultList.RemoveAt(0);
 		_resultList.AddRange(resultList);
 		if (0 < _resultList.Count)
 		{
