@@ -59,7 +59,10 @@ public class PopupDeleteObjectConfirm : PopupBase
             }
 
             else
+            {
+                PopupManager.Instance.Close(this.gameObject, Define.PopupAnimation.Close);
                 _callBack(true);
+            }
         }
 
         foreach (Transform t in grid.transform)
