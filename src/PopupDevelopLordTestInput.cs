@@ -285,6 +285,9 @@ public class PopupDevelopLordTestInput : PopupBase {
 			// The typed id is only applied and the cards rebuilt when Set is pressed; OK uses
 			// whatever id Set applied last.
 			int id = int.Parse(_id.value);
+			if (id != _lordData._lordId) {
+				_lordData._activeSkillId1 = 0;
+			}
 			_lordData._lordId = id;
 
 			UpdateInfo();
