@@ -771,9 +771,9 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 	{
 		if (isSelect == true)
 		{
-			// The limit of five counts characters and monsters together. The list's toggle is
-			// undone so it matches _selectList.
-			if (_selectList.Count >= 5)
+			// The limit of five (four for player 1, whose fifth slot holds the lord) counts characters
+			// and monsters together. The list's toggle is undone so it matches _selectList.
+			if (_selectList.Count >= (_isPlayer1 ? 4 : 5))
 			{
 				InstanceMsg.Instance.AddMsg(TableManager.String(53526), InstanceMsg.Position.Center);
 				_characterList.UnSelect(data._idx);
@@ -800,14 +800,20 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		// not wired to this handler.
 		int idx = int.Parse(btn.gameObject.name);
 
+		bool wasPlayer1 = _isPlayer1;
+		_isPlayer1 = btn.transform.IsChildOf(base.transform.Find("Player1"));
 		if (idx >= _selectList.Count)
+		{
+			_isPlayer1 = wasPlayer1;
 			return;
+		}
 
 		BaseObject obj = _selectList[idx];
 
 		// Clears the mark in the bottom list before removing the pick, so the two stay in step.
 		_characterList.UnSelect(_selectList[idx]._idx);
 		SelectCard(obj, false);
+		_isPlayer1 = wasPlayer1;
 	}
 	private void SelectLordCard(UIButton btn)
 	{
@@ -830,9 +836,9 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 	{
 		if (isSelect == true)
 		{
-			// Shares the same limit of five with SelectCard, since both add to the same
+			// Shares the same limit with SelectCard, since both add to the same
 			// _selectList.
-			if (_selectList.Count >= 5)
+			if (_selectList.Count >= (_isPlayer1 ? 4 : 5))
 			{
 				InstanceMsg.Instance.AddMsg(TableManager.String(53526), InstanceMsg.Position.Center);
 				_monsterList.UnSelect(data._idx);
@@ -856,13 +862,19 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 
 		int idx = int.Parse(btn.gameObject.name);
 
+		bool wasPlayer1 = _isPlayer1;
+		_isPlayer1 = btn.transform.IsChildOf(base.transform.Find("Player1"));
 		if (idx >= _selectList.Count)
+		{
+			_isPlayer1 = wasPlayer1;
 			return;
+		}
 
 		BaseObject obj = _selectList[idx];
 
 		_monsterList.UnSelect(_selectList[idx]._idx);
 		SelectMonsterCard(obj, false);
+		_isPlayer1 = wasPlayer1;
 	}
 
 	/// <summary>
