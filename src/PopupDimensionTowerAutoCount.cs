@@ -37,6 +37,7 @@ public class PopupDimensionTowerAutoCount : PopupBase
 		if (_maxPlayCount > 100)
 		{
 			_maxPlayCount = 100;
+			_curCount = _maxPlayCount;
 		}
 
 		Transform work = transform.Find("Background").Find("Count");
