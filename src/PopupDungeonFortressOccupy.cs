@@ -25,8 +25,8 @@ public class PopupDungeonFortressOccupy : PopupBase
 	private Production 			_curProduction = Production.Size;
 
 	/// <summary>
-	/// Null when the inventory has no world under _worldId; Occupy and Cancel return early in that
-	/// case, but Destroy still reads it.
+	/// Null when the inventory has no world under _worldId; Occupy, Cancel and Destroy return early
+	/// in that case.
 	/// </summary>
 	private World				_world;
 	private int					_worldId;
@@ -378,6 +378,8 @@ public class PopupDungeonFortressOccupy : PopupBase
 		}
 		else if(btn.gameObject.name.Equals("Destroy"))
 		{
+			if(_world == null)
+				return;
 			PopupDungeonDestroy popupDungeonDestroy = PopupManager.Instance.Show<PopupDungeonDestroy>(PopupManager.PopupType.DungeonDestroy, Define.PopupAnimation.Open);
 			popupDungeonDestroy.InitPopup(_world._idx, _worldId, _designDungeon._index);
 		}
