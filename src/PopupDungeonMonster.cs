@@ -558,12 +558,11 @@ public class PopupDungeonMonster : PopupBase
 		}
 		else if (btn.name.Equals("Detail"))
 		{
-            // Here the slots in _dungeon already hold the live selection, so they are equal unless
-            // something other than the select and unselect paths changed them. Only then is the
-            // visitor info opened directly.
-            if (_dungeon._monSlot1 == (_selectList[0] == null ? 0 : _selectList[0]._idx )
-                && _dungeon._monSlot2 == (_selectList[1] == null ? 0 : _selectList[1]._idx )
-                && _dungeon._monSlot3 == (_selectList[2] == null ? 0 : _selectList[2]._idx ))
+            // The selection is compared with the line-up on opening. Only when nothing changed is
+            // the visitor info opened directly.
+            if (_prevMonIdx[0] == (_selectList[0] == null ? 0 : _selectList[0]._idx )
+                && _prevMonIdx[1] == (_selectList[1] == null ? 0 : _selectList[1]._idx )
+                && _prevMonIdx[2] == (_selectList[2] == null ? 0 : _selectList[2]._idx ))
             {
                 PopupDungeonVisitorInfo visitorInfo = PopupManager.Instance.Show<PopupDungeonVisitorInfo>(PopupManager.PopupType.DungeonVisitorInfo);
                 visitorInfo.InitPopup(_dungeon._idx);
