@@ -150,11 +150,11 @@ public class PopupDungeonRemodel : PopupBase
 		// Graph
 		UnityEngine.Transform graphTransform = _selectForm.Find("Graph");
 
-		// The gauge base is 0 for the dungeon's own type and when no dungeon is owned. Only when a
-		// different type is selected is the owned dungeon's extend carried over.
+		// The gauge base is 0 for a different type and when no dungeon is owned. Only when the
+		// dungeon's own type is selected is the owned dungeon's extend shown.
 		int extend = 0;
 		// 현재 올라가 있는 게이지
-		if (null == _dungeon || _dungeon._dungeonId == _selectDungeonID)
+		if (null == _dungeon || _dungeon._dungeonId != _selectDungeonID)
 		{
 			extend = 0;
 		}
