@@ -24,6 +24,8 @@ public class PopupEventList : PopupBase {
 	private void InitTab() {
 		// Clears any existing tabs first.
 		Util.RemoveChild(_tabGrid.transform, true);
+		_dicEventTab.Clear();
+		_currentTab = null;
 		
 		GameObject buttonResource = ResManager.GetObject("Prefab/Object/", "Prefab_EventListButton");
 		Option.Language language = Option.GetLanguage();
