@@ -297,9 +297,9 @@ public class PopupEventSanctum : PopupBase
 					GameObject card	= NGUITools.AddChild(tfPosition.gameObject, _prefabCharacterCard);
 					card.name		= "SelectedCard";
 					
-					_characterCard	= card.GetComponent<CharacterCard>();
-					_characterCard.Select(false);
-					_characterCard.setCard(character, BaseCard.CardType.Character_Sacntum_Selected, false, null);
+					CharacterCard otherCard	= card.GetComponent<CharacterCard>();
+					otherCard.Select(false);
+					otherCard.setCard(character, BaseCard.CardType.Character_Sacntum_Selected, false, null);
 				}
 			}
 
@@ -474,8 +474,8 @@ public class PopupEventSanctum : PopupBase
 					currShare++;
 			}
 			
-			DesignNewEssenceProduction designEssence = TableManager.Instance.getNewEssenceProduction(_newEssenceData._essenceId);
-		  	int maxShare = designEssence._maxCurrentShare;
+			_designEventEssenceProduction = TableManager.Instance.getEventEssenceProduction(_newEssenceData._essenceId);
+		  	int maxShare = _designEventEssenceProduction._maxCurrentShare;
 		  	
 			if(maxShare <= currShare)
 			{
