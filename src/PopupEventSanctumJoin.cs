@@ -97,15 +97,14 @@ public class PopupEventSanctumJoin : PopupBase
 
     public void UpdateSlider()
     {
+        // Refetches the sanctum data, then reads the user entry from the refetched data.
+        _newEssenceData = Global.Instance.GetInventory().GetEventEssence(_sanctumIdx);
+
         NewEssenceUser user = _newEssenceData.GetEventEssenceUser(Global.Instance._GameData._userId);
         if (user == null)
         {
             return;
         }
-
-        // Refetches the sanctum data, but the remaining count still uses the user entry read
-        // before the refetch.
-        _newEssenceData = Global.Instance.GetInventory().GetNewEssence(_sanctumIdx);
 
         _curCount = 1;
 
