@@ -57,8 +57,7 @@ public class PopupExpedition : PopupBase
     {
         if (btn.gameObject.name.Equals("Search"))
         {
-            // The gold check uses the undiscounted union price, while the request sends the
-            // discounted _worldExplorePrice.
+            // The gold check and the request both use the discounted _worldExplorePrice.
             int decreaseValue = UnionManager.CalcUnionValue(_designHonor._worldExplorePrice, DesignUnionLevel.FunctionType.Expedition_Cost);
             // Checks run in order: inventory full, then action points below the configured ticket
             // count, then gold.
@@ -72,7 +71,7 @@ public class PopupExpedition : PopupBase
                 MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 62201);
                 return;
             }
-            else if (Global.Instance._GameData._gold < decreaseValue)
+            else if (Global.Instance._GameData._gold < _worldExplorePrice)
             {
                 MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 62202);
                 return;
