@@ -131,7 +131,7 @@ public class PopupExpeditionBattleResult : PopupBase {
 		
 		if (true == _isWin) {
 		    GameObject effect = ResManager.GetObject("Effect/", "FX_success_light02");
-		    GameObject effectHolder = NGUITools.AddChild(itemResource, effect);
+		    GameObject effectHolder = NGUITools.AddChild(itemHolder, effect);
 		    
 			MotionManager.Instance.SpringPanel(_getRewardPanel.gameObject);
 		}
@@ -150,8 +150,8 @@ public class PopupExpeditionBattleResult : PopupBase {
         }
         else if (btn.gameObject.name.Equals("ReSearch"))
         {
-            // Gold is checked against the undiscounted union price; the request itself uses
-            // _worldExplorePrice.
+            // Gold is checked against _worldExplorePrice, the same price the request itself
+            // uses.
             int decreaseValue = UnionManager.CalcUnionValue(TableManager.Instance.GetDesignHonorByPoint(Global.Instance._GameData._honorPoint)._worldExplorePrice, DesignUnionLevel.FunctionType.Expedition_Cost);
 
             if (Global.Instance._GameData.isItemFull(0))
@@ -164,7 +164,7 @@ public class PopupExpeditionBattleResult : PopupBase {
                 MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 62201);
                 return;
             }
-            else if (Global.Instance._GameData._gold < decreaseValue)
+            else if (Global.Instance._GameData._gold < _worldExplorePrice)
             {
                 MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 62202);
                 return;
