@@ -146,7 +146,7 @@ public class PopupFastSearch : PopupBase {
 
         _scrollView.gameObject.AddComponent<AnimationSequence>().PlaySequence("Popup_FastSearch_Card", EndCardAnimation);
 
-        if(_viewList.Count > _firstSettingCard) {
+        if(_viewList.Count >= _firstSettingCard) {
             // The remaining cards are delayed 0.1s and then added one per frame, which spreads out
             // creation cost.
             Invoke("StartAddCard", 0.1f);
