@@ -164,12 +164,12 @@ public class PopupFortress : PopupBase
         if (null == _limitTimeLabel)
             return;
 
-        // Only the Hours and Minutes components are read, not the totals. Whole days are therefore
-        // ignored, so 1 day 2 hours shows as 2 hours.
+        // Total hours are read, so whole days count toward the hours shown: 1 day 2 hours shows as
+        // 26 hours.
         TimeSpan limit = _fortressData._fortRemain;
 
-        if (limit.Hours > 0)
-            _limitTimeLabel.text = string.Format(TableManager.String(106211), limit.Hours);
+        if (limit.TotalHours >= 1)
+            _limitTimeLabel.text = string.Format(TableManager.String(106211), (int)limit.TotalHours);
         else if (limit.Minutes > 0)
             _limitTimeLabel.text = string.Format(TableManager.String(106212), limit.Minutes);
             else
@@ -196,10 +196,9 @@ public class PopupFortress : PopupBase
             // that same offset.
             if (fortData._timeLimit <= System.DateTime.UtcNow.AddHours(9))
             {
-                // An expired fortress is dropped locally. Only this component is destroyed, not
-                // its GameObject.
+                // An expired fortress is dropped locally and the popup is closed.
                 Global.Instance.GetInventory().RemoveFortress(_fortIdx);         //데이터 삭제
-                UnityEngine.Object.Destroy(this);
+                PopupManager.Instance.Close(base.gameObject, Define.PopupAnimation.Close);
                 return;
             }
 
@@ -243,6 +242,7 @@ public class PopupFortress : PopupBase
             {
                 Global.Instance.GetInventory().RemoveFortress(_fortIdx);         //데이터 삭제                
                 MsgBox.Instance.Close(popupObj);
+                PopupManager.Instance.Close(base.gameObject, Define.PopupAnimation.Close);
                 return;
             }
             _fortId = fortData._fortId;
