@@ -468,7 +468,8 @@ public class PopupGuild : PopupBase
 		if (newBossSchedule._state == 0)
 		{
 			transform.Find("NoBoss").gameObject.SetActive(true);
-			transform.gameObject.SetActive(false);
+			transform.Find("IsBoss").gameObject.SetActive(false);
+			transform.Find("BossRunaway").gameObject.SetActive(false);
 		}
 		else
 		{
