@@ -60,11 +60,10 @@ public class PopupGuildAgitEmblemChange : PopupBase
 			// emblem has already been changed; empty entries are dropped before indexing.
 			string[] readValue = TableManager.GameConfig("GUILDCOLORS_CHANGEPRISE").Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 			
-			// Once the change count reaches the list length, the price stays at the second entry
-			// rather than the last. With "0,500,1000", counts 0 and 1 cost 0 and 500, count 2
-			// costs 1000, and count 3 or more costs 500.
+			// Once the change count reaches the list length, the price stays at the last entry.
+			// With "0,500,1000", counts 0 and 1 cost 0 and 500, and count 2 or more costs 1000.
 			if (Global.Instance._GameData._agit._data._colorsCnt >= readValue.Length)
-				_price = int.Parse(readValue[1]);
+				_price = int.Parse(readValue[readValue.Length - 1]);
 			else
 				_price = int.Parse(readValue[(int)Global.Instance._GameData._agit._data._colorsCnt]);
 		}
