@@ -173,10 +173,10 @@ public class PopupGuildAgitFacility : PopupBase
 			tLabel.text = string.Format(TableManager.String(106928), tMatCnt, tMatMax );
 
 			// Waiting panels show while the support cooldown is still running, or while a
-			// character sent last time (type 2 with a character index) is still assigned. The
+			// character sent last time (type 1 with a character index) is still assigned. The
 			// panel and button for the type used last stay hidden, so only the other two types
 			// show as waiting.
-			if( tDate < _dataSupport._timeSupport || (_dataSupport._lastSupportType == 2 && 0 < _dataSupport._charIdx) )
+			if( tDate < _dataSupport._timeSupport || (_dataSupport._lastSupportType == 1 && 0 < _dataSupport._charIdx) )
 			{
 				_characterWaiting.gameObject.SetActive( _dataSupport._lastSupportType == 1 ? false : true );
 				_equipmentWaiting.gameObject.SetActive( _dataSupport._lastSupportType == 2 ? false : true );
