@@ -143,6 +143,9 @@ public class PopupGuildDetail : PopupBase
 		}
 		else if (_detailType == ePosition.owner)
 		{
+			_nameInputCol.enabled = true;
+			_nameInput.enabled = true;
+			_nationBtn.enabled = true;
 			transform.Find("Join").gameObject.SetActive(false);
 			transform.Find("Leave").gameObject.SetActive(false);
 			transform.Find("LeaderBtn").gameObject.SetActive(true);
