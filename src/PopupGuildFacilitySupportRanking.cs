@@ -101,6 +101,7 @@ public class PopupGuildFacilitySupportRanking : PopupBase
     public void ResetBlock()
     {
         _isUpdateBlock = false;
+        _isUpdate[(int)_curTab] = false;
         InstanceMsg.Instance.AddMsg(63510, InstanceMsg.Position.Top, 1f);
     }
 
