@@ -93,9 +93,9 @@ public class PopupGuildRanking : PopupBase{
 		// Rankings are requested for the current week of the year.
 		int _curWeek = Util.getweekofyear();
 
-		if(false == _isUpdate[(int)GetGuildMedalRankingPramOutPutData.Type.Cur]) {
-			// The cache flag is set before the response arrives, so a second Request while waiting
-			// draws from the cache.
+		if(false == _isUpdate[(int)GetGuildMedalRankingPramOutPutData.Type.Cur] || null == _ranking[(int)GetGuildMedalRankingPramOutPutData.Type.Cur]) {
+			// The cache flag is set before the response arrives; until a response fills the cache,
+			// a later Request fetches again.
 			_isUpdate[(int)GetGuildMedalRankingPramOutPutData.Type.Cur] = true;
 			_isUpdateBlock = true;
 
