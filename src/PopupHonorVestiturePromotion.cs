@@ -402,9 +402,14 @@ public class PopupHonorVestiturePromotion : PopupBase
             {
                 string nowHonor = string.Format("{0} {1}", TableManager.String(nowDesignHonor._name), TableManager.String(nowDesignHonor._subName));
                 // The "needed" honor shown is looked up from the current allowance value itself,
-                // so the message reports what the player's honor currently unlocks.
+                // so the message reports what the player's honor currently unlocks. A zero
+                // allowance has no row, and the second format argument stays an empty string.
                 DesignHonor needDesingHonor = TableManager.Instance.GetDesignHonor(nowDesignHonor._honorVestiture);
-                string needHonor = string.Format("{0} {1}", TableManager.String(needDesingHonor._name),TableManager.String(needDesingHonor._subName));
+                string needHonor = string.Empty;
+                if (needDesingHonor != null)
+                {
+                    needHonor = string.Format("{0} {1}", TableManager.String(needDesingHonor._name),TableManager.String(needDesingHonor._subName));
+                }
                 string possibleHonor = string.Empty;
                 // The hint names the next honor after the current allowance that unlocks a further
                 // rank; with none found, the third format argument stays an empty string.
