@@ -477,7 +477,7 @@ public class PopupHonorVestitureStuffCharacter : PopupBase
 			PopupManager.Instance.Close (this.gameObject, Define.PopupAnimation.Close);
 		} else if (btn.gameObject.name.Equals ("OK")) {
 			// Locked cards cannot be spent; a message is shown and the popup stays open.
-			if( _select._isLock == true )
+			if( _select != null && _select._isLock == true )
 			{
 				InstanceMsg.Instance.AddMsg( TableManager.String( 52794 ), InstanceMsg.Position.Center );
 				return;
@@ -486,7 +486,7 @@ public class PopupHonorVestitureStuffCharacter : PopupBase
 			// The choice only reaches the promotion popup if it is still open; this popup closes
 			// either way.
 			PopupHonorVestiturePromotion popupHonorVestiturePromotion	= PopupManager.Instance.GetPopupScript<PopupHonorVestiturePromotion>(PopupManager.PopupType.HonorVestiturePromotion);			
-			if (popupHonorVestiturePromotion != null) {
+			if (popupHonorVestiturePromotion != null && _select != null) {
 				popupHonorVestiturePromotion.SetMaterial( _select );
 			}
 

@@ -312,14 +312,14 @@ public class PopupHonorVestitureStuffMonster : PopupBase
 			PopupManager.Instance.Close (this.gameObject, Define.PopupAnimation.Close);
 		} else if (btn.gameObject.name.Equals ("OK")) {
 			// Locked monsters cannot be spent; a message is shown and the popup stays open.
-			if( _select._isLock == true )
+			if( _select != null && _select._isLock == true )
 			{
 				InstanceMsg.Instance.AddMsg( TableManager.String( 52795 ), InstanceMsg.Position.Center );
 				return;
 			}
 			
 			PopupHonorVestiturePromotion popupHonorVestiturePromotion	= PopupManager.Instance.GetPopupScript<PopupHonorVestiturePromotion>(PopupManager.PopupType.HonorVestiturePromotion);
-			if ( popupHonorVestiturePromotion != null) {
+			if ( popupHonorVestiturePromotion != null && _select != null) {
 				popupHonorVestiturePromotion.SetMaterial( _select );
 			}
 			
