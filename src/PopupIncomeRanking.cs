@@ -72,11 +72,12 @@ public class PopupIncomeRanking : PopupBase
     }
 
     /// <summary>
-    /// Clears the in-flight block, leaving the tab's _isUpdate flag set, and shows message 63510.
+    /// Clears the in-flight block and the tab's _isUpdate flag, and shows message 63510.
     /// </summary>
     public void ResetBlock()
     {
         _isUpdateBlock = false;
+        _isUpdate[(int)_tab] = false;
         InstanceMsg.Instance.AddMsg(63510, InstanceMsg.Position.Top);
     }
 
