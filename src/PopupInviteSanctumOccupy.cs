@@ -98,12 +98,11 @@ public class PopupInviteSanctumOccupy : PopupBase
 		transform.Find( "Invite" ).gameObject.SetActive( null == Global.Instance._GameData.FindEventEssenceInviteRequestData( _sanctumIdx ) );
 
 		// Players not taking part in the site cannot give it up or attack it.
-		if( _newEssenceData.GetEventEssenceUser( Global.Instance._GameData._userId ) == null )
-		{
-			transform.Find( "Cancel" ).gameObject.SetActive( false );
+		bool isMember = _newEssenceData.GetEventEssenceUser( Global.Instance._GameData._userId ) != null;
 
-			transform.Find( "Occupy" ).gameObject.SetActive( false );
-		}
+		transform.Find( "Cancel" ).gameObject.SetActive( isMember );
+
+		transform.Find( "Occupy" ).gameObject.SetActive( isMember );
 
 		InitItem();
 
@@ -117,6 +116,8 @@ public class PopupInviteSanctumOccupy : PopupBase
 		Transform tf = transform.Find( "BottomInfo" ).Find( "MonsterCardPosition" );
 
 		UIGrid grid = tf.GetComponent<UIGrid>();
+
+		Util.RemoveChild( tf, true );
 		
 		GameObject prefab = ResManager.GetObject( "Prefab/Object/", "Prefab_MonsterCard" );
 		
@@ -126,8 +127,7 @@ public class PopupInviteSanctumOccupy : PopupBase
 		
 		DesignMonster monster = null;
 		
-		// One card per defending monster from design data; no existing cards are removed first, so
-		// repeated calls add more.
+		// One card per defending monster from design data; existing cards are removed first.
 		foreach ( int id in _designEventEssenceInvite._defenseMonsterList )
 		{
 			obj = NGUITools.AddChild( grid.gameObject, prefab );
