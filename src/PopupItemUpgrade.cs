@@ -365,6 +365,10 @@ public class PopupItemUpgrade : PopupBase {
 	}
 
     public void GotoEnchant() {
+        if (_baseItemIdx > 0 && Global.Instance.GetInventory().GetItemData(_baseItemIdx) == null) {
+            return;
+        }
+
     	// Set before the request so that Message ignores every button until EndEnchant clears it.
     	_isWaitingServer = true;
 
