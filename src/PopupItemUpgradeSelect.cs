@@ -385,6 +385,9 @@ public class PopupItemUpgradeSelect : PopupBase
 		if(null == _curSelectCharacter)
 			return;
 		
+		_equipCharacterIdx = 0;
+		_equipCharacterItemSlot = 0;
+		
 		foreach(CharacterCard card in _characterCardList)
 		{
 			card.Select(card == cardCom);
@@ -545,7 +548,7 @@ public class PopupItemUpgradeSelect : PopupBase
 						return;
 					}
 				}
-				else
+				else if(_equipCharacterItemSlot < _equipCharacterItemList.Count)
 				{
 					// Reached with _curSelectItem null, so the equipped slot is read directly;
 					// this assumes a slot was picked before Select was pressed.
