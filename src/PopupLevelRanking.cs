@@ -78,14 +78,14 @@ public class PopupLevelRanking : PopupBase
 	public void Request()
 	{
 		int thisTime 	= Util.getweekofyear();
-		// A week already marked as updated is redrawn from cache with no new request.
-		if(_isUpdate[(int)_tab])
+		// A week already marked as updated and holding a cached list is redrawn from cache with no new request.
+		if(_isUpdate[(int)_tab] && _ranking[(int)_tab] != null)
 		{
 			UpdateList();
 			return;
 		}
 
-		// Marked before the reply arrives, so a repeat Request during the wait only redraws the
+		// Marked before the reply arrives; once a list is cached, a repeat Request only redraws the
 		// cache and does not send again.
 		_isUpdate[(int)_tab] = true;
 		_isUpdateBlock = true;
