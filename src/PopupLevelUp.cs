@@ -109,8 +109,8 @@ public class PopupLevelUp : PopupBase
 
         string label1 = TableManager.String(59006);
         // This unformatted fallback stays only when the grade lookup returns null;
-        // designCharacterGrade._name is already read here before that null check.
-        string label2 = string.Format(TableManager.String(59008), TableManager.String(designCharacterGrade._name), TableManager.String(designCharacter._name));
+        // the grade name is then left empty.
+        string label2 = string.Format(TableManager.String(59008), designCharacterGrade != null ? TableManager.String(designCharacterGrade._name) : string.Empty, TableManager.String(designCharacter._name));
 
         // With a grade, the character name is wrapped in the grade's colour tag the same way as
         // dungeon names.
