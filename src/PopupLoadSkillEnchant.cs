@@ -106,10 +106,11 @@ public class PopupLoadSkillEnchant : PopupBase
 
         // If no row exists for the slot, the method stops and keeps the previous selection and
         // _currentSlot.
-        _currentSkill = TableManager.Instance.GetSkill(_designCharacter._skillList[slot], level+1);
+        DesignSkill currentSkill = TableManager.Instance.GetSkill(_designCharacter._skillList[slot], level+1);
         
-        if (_currentSkill == null)
+        if (currentSkill == null)
             return;
+        _currentSkill = currentSkill;
 
         // A null next skill means the current skill is at max level; the description and the
         // upgrade button both rely on this.
