@@ -16,9 +16,9 @@ public class PopupLock : PopupBase
         {
             _autoCloseTime -= Time.deltaTime;
 
-            // Closes on the frame the timer drops below zero; it is reset to 0 so ClosePopup runs
+            // Closes on the frame the timer reaches zero or below; it is reset to 0 so ClosePopup runs
             // only once.
-            if(_autoCloseTime < 0)
+            if(_autoCloseTime <= 0)
             {
                 _autoCloseTime = 0;
                 ClosePopup();
