@@ -300,11 +300,18 @@ public class PopupMail : PopupBase
                 }
                 else
                 {
-                    // Unlike the branch above, there is no null check here. A mail item missing
-                    // from the table would throw.
+                    // As in the branch above, a mail item missing from the table uses the default
+                    // button caption.
                     DesignItem itemDesign = TableManager.Instance.GetDesignItem(storage._itemId);
                     strBody = string.Format("{0}", TableManager.String(mailDesign._description));
-                    ChangeGetMailButtonMsg(label, itemDesign._useFunctionType);
+                    if (itemDesign != null)
+                    {
+                        ChangeGetMailButtonMsg(label, itemDesign._useFunctionType);
+                    }
+                    else
+                    {
+                        label.text = TableManager.String(55511);
+                    }
                 }
                 msg.text = strBody;
             }
