@@ -104,11 +104,12 @@ public class PopupMailGetAll : PopupBase
             if (originIndex + i < this._recvList.Count)
             {
                 baseObject = this._recvList[originIndex + i];
+                baseCard.gameObject.SetActive(true);
                 baseCard.setCard(baseObject, BaseCard.CardType.Item_Normal);
             }
             else
             {
-                // Empty slots in the last row are hidden. They are not re-activated if the row is
+                // Empty slots in the last row are hidden. They are re-activated when the row is
                 // reused for a full row.
                 baseCard.gameObject.SetActive(false);
             }
