@@ -648,7 +648,7 @@ public class PopupMonster : PopupBase
                 else
                 {
                     // 정복 처리 부분.                
-                    Essence essence = Global.Instance.GetInventory().getCharacterEssence(_infoMonster._idx);
+                    Essence essence = Global.Instance.GetInventory().getMonsterEssence(_infoMonster._idx);
                     if (essence != null)
                     {
                         // 정복
@@ -686,10 +686,10 @@ public class PopupMonster : PopupBase
                             if (ii >= 5)
                                 break;
 
-                            // Only a non-monster defender entry whose slot matches this monster's
+                            // Only a monster defender entry whose slot matches this monster's
                             // idx is cleared. Every other entry is copied as is, so the rest of
                             // the defence lineup is kept.
-                            if (false == item._isMon && item._defSlot == _infoMonster._idx)
+                            if (true == item._isMon && item._defSlot == _infoMonster._idx)
                             {
                                 www._inputParam._isMon[ii] = false;
                                 www._inputParam._defSlot[ii] = 0;
