@@ -662,9 +662,9 @@ public class PopupOtherWorldBattle : PopupBase
 	{
 		if(isSelect)
 		{
-			// Once five entries are held, a further pick is undone in the bottom list as well, so
+			// Once four entries are held, a further pick is undone in the bottom list as well, so
 			// the list's marks stay in step with _selectList.
-			if(_selectList.Count >= 5)
+			if(_selectList.Count >= 4)
 			{
 				InstanceMsg.Instance.AddMsg(TableManager.String(53526), InstanceMsg.Position.Center, 1f);
 				_characterList.UnSelect(data._idx);
