@@ -311,7 +311,7 @@ public class PopupOtherWorldRegistration : PopupBase
             }
 
             WWWInitWaitBattleTime wwwResWaitTime = WebConnector.Instance.Add<WWWInitWaitBattleTime>();
-            wwwResWaitTime._inputParam._worldId = _cityId;
+            wwwResWaitTime._inputParam._worldId = Global.Instance._GameData._otherWorldID;
             wwwResWaitTime._inputParam._cityId = _cityId;
             wwwResWaitTime._inputParam._registrationIdx = _registrationData._registrationIdx;
             wwwResWaitTime._reqButton = btn;
