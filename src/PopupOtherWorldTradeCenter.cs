@@ -70,7 +70,6 @@ public class PopupOtherWorldTradeCenter : PopupBase
         label = transform.Find("TopInfo").Find("Level").Find("Label").GetComponent<UILabel>();
         label.text = string.Format("{0}", dataInMyWorld._level);
 
-        selectedId = production_list[0]._index;
         if(0 < selectedId)
         {
             foreach(DesignProduction production_item in production_list)
@@ -538,7 +537,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
             // Maps the count back onto the slider as (count - 1) / (max - 1); for max 5 and count
             // 3 this gives 2 / 4 = 0.5. The onChange handlers are cleared first and re-added
             // afterwards, so writing value here does not run OnSliderChange again.
-            _craftCountSlider.value = (float)(count - 1) / (float)(max - 1);
+            _craftCountSlider.value = (max > 1) ? (float)(count - 1) / (float)(max - 1) : 0.0f;
             _craftCountSlider.onChange.Add(_buttonEvent);
 
             CheckConsume.refreshMultipleConsume(_craftCountValue);
@@ -560,7 +559,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
             _craftCountValue = count;
 
             _craftCountSlider.onChange.Clear();
-            _craftCountSlider.value = (float)(count - 1) / (float)(max - 1);
+            _craftCountSlider.value = (max > 1) ? (float)(count - 1) / (float)(max - 1) : 0.0f;
             _craftCountSlider.onChange.Add(_buttonEvent);
 
             CheckConsume.refreshMultipleConsume(_craftCountValue);
@@ -691,7 +690,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
             // Snaps the handle onto the position of the chosen step, e.g. count 2 of max 5 gives
             // 0.25. This runs only when count is positive; when count is 0 the slider keeps its
             // value.
-            slider.value = (float)(count - 1) / (float)(max - 1);
+            slider.value = (max > 1) ? (float)(count - 1) / (float)(max - 1) : 0.0f;
         }
         _craftCountSlider.onChange.Add(_buttonEvent);
 
