@@ -485,10 +485,10 @@ public class PopupPub : PopupBase
                 skillCard.setCard(designSkill, BaseCard.CardType.Skill_Normal, false, _skillToolTip);
 
 				int maxSkillSlot = data.getMaxSkillSlot();
-				// A skill past the character's slot count marks the large card as prohibited
+				// A skill past the character's slot count marks the skill card as prohibited
 				// instead of hiding the skill.
 				if(cardSlot > maxSkillSlot) {
-					characterCard.setProhibition(true);
+					skillCard.setProhibition(true);
 				}
 			} else {
 				skillCard.setCard(null, BaseCard.CardType.Skill_Normal, false);
