@@ -191,8 +191,10 @@ public class PopupPubAllGet : PopupBase
         {
             PubCharacter pubCharacter = pub.Value;
 
-            // Unlike UpdateConsume, a missing recruit row is not skipped here.
+            // As in UpdateConsume, a missing recruit row adds no cost here.
             DesignCharacterRecruit designRecruit = TableManager.Instance.GetCharacterRecruit(pubCharacter._id, pubCharacter._grade);
+            if (null == designRecruit)
+                continue;
 
             foreach (KeyValuePair<int, int> recruitItem in designRecruit._recruitItemList)
             {
