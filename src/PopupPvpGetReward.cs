@@ -31,9 +31,9 @@ public class PopupPvpGetReward : PopupBase
         // 보상 리스트에서 돈관련은 합치기.
         foreach (Item item in recvList)
         {
-            // Ids 1 to 4 are currencies summed into totals; 9 is also counted as id 2 but is above
-            // 4, so it goes down the item branch instead and is skipped when drawing.
-            if (item._designId <= 4)
+            // Ids 1 to 4 are currencies summed into totals; 9 is also counted as id 2, so it is
+            // taken into the currency branch as well.
+            if (item._designId <= 4 || item._designId == 9)
             {
                 if (item._designId == 1)
                 {
