@@ -62,14 +62,14 @@ public class PopupPvpRanking : PopupBase
 		obj.name = index.ToString();
 		// The wrap content is built with Count+1 items, the extra one being the "More" footer;
 		// anything past it, or any row when the list is empty, is hidden.
-		if(index > _rankList.Count || _rankList.Count == 0)
+		if(index > _rankList.Count || _rankList.Count == 0 || (index == _rankList.Count && _rankList.Count >= 300))
 		{
 			obj.SetActive(false);
 			return;
 		}
 
-		// The footer is only offered below 300 rows; at 300 or more that last slot falls through
-		// and indexes past the list.
+		// The footer is only offered below 300 rows; at 300 or more that last slot is hidden
+		// above.
 		if(index == _rankList.Count && _rankList.Count < 300)
 		{
 			obj.transform.Find("On").gameObject.SetActive(false);
