@@ -387,7 +387,7 @@ public class PopupEventSanctum : PopupBase
 		//내림 차순
 		copyUserList.Sort(SortByStat);
 		Dictionary<int, long>	result	= new Dictionary<int, long>();
-		double						banlace = double.Parse(TableManager.GameConfig("SANCTUM_BALANCE"));
+		double						banlace = double.Parse(TableManager.GameConfig("SANCTUM_BALANCE"), System.Globalization.CultureInfo.InvariantCulture);
 		string[] rankArr			= TableManager.GameConfig("SANCTUM_BALANCERANK").Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
 		string[] valueArr			= TableManager.GameConfig("SANCTUM_BALANCEVALUE").Split(new string[]{","}, StringSplitOptions.RemoveEmptyEntries);
 		Dictionary<int, int>	extraPoint = new Dictionary<int, int>();

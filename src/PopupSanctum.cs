@@ -292,9 +292,9 @@ public class PopupSanctum : PopupBase
             else {
                 GameObject objCard = NGUITools.AddChild(_trCharacterCard.gameObject, _prefabCharacterCard);
                 objCard.name = "SelectedCard";
-                _characterCard = objCard.GetComponent<CharacterCard>();
-                _characterCard.Select(false);
-                _characterCard.setCard(_newEssenceDetailList[i]._character, BaseCard.CardType.Character_Sacntum_Selected);
+                CharacterCard otherCard = objCard.GetComponent<CharacterCard>();
+                otherCard.Select(false);
+                otherCard.setCard(_newEssenceDetailList[i]._character, BaseCard.CardType.Character_Sacntum_Selected);
             }
 
             if (null == _resultProduceValue) {
@@ -380,7 +380,7 @@ public class PopupSanctum : PopupBase
         Dictionary<int, long> _resultGetEssenceValue = new Dictionary<int, long>();
 
         // 밸런스 조정값(NEP_BALANCE)
-        double _calBalance = double.Parse(TableManager.GameConfig("NEP_BALANCE"));
+        double _calBalance = double.Parse(TableManager.GameConfig("NEP_BALANCE"), System.Globalization.CultureInfo.InvariantCulture);
 
         // 세이브 개인값(NEP_BALANCERANK)와 순서값(NEP_BALANCEVALUE)을 분해해서 딕셔너리에 저장한다.
         string[] _configKeyRank = TableManager.GameConfig("NEP_BALANCERANK").Split(new string[] { "," }, System.StringSplitOptions.RemoveEmptyEntries);
