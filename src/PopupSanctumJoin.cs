@@ -80,16 +80,16 @@ public class PopupSanctumJoin : PopupBase
 
     public void UpdateSlider()
     {
+        // The data is refreshed first, so the user entry and its _remainCount come from the
+        // current data.
+        _newEssenceData = Global.Instance.GetInventory().GetNewEssence(_sanctumIdx);
+
         NewEssenceUser user = _newEssenceData.GetEventEssenceUser(Global.Instance._GameData._userId);
         if (null == user) {
             return;
         }
 
         int _makeCount = _designNewEssenceProduction._makeCount;
-
-        // The user entry was fetched before this refresh, so its _remainCount comes from the
-        // previous data.
-        _newEssenceData = Global.Instance.GetInventory().GetNewEssence(_sanctumIdx);
 
         _curCount = 1;
         _maxPlayCount = _makeCount - _newEssenceData._makeCount - user._remainCount;
@@ -112,8 +112,8 @@ public class PopupSanctumJoin : PopupBase
         _sliderChangeLock = true;
         _curCount = count;
         // Uses the inverse mapping, where count 1 gives 0 and _maxPlayCount gives 1. When
-        // _maxPlayCount is 1 the divisor is zero and the float result is NaN.
-        _countSlider.value = (float)(_curCount - 1) / (float)(_maxPlayCount - 1);
+        // _maxPlayCount is 1 the slider stays at its start.
+        _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
         _sliderChangeLock = false;
         UpdateCount();
 
@@ -129,7 +129,7 @@ public class PopupSanctumJoin : PopupBase
             _sliderChangeLock = true;
             _curCount--;
             _curCount = Mathf.Max(1, _curCount);
-            _countSlider.value = (float)(_curCount - 1) / (float)(_maxPlayCount - 1);
+            _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
             _sliderChangeLock = false;
             UpdateCount();
 
@@ -147,7 +147,7 @@ public class PopupSanctumJoin : PopupBase
             _curCount++;
             int _makeCount = _designNewEssenceProduction._makeCount;
             _curCount = Mathf.Min(_curCount, _makeCount - _newEssenceData._makeCount - user._remainCount);
-            _countSlider.value = (float)(_curCount - 1) / (float)(_maxPlayCount - 1);
+            _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
             _sliderChangeLock = false;
             UpdateCount();
 
