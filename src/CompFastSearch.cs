@@ -294,7 +294,7 @@ public class CompFastSearch : MonoBehaviour
                 DesignWorld checkIntimacyData = TableManager.Instance.GetWorld(designWorld._needIntimacyType);
                 // The intimacy requirement is checked against the id derived from the intimacy of
                 // another world, the one named by _needIntimacyType.
-                int intimacyID = TableManager.Instance.GetIntimacyID(designWorld._needIntimacyType, checkIntimacyWorld._intimacy);
+                int intimacyID = TableManager.Instance.GetIntimacyID(designWorld._needIntimacyType, checkIntimacyWorld != null ? checkIntimacyWorld._intimacy : 0);
 
                 if (designWorld._needIntimacyValue > intimacyID)
                 {

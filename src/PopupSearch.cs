@@ -406,7 +406,7 @@ public class PopupSearch : PopupBase {
 				DesignWorld worldIntimacyName = TableManager.Instance.GetWorld(design._needIntimacyType);
 				// The requirement compares intimacy level IDs, not raw intimacy points. The raw
 				// value of the referenced region is converted first.
-				int worldInitmacyID = TableManager.Instance.GetIntimacyID(design._needIntimacyType, worldIntimacy._intimacy);
+				int worldInitmacyID = TableManager.Instance.GetIntimacyID(design._needIntimacyType, worldIntimacy != null ? worldIntimacy._intimacy : 0);
 				if (design._needIntimacyValue > worldInitmacyID)
 				{
 					intimacyCondition = string.Format("[ff0000]{0}[-]", TableManager.String(worldIntimacyName._name) + " " + TableManager.Instance.GetIntimacyString(design._needIntimacyValue));
