@@ -43,7 +43,7 @@ public class PopupSearchResult : PopupBase
 		_world = Global.Instance.GetInventory().GetWorld(worldID);
 
 		// With no world or no character the popup stays blank, but ClosePopup still reads _world,
-		// so it must not be null by the time a button is pressed.
+		// so it checks for a null world before the discovery checks.
 		if ( _world == null ) {
 			return;
 		}
@@ -156,7 +156,11 @@ public class PopupSearchResult : PopupBase
 		bool closeEffect = false;
 
 		//신규발견 던젼이면 팝업
-		if( 0 == _beforeFindDungeonId && 0 < _world._findDungeonId )
+		if( null == _world )
+		{
+			closeEffect = true;
+		}
+		else if( 0 == _beforeFindDungeonId && 0 < _world._findDungeonId )
 		{
 			// WorldScene으로 들어가는 방법에 따라 
 			// WWWGetMyWorldTown에서 뷰를 열수도 있는데, 플래그로 여기서 바로 열지를 나눔
@@ -274,6 +278,11 @@ public class PopupSearchResult : PopupBase
 					return;
 				}
 				World selectWorld = Global.Instance.GetInventory().GetWorld(_worldID);
+				if( null == selectWorld )
+				{
+					PopupManager.Instance.Close( this.gameObject, Define.PopupAnimation.None );
+					return;
+				}
 				DesignWorld design = selectWorld.GetDesignWorld();
 				Character chara = Global.Instance.GetInventory().GetCharacterData( _characterIdx );
 
