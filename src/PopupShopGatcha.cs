@@ -225,7 +225,7 @@ public class PopupShopGatcha : PopupBase
             _selectGatcha = Global.Instance._gachaManager.GetGachaGroup(Global.Instance._GameData._gachaId);
         }
 
-        if (_selectGatcha == null)
+        if (_selectGatcha == null && grid.GetChildList().Count > 0)
         {
             // Falls back to the first grid item; this assumes the grid has at least one child.
             CompShopGatchaPromotion gp = grid.GetChildList()[0].transform.Find("Img").GetComponent<CompShopGatchaPromotion>();
@@ -294,7 +294,8 @@ public class PopupShopGatcha : PopupBase
                     {
                         CompShopGatchaPromotion _gp = grid.GetChildList()[0].transform.Find("Img").GetComponent<CompShopGatchaPromotion>();
                         _selectGatcha = _gp.GetData();
-                        subIdx = 0;
+                        _dicGachaDataList.TryGetValue(_selectGatcha._bannerGroupId, out gchaList);
+                        subIdx = Math.Max(0, gchaList.IndexOf(_selectGatcha));
                     }
                     else
                     {
@@ -306,8 +307,7 @@ public class PopupShopGatcha : PopupBase
                 }
             }
 
-            // Note that after the fallback, subIdx 0 indexes this group's list while _selectGatcha
-            // may belong to a different group.
+            // After the fallback, gchaList and subIdx refer to the group of the chosen grid item.
             gp.InitBanner(gchaList[subIdx]);
             _buy1Btn.gameObject.SetActive(false);
             _buy2Btn.gameObject.SetActive(false);
@@ -342,8 +342,10 @@ public class PopupShopGatcha : PopupBase
         if (null == buttonObj || gatchaData == null)
             return;
 
-        // A new component is added each call; Clear resets it before the data is applied.
-        CompCharacterGatchaButton comp = buttonObj.AddComponent<CompCharacterGatchaButton>();
+        // The component is reused when present; Clear resets it before the data is applied.
+        CompCharacterGatchaButton comp = buttonObj.GetComponent<CompCharacterGatchaButton>();
+        if (comp == null)
+            comp = buttonObj.AddComponent<CompCharacterGatchaButton>();
         comp.Clear();
         comp.InitData(gatchaData);
     }
