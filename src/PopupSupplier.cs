@@ -376,7 +376,12 @@ public class PopupSupplier : PopupBase
         DesignSkill designSkill = TableManager.Instance.GetLevel1Skill(_essence._owner._defSkill);
         if (designSkill != null)
         {
-            // _skillCard exists only if a skill card was created in InitPopup.
+            // _skillCard is created here if InitPopup did not create one.
+            if (_skillCard == null)
+            {
+                GameObject gridObj = transform.Find("CharacterInfo").Find("Buff").Find("SkillCardPosition").Find("Grid").gameObject;
+                _skillCard = NGUITools.AddChild(gridObj, ResManager.GetObject("Prefab/Object/", "Prefab_SkillCard")).GetComponent<SkillCard>();
+            }
             _skillCard.setCard(designSkill, BaseCard.CardType.Skill_Normal, false, _skillToolTip);
         }
     }
