@@ -218,14 +218,14 @@ public class PopupSuppressor : PopupBase {
 			// Time left until _lastUpdateTime plus one cycle, compared against UTC+9 wall time.
 			// The stored time must use that same offset.
 			System.TimeSpan diff = _suppressorData._lastUpdateTime.AddMinutes(needMinute) - System.DateTime.UtcNow.AddHours(9);
-			// TimeSpan.Minutes is only the minutes part, from 0 to 59, or negative when overdue.
+			// TotalMinutes counts the whole remaining time, hours included, or is negative when overdue.
 			// For example, with a 30-minute cycle and 45 minutes left, this gives 15.
-			int nextWorkMinute = diff.Minutes % needMinute;
+			int nextWorkMinute = (int)diff.TotalMinutes % needMinute;
 			// An overdue cycle gives a negative remainder, which is clamped here to show 0.
 			nextWorkMinute = System.Math.Max(0, nextWorkMinute );
 			_nextTime.text = string.Format(TableManager.String(106526), nextWorkMinute);
-			// The gauge uses the unclamped minutes part, so it can go below 0 or above 1.
-			_nextTimeGauge.value = (float)diff.Minutes/(float)needMinute;
+			// The gauge uses the unclamped total minutes, so it can go below 0 or above 1.
+			_nextTimeGauge.value = (float)diff.TotalMinutes/(float)needMinute;
 		}else{
 			_nextTime.text = TableManager.String(106525);
 			_nextTimeGauge.value = 0f;
