@@ -77,9 +77,8 @@ public class PopupWatchHouse : PopupBase {
         Transform posAreaOver10Grp = transform.Find("AreaPosition10");
         Transform posAreaGrp;
         // Two layouts exist: up to 5 group tiles use AreaPosition, larger groups use
-        // AreaPosition10. The loop below runs over the chosen layout's slots, not the tile list,
-        // so the layout must never have more slots than _groupTileList has entries or indexing
-        // throws.
+        // AreaPosition10. The loop below runs over the chosen layout's slots, not the tile list;
+        // slots beyond the entries of _groupTileList are shown in their Off state.
         if (_designGuardPost._groupTileList.Count <= 5)
             posAreaGrp = posAreaUnder10Grp;
         else
@@ -92,7 +91,7 @@ public class PopupWatchHouse : PopupBase {
             GameObject area = NGUITools.AddChild(posArea.gameObject, prefab);
             area.name = "Area" + (i+1);
 
-            OtherWorldTile otherWorldTile = Global.Instance.GetInventory().GetOtherWorldTile(_designGuardPost._groupTileList[i]);
+            OtherWorldTile otherWorldTile = i < _designGuardPost._groupTileList.Count ? Global.Instance.GetInventory().GetOtherWorldTile(_designGuardPost._groupTileList[i]) : null;
             // A group tile missing from the inventory is shown in its Off state.
             if (otherWorldTile == null) {
                 area.transform.Find("Off").gameObject.SetActive(true);
