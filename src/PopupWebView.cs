@@ -28,11 +28,12 @@ public class PopupWebView : PopupBase
 		if(_close != null) _close.SetActive(false);
 
 		UISprite whiteBG = transform.Find("BG").Find("White").GetComponent<UISprite>();
-		// Converts the centred sprite into a top-left screen origin, adding the offset's absolute
-		// value. For example, screen 1280, width 800 and local x -20 gives 640-400+20 = 260. This
+		// Converts the centred sprite into a top-left screen origin, adding the x offset and
+		// subtracting the y offset, since screen y grows downward. For example, screen 1280, width
+		// 800 and local x -20 gives 640-400-20 = 220. This
 		// assumes sprite units match screen pixels.
-		_posX = (int)(Screen.width * 0.5f) - (int)(whiteBG.width * 0.5f) + (int)Mathf.Abs(whiteBG.transform.localPosition.x);
-		_posY = (int)(Screen.height * 0.5f) - (int)(whiteBG.height * 0.5f) + (int)Mathf.Abs(whiteBG.transform.localPosition.y);
+		_posX = (int)(Screen.width * 0.5f) - (int)(whiteBG.width * 0.5f) + (int)whiteBG.transform.localPosition.x;
+		_posY = (int)(Screen.height * 0.5f) - (int)(whiteBG.height * 0.5f) - (int)whiteBG.transform.localPosition.y;
 		_sizeX = whiteBG.width;
 		_sizeY = whiteBG.height;
 
