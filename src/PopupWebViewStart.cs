@@ -42,8 +42,8 @@ public class PopupWebViewStart : PopupBase
 
 		UISprite whiteBG = transform.Find("BG").Find("White").GetComponent<UISprite>();
 		// Same rect conversion as PopupWebView: a centred sprite becomes a top-left screen origin.
-		_posX = (int)(Screen.width * 0.5f) - (int)(whiteBG.width * 0.5f) + (int)Mathf.Abs(whiteBG.transform.localPosition.x);
-		_posY = (int)(Screen.height * 0.5f) - (int)(whiteBG.height * 0.5f) + (int)Mathf.Abs(whiteBG.transform.localPosition.y);
+		_posX = (int)(Screen.width * 0.5f) - (int)(whiteBG.width * 0.5f) + (int)whiteBG.transform.localPosition.x;
+		_posY = (int)(Screen.height * 0.5f) - (int)(whiteBG.height * 0.5f) - (int)whiteBG.transform.localPosition.y;
 		_sizeX = whiteBG.width;
 		_sizeY = whiteBG.height;
 
