@@ -88,8 +88,8 @@ public class PushHandler : MonoBehaviour {
 
     public string GetDeviceToken()
     {
-        // A null token here would throw rather than return "Unknown".
-        if(_deviceToken.Length == 0)
+        // A null or empty token returns "Unknown".
+        if(string.IsNullOrEmpty(_deviceToken))
         {
             return "Unknown";
         }
@@ -220,7 +220,7 @@ public class PushHandler : MonoBehaviour {
     void DidFinishRegisterForRemoteNotificationEvent (string deviceToken, string error)
 	{
         // The token is stored even when registration fails, so it may be null or empty.
-        // GetDeviceToken reports "Unknown" only for an empty string.
+        // GetDeviceToken reports "Unknown" for a null or empty string.
         _deviceToken = deviceToken;
 
         if (string.IsNullOrEmpty(error))
