@@ -25,6 +25,7 @@ public class PvpRankingList : MonoBehaviour
 	public void Init(List<pvpRank2> listData, int startRank = 0)
 	{
 		_rankList.Clear();
+		_listEmpty = false;
 		addList(listData);
 		_startRank = startRank;
 		
