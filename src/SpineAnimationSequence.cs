@@ -23,6 +23,7 @@ public class SpineAnimationSequence : MonoBehaviour
 		
 		_skeletonAnimation.state.SetAnimation(0, aniName, false);
 		// Complete fires when the non-looping animation ends.
+		_skeletonAnimation.state.Complete-=DefaultComplete;
 		_skeletonAnimation.state.Complete+=DefaultComplete;
 	}
 	
