@@ -65,6 +65,7 @@ public class WWWAcceptEventEssence : WWWData
 			Global.Instance._GameData.RemoveEventEssenceInviteRequestByEssenceIdx(_inputParam._eventEssenceIdx);
 			
 			InstanceMsg.Instance.AddMsg(53779, InstanceMsg.Position.Top);
+			PopupManager.Instance.Close(PopupManager.PopupType.InteractionWait, Define.PopupAnimation.Close);
 			
 			_outputParam._result = STATE.STATE_SUCCESS;
 			return(_outputParam);
