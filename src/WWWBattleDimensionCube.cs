@@ -36,8 +36,7 @@ public class WWWBattleDimensionCube : WWWData {
             return this._outputParam;
         }
 
-		// The lookup can return null. Only the analytics step is guarded; the steps after it
-		// dereference designCube without a check.
+		// The lookup can return null. Each step that reads designCube checks it first.
 		DesignCube designCube = TableManager.Instance.GetCube(this._outputParam._dayOfWeek , this._outputParam._level);
 		if(designCube != null)
 		{
@@ -66,9 +65,12 @@ public class WWWBattleDimensionCube : WWWData {
 
         // The lineup key carries the weekday number, so each day of the week keeps its own saved
         // team.
-        string optionType = string.Format("{0}_{1}", Option.OptionType.BattleDemensionCubeCharList.ToString(), (int)designCube._dayOfWeek);
+        if (designCube != null)
+        {
+            string optionType = string.Format("{0}_{1}", Option.OptionType.BattleDemensionCubeCharList.ToString(), (int)designCube._dayOfWeek);
 
-        Option.SetOption(optionType, battleCharList);
+            Option.SetOption(optionType, battleCharList);
+        }
         Option.SetOption(Option.OptionType.BattleLastCharList, battleCharList);
 
         Global.Instance._GameData._inventory.changeItemListData(this._outputParam._itemList);
@@ -90,7 +92,8 @@ public class WWWBattleDimensionCube : WWWData {
 
         Global.Instance._battleData = this._outputParam;
 
-        Global.Instance._GameData._playDimensionCubeID = designCube._id;
+        if (designCube != null)
+            Global.Instance._GameData._playDimensionCubeID = designCube._id;
 
         // Cleared first, so the list holds only this battle's fixed and random rewards.
         Global.Instance._GameData._dimensionCubeRewardList.Clear();
@@ -103,7 +106,7 @@ public class WWWBattleDimensionCube : WWWData {
         UnionManager.Instance.SendProgress(DesignUnion.Condition.Battle_Monster, 0, 1);
         // Cube clear missions count only for non-loss results at levels 3 and 4; other levels send
         // nothing.
-        if (Global.Instance._battleData._win != 2)
+        if (Global.Instance._battleData._win != 2 && designCube != null)
         {
             if(designCube._level == 3)
             {
@@ -130,8 +133,11 @@ public class WWWBattleDimensionCube : WWWData {
 
         PopupLevelRanking.ResetUpdateCur();
         // Saves the weekday last played and the cube id for that weekday.
-        Option.SetOption("DimensionCube_Play_Week", ((int)designCube._dayOfWeek).ToString());
-        Option.SetOption("DimensionCube_Play_" + designCube._dayOfWeek.ToString(), designCube._id.ToString());
+        if (designCube != null)
+        {
+            Option.SetOption("DimensionCube_Play_Week", ((int)designCube._dayOfWeek).ToString());
+            Option.SetOption("DimensionCube_Play_" + designCube._dayOfWeek.ToString(), designCube._id.ToString());
+        }
 
         Global.Instance._friendsManager.EndFriendsBattle(this._outputParam._friendsBattleTimeList, Global.Instance._battleData._win);
 
