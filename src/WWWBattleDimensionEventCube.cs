@@ -99,9 +99,9 @@ public class WWWBattleDimensionEventCube : WWWData
 
         Global.Instance._battleData = this._outputParam;
 
-        // Only the analytics step checked designEventCube for null; this line and the mission
-        // checks dereference it directly.
-        Global.Instance._GameData._playDimensionCubeID = designEventCube._id;
+        // designEventCube may be null when the level has no table entry; the play id and the
+        // level mission checks are then skipped.
+        if (designEventCube != null) Global.Instance._GameData._playDimensionCubeID = designEventCube._id;
 
         Global.Instance._GameData._dimensionCubeRewardList.Clear();
         Global.Instance._GameData._dimensionCubeRewardList.AddRange(this._outputParam._rewardList);
@@ -111,7 +111,7 @@ public class WWWBattleDimensionEventCube : WWWData
         WWWMissionProgress.SendProgress(DesignMission.Condition.Play_DimensionCube, 1);
 
         UnionManager.Instance.SendProgress(DesignUnion.Condition.Battle_Monster, 0, 1);
-        if (Global.Instance._battleData._win != 2)
+        if (Global.Instance._battleData._win != 2 && designEventCube != null)
         {
             if (designEventCube._level == 3)
             {
