@@ -40,11 +40,16 @@ public class WWWBattleOtherWorldTest : WWWData
 
     /// <summary>
     /// Returns a random inventory position whose unit id is not in list yet. It retries by
-    /// recursion, so it never ends if every character is already in list, and it breaks on an empty
-    /// inventory.
+    /// recursion, and returns -1 if every character is already in list or the inventory is empty.
     /// </summary>
     public int getCharIdx(List<long> list)
     {
+        int charCount = Global.Instance._GameData._inventory.getCharacterList(Inventory.CharacterListSort.None).Count;
+        bool hasFree = false;
+        for (int i = 0; i < charCount && !hasFree; ++i)
+            hasFree = !list.Contains(Global.Instance._GameData._inventory.GetCharacterFromIndex(i)._idx);
+        if (!hasFree)
+            return -1;
         int charIdx = UnityEngine.Random.Range(0, Global.Instance._GameData._inventory.getCharacterList(Inventory.CharacterListSort.None).Count);
         long newIdx = Global.Instance._GameData._inventory.GetCharacterFromIndex(charIdx)._idx;
         if (list.Contains(newIdx))
@@ -63,6 +68,12 @@ public class WWWBattleOtherWorldTest : WWWData
     /// </summary>
     public int getMonIdx(List<long> list)
     {
+        int monCount = Global.Instance._GameData._inventory.getMonsterList(Inventory.MonsterListSort.None, 1, 1).Count;
+        bool hasFree = false;
+        for (int i = 0; i < monCount && !hasFree; ++i)
+            hasFree = !list.Contains(Global.Instance._GameData._inventory.GetMonsterFromIndex(i)._idx);
+        if (!hasFree)
+            return -1;
         int monIdx = UnityEngine.Random.Range(0, Global.Instance._GameData._inventory.getMonsterList(Inventory.MonsterListSort.None, 1, 1).Count);
         long newIdx = Global.Instance._GameData._inventory.GetMonsterFromIndex(monIdx)._idx;
         if (list.Contains(newIdx))
@@ -99,29 +110,36 @@ public class WWWBattleOtherWorldTest : WWWData
         int monsterCount = UnityEngine.Random.Range(0, 2);
         int monsterCount2 = UnityEngine.Random.Range(0, 2);
 
-        // The inventory must hold at least 5 distinct characters, or the duplicate-skipping retry
-        // recurses forever.
+        // If the inventory runs out of distinct characters, the team is left smaller.
         for (int i = 0; i < (5 - monsterCount); ++i)
         {
             int charIdx = this.getCharIdx(this._inputParam._charIdxList);
+            if (charIdx < 0)
+                break;
             this._inputParam._charIdxList.Add(Global.Instance._GameData._inventory.GetCharacterFromIndex(charIdx)._idx);
         }
 
         for (int i = 0; i < monsterCount; ++i)
         {
             int monsIdx = this.getMonIdx(this._inputParam._monIdxList);
+            if (monsIdx < 0)
+                break;
             this._inputParam._monIdxList.Add(Global.Instance._GameData._inventory.GetMonsterFromIndex(monsIdx)._idx);
         }
 
         for (int i = 0; i < (5 - monsterCount2); ++i)
         {
             int charIdx = this.getCharIdx(this._inputParam._charIdxList2);
+            if (charIdx < 0)
+                break;
             this._inputParam._charIdxList2.Add(Global.Instance._GameData._inventory.GetCharacterFromIndex(charIdx)._idx);
         }
 
         for (int i = 0; i < monsterCount2; ++i)
         {
             int monsIdx = this.getMonIdx(this._inputParam._monIdxList2);
+            if (monsIdx < 0)
+                break;
             this._inputParam._monIdxList2.Add(Global.Instance._GameData._inventory.GetMonsterFromIndex(monsIdx)._idx);
         }
 
