@@ -80,6 +80,7 @@ public class WWWGetPvpRank2 : WWWData
 		if( _outputParam._result != WWWData.STATE.STATE_SUCCESS )
 		{
 			Log.Error("response content error");
+			PopupManager.Instance.Close(PopupManager.PopupType.InteractionWait);
 			return _outputParam;
 		}
 
