@@ -79,7 +79,7 @@ public class WWWGetWorldBoss : WWWData
 		TimeSpan restTime = _outputParam._data._killLimit - DateTime.UtcNow.AddHours(9);
 		// A boss still alive whose kill limit has passed is cleared from the local world, so it no
 		// longer shows as found.
-		if (0 < _outputParam._data._hp && 1 > restTime.TotalMilliseconds)
+		if (0 < _outputParam._data._hp && 1 <= _outputParam._data._killLimitDouble && 1 > restTime.TotalMilliseconds)
 		{
 			World world = Global.Instance.GetInventory().GetWorld(_outputParam._worldId);
 			world._findMonsterId = 0;
