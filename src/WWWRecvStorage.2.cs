@@ -281,13 +281,12 @@ public class WWWRecvStorage : WWWData
         if (!isCharacterMonsterAdd)
         {
             // The single-item popup is also used when no item came back but some currency was
-            // gained; in that case listData is empty, so listData[0] is reached with an empty
-            // list.
+            // gained; PopupMailGet then shows the currency, so no item is passed.
             if (listData.Count == 1 || (listData.Count == 0 && reGold > 0) || (listData.Count == 0 && reCash > 0) || (listData.Count == 0 && reActionPoint > 0) || (listData.Count == 0 && rePvpActionPoint > 0))
             {
                 // 1개만 받는 경우에는 PopupMailGet을 띄워주는게 맞는거 같은데... 이것도 괴물상자때문에 PopupMailGetAll로만 처리하면 뭔가 이상함ㅠㅠ
                 PopupMailGet popupMailGet = PopupManager.Instance.Show<PopupMailGet>(PopupManager.PopupType.MailGet);
-                popupMailGet.InitPopup(listData[0], reGold, reCash, reActionPoint, rePvpActionPoint);
+                popupMailGet.InitPopup(listData.Count > 0 ? listData[0] : null, reGold, reCash, reActionPoint, rePvpActionPoint);
             }
             else if (listData.Count > 0 || reGold > 0 || reCash > 0 || reActionPoint > 0 || rePvpActionPoint > 0)
             {
