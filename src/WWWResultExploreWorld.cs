@@ -281,8 +281,8 @@ public class WWWResultExploreWorld : WWWData
 			}
 		}
 
-		// Requires _isNewEventEssence, so the inner else branch never runs.
-		if (_outputParam._isNewEventEssence == true && 0 < _outputParam._data._eventEssenceIdx)
+		// An event essence counts as found only if the world had none before and the reply has one.
+		if (orgEventEssenceIdx == 0 && 0 < _outputParam._data._eventEssenceIdx)
 		{
 			isFindEventEssence = true;
 			DesignEventEssenceProduction des = TableManager.Instance.getEventEssenceProduction(_outputParam._eventEssenceId);
