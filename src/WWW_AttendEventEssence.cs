@@ -62,8 +62,8 @@ public class WWWAttendEventEssence : WWWData
 			if (null != popupSanctum)
 				popupSanctum.UpdateSanctumInfo(this._outputParam._userList);
 
-			// The join popup object is used without a null check in this branch.
-			PopupEventSanctumJoin joinPopup = popup.GetComponent<PopupEventSanctumJoin>();
+			// The join popup object is checked for null before use in this branch.
+			PopupEventSanctumJoin joinPopup = (null != popup) ? popup.GetComponent<PopupEventSanctumJoin>() : null;
 			if (null != joinPopup)
 				joinPopup.UpdateSlider();
 
