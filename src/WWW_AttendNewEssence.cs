@@ -52,8 +52,8 @@ public class WWWAttendNewEssence : WWWData
 			if ( null != popupSanctum )
 				popupSanctum.UpdateSanctumInfo(this._outputParam._userList);
 
-			// The join popup object is used without a null check in this branch.
-			PopupSanctumJoin joinPopup = popup.GetComponent<PopupSanctumJoin>();
+			// The join popup object is only used when it is open.
+			PopupSanctumJoin joinPopup = null != popup ? popup.GetComponent<PopupSanctumJoin>() : null;
 			if (null != joinPopup)
 				joinPopup.UpdateSlider();
 
