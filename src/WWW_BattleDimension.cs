@@ -14,7 +14,7 @@ public class WWWBattleDimension : WWWData
         Global.Instance._friendsManager.SetBattleParam(_inputParam);
 
         // No reply handler is registered, so this request applies nothing to local state itself.
-        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, new WebConnector.WebResult(null), true, 3, true, string.Empty);
+        this._webFormat = WebConnector.getWebFormat(this._baseURL, this._inputParam, (WebConnector.WebResult)null, true, 3, true, string.Empty);
 
 		base.Req();
 	}
