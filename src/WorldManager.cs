@@ -518,10 +518,10 @@ public class WorldManager : MonoBehaviour
 
         foreach (Dungeon dungeon in dungeonList)
         {
-            // FindCompWorld returns null for an unknown id, and this dereferences it at once, so
-            // every held dungeon's world must be on the map.
+            // FindCompWorld returns null for an unknown id, so dungeons whose world is not on the
+            // map are skipped.
             compWorld = FindCompWorld(dungeon._worldId);
-            if (!compWorld.IsInitialize())
+            if (compWorld == null || !compWorld.IsInitialize())
                 continue;
 
             rootObj = compWorld.GetDungeonRoot();
