@@ -201,6 +201,21 @@ public class DimensionTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A reached floor shows its clear reward (rewardValue 10) beside the skip button.</summary>
+	[Fact]
+	public void ReachedFloorShowsItsClearReward()
+	{
+		OpenEntrance(TowerData());
+		Play.Click("Grid/SeasonDimensionTower");
+		EngineLoop.RunSeconds(3);
+		Play.Click("Grid/Floor1");
+
+		Assert.True(Root().Find(Tower + "RightInfo/SkipBtn").gameObject.activeSelf);
+		Assert.True(Root().Find(Tower + "RightInfo/Reward").gameObject.activeInHierarchy);
+		Assert.Equal("10", Label(Tower + "RightInfo/Reward/ItemCard/Prefab_ItemCard/On/StackLabel"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// A reached floor is swept: SkipBtn asks how many times (the keys held), the server's rewards,
 	/// gold and keys left are applied, and the sweep's reward popup follows the skip effect.
