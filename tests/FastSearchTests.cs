@@ -44,4 +44,17 @@ public class FastSearchTests
 		Assert.Equal(gold, Global.Instance._GameData._gold);
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	/// <summary>Each explorer's card in PopupFastSearch shows its explore stat: character 1301 at level 1 has mobility, search and luck 2 (base 1, growth 1), average 2.</summary>
+	[Fact]
+	public void ExplorerCardShowsItsExploreStat()
+	{
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":11,\"_characterId\":1301,\"_grade\":1,\"_level\":1}]}"));
+		Play.StartGame();
+		Play.Click("Background/FastSearch");
+		Transform stat = PopupManager.Instance.GetPopup(PopupManager.PopupType.FastSearch).transform.Find("Info/ScrollView/Grid/Slot1/Card_11/On/ExploreStat");
+		Assert.True(stat.gameObject.activeSelf);
+		Assert.Equal("2", stat.GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }
