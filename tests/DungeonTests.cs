@@ -309,6 +309,19 @@ public class DungeonTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>The guardian pick list's card shows the monster's management stat (design 1301: maxAdventurerValue 1).</summary>
+	[Fact]
+	public void GuardianPickListShowsTheManagementStat()
+	{
+		Play.Serve(Owned[0], Owned[1],
+			("content/monster/getMonster.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_monsterId\":1301,\"_conditionId\":1}]}"));
+		Start();
+		Play.Click("Area2/DungeonPosition/Dungeon/Dungeon");
+		Play.Click("State/MonsterState/Monster1/Card/Prefab_MonsterCard");
+		Assert.Equal("1", Label("ObjectList/Prefab_ObjectListBottom/ScrollView/Grid/0/On/ManageStat"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// PopupDungeonMonster Detail → PopupDungeonVisitorInfo: the visitors the dungeon asks for (its adventurer list,
 	/// capped by style + growStyle × extend: 6 → 4) with the town facilities each needs; the guardians' demand
