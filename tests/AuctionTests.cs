@@ -92,7 +92,7 @@ public class AuctionTests
 	/// <summary>
 	/// The list controls ask the server again with their setting: Next the following page (none past
 	/// the last), a price sort its column, a partial name search the ids of the items it matches, the
-	/// category filter the chosen type, the equipment filter its price range (an inverted one closed
+	/// category filter the chosen type (another category drops it), the equipment filter its price range (an inverted one closed
 	/// up to the minimum) and enchant choice.
 	/// </summary>
 	[Theory]
@@ -101,6 +101,7 @@ public class AuctionTests
 	[InlineData(1, "SortSet_Buy/Price2", "\"_sort\":2,\"_isAscend\":false,")]
 	[InlineData(1, "SortSet_Buy/NameInput=Iron SortSet_Buy/Search", "\"_search\":\"Iron\", \"_searchItemIdList\":[20001]")]
 	[InlineData(1, "SortSet_Buy/Sort1 Filter1/Button2 Tab2/Position/1,1/Button AuctionFilter/OK", "\"_mainType\":1,\"_type\":1,\"_subType\":1,")]
+	[InlineData(1, "SortSet_Buy/Sort1 Filter1/Button2 Tab2/Position/1,1/Button Filter1/Button3 AuctionFilter/OK", "\"_mainType\":2,\"_type\":0,\"_subType\":0,")]
 	[InlineData(1, "SortSet_Buy/Sort3 MinimumPrice=1000 MaximumPrice=500 EnchantOnly AuctionEquipFilter/OK", "\"_priceMin\":1000,\"_priceMax\":1000,\"_enchantMin\":-1,\"_enchantMax\":-1,\"_magicType\":1,")]
 	public void ListControlsRequestTheirSetting(int pages, string controls, string sent)
 	{
