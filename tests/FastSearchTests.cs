@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -55,6 +56,19 @@ public class FastSearchTests
 		Transform stat = PopupManager.Instance.GetPopup(PopupManager.PopupType.FastSearch).transform.Find("Info/ScrollView/Grid/Slot1/Card_11/On/ExploreStat");
 		Assert.True(stat.gameObject.activeSelf);
 		Assert.Equal("2", stat.GetComponent<UILabel>().text);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	/// <summary>The first fourteen idle explorers get their cards at once, the rest one per frame: a fifteenth gets one too.</summary>
+	[Fact]
+	public void EveryIdleExplorerGetsACard()
+	{
+		string chars = string.Join(",", Enumerable.Range(11, 15).Select(i => "{\"_idx\":" + i + ",\"_characterId\":1301,\"_grade\":1,\"_level\":1}"));
+		Play.Serve(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[" + chars + "]}"));
+		Play.StartGame();
+		Play.Click("Background/FastSearch", 2);
+		Transform grid = PopupManager.Instance.GetPopup(PopupManager.PopupType.FastSearch).transform.Find("Info/ScrollView/Grid");
+		Assert.Equal(15, grid.GetComponentsInChildren<CharacterCard>(true).Length);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }
