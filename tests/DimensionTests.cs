@@ -256,6 +256,7 @@ public class DimensionTests
 	[Theory]
 	[InlineData(2, "Minus,Minus,Minus", 0)]
 	[InlineData(150, "Plus", 100)]
+	[InlineData(150, "Minus", 99)]
 	[InlineData(3, "Minus,Plus,Plus", 3)]
 	public void SweepCountStaysWithinTheKeysHeld(int keys, string clicks, int count)
 	{
