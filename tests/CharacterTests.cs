@@ -229,6 +229,21 @@ public class CharacterTests
 	}
 
 	[Fact]
+	public void HonorVestitureMaterialPickerWithoutACardClosesOnOK()
+	{
+		OpenInventory(("content/character/getCharacter.json", "{\"_result\":0,\"_listData\":[{\"_idx\":12,\"_characterId\":1201,\"_grade\":1,\"_level\":5}]}"));
+		Play.Click("CharacterInfo/HonorVestiture");
+
+		Play.Click("ScrollView/Grid/Akeatalos");
+		// No other character of design 1: the picker shows NoCharacter, and OK closes it.
+		Play.Click("NoSelect");
+		Play.Click("HonorVestitureStuffCharacter/OK");
+
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.HonorVestitureStuffCharacter));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
 	public void TitleSettingListsEarnedTitlesFirstAndEquipsTheChosenOne()
 	{
 		Play.Serve(("content/title/titleChange.json", "{\"_result\":0,\"_titleId\":1203}"));
