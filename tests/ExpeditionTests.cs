@@ -26,6 +26,22 @@ public class ExpeditionTests
 		Assert.Equal(cost, Label("Expedition/Search/Cost"));
 	}
 
+	/// <summary>Search checks the gold against the price it shows and asks for (750 with the union and the discount), so 800 gold is enough.</summary>
+	[Fact]
+	public void SearchTakesTheDiscountedPrice()
+	{
+		Play.Serve(
+			("content/union/getUnion.json", "{\"_result\":0,\"_listData\":[{\"_unionId\":2,\"_isEstablished\":true,\"_level\":1}]}"),
+			("content/Event/GetEventBuff.json", "{\"_result\":0,\"_buffGroupList\":[{\"_startTimeDouble\":0,\"_endTimeDouble\":4102444800000,\"_clientBuffList\":[{\"_type\":50,\"_valueList\":[2500]}]}]}"));
+		Play.StartGame();
+		WebConnector.Instance.Add<WWWGetUnion>().Req();
+		EngineLoop.RunSeconds(1);
+		Global.Instance._GameData._gold = 800;
+		Play.Click("Background/Expedition");
+		Assert.True(Host.Click("Expedition/Search"));
+		Assert.Equal(750, WebConnector.Instance.GetComponent<WWWExpeditionMatching>()?._inputParam._reqGold);
+	}
+
 	/// <summary>ExpeditionChange switches the menu to quick expeditions; its Setting opens PopupExpeditionQuickSetting (its tutorial seen) on the stored targets (ExpeditionQuickSettingGet: 1301, 1302, none); Cancel empties slot 2 and Upgrade saves (ExpeditionQuickSettingChange), the reply's list replacing GameData's.</summary>
 	[Fact]
 	public void QuickExpeditionSettings()
