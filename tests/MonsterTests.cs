@@ -161,6 +161,27 @@ public class MonsterTests
 		Assert.Equal(1, Global.Instance.GetInventory().getMonsterDungeon(21)._idx);
 		Assert.Empty(EngineLoop.Errors);
 	}
+	/// <summary>Clear takes the shown monster off the supplier it defends: the essence's other defenders are sent back.</summary>
+	[Fact]
+	public void ClearSendsTheEssenceWithoutTheMonster()
+	{
+		Play.Serve(("content/monster/getMonster.json", TwoMonsters));
+		Play.StartGame();
+		Essence essence = new Essence { _idx = 31, _essenceId = 1 };
+		essence._owner._defencer[0] = new EssenceDefencer { _isMon = true, _defSlot = 22 };
+		essence._owner._defencer[1] = new EssenceDefencer { _isMon = true, _defSlot = 21 };
+		Global.Instance.GetInventory().SetEssence(essence);
+		Global.Instance.GetInventory().GetWorld(1)._findEssenceIdx = 31;
+		Host.Click("Control");
+		Host.Click("Monster");
+		EngineLoop.RunSeconds(1f);
+
+		string log = Play.Printed(() => Play.Click("TopLabel/Clear"));
+
+		Assert.Contains("/content/essence/deployEssence/", log);
+		Assert.Contains("\"_isMon\":[false,true,false,false,false],\"_defSlot\":[0,21,0,0,0]", log);
+		Assert.Empty(EngineLoop.Errors);
+	}
 	/// <summary>BookInfo opens the book entry of the shown monster's design.</summary>
 	[Fact]
 	public void BookInfoOpensTheMonstersBookEntry()
