@@ -131,6 +131,23 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// A24: event gems (item 9) in a claim are added to the gems' card, the only card shown.
+	[Fact]
+	public void ClaimedEventGemsAreShownAsGems()
+	{
+		OpenLobby(("content/Pvp/getPvpMyRank.json", "{\"_result\":0,\"_curPvpInfo\":{" + Season + ",\"_rankPoint\":1200}," +
+				"\"_prevPvpInfo\":{\"_strStartTime\":\"2025-01-01 00:00:00\",\"_strEndTime\":\"2026-01-01 00:00:00\",\"_rank\":3,\"_rankTotalCount\":100,\"_rankPoint\":1600}}"),
+			("content/Pvp/getPvpReward.json", "{\"_result\":0,\"_recvlistData\":[{\"_designId\":9,\"_count\":50}]}"));
+
+		Play.Click("WeeklyGrade/RecvButton");
+
+		PopupPvpGetReward popup = PopupManager.Instance.GetPopupScript<PopupPvpGetReward>(PopupManager.PopupType.PvpGetReward);
+		Item shown = (Item)Assert.Single(popup.transform.Find("RewardList/Grid").GetComponentsInChildren<ItemCard>())._data;
+		Assert.Equal(2, shown._designId);
+		Assert.Equal(50, shown._count);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// A24: a reward type's table lists each of its rows, and the grade list each grade from the highest.
 	[Fact]
 	public void RewardTableAndGradeListShowTheirRows()
