@@ -174,6 +174,18 @@ public class OtherWorldTownTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>Post design 1 lists no area tiles: its area slots show Off and its exploration is shown.</summary>
+	[Fact]
+	public void WatchHouseWithoutAreaTilesShowsItsSlotsOff()
+	{
+		OpenWatchHouse(("content/otherworld/GetTile.json", OtherWorldTests.Tiles("").Replace("\"_list\":[", "\"_guardpost\":" + Post.Replace("\"_guardpostId\":2", "\"_guardpostId\":1")
+			+ ",\"_list\":[{\"_idx\":13,\"_worldId\":1,\"_cityId\":1,\"_tileId\":3,\"_state\":1,\"_guardpostIdx\":31},")));
+		Assert.Equal("Lv1. GuardPost 1", Play.Label("WatchHouse/WatchHouseCardPosition/WatchHouse/Name"));
+		Assert.True(GameObject.Find("Root").transform.Find("PopupRoot/Popup_WatchHouse_Parent/WatchHouse/AreaPosition/2/Area2/Off").gameObject.activeSelf);
+		Assert.NotNull(Play.Label("Search/GuageLabel"));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>
 	/// The guard post's character card opens PopupWatchHouseCharacter; character 13 (a searcher,
 	/// stats summing 6) picked, or the one placed tapped again to clear it, and Setting send
