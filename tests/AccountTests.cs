@@ -6,7 +6,7 @@ using VoxelBusters.NativePlugins;
 using Xunit;
 
 /// <summary>
-/// The account (A01): a new account without a name picks its first nickname before the world; a guest
+/// The account: a new account without a name picks its first nickname before the world; a guest
 /// on a phone links its account to Facebook, Google or Game Center.
 /// </summary>
 public class AccountTests

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The alchemy lab (issue 14: A15): what it makes, its fuel, its upgrade and demolition.</summary>
+/// <summary>The alchemy lab: what it makes, its fuel, its upgrade and demolition.</summary>
 public class AlchemyTests
 {
 	/// <summary>The lab (facility 5) on slot 1 making production period (0: nothing yet) with value fuel.</summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The auction house (issue 20: A43): browsing, buying, filling buy orders, listing, buy orders and cancels, played from the world screen against the server stand-in.</summary>
+/// <summary>The auction house: browsing, buying, filling buy orders, listing, buy orders and cancels, played from the world screen against the server stand-in.</summary>
 public class AuctionTests
 {
 	/// <summary>The body of the first request to PATH that the clicks ("INPUT=text" types) send, or null.</summary>

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The player's path through a battle (A23), PvP and friendly matches (A24), the developer battles and the
-/// simulator (A53). Character 1101 (1000 HP, 200 attack) fights monster 1101 (300 HP, 20 attack) on the shipped tables.
+/// The player's path through a battle, PvP and friendly matches, the developer battles and the
+/// simulator. Character 1101 (1000 HP, 200 attack) fights monster 1101 (300 HP, 20 attack) on the shipped tables.
 /// </summary>
 public class BattlePlayTests
 {
@@ -42,7 +42,7 @@ public class BattlePlayTests
 		Assert.True(Host.Click("Battle/Occupy"));
 	}
 
-	// A23: the party is picked in PopupBattle and the battle started; the request's reply is replayed, played back in
+	// The party is picked in PopupBattle and the battle started; the request's reply is replayed, played back in
 	// BattleScene (the monster falls to the second blow), the result and damage meter shown, and Close returns to World.
 	[Fact]
 	public void BattleIsPreparedPlayedAndClosed()
@@ -68,7 +68,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A23: the party save slots: the party picked in slot 1 is saved, slot 2 starts empty and keeps its own party,
+	// The party save slots: the party picked in slot 1 is saved, slot 2 starts empty and keeps its own party,
 	// and going back to slot 1 brings its party again.
 	[Fact]
 	public void PartySlotsKeepTheirOwnParties()
@@ -91,7 +91,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A23: a unit with a skill for every battle (character 1102, skill 7: a pull and a double blow) fires it in the
+	// A unit with a skill for every battle (character 1102, skill 7: a pull and a double blow) fires it in the
 	// playback: the pull draws its chain from the caster to the far monster, then the blow (twice the attack) fells it
 	// at the first stroke.
 	[Fact]
@@ -113,7 +113,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A23: a won battle with bonus characters: after the win, each bonus character's card in the result gets its
+	// A won battle with bonus characters: after the win, each bonus character's card in the result gets its
 	// bonus reward (count from the reply) flown to it.
 	[Fact]
 	public void BonusCharactersGetTheirRewardOnTheResult()
@@ -125,7 +125,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A23: during playback the speed cycles x1 -> x2 -> x1 and is kept as an option; the skip button ends the
+	// During playback the speed cycles x1 -> x2 -> x1 and is kept as an option; the skip button ends the
 	// playback at once, so the result shows seconds before the fight would have ended.
 	[Fact]
 	public void BoostCyclesTheSpeedAndSkipEndsThePlayback()
@@ -148,7 +148,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A23: leaving the app mid-battle pauses it (the pause popup over a stopped clock); the popup's Close resumes at
+	// Leaving the app mid-battle pauses it (the pause popup over a stopped clock); the popup's Close resumes at
 	// the battle's speed. (The Pause and Slow buttons show only in the editor.)
 	[Fact]
 	public void LeavingTheAppPausesTheBattleUntilClosed()
@@ -168,7 +168,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A23 in the editor: the battle menu's Pause button, shown only there, stops the battle's clock;
+	// In the editor: the battle menu's Pause button, shown only there, stops the battle's clock;
 	// pressed again, it gives the speed back.
 	[Fact]
 	public void EditorPauseButtonStopsTheBattle()
@@ -191,7 +191,7 @@ public class BattlePlayTests
 		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
 	}
 
-	// A23: a battle that cost the world's intimacy (and honor, shown with its minus once) offers an ad; watching it
+	// A battle that cost the world's intimacy (and honor, shown with its minus once) offers an ad; watching it
 	// wins the loss back (the server's intimacy is kept, the loss struck through) and the offer goes.
 	[Fact]
 	public void AnAdWinsBackTheIntimacyLost()
@@ -210,7 +210,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: the search polls the matching until a rival is found; the ready popup shows both sides' rank points; the
+	// The search polls the matching until a rival is found; the ready popup shows both sides' rank points; the
 	// battle starts after the fewer-than-five warning, and the result shows the rank points won.
 	[Fact]
 	public void PvpSearchFindsARivalAndTheBattleGrantsRankPoints()
@@ -239,7 +239,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: a friendly match (as CompFriend's VS starts it): the friend is matched by id, the ready popup hides the rank
+	// A friendly match (as CompFriend's VS starts it): the friend is matched by id, the ready popup hides the rank
 	// points and shows Close, and the friendship battle grants no rank points and no honor row.
 	[Fact]
 	public void FriendlyMatchIsFoughtWithoutRankPoints()
@@ -265,7 +265,7 @@ public class BattlePlayTests
 		Assert.Null(Label("Reward/RewardTxt1"));
 		Assert.Null(Label("BattleResult/Exp/ExpTxt"));
 
-		// A second match in the session: its ready list picks the tapped unit afresh (issue 32).
+		// A second match in the session: its ready list picks the tapped unit afresh.
 		Play.Click("BattleResult/Close", 5);
 		Assert.Equal("World", EngineLoop.ActiveScene);
 		PopupManager.Instance.Show<PopupPvpSearching>(PopupManager.PopupType.PvpSearching, Define.PopupAnimation.Open, true)
@@ -278,7 +278,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: the rank points of a result against a rival's points (shipped ranking row: win and lose value 1): an even
+	// The rank points of a result against a rival's points (shipped ranking row: win and lose value 1): an even
 	// match gives 10000 / (0.4 x 1000) x 0.5 = 12.5, kept whole; a stronger rival gives more for a win, less for a loss.
 	[Theory]
 	[InlineData(1, 1000, 1000, 12)]
@@ -298,7 +298,7 @@ public class BattlePlayTests
 		Assert.Equal(expected, points);
 	}
 
-	// A53: the simulator loads the game's and its own tables (Resources/party.xml and the rest; ReLoad reads its own
+	// The simulator loads the game's and its own tables (Resources/party.xml and the rest; ReLoad reads its own
 	// again), fights each pair of teams the number of times typed in, and writes each match's tally and each party's
 	// win rate as XML.
 	[Fact]
@@ -333,7 +333,7 @@ public class BattlePlayTests
 		return doc.DocumentElement.ChildNodes.Cast<System.Xml.XmlElement>().Select(row).ToArray();
 	}
 
-	// A53: a developer test battle between two parties of the player's own, fought 100 times on the device (the
+	// A developer test battle between two parties of the player's own, fought 100 times on the device (the
 	// monster of party 1 loses every time to the character of party 2), then the last one played back.
 	[Fact]
 	public void DeveloperBattleIsFoughtAHundredTimesOnTheDevice()
@@ -365,7 +365,7 @@ public class BattlePlayTests
 		}
 	}
 
-	// A53: the 8-a-side test battle: character 11 on both sides (each side's list keeps its own picks), monster 21
+	// The 8-a-side test battle: character 11 on both sides (each side's list keeps its own picks), monster 21
 	// with it on side 1; the battle is fought on the device, sent as test/battleTest/ and its answer played back.
 	[Fact]
 	public void EightASideTestBattleIsPlayedAndSent()
@@ -390,7 +390,7 @@ public class BattlePlayTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A53: an other-world test battle: a party each side, and player 1's lord (slot 5) typed in by hand; the battle
+	// An other-world test battle: a party each side, and player 1's lord (slot 5) typed in by hand; the battle
 	// is fought on the device (the character of side 1 with its lord beats the monster of side 2) and played back.
 	[Fact]
 	public void OtherWorldTestBattleTakesALordTypedInByHand()

@@ -139,7 +139,7 @@ public class BattleTests : IDisposable
 			.ConvertAll(a => a._time + " " + (a._actionObject._isPlayer1 ? 1 : 2) + " " + a._objectList[0]._changeHpAmount + (a._value2 == 1 ? "*" : ""));
 	}
 
-	// Issue 10: each new battle class, as WWWBattleLoader creates it for its type. All but the guild boss battle
+	// Each new battle class, as WWWBattleLoader creates it for its type. All but the guild boss battle
 	// refuse a replay without actions (the defender fell before the fight): the loader then keeps the server's
 	// own actions and reports nothing. The guild boss battle starts anyway, so its empty replay replaces the
 	// server's and the different winner is reported.
@@ -165,7 +165,7 @@ public class BattleTests : IDisposable
 		Assert.Equal(starts ? CheckBattleParamInput.eType.missResult : (CheckBattleParamInput.eType?)null, WWWCheckBattle.www?._inputParam._type);
 	}
 
-	// Issue 16: a duel on seed 7. Both close in (100 a second from the field's ends) and strike at 3.4 s, one blow a
+	// A duel on seed 7. Both close in (100 a second from the field's ends) and strike at 3.4 s, one blow a
 	// second (200 less the 1 % least defence); the weak unit falls to the second blow at 4.4 s, striking back once
 	// more as it falls.
 	[Fact]
@@ -181,7 +181,7 @@ public class BattleTests : IDisposable
 		Assert.Null(WWWCheckBattle.www);
 	}
 
-	// Issue 16: the first blow each way. Defence takes at least 1 % off (200 -> 198); defence 1000 takes
+	// The first blow each way. Defence takes at least 1 % off (200 -> 198); defence 1000 takes
 	// 1000 / (1000 + 2500 - 1000^1.05) = 47.9 % off; a critical (chance above the seed row's 5000) deals critical
 	// damage 15000 = x1.5; an advantage row of the attacker's monster type over the defender's adds its damage
 	// value 5000 (+50 %) and takes its decline value 5000 (-50 %) off the blows coming back.
@@ -200,7 +200,7 @@ public class BattleTests : IDisposable
 		Assert.Equal(1, winner);
 	}
 
-	// Issue 16: sides that never meet (idle units) are judged at the 90 s limit on their HP left: more HP wins, a
+	// Sides that never meet (idle units) are judged at the 90 s limit on their HP left: more HP wins, a
 	// tie goes to the defender except in PVP (a draw); in fortress, guild boss and field boss battles the attacker
 	// loses while the defender stands.
 	[Theory]
@@ -224,7 +224,7 @@ public class BattleTests : IDisposable
 		Assert.Equal(90m, Global.Instance._battleData._time);
 	}
 
-	// Issue 10: each new battle class set up by its own Initialize (its battle type picks the defender's lineup:
+	// Each new battle class set up by its own Initialize (its battle type picks the defender's lineup:
 	// from the monster, dungeon, dimension, fragment or cube row the defender id names, or the units given) and
 	// played to the end: the strong unit wins, and the class's reward is the honor row of its type (10 for a win);
 	// none for the guild boss (its class grants none) nor the dungeon event attack (its type weighs no defender).

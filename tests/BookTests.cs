@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The main menu's books (issue 21), the developer test panel and the popup test bench.</summary>
+/// <summary>The main menu's books, the developer test panel and the popup test bench.</summary>
 public class BookTests
 {
 	static Transform Find(string path)

@@ -3,7 +3,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Camps and building on a region (issue 15: A19, A20).
+/// Camps and building on a region.
 /// </summary>
 public class CampTests
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Collections (issue 21): the collection popup, its reward, and the completion rules.</summary>
+/// <summary>Collections: the collection popup, its reward, and the completion rules.</summary>
 public class CollectionTests
 {
 	static void Click(string name)

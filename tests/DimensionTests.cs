@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The dimension (A30–A33): the entrance from the world map, the tower, the weekday and event
+/// The dimension: the entrance from the world map, the tower, the weekday and event
 /// cubes and the fragment map, each entered through its card and its scene loader.
 /// </summary>
 public class DimensionTests

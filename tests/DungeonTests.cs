@@ -3,7 +3,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Dungeons: occupation, management and dungeon events (issue 13: A09, A10, A11).
+/// Dungeons: occupation, management and dungeon events.
 /// </summary>
 public class DungeonTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Events, attendance and rewarded ads (issue 21), played from the world screen.</summary>
+/// <summary>Events, attendance and rewarded ads, played from the world screen.</summary>
 public class EventTests
 {
 	static Transform Find(string path)

@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Expedition rules (issue 15: A22).
+/// Expedition rules.
 /// </summary>
 public class ExpeditionTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Quick-send of idle explorers by dragging them onto regions (issue 13: A07).</summary>
+/// <summary>Quick-send of idle explorers by dragging them onto regions.</summary>
 public class FastSearchTests
 {
 	static void Finger(float x, float y)

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Fortresses of the other world (A35): opened from their tile, then abandoned, helped by a
+/// Fortresses of the other world: opened from their tile, then abandoned, helped by a
 /// bought siege, or attacked stage by stage.
 /// </summary>
 public class FortressTests

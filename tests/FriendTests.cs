@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Friends and the honor ranking (issue 21): the friend list popup, its tabs and rows, the filter order, the ranking cache.</summary>
+/// <summary>Friends and the honor ranking: the friend list popup, its tabs and rows, the filter order, the ranking cache.</summary>
 public class FriendTests
 {
 	/// <summary>The shipped login with the player's honor raised to the rank that allows 20 friends.</summary>

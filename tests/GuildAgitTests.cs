@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The guild base (issue 17: A27): the hall office, its level-up, facilities and their support.</summary>
+/// <summary>The guild base: the hall office, its level-up, facilities and their support.</summary>
 public class GuildAgitTests
 {
 	/// <summary>Enters the own guild's base (level 101, 100 points) as its master, with the given files served.</summary>

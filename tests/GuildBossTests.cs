@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The guild boss (issue 17: A26): the boss tab of the guild popup, its HP and rage shares, the fight.</summary>
+/// <summary>The guild boss: the boss tab of the guild popup, its HP and rage shares, the fight.</summary>
 public class GuildBossTests
 {
 	const string Boss = "Guild/Boss/IsBoss/";

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Guilds (issue 17): the guild menu, the guild list, creating a guild.</summary>
+/// <summary>Guilds: the guild menu, the guild list, creating a guild.</summary>
 public class GuildTests
 {
 	const string Search = "PopupRoot/Popup_GuildSearch_Parent/GuildSearch/ScrollView/Grid/5/";

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Honor rank (A39): a rise in honor earned while away shows the old and new rank and the limits it raised on entering the world.
+/// Honor rank: a rise in honor earned while away shows the old and new rank and the limits it raised on entering the world.
 /// </summary>
 public class HonorTests
 {

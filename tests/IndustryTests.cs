@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The industry tree (issue 14: A16): learning, level-up and reset.</summary>
+/// <summary>The industry tree: learning, level-up and reset.</summary>
 public class IndustryTests
 {
 	/// <summary>Starts the game and opens the industry tree from the world's Control menu.</summary>

@@ -5,7 +5,7 @@ using VoxelBusters.NativePlugins;
 using Xunit;
 
 /// <summary>
-/// The start and login (issue 3) and LoginManager's login choices (issue 11).
+/// The start and login and LoginManager's login choices.
 /// </summary>
 public class LoginTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Missions (A29): the mission popup from the world menu's mission icon, claiming rewards, the
+/// Missions: the mission popup from the world menu's mission icon, claiming rewards, the
 /// jumps to the screens that fulfil a mission, and the progress the client reports.
 /// </summary>
 public class MissionTests

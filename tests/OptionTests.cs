@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The option popup (A02): toggles change only the popup until it closes; closing saves them.
+/// The option popup: toggles change only the popup until it closes; closing saves them.
 /// </summary>
 public class OptionTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Other-world sanctums (A37) after they are opened: locked for gems, closed, recalculated on the
+/// Other-world sanctums after they are opened: locked for gems, closed, recalculated on the
 /// tile's timer and their production collected. Design 3's card turns its axis on a looping clip
 /// that each tile refresh plays again.
 /// </summary>

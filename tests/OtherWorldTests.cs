@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The other world (A34–A37): entry from the world map, the other-world map with its tiles, and
+/// The other world: entry from the world map, the other-world map with its tiles, and
 /// a fortress on a tile.
 /// </summary>
 public class OtherWorldTests

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The other-world town (A36): its overview, lord, registration hall and trade center, and the
+/// The other-world town: its overview, lord, registration hall and trade center, and the
 /// guard posts on the map.
 /// </summary>
 public class OtherWorldTownTests

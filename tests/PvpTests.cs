@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The PvP lobby (A24) as GlobalMenu's Pvp button opens it: the player's season (1200 points, rank 7, 3 wins and
+/// The PvP lobby as GlobalMenu's Pvp button opens it: the player's season (1200 points, rank 7, 3 wins and
 /// a loss), the defense party of character 11 and monster 21, then the lobby's own screens.
 /// </summary>
 public class PvpTests
@@ -38,7 +38,7 @@ public class PvpTests
 		return Enumerable.Range(0, g.transform.childCount).Count(i => g.transform.GetChild(i).gameObject.activeSelf);
 	}
 
-	// A24: the lobby shows the season's standing (points toward the next grade at 1500, rank, record), the tickets
+	// The lobby shows the season's standing (points toward the next grade at 1500, rank, record), the tickets
 	// and the defense party (the character and the monster, five slots); a record newer than the last seen is marked.
 	[Fact]
 	public void LobbyShowsTheSeasonTicketsAndDefenseParty()
@@ -55,7 +55,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: the defense party opens with the saved party picked (the character and the monster); the second character
+	// The defense party opens with the saved party picked (the character and the monster); the second character
 	// is added and, after the fewer-than-five warning, saved: the server's party replaces the saved one.
 	[Fact]
 	public void DefensePartyIsPickedAndSaved()
@@ -73,7 +73,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: the ranking list (its first page) opens over the lobby; rows are ranked on the client by points, then wins,
+	// The ranking list (its first page) opens over the lobby; rows are ranked on the client by points, then wins,
 	// then losses, equal rows sharing a place; the player's own record heads the list.
 	[Fact]
 	public void RankingListRanksTiedPlayersAlike()
@@ -91,7 +91,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: the battle records open from the lobby (its new-record mark then goes), show each fight's rival, result
+	// The battle records open from the lobby (its new-record mark then goes), show each fight's rival, result
 	// and rank points, and a record's parties open in their own popup.
 	[Fact]
 	public void RecordsShowEachFightAndItsParties()
@@ -112,7 +112,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: last season's grade reward (1600 points: Silver) is claimed once: the claim's items are shown, the claim
+	// Last season's grade reward (1600 points: Silver) is claimed once: the claim's items are shown, the claim
 	// is kept and the row turns to this season's grade with no claim left.
 	[Fact]
 	public void LastSeasonsGradeRewardIsClaimedOnce()
@@ -131,7 +131,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: event gems (item 9) in a claim are added to the gems' card, the only card shown.
+	// Event gems (item 9) in a claim are added to the gems' card, the only card shown.
 	[Fact]
 	public void ClaimedEventGemsAreShownAsGems()
 	{
@@ -148,7 +148,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: a reward type's table lists each of its rows, and the grade list each grade from the highest.
+	// A reward type's table lists each of its rows, and the grade list each grade from the highest.
 	[Fact]
 	public void RewardTableAndGradeListShowTheirRows()
 	{
@@ -162,7 +162,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: the lobby's top ranks tab loads the first page of 20 (ranked on the client); More appends the next page.
+	// The lobby's top ranks tab loads the first page of 20 (ranked on the client); More appends the next page.
 	[Fact]
 	public void TopRanksTabPagesThroughTheRanking()
 	{
@@ -179,7 +179,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: with auto PvP checked, Ready (after its confirmation) searches, readies the party of five picked and fights
+	// With auto PvP checked, Ready (after its confirmation) searches, readies the party of five picked and fights
 	// on its own; back in the lobby the next round waits, and Close stops the run with its tally.
 	[Fact]
 	public void AutoPvpFightsUntilStoppedAndTalliesTheRun()
@@ -205,7 +205,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: the developer's reset of the friend battle times fetches them again; a friend fought a while ago waits out
+	// The developer's reset of the friend battle times fetches them again; a friend fought a while ago waits out
 	// the reuse time (the shipped FRIEND_REUSEMINUTE: 1) less the whole minutes gone by, never below none nor above all.
 	[Theory]
 	[InlineData(0, 1)]
@@ -225,7 +225,7 @@ public class PvpTests
 		Assert.Equal(0, Global.Instance._friendsManager.GetBattleRemainMinutes(8));
 	}
 
-	// A24: a search paid with a ticket leaves one free re-roll of the rival (Renewal); after it the rival is re-rolled
+	// A search paid with a ticket leaves one free re-roll of the rival (Renewal); after it the rival is re-rolled
 	// for gems (RenewalCash), the server's gem count kept.
 	[Fact]
 	public void RivalIsReRolledFreeOnceThenForGems()
@@ -249,7 +249,7 @@ public class PvpTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A24: with no tickets left (none refilled since the last use) Ready offers one match for gold at the grade's price (Silver: 500); paying it searches
+	// With no tickets left (none refilled since the last use) Ready offers one match for gold at the grade's price (Silver: 500); paying it searches
 	// and the match's reply keeps the gold left.
 	[Fact]
 	public void WithoutTicketsAMatchIsBoughtForGold()

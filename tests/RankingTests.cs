@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rankings (issue 21, A46): searching a player from the weekly honor ranking.</summary>
+/// <summary>Rankings: searching a player from the weekly honor ranking.</summary>
 public class RankingTests
 {
 	/// <summary>

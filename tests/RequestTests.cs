@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The request core (issue 6): a request sent through WebConnector is answered by the server
+/// The request core: a request sent through WebConnector is answered by the server
 /// stand-in and its Ack applies the reply; the queue's rules and the loader rest on it.
 /// </summary>
 public class RequestTests

@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Event sanctums (issue 15: A21).
+/// Event sanctums.
 /// </summary>
 public class SanctumTests
 {

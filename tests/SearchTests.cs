@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Exploration of world regions and found monsters (issue 13: A07, A08).
+/// Exploration of world regions and found monsters.
 /// </summary>
 public class SearchTests
 {

@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shops, their purchase confirmations and billing, the draw shop and the mailbox (issue 20;
-/// the auction house is in AuctionTests), played from the world screen against the server stand-in.
+/// The shops, their purchase confirmations and billing, the draw shop and the mailbox (the
+/// auction house is in AuctionTests), played from the world screen against the server stand-in.
 /// </summary>
 public class ShopTests
 {

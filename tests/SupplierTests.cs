@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Essence sites, suppressors, camps, event sanctums and expeditions (issue 15: A18-A22).
+/// Essence sites, suppressors, camps, event sanctums and expeditions.
 /// </summary>
 public class SupplierTests
 {
@@ -185,7 +185,7 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	/// <summary>A defender slot opens PopupSupplierDefenseParty; a character picked from the list fills its first card, then a monster from the monster list (its own picks, issue 32) the second; BattleStart asks first (fewer than four) and Yes sends deployEssence, whose reply closes the views.</summary>
+	/// <summary>A defender slot opens PopupSupplierDefenseParty; a character picked from the list fills its first card, then a monster from the monster list (its own picks) the second; BattleStart asks first (fewer than four) and Yes sends deployEssence, whose reply closes the views.</summary>
 	[Fact]
 	public void SetSupplierDefenders()
 	{

@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Suppressors (issue 15: A19).
+/// Suppressors.
 /// </summary>
 public class SuppressorTests
 {

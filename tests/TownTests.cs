@@ -4,7 +4,7 @@ using static Play;
 
 /// <summary>
 /// The town and its facilities, facility production, the pub, alchemy, industry and the general
-/// store (issue 14: A12-A17).
+/// store.
 /// </summary>
 public class TownTests
 {

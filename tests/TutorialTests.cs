@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The guided tutorials (A50): the first world tutorial of a new account, ended by Next or by a
+/// The guided tutorials: the first world tutorial of a new account, ended by Next or by a
 /// confirmed Skip, is reported and its reward shown.
 /// </summary>
 public class TutorialTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Unions (issue 17: A28): founding, investing, progress reports, the level bonus.</summary>
+/// <summary>Unions: founding, investing, progress reports, the level bonus.</summary>
 public class UnionTests
 {
 	const string New = "PopupRoot/Popup_Union_New_Parent/Union_New/";

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world map and its menus (A03), the tutorial gating (A50) and the quick notices.
+/// The world map and its menus, the tutorial gating and the quick notices.
 /// </summary>
 public class WorldTests
 {
