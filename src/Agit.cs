@@ -163,13 +163,13 @@ public class Agit
         if (facility._workCnt > 0)
         {
             // For example, work 5 of 10 with weight 40 adds 20.
-            workCntRate = ((float)facility._workCnt / (float)facility._workMax) * float.Parse(rate[0]);
+            workCntRate = (facility._workCnt / (float)facility._workMax) * float.Parse(rate[0]);
         }
 
         float manCntRate = 0.0f;
         if (facility._equipCnt > 0)
         {
-            manCntRate = ((float)facility._equipCnt / (float)facility._equipMax) * float.Parse(rate[1]);
+            manCntRate = (facility._equipCnt / (float)facility._equipMax) * float.Parse(rate[1]);
         }
 
         float matCntRate = 0.0f;
@@ -186,7 +186,7 @@ public class Agit
         }
         if (matCnt > 0)
         {
-            matCntRate = ((float)matCnt / (float)matMax) * float.Parse(rate[2]);
+            matCntRate = (matCnt / (float)matMax) * float.Parse(rate[2]);
         }
 
         return workCntRate + manCntRate + matCntRate;

@@ -343,7 +343,7 @@ public abstract class AliveObject : BaseObject
                 {
                     // The roll is seeded from side, battle time, slot and start seed, so the same
                     // inputs always give the same result.
-                    if ((decimal)Battle.getBattleRand(temp._owner._isPlayer1, temp._owner._player._battle._time, temp._owner._slot, temp._owner._player._battle._startFightRandomSeed) < temp._value1)
+                    if (Battle.getBattleRand(temp._owner._isPlayer1, temp._owner._player._battle._time, temp._owner._slot, temp._owner._player._battle._startFightRandomSeed) < temp._value1)
                     {
                         isValid = true;
 

@@ -38,7 +38,7 @@ public class BattleDamageMeter
             newObject = initPlayer1ObjectList[i];
             if (newObject == null) continue;
             newData = new BattleDamageMeterData();
-            _userList.Add((int)newObject._slot, newData);
+            _userList.Add(newObject._slot, newData);
         }
 
         for (int i = 0; i < initPlayer2ObjectList.Count; ++i)
@@ -46,7 +46,7 @@ public class BattleDamageMeter
             newObject = initPlayer2ObjectList[i];
             if (newObject == null) continue;
             newData = new BattleDamageMeterData();
-            _enemyList.Add((int)newObject._slot, newData);
+            _enemyList.Add(newObject._slot, newData);
         }
 
         for (int i = 0; i < actionFormatList.Count; i++)

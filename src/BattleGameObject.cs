@@ -361,7 +361,7 @@ public class BattleGameObject : MonoBehaviour
 			_hpSlider.value = 0;
 		else
 		{
-			decimal curHpRatio = (decimal)_battleObj._curHp / (decimal)_battleObj._maxHp;
+			decimal curHpRatio = _battleObj._curHp / (decimal)_battleObj._maxHp;
 			_hpSlider.value = (float)curHpRatio;
 		}
     }

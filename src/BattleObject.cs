@@ -209,7 +209,7 @@ public class BattleObject
 				{
 					// An enchanted item with an enchant table row uses that row's skill list in
 					// place of the base item's list.
-					DesignItemEnchant enchant = TableManager.Instance.GetItemEnchant(item._designId, (byte)item._enchantLevel);
+					DesignItemEnchant enchant = TableManager.Instance.GetItemEnchant(item._designId, item._enchantLevel);
 
 					if (enchant != null)
 					{
@@ -832,7 +832,7 @@ public class BattleObject
 					}
 					this._data.decreaseBuffValue(FightFunctionBuff.eType.protection, checkChangeAmount, 0);
 
-					changeAmount = Convert.ToInt32((decimal)changeAmount - checkChangeAmount);
+					changeAmount = Convert.ToInt32(changeAmount - checkChangeAmount);
 				}
 
 				decimal increaseDotDamageCount = 0;
@@ -915,12 +915,12 @@ public class BattleObject
 
 				if (dotDamageCountPercent != 0)
 				{
-					changeAmount = Math.Max(0, Convert.ToInt32((decimal)changeAmount + (((decimal)changeAmount) * (dotDamageCountPercent / 100000))));
+					changeAmount = Math.Max(0, Convert.ToInt32(changeAmount + (changeAmount * (dotDamageCountPercent / 100000))));
 				}
 
 				if (changeAmount != 0)
 				{
-					this.changeHp((decimal)(-changeAmount), this._player._battle._time);
+					this.changeHp(-changeAmount, this._player._battle._time);
 
 					BattleActionFormat battleAction = new BattleActionFormat();
 					battleAction._time = this._player._battle._time;
@@ -959,7 +959,7 @@ public class BattleObject
 			else if (targetType1 == DesignFightFunction.targetFilterType.bossType)
 				code1 = (int)this._data.getBossType();
 			else if (targetType1 == DesignFightFunction.targetFilterType.country)
-				code1 = (int)this._data.getCountry();
+				code1 = this._data.getCountry();
 
 			for (DesignFightFunction.targetFilterType targetType2 = DesignFightFunction.targetFilterType.fightType; (int)targetType2 < 7; ++targetType2)
 			{
@@ -974,7 +974,7 @@ public class BattleObject
 				else if (targetType2 == DesignFightFunction.targetFilterType.bossType)
 					code2 = (int)otherObj._data.getBossType();
 				else if (targetType2 == DesignFightFunction.targetFilterType.country)
-					code2 = (int)otherObj._data.getCountry();
+					code2 = otherObj._data.getCountry();
 
 				DesignAdvantage tempAdvantage = TableManager.Instance.GetAdvantage((int)targetType1, code1, (int)targetType2, code2);
 

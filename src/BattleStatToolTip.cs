@@ -57,10 +57,10 @@ public class BattleStatToolTip : BaseCardToolTip {
         decimal baseValue = 0, plusValue = 0;
 
         // HP
-        baseValue = (decimal)character.getHpBase();
+        baseValue = character.getHpBase();
         // The bonus is the current value minus the base; it is negative when effects lower the
         // stat, and the format then prints "+ -".
-        plusValue = (decimal)(character.getHp() - character.getHpBase());
+        plusValue = character.getHp() - character.getHpBase();
         SetStat(1, TableManager.String(52782), baseValue, plusValue, 0);
 
         // AttackStat
@@ -70,13 +70,13 @@ public class BattleStatToolTip : BaseCardToolTip {
         } else {
             attackName = TableManager.String(52793);
         }
-        baseValue = (decimal)character.getAttackBase();
-        plusValue = (decimal)(character.getAttack() - character.getAttackBase());
+        baseValue = character.getAttackBase();
+        plusValue = character.getAttack() - character.getAttackBase();
         SetStat(2, attackName, baseValue, plusValue, 0);
 
         // DefenseStat
-        baseValue = (decimal)character.getDefenseBase();
-        plusValue = (decimal)(character.getDefense() - character.getDefenseBase());
+        baseValue = character.getDefenseBase();
+        plusValue = character.getDefense() - character.getDefenseBase();
         SetStat(3, TableManager.String(52784), baseValue, plusValue, 0);
 
         // MoveSpeed
@@ -91,18 +91,18 @@ public class BattleStatToolTip : BaseCardToolTip {
         SetStat(5, TableManager.String(52786), baseValue, plusValue, 1);
 
         // AttackRange
-        baseValue = (decimal)character.getAttackDistanceBase();
-        plusValue = (decimal)(character.getAttackDistance() - character.getAttackDistanceBase());
+        baseValue = character.getAttackDistanceBase();
+        plusValue = character.getAttackDistance() - character.getAttackDistanceBase();
         SetStat(6, TableManager.String(52787), baseValue, plusValue, 0);
 
         // CriticalChanceRate
-        baseValue = (decimal)character.getCriticalChanceBase() / 100.0m;
-        plusValue = (decimal)(character.getCriticalChance() - character.getCriticalChanceBase()) / 100.0m;
+        baseValue = character.getCriticalChanceBase() / 100.0m;
+        plusValue = (character.getCriticalChance() - character.getCriticalChanceBase()) / 100.0m;
         SetStat(7, TableManager.String(52788), baseValue, plusValue, 2);
 
         // CriticalDamage
-        baseValue = (decimal)character.getCriticalDamageBase() / 100.0m;
-        plusValue = (decimal)(character.getCriticalDamage() - character.getCriticalDamageBase()) / 100.0m;
+        baseValue = character.getCriticalDamageBase() / 100.0m;
+        plusValue = (character.getCriticalDamage() - character.getCriticalDamageBase()) / 100.0m;
         SetStat(8, TableManager.String(52789), baseValue, plusValue, 2);
 
         // Attributes
@@ -115,8 +115,8 @@ public class BattleStatToolTip : BaseCardToolTip {
         decimal baseValue = 0, plusValue = 0;
 
         // HP
-        baseValue = (decimal)monster.getHpBase();
-        plusValue = (decimal)(monster.getHp() - monster.getHpBase());
+        baseValue = monster.getHpBase();
+        plusValue = monster.getHp() - monster.getHpBase();
         SetStat(1, TableManager.String(52782), baseValue, plusValue, 0);
 
         // AttackStat
@@ -126,13 +126,13 @@ public class BattleStatToolTip : BaseCardToolTip {
         } else {
             attackName = TableManager.String(52793);
         }
-        baseValue = (decimal)monster.getAttackBase();
-        plusValue = (decimal)(monster.getAttack() - monster.getAttackBase());
+        baseValue = monster.getAttackBase();
+        plusValue = monster.getAttack() - monster.getAttackBase();
         SetStat(2, attackName, baseValue, plusValue, 0);
 
         // DefenseStat
-        baseValue = (decimal)monster.getDefenseBase();
-        plusValue = (decimal)(monster.getDefense() - monster.getDefenseBase());
+        baseValue = monster.getDefenseBase();
+        plusValue = monster.getDefense() - monster.getDefenseBase();
         SetStat(3, TableManager.String(52784), baseValue, plusValue, 0);
 
         // MoveSpeed
@@ -146,18 +146,18 @@ public class BattleStatToolTip : BaseCardToolTip {
         SetStat(5, TableManager.String(52786), baseValue, plusValue, 1);
 
         // AttackRange
-        baseValue = (decimal)monster.getAttackDistanceBase();
-        plusValue = (decimal)(monster.getAttackDistance() - monster.getAttackDistanceBase());
+        baseValue = monster.getAttackDistanceBase();
+        plusValue = monster.getAttackDistance() - monster.getAttackDistanceBase();
         SetStat(6, TableManager.String(52787), baseValue, plusValue, 0);
 
         // CriticalChanceRate
-        baseValue = (decimal)monster.getCriticalChanceBase() / 100.0m;
-        plusValue = (decimal)(monster.getCriticalChance() - monster.getCriticalChanceBase()) / 100.0m;
+        baseValue = monster.getCriticalChanceBase() / 100.0m;
+        plusValue = (monster.getCriticalChance() - monster.getCriticalChanceBase()) / 100.0m;
         SetStat(7, TableManager.String(52788), baseValue, plusValue, 2);
 
         // CriticalDamage
-        baseValue = (decimal)monster.getCriticalDamageBase() / 100.0m;
-        plusValue = (decimal)(monster.getCriticalDamage() - monster.getCriticalDamageBase()) / 100.0m;
+        baseValue = monster.getCriticalDamageBase() / 100.0m;
+        plusValue = (monster.getCriticalDamage() - monster.getCriticalDamageBase()) / 100.0m;
         SetStat(8, TableManager.String(52789), baseValue, plusValue, 2);
 
         SetAttribute(monster);

@@ -967,7 +967,7 @@ public class Character : AliveObject
         {
             // Skill ratio values count only the part above 10000, like multiplicative buffs, and
             // are pooled with them into one multiplier.
-            plusValue += Math.Max(0m, (decimal)tmpList[i]._value - 10000m);
+            plusValue += Math.Max(0m, tmpList[i]._value - 10000m);
         }
 
         // 버프 계산
@@ -1064,7 +1064,7 @@ public class Character : AliveObject
         tmpList = Character.GetSkill(this, DesignSkill.eSkill.battle_stat_attack_speed_ratio, 0);
         for (int i = 0; i < tmpList.Count; i++)
         {
-            plusValue += Math.Max(0m, (decimal)tmpList[i]._value - 10000m);
+            plusValue += Math.Max(0m, tmpList[i]._value - 10000m);
         }
 
         // 버프 계산
@@ -1166,7 +1166,7 @@ public class Character : AliveObject
         tmpList = Character.GetSkill(this, DesignSkill.eSkill.battle_stat_attack_speed_ratio, 0);
         for (int i = 0; i < tmpList.Count; i++)
         {
-            plusValue += Math.Max(0m, (decimal)tmpList[i]._value - 10000m);
+            plusValue += Math.Max(0m, tmpList[i]._value - 10000m);
         }
 
         // 버프 계산
@@ -1242,7 +1242,7 @@ public class Character : AliveObject
         tmpList = Character.GetSkill(this, DesignSkill.eSkill.battle_stat_attack_distance_ratio, 0);
         for (int i = 0; i < tmpList.Count; i++)
         {
-            plusValue += Math.Max(0m, (decimal)tmpList[i]._value - 10000m);
+            plusValue += Math.Max(0m, tmpList[i]._value - 10000m);
         }
 
         // 버프 계산
@@ -1315,7 +1315,7 @@ public class Character : AliveObject
         tmpList = Character.GetSkill(this, DesignSkill.eSkill.battle_stat_critical_chance_ratio, 0);
         for (int i = 0; i < tmpList.Count; i++)
         {
-            plusValue += Math.Max(0m, (decimal)tmpList[i]._value - 10000m);
+            plusValue += Math.Max(0m, tmpList[i]._value - 10000m);
         }
 
         // 버프 계산
@@ -1400,7 +1400,7 @@ public class Character : AliveObject
         tmpList = Character.GetSkill(this, DesignSkill.eSkill.battle_stat_critical_damage_ratio, 0);
         for (int i = 0; i < tmpList.Count; i++)
         {
-            plusValue += Math.Max(0m, (decimal)tmpList[i]._value - 10000m);
+            plusValue += Math.Max(0m, tmpList[i]._value - 10000m);
         }
 
         // 버프 계산
@@ -1484,7 +1484,7 @@ public class Character : AliveObject
     {
         DesignCharacter designCharacter = this.getDesignData();
         // The size ratio is applied in decimal and the result truncated toward zero.
-        return (int)((decimal)designCharacter._characterSize * _sizeRatio);
+        return (int)(designCharacter._characterSize * _sizeRatio);
     }
 
     /// <summary>
@@ -1522,7 +1522,7 @@ public class Character : AliveObject
         decimal result = 0m;
         if (designAttributeStat != null)
         {
-            result = (decimal)designAttributeStat._attributeAttack;
+            result = designAttributeStat._attributeAttack;
         }
         decimal totalValue = 0m;
 
@@ -1535,7 +1535,7 @@ public class Character : AliveObject
         for (int i = 0; i < skillList.Count; i++)
         {
             // Elemental skill values are added raw, with no 10000 offset, unlike the ratio stats.
-            totalValue += (decimal)skillList[i]._value;
+            totalValue += skillList[i]._value;
         }
 
         // 버프
@@ -1574,7 +1574,7 @@ public class Character : AliveObject
         decimal result = 0m;
         if (designAttributeStat != null)
         {
-            result = (decimal)designAttributeStat._attributeDefense;
+            result = designAttributeStat._attributeDefense;
         }
         decimal totalValue = 0m;
 
@@ -1586,7 +1586,7 @@ public class Character : AliveObject
         skillList = Character.GetSkill(this, attributeS, 0);
         for (int i = 0; i < skillList.Count; i++)
         {
-            totalValue += (decimal)skillList[i]._value;
+            totalValue += skillList[i]._value;
         }
 
         // 버프
@@ -1643,7 +1643,7 @@ public class Character : AliveObject
         {
             // Only the part above 10000 counts, so a value of 11500 adds 1500 basis points and
             // anything at or below 10000 adds nothing.
-            result += Math.Max(10000d, (double)skillList[i]._value) - 10000d;
+            result += Math.Max(10000d, skillList[i]._value) - 10000d;
         }
 
         return (decimal)result;
@@ -2548,7 +2548,7 @@ public class Character : AliveObject
             else
             {
                 // 강화 단계는 강화 테이블에서 잡는다
-                DesignItemEnchant designItemEnchant = TableManager.Instance.GetItemEnchant(tmpItem._designId, (byte)tmpItem._enchantLevel);
+                DesignItemEnchant designItemEnchant = TableManager.Instance.GetItemEnchant(tmpItem._designId, tmpItem._enchantLevel);
 
                 if (designItemEnchant != null)
                 {
@@ -2638,7 +2638,7 @@ public class Character : AliveObject
         for (int i = 0; i < tmpCharacterItemList.Count; i++)
         {
             Item tmpItem = tmpCharacterItemList[i];
-            result += (decimal)tmpItem._enchantLevel;
+            result += tmpItem._enchantLevel;
         }
 
         return result;

@@ -394,7 +394,7 @@ public class CharacterList : ObjectList
 	{
 		// The max card count never goes below the owned count, so characters beyond capacity still
 		// get cells. The label shows the real capacity.
-		_cardMaxCount = System.Math.Max((int)Global.Instance._GameData.getCharacterInventoryMax(), Global.Instance._GameData._inventory.GetCharacterCount());
+		_cardMaxCount = System.Math.Max(Global.Instance._GameData.getCharacterInventoryMax(), Global.Instance._GameData._inventory.GetCharacterCount());
 		_cardViewMaxCount = Global.Instance._GameData.getCharacterInventoryMax();
 
         base.UpdateInventoryCount();

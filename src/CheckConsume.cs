@@ -84,7 +84,7 @@ public class CheckConsume : MonoBehaviour
 			Transform trItem = trItemSlot.transform.Find( "ItemCard" );
 			if( null == trItem )
 			{
-				trItem = NGUITools.AddChild( trItemSlot.gameObject, ResManager.GetObject( "Prefab/Object/", "Prefab_ItemCard" ) as GameObject ).transform;
+				trItem = NGUITools.AddChild( trItemSlot.gameObject, ResManager.GetObject( "Prefab/Object/", "Prefab_ItemCard" ) ).transform;
 				trItem.name = "ItemCard";
 			}
 			ItemCard itemCard = trItem.GetComponent<ItemCard>();

@@ -27,7 +27,7 @@ public class CheckConsumeCharacterUpgrade : CheckConsume
 			for (int i = 0; i < upgradeCount; i++)
 			{
 				long indGold = Global.Instance.GetInventory().CalcIndustryValue(TableManager.Instance.GetUpgradePrice(JobGrade, nextCharacter.getLevel() + i), DesignIndustry.FunctionType.Character_Upgrade, 0);
-				long unionGold = (long)UnionManager.CalcUnionBonusValue((double)TableManager.Instance.GetUpgradePrice(JobGrade, nextCharacter.getLevel() + i), DesignUnionLevel.FunctionType.Character_Upgrade, 0);
+				long unionGold = (long)UnionManager.CalcUnionBonusValue(TableManager.Instance.GetUpgradePrice(JobGrade, nextCharacter.getLevel() + i), DesignUnionLevel.FunctionType.Character_Upgrade, 0);
 				
 				conditionData._count += indGold + unionGold;
 			}

@@ -234,11 +234,11 @@ public class CompWorld : MonoBehaviour
 				{
 					// Dividing by maxCount assumes at least one turn. When GetMaxTurn is 0 the
 					// float division gives NaN or infinity instead of throwing.
-					_searchMonsterProgress.value = ((float)remainCount/(float)maxCount);
+					_searchMonsterProgress.value = (remainCount / (float)maxCount);
 				}
 				else
 				{
-					_searchProgress.value = ((float)remainCount/(float)maxCount);
+					_searchProgress.value = (remainCount / (float)maxCount);
 				}
 			}
 		}

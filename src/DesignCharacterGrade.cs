@@ -45,7 +45,7 @@ public class DesignCharacterGrade
 		for(int i = 0 ; i < rgbs.Length ; ++i) {
 			if(i > 2)break;
 			int val = int.Parse(rgbs[i]);
-			rgbValue[i] = (float)val / (float)255;
+			rgbValue[i] = val / (float)255;
 		}
 		return new Color(rgbValue[0],rgbValue[1],rgbValue[2]);
 	}
@@ -60,7 +60,7 @@ public class DesignCharacterGrade
 		for(int i = 0 ; i < rgbs.Length ; ++i) {
 			if(i > 2)break;
 			int val = int.Parse(rgbs[i]);
-			rgbValue[i] = (float)val / (float)255;
+			rgbValue[i] = val / (float)255;
 		}
 		return new Color(rgbValue[0],rgbValue[1],rgbValue[2]);
 	}
@@ -75,7 +75,7 @@ public class DesignCharacterGrade
 		for(int i = 0 ; i < rgbs.Length ; ++i) {
 			if(i > 2)break;
 			int val = int.Parse(rgbs[i]);
-			rgbValue[i] = (float)val / (float)255;
+			rgbValue[i] = val / (float)255;
 		}
 		return new Color(rgbValue[0],rgbValue[1],rgbValue[2]);
 	}

@@ -115,7 +115,7 @@ public class DesignFightFunction
 				case targetFilterType.fightType://원거리, 근거리 타입
 				{
 					// The fight type enum is cast to int to compare it with table ids.
-					if (valueList.Contains((int)obj.getFightType()))
+					if (valueList.Contains(obj.getFightType()))
 					{
 						return true;
 					}

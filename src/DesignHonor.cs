@@ -106,6 +106,6 @@ public class DesignHonor
 		int curValue = 0;
 		int maxValue = 0;
 		this.GetExpValue(value,out curValue,out maxValue);
-		return (float)curValue / (float)maxValue;
+		return curValue / (float)maxValue;
 	}
 }

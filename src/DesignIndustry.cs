@@ -140,7 +140,7 @@ public class DesignIndustry
 	/// </summary>
 	public decimal GetIndustryFunctionValue(byte level, bool isDetailInfo = false)
 	{
-		decimal value = ((decimal)(_functionValue + (level - 1) * _functionPlus));
+		decimal value = _functionValue + (level - 1) * _functionPlus;
 
 		if(_formatType == 1) 
 		{

@@ -38,7 +38,7 @@ public class DesignMonsterGrade
 			if(i > 2)break;
 			// Throws if a component is not an integer, and the field must not be null.
 			int val = int.Parse(rgbs[i]);
-			rgbValue[i] = (float)val / (float)255;
+			rgbValue[i] = val / (float)255;
 		}
 		return new Color(rgbValue[0],rgbValue[1],rgbValue[2]);
 	}
@@ -53,7 +53,7 @@ public class DesignMonsterGrade
 		for(int i = 0 ; i < rgbs.Length ; ++i) {
 			if(i > 2)break;
 			int val = int.Parse(rgbs[i]);
-			rgbValue[i] = (float)val / (float)255;
+			rgbValue[i] = val / (float)255;
 		}
 		return new Color(rgbValue[0],rgbValue[1],rgbValue[2]);
 	}

@@ -66,7 +66,7 @@ public class FightFunctionAddObject : BaseFightFunction {
         battleObj.initialize(_targetObject._player._battle._battleType, _targetObject._player);        
         // The slot counter is incremented in place, so every summon takes a new slot and _maxSlot
         // keeps growing. The slot value is also cast to byte.
-        battleObj.initializePosition( _targetObject._player, (_targetObject._isPlayer1 ? 1 : 2), (byte)(++_targetObject._player._maxSlot), _targetObject._player._maxSlot );
+        battleObj.initializePosition( _targetObject._player, (_targetObject._isPlayer1 ? 1 : 2), ++_targetObject._player._maxSlot, _targetObject._player._maxSlot );
         // This overrides the x position that initializePosition set, using the value computed by
         // GetPosX before the object was created.
         battleObj._pos.x = addObjPos;
@@ -187,12 +187,12 @@ public class FightFunctionAddObject : BaseFightFunction {
             battleObjList = pivotObj._player._battle._player2._battleObjectList;
             // This reads index 0 without checking, so the enemy list must not be empty. That entry
             // gives the starting edge even if it is dead.
-            configPos = (pivotObj._player._battle._player2._battleObjectList[0]._pos.x - ((decimal)pivotObj._player._battle._player2._battleObjectList[0]._data.getSize() / 2.0m));
+            configPos = (pivotObj._player._battle._player2._battleObjectList[0]._pos.x - (pivotObj._player._battle._player2._battleObjectList[0]._data.getSize() / 2.0m));
         }
         else
         {
             battleObjList = pivotObj._player._battle._player1._battleObjectList;
-            configPos = (pivotObj._player._battle._player1._battleObjectList[0]._pos.x + ((decimal)pivotObj._player._battle._player1._battleObjectList[0]._data.getSize() / 2.0m));
+            configPos = (pivotObj._player._battle._player1._battleObjectList[0]._pos.x + (pivotObj._player._battle._player1._battleObjectList[0]._data.getSize() / 2.0m));
         }
 
         // 配置済みのモンスターで先頭のモンスターと座標を計算をする
@@ -209,13 +209,13 @@ public class FightFunctionAddObject : BaseFightFunction {
             {
                 // プレイヤー2の左端モンスターから最大配置幅
                 configPos = System.Math.Min(configPos, 
-                                            (battleObj._pos.x - ((decimal)battleObj._data.getSize() / 2.0m)));
+                                            (battleObj._pos.x - (battleObj._data.getSize() / 2.0m)));
             }
             else
             {
                 // プレイヤー1の右端モンスターから最大配置幅
                 configPos = System.Math.Max(configPos,
-                                            (battleObj._pos.x + ((decimal)battleObj._data.getSize() / 2.0m)));
+                                            (battleObj._pos.x + (battleObj._data.getSize() / 2.0m)));
             }
         }
         
@@ -226,26 +226,26 @@ public class FightFunctionAddObject : BaseFightFunction {
             // Worked example for player 1: caster at x 10, offset 5, size 4, enemy edge at 14.
             // Since 14 is less than 17, the result is max(min+2, 14-2-1) = 11, which is 1 unit
             // short of the enemy edge.
-            if(configPos < pivotObj._pos.x + subToPivot + ((decimal)designMonster._monsterSize / 2.0m))
+            if(configPos < pivotObj._pos.x + subToPivot + (designMonster._monsterSize / 2.0m))
             {
-                addPos = System.Math.Max((decimal)Battle._posXMin + ((decimal)designMonster._monsterSize / 2.0m), (configPos - ((decimal)designMonster._monsterSize / 2.0m)) -(10 * 0.1m));
+                addPos = System.Math.Max(Battle._posXMin + (designMonster._monsterSize / 2.0m), (configPos - (designMonster._monsterSize / 2.0m)) -(10 * 0.1m));
             }
             else
             {
-                addPos = System.Math.Max((decimal)Battle._posXMin + ((decimal)designMonster._monsterSize / 2.0m), (pivotObj._pos.x + subToPivot) - 10 * 0.1m);
+                addPos = System.Math.Max(Battle._posXMin + (designMonster._monsterSize / 2.0m), (pivotObj._pos.x + subToPivot) - 10 * 0.1m);
             }
         }
         else
         {
             // The mirror of the player 1 case: the summon is placed 1 unit beyond the enemy's
             // right edge and clamped to _posXMax minus half its size.
-            if(configPos > pivotObj._pos.x - (subToPivot + ((decimal)designMonster._monsterSize / 2.0m)))
+            if(configPos > pivotObj._pos.x - (subToPivot + (designMonster._monsterSize / 2.0m)))
             {
-                addPos = System.Math.Min((decimal)Battle._posXMax - ((decimal)designMonster._monsterSize / 2.0m), configPos + ((decimal)designMonster._monsterSize / 2.0m) + (10 * 0.1m));
+                addPos = System.Math.Min(Battle._posXMax - (designMonster._monsterSize / 2.0m), configPos + (designMonster._monsterSize / 2.0m) + (10 * 0.1m));
             }
             else
             {
-                addPos = System.Math.Min((decimal)Battle._posXMax - ((decimal)designMonster._monsterSize / 2.0m), (pivotObj._pos.x - subToPivot + (10 * 0.1m)));
+                addPos = System.Math.Min(Battle._posXMax - (designMonster._monsterSize / 2.0m), (pivotObj._pos.x - subToPivot + (10 * 0.1m)));
             }
         }
 

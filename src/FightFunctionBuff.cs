@@ -274,7 +274,7 @@ public class FightFunctionBuff : BaseFightFunction
                 {
                     // Shield size is value1 in 1/10000 of the caster's battle attack, truncated to
                     // an int; value1 5000 with attack 300 gives 150.
-                    decimal protectionValue = (decimal)((int)(buffValue1List[j] / 10000.0m * (decimal)_battleObj._data.getBattleAttack()));
+                    decimal protectionValue = (int)(buffValue1List[j] / 10000.0m * _battleObj._data.getBattleAttack());
                     data._value1 = protectionValue;
                     decimal decrease = 0.0m;
                     List<decimal> list = obj._data.getDeBuffList(FightFunctionDeBuff.eType.decrease_protection);
@@ -308,7 +308,7 @@ public class FightFunctionBuff : BaseFightFunction
                 {
                     // Heal-over-time follows the same formula as protection but uses the heal
                     // reduction and heal increase lists.
-                    decimal dotHealValue = (decimal)((int)(buffValue1List[j] / 10000.0m * (decimal)_battleObj._data.getBattleAttack()));
+                    decimal dotHealValue = (int)(buffValue1List[j] / 10000.0m * _battleObj._data.getBattleAttack());
                     data._value1 = dotHealValue;
                     decimal decrease = 0.0m;
                     List<decimal> list = obj._data.getDeBuffList(FightFunctionDeBuff.eType.decrease_heal);

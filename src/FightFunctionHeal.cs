@@ -29,10 +29,10 @@ public class FightFunctionHeal : BaseFightFunction
         bool isCritical = Battle.isCritical(time, _battleObj);
         // Base heal is value 0 in 1/10000 of the caster's attack, truncated to an int before
         // critical and modifiers.
-        decimal baseHp = (decimal)((int)((decimal)_designFightFunction._valueList[0] / 10000.0m * (decimal)_battleObj._data.getBattleAttack()));
+        decimal baseHp = (int)((decimal)_designFightFunction._valueList[0] / 10000.0m * _battleObj._data.getBattleAttack());
         if (isCritical)
         {
-            decimal criticalDamage = (decimal)_battleObj._data.getCriticalDamage();
+            decimal criticalDamage = _battleObj._data.getCriticalDamage();
             criticalDamage /= 10000.0m;
             // Critical damage is in 1/10000; a multiplier of 1.0 or less is not applied, so a
             // critical never lowers the heal.

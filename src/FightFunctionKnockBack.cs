@@ -103,7 +103,7 @@ public class FightFunctionKnockBack : BaseFightFunction
                 decrease = Math.Min(10000.0m, decrease);
                 // Stiff time loses the rounded-up share, so 3 with 5000 decrease becomes 3 - 2 =
                 // 1.
-                tempStiffTime -= (int)(Math.Ceiling((decimal)tempStiffTime * (decrease / 10000.0m)));
+                tempStiffTime -= (int)(Math.Ceiling(tempStiffTime * (decrease / 10000.0m)));
                 tempStiffDistance -= tempStiffDistance * (decrease / 10000.0m);
                 tempStiffTime = Math.Max(0, tempStiffTime);
                 tempStiffDistance = Math.Max(0.0m, tempStiffDistance);

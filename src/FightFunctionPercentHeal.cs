@@ -33,12 +33,12 @@ public class FightFunctionPercentHeal : BaseFightFunction
             decimal hp = 0.0m;
 
             // _maxHp is the divisor here, so a target with zero max HP throws a divide-by-zero.
-            decimal curHpRate = (decimal)obj._curHp / (decimal)obj._maxHp;
+            decimal curHpRate = obj._curHp / (decimal)obj._maxHp;
             decimal conditionValue = (decimal)_designFightFunction._valueList[0] / 10000.0m;
             if (curHpRate < conditionValue)
             {
                 // Threshold 5000 on max 1000 with current 300 heals 500 - 300 = 200.
-                hp = Math.Max(0.0m, ((decimal)obj._maxHp * conditionValue) - (decimal)obj._curHp);
+                hp = Math.Max(0.0m, (obj._maxHp * conditionValue) - obj._curHp);
             }
 
             int heal = (int)Math.Ceiling(hp);

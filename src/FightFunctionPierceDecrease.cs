@@ -55,7 +55,7 @@ public class FightFunctionPierceDecrease : BaseFightFunction
                 defencePierce = Math.Min(10000.0m, defencePierce);
                 // Defense pierce holds only when the battle roll is at or below the clamped
                 // chance; otherwise it is cleared for this target.
-                if ((decimal)Battle.getBattleRand(obj._isPlayer1, time, obj._slot, obj._player._battle._startFightRandomSeed) > defencePierce)
+                if (Battle.getBattleRand(obj._isPlayer1, time, obj._slot, obj._player._battle._startFightRandomSeed) > defencePierce)
                 {
                     defencePierce = 0.0m;
                 }
@@ -75,7 +75,7 @@ public class FightFunctionPierceDecrease : BaseFightFunction
             if (endurePierce > 0.0m)
             {
                 endurePierce = Math.Min(10000.0m, endurePierce);
-                staticDamage -= (int)(Math.Ceiling((decimal)staticDamage * (endurePierce / 10000.0m)));
+                staticDamage -= (int)(Math.Ceiling(staticDamage * (endurePierce / 10000.0m)));
             }
 
             int hp = Battle.getStaticDamage(_battleObj, obj, isCritical, _baseSkill, getDesignFightFunction(), 1.0m, _targetList.Count, staticDamage, false);

@@ -49,7 +49,7 @@ public class FightFunctionPierceIncrease : BaseFightFunction
                 d = Math.Min(10000m, d);
                 // A roll above the chance cancels the block; a nonzero d after this line means
                 // this target stops the pierce.
-                if ((decimal)Battle.getBattleRand(battleObject._isPlayer1, time, battleObject._slot, battleObject._player._battle._startFightRandomSeed) > d)
+                if (Battle.getBattleRand(battleObject._isPlayer1, time, battleObject._slot, battleObject._player._battle._startFightRandomSeed) > d)
                 {
                     d = 0m;
                 }

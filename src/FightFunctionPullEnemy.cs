@@ -39,12 +39,12 @@ public class FightFunctionPullEnemy : BaseFightFunction
             {
                 if (this._battleObj._isPlayer1)
                 {
-                    if (battleObj._pos.x + (decimal)battleObj._data.getSize() / 2m < current._pos.x + (decimal)current._data.getSize() / 2m)
+                    if (battleObj._pos.x + battleObj._data.getSize() / 2m < current._pos.x + current._data.getSize() / 2m)
                     {
                         battleObj = current;
                     }
                 }
-                else if (battleObj._pos.x - (decimal)battleObj._data.getSize() / 2m > current._pos.x - (decimal)current._data.getSize() / 2m)
+                else if (battleObj._pos.x - battleObj._data.getSize() / 2m > current._pos.x - current._data.getSize() / 2m)
                 {
                     battleObj = current;
                 }
@@ -58,20 +58,20 @@ public class FightFunctionPullEnemy : BaseFightFunction
             bool flag3 = false;
             if (this._battleObj._isPlayer1)
             {
-                if (battleObj._pos.x + (decimal)battleObj._data.getSize() / 2m < battleObject._pos.x - (decimal)battleObject._data.getSize() / 2m)
+                if (battleObj._pos.x + battleObj._data.getSize() / 2m < battleObject._pos.x - battleObject._data.getSize() / 2m)
                 {
                     // Both edges are rounded up before subtracting, so the pull distance is a
                     // whole number; for example edges 10.2 and 14.5 give 15 - 11 = 4.
-                    decimal d = Math.Ceiling(battleObj._pos.x + (decimal)battleObj._data.getSize() / 2m);
-                    decimal d2 = Math.Ceiling(battleObject._pos.x - (decimal)battleObject._data.getSize() / 2m);
+                    decimal d = Math.Ceiling(battleObj._pos.x + battleObj._data.getSize() / 2m);
+                    decimal d2 = Math.Ceiling(battleObject._pos.x - battleObject._data.getSize() / 2m);
                     num = (int)Math.Max(0m, Math.Abs(d - d2));
                     flag3 = true;
                 }
             }
-            else if (battleObject._pos.x + (decimal)battleObject._data.getSize() / 2m < battleObj._pos.x - (decimal)battleObj._data.getSize() / 2m)
+            else if (battleObject._pos.x + battleObject._data.getSize() / 2m < battleObj._pos.x - battleObj._data.getSize() / 2m)
             {
-                decimal d3 = Math.Ceiling(battleObj._pos.x - (decimal)battleObj._data.getSize() / 2m);
-                decimal d4 = Math.Ceiling(battleObject._pos.x + (decimal)battleObject._data.getSize() / 2m);
+                decimal d3 = Math.Ceiling(battleObj._pos.x - battleObj._data.getSize() / 2m);
+                decimal d4 = Math.Ceiling(battleObject._pos.x + battleObject._data.getSize() / 2m);
                 num = (int)Math.Max(0m, Math.Abs(d4 - d3));
                 flag3 = true;
             }

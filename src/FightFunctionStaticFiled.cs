@@ -29,7 +29,7 @@ public class FightFunctionStaticFiled : BaseFightFunction
             BattleObject battleObject = this._targetList[i];
             // Truncated, but at least 1, so every hit does some damage; for example 3 HP at 2500
             // gives 0.75, which is raised to 1.
-            int num = Math.Max(1, (int)((decimal)battleObject._curHp * (d / 10000m)));
+            int num = Math.Max(1, (int)(battleObject._curHp * (d / 10000m)));
             battleObject.changeHp(-num, time);
             this._format._objectList.Add(BattleObject.Copy(battleObject, num));
         }

@@ -51,10 +51,10 @@ public class FightFunctionVampire : BaseFightFunction
         for (int j = 0; j < this._targetList.Count; j++)
         {
             BattleObject battleObject = this._targetList[j];
-            int damage = Battle.getDamage(this._battleObj, battleObject, flag, this._baseSkill, base.getDesignFightFunction(), (decimal)num2 / 10000m, this._targetList.Count);
+            int damage = Battle.getDamage(this._battleObj, battleObject, flag, this._baseSkill, base.getDesignFightFunction(), num2 / 10000m, this._targetList.Count);
             battleObject.changeHp(-damage, time);
             this._format._objectList.Add(BattleObject.Copy(battleObject, damage));
-            decimal num5 = (decimal)(damage * num) / 10000m;
+            decimal num5 = damage * num / 10000m;
             if (d > 0m)
             {
                 num5 -= num5 * d / 10000m;

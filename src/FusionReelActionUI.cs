@@ -2,13 +2,13 @@ public class BattleObjectSort {
     public BattleObjectSort() {
     }
     public static void SortByStartPosition(System.Collections.Generic.List<BattleObject> list) {
-        list.Sort((System.Comparison<BattleObject>)SortByStartPosition);
+        list.Sort(SortByStartPosition);
     }
     public static void SortByPriority(System.Collections.Generic.List<BattleObject> list, DesignFightFunction designFightFunction, BattleObject ownerObj, decimal time) {
         bool isFightTypePriority = false;
         // Key 5 only takes effect when at least one living unit in the list has a preferred fight
         // type, so a list of only non-matching or dead units falls through to the next key.
-        if (designFightFunction._targetPriorityList.Contains((byte)5)) {
+        if (designFightFunction._targetPriorityList.Contains(5)) {
             foreach (BattleObject battleObject in list) {
                 // Dead units are skipped here so they cannot switch on key 5, though they are
                 // still sorted with the rest.
@@ -36,12 +36,12 @@ public class BattleObjectSort {
                             // place), so size/2 is half the body width. An owner on player 1's
                             // side ranks enemies by their near edge, lowest x first; e.g. x=10,
                             // size 4 gives 8.
-                            result = (a._pos.x - (decimal)a._data.getSize() / new decimal(20, 0, 0, false, (byte)1)).CompareTo(b._pos.x - (decimal)b._data.getSize() / new decimal(20, 0, 0, false, (byte)1));
+                            result = (a._pos.x - a._data.getSize() / new decimal(20, 0, 0, false, 1)).CompareTo(b._pos.x - b._data.getSize() / new decimal(20, 0, 0, false, 1));
                         } else {
                             // Mirror of the case above for an owner on player 2's side: enemies
                             // are ranked by near edge from the right, highest x plus half size
                             // first.
-                            result = (b._pos.x + (decimal)b._data.getSize() / new decimal(20, 0, 0, false, (byte)1)).CompareTo(a._pos.x + (decimal)a._data.getSize() / new decimal(20, 0, 0, false, (byte)1));
+                            result = (b._pos.x + b._data.getSize() / new decimal(20, 0, 0, false, 1)).CompareTo(a._pos.x + a._data.getSize() / new decimal(20, 0, 0, false, 1));
                         }
                     } else {
                         // Allies are ranked by absolute x distance from the owner, nearest first.
@@ -51,9 +51,9 @@ public class BattleObjectSort {
                     // Key 1 is the reverse of key 0: farthest enemy edge or farthest ally first.
                     if (ownerObj._isPlayer1 != a._isPlayer1) {
                         if (ownerObj._isPlayer1) {
-                            result = (b._pos.x + (decimal)b._data.getSize() / new decimal(20, 0, 0, false, (byte)1)).CompareTo(a._pos.x + (decimal)a._data.getSize() / new decimal(20, 0, 0, false, (byte)1));
+                            result = (b._pos.x + b._data.getSize() / new decimal(20, 0, 0, false, 1)).CompareTo(a._pos.x + a._data.getSize() / new decimal(20, 0, 0, false, 1));
                         } else {
-                            result = (a._pos.x - (decimal)a._data.getSize() / new decimal(20, 0, 0, false, (byte)1)).CompareTo(b._pos.x - (decimal)b._data.getSize() / new decimal(20, 0, 0, false, (byte)1));
+                            result = (a._pos.x - a._data.getSize() / new decimal(20, 0, 0, false, 1)).CompareTo(b._pos.x - b._data.getSize() / new decimal(20, 0, 0, false, 1));
                         }
                     } else {
                         result = System.Math.Abs(ownerObj._pos.x - b._pos.x).CompareTo(System.Math.Abs(ownerObj._pos.x - a._pos.x));
@@ -61,9 +61,9 @@ public class BattleObjectSort {
                 } else if (priority == 2) {
                     // Key 2 puts the highest HP ratio first and key 3 the lowest; a _maxHp of zero
                     // makes the decimal division throw.
-                    result = ((decimal)b._curHp / (decimal)b._maxHp).CompareTo((decimal)a._curHp / (decimal)a._maxHp);
+                    result = (b._curHp / (decimal)b._maxHp).CompareTo(a._curHp / (decimal)a._maxHp);
                 } else if (priority == 3) {
-                    result = ((decimal)a._curHp / (decimal)a._maxHp).CompareTo((decimal)b._curHp / (decimal)b._maxHp);
+                    result = (a._curHp / (decimal)a._maxHp).CompareTo(b._curHp / (decimal)b._maxHp);
                 } else if (priority == 6) {
                     // Keys 6 to 9 order by attack then defense, even values high first and odd
                     // values low first.
@@ -99,22 +99,22 @@ public class BattleObjectSort {
         } ));
     }
     public static void SortByDistanceAsc(System.Collections.Generic.List<BattleObject> list) {
-        list.Sort((System.Comparison<BattleObject>)SortByDistanceAsc);
+        list.Sort(SortByDistanceAsc);
     }
     public static void SortByDistanceDesc(System.Collections.Generic.List<BattleObject> list) {
-        list.Sort((System.Comparison<BattleObject>)SortByDistanceDesc);
+        list.Sort(SortByDistanceDesc);
     }
     public static void SortBySlotAsc(System.Collections.Generic.List<BattleObject> list) {
-        list.Sort((System.Comparison<BattleObject>)SortBySlotAsc);
+        list.Sort(SortBySlotAsc);
     }
     public static void SortBySlotDesc(System.Collections.Generic.List<BattleObject> list) {
-        list.Sort((System.Comparison<BattleObject>)SortBySlotDesc);
+        list.Sort(SortBySlotDesc);
     }
     public static void SortBySlotHpAsc(System.Collections.Generic.List<BattleObject> list) {
-        list.Sort((System.Comparison<BattleObject>)SortBySlotHpAsc);
+        list.Sort(SortBySlotHpAsc);
     }
     public static void SortBySlotHpDesc(System.Collections.Generic.List<BattleObject> list) {
-        list.Sort((System.Comparison<BattleObject>)SortBySlotHpDesc);
+        list.Sort(SortBySlotHpDesc);
     }
     /// <summary>
     /// Start order: fight type ascending, then max HP descending with slot as tiebreak. Since slot
@@ -129,18 +129,18 @@ public class BattleObjectSort {
         if (result == 0) {
             // Two Characters, or two Monsters, are ordered by design id then index; a mixed pair
             // puts the Monster first, as false compares below true.
-            if ((object)a._data is Character && (object)a._data is Character && (object)b._data is Character) {
+            if (a._data is Character && a._data is Character && b._data is Character) {
                 result = a._data._designId.CompareTo(b._data._designId);
                 if (result == 0) {
                     result = a._data._idx.CompareTo(b._data._idx);
                 }
-            } else if ((object)a._data is Monster && (object)a._data is Monster && (object)b._data is Monster) {
+            } else if (a._data is Monster && a._data is Monster && b._data is Monster) {
                 result = a._data._designId.CompareTo(b._data._designId);
                 if (result == 0) {
                     result = a._data._idx.CompareTo(b._data._idx);
                 }
             } else {
-                result = ((object)a._data is Character).CompareTo((object)b._data is Character);
+                result = (a._data is Character).CompareTo(b._data is Character);
             }
         }
         // Last fallback is current HP ratio, highest first, then slot.
@@ -183,7 +183,7 @@ public class BattleObjectSort {
         int result = 0;
         // Ratios use decimal so equal fractions such as 50/100 and 1/2 compare equal instead of
         // differing by rounding.
-        result = ((decimal)a._curHp / (decimal)a._maxHp).CompareTo((decimal)b._curHp / (decimal)b._maxHp);
+        result = (a._curHp / (decimal)a._maxHp).CompareTo(b._curHp / (decimal)b._maxHp);
         if (result == 0) {
             result = SortBySlotAsc(a, b);
         }
@@ -191,7 +191,7 @@ public class BattleObjectSort {
     }
     private static int SortBySlotHpDesc(BattleObject a, BattleObject b) {
         int result = 0;
-        result = ((decimal)b._curHp / (decimal)b._maxHp).CompareTo((decimal)a._curHp / (decimal)a._maxHp);
+        result = (b._curHp / (decimal)b._maxHp).CompareTo(a._curHp / (decimal)a._maxHp);
         if (result == 0) {
             result = SortBySlotAsc(a, b);
         }
@@ -199,7 +199,7 @@ public class BattleObjectSort {
     }
     private static int SortBySlotMaxHpAsc(BattleObject a, BattleObject b) {
         int result = 0;
-        result = ((decimal)a._maxHp).CompareTo((decimal)b._maxHp);
+        result = ((decimal)a._maxHp).CompareTo(b._maxHp);
         if (result == 0) {
             result = SortBySlotAsc(a, b);
         }
@@ -207,7 +207,7 @@ public class BattleObjectSort {
     }
     private static int SortBySlotMaxHpDesc(BattleObject a, BattleObject b) {
         int result = 0;
-        result = ((decimal)b._maxHp).CompareTo((decimal)a._maxHp);
+        result = ((decimal)b._maxHp).CompareTo(a._maxHp);
         if (result == 0) {
             result = SortBySlotAsc(a, b);
         }

@@ -1093,17 +1093,17 @@ public class GameData
 
             foreach (DungeonEventAttacked attacked in response._attackedList)
             {
-                eventList.Add((DungeonEvent)attacked);
+                eventList.Add(attacked);
             }
 
             foreach (DungeonEventCollapse collapse in response._collapseList)
             {
-                eventList.Add((DungeonEvent)collapse);
+                eventList.Add(collapse);
             }
 
             foreach (DungeonEventStrike strike in response._strikeList)
             {
-                eventList.Add((DungeonEvent)strike);
+                eventList.Add(strike);
             }
 
             _expeditionInfo.setDungeonListData(response._dungeonList);

@@ -75,7 +75,7 @@ public class WWWGetDimensionFragment : WWWData
 
 		// The focused stage is saved per event under an "DimensionFragment_<eventID>" option key,
 		// defaulting to 1.
-		Global.Instance._GameData._focusDimensionFragmentStage = Option.GetOption(string.Format("{0}_{1}", Option.OptionType.DimensionFragment.ToString(), _inputParam._fragmentEventID), (short)1);
+		Global.Instance._GameData._focusDimensionFragmentStage = Option.GetOption(string.Format("{0}_{1}", Option.OptionType.DimensionFragment.ToString(), _inputParam._fragmentEventID), 1);
 		
 		// With one stage or none, focus is forced to stage 1 regardless of the saved option.
 		if(1 >= Global.Instance._GameData._dimensionFragmentInfo.Count)

@@ -51,17 +51,17 @@ public class WWWGetDungeonEvent : WWWData
 		List<DungeonEvent> eventList = new List<DungeonEvent>();
 		foreach(DungeonEventAttacked attackedInfo in _outputParam._attackedList)
 		{
-			eventList.Add(attackedInfo as DungeonEvent);
+			eventList.Add(attackedInfo);
 		}
 
 		foreach(DungeonEventCollapse collapseInfo in _outputParam._collapseList)
 		{
-			eventList.Add(collapseInfo as DungeonEvent);
+			eventList.Add(collapseInfo);
 		}
 
 		foreach(DungeonEventStrike strikeInfo in _outputParam._strikeList)
 		{
-			eventList.Add(strikeInfo as DungeonEvent);
+			eventList.Add(strikeInfo);
 		}
 
 		Global.Instance._GameData._inventory.setDungeonEventListData(eventList);

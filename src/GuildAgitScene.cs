@@ -58,13 +58,13 @@ public class GuildAgitScene : SceneBase
 		_guildAgitEmblem = NGUITools.AddChild(topInfo.Find("AgitEmblemPosition").gameObject, prefabEmblem);
 		
 		// 타이틀
-		_guildName = (UILabel)topInfo.Find("GuildName").Find("Label").GetComponent<UILabel>();
+		_guildName = topInfo.Find("GuildName").Find("Label").GetComponent<UILabel>();
 		
 		// 시설
-		_guildAgitBtn = (UIButton)_agitRoot.transform.Find("BackgroundRoot").Find("Agit").Find("GuildAgitFacility").GetComponent<UIButton>();
+		_guildAgitBtn = _agitRoot.transform.Find("BackgroundRoot").Find("Agit").Find("GuildAgitFacility").GetComponent<UIButton>();
 		
 		// 이미지
-		_guildAgitImg = (UISprite)_guildAgitBtn.transform.Find("Img").GetComponent<UISprite>();
+		_guildAgitImg = _guildAgitBtn.transform.Find("Img").GetComponent<UISprite>();
 		
 		Transform	facilityPosition = _agitRoot.transform.Find("BackgroundRoot").Find("Agit").Find("FacilityPosition");
 		for (int i = 0; i < facilityPosition.childCount; i++)
@@ -78,7 +78,7 @@ public class GuildAgitScene : SceneBase
 			_facilityPosList.Add(System.Int16.Parse(child.gameObject.name), child.gameObject);
 		}
 		
-		_guildMedal = (UILabel)topInfo.Find("Medal").Find("Count").GetComponent<UILabel>();
+		_guildMedal = topInfo.Find("Medal").Find("Count").GetComponent<UILabel>();
 		_agitSkillBuff = topInfo.Find("Buff").gameObject;
 		
 		_formExtend = _agitRoot.transform.Find("BackgroundRoot").Find("Agit").Find("Extend");
@@ -175,7 +175,7 @@ public class GuildAgitScene : SceneBase
 				facilityObj.name = pair.Key.ToString();
 				
 				DesignAgitFacility	tableFacility = TableManager.Instance.GetAgitFacility(facilityData._facilityId);
-				UISprite			icon = (UISprite)facilityObj.transform.Find("Icon").GetComponent<UISprite>();
+				UISprite			icon = facilityObj.transform.Find("Icon").GetComponent<UISprite>();
 				icon.atlas = ResManager.GetAtlas(tableFacility._folder, tableFacility._atlas);
 				icon.spriteName = tableFacility._image;
 				
@@ -184,7 +184,7 @@ public class GuildAgitScene : SceneBase
 				else
 					icon.flip = UIBasicSprite.Flip.Horizontally;
 				
-				UILabel	label = (UILabel)facilityObj.transform.Find("Name").GetComponent<UILabel>();
+				UILabel	label = facilityObj.transform.Find("Name").GetComponent<UILabel>();
 				label.text = TableManager.String(tableFacility._name);
 				
 				_facilityList.Add(facilityObj);
@@ -286,7 +286,7 @@ public class GuildAgitScene : SceneBase
 			if (false == facilityObj.name.Equals(slot.ToString()))
 				continue;
 			
-			UISprite	icon = (UISprite)facilityObj.transform.Find("Icon").GetComponent<UISprite>();
+			UISprite	icon = facilityObj.transform.Find("Icon").GetComponent<UISprite>();
 			if (0 == facilityData._direction)
 				icon.flip = UIBasicSprite.Flip.Nothing;
 			else

@@ -119,7 +119,7 @@ public class HonorInfo : MonoBehaviour {
 		else
 		{
 			point.text = string.Format("{0} / {1}", currValue, maxValue);
-			guage.value = (float)currValue / (float)maxValue;
+			guage.value = currValue / (float)maxValue;
 		}
 
 		// 칭호 표기 설정

@@ -564,12 +564,12 @@ public class ItemCharacterCard : BaseCard
 		// compound addition.
 		Int16 honor = 0;
 
-		honor += (Int16)_honorVestiture0;
-		honor += (Int16)_honorVestiture1;
-		honor += (Int16)_honorVestiture2;
-		honor += (Int16)_honorVestiture3;
-		honor += (Int16)_honorVestiture4;
-		honor += (Int16)_honorVestiture5;
+		honor += _honorVestiture0;
+		honor += _honorVestiture1;
+		honor += _honorVestiture2;
+		honor += _honorVestiture3;
+		honor += _honorVestiture4;
+		honor += _honorVestiture5;
 
 		if( _totalHonorVestiture > 0 )
 		{

@@ -439,7 +439,7 @@ public class ItemList : ObjectList
     {
 		// The capacity is at least the current item count, so items beyond the slot max still get
 		// cards. Example: 50 slots holding 53 items gives 53 cards while the label shows 53 / 50.
-		_cardMaxCount = Math.Max( (int)Global.Instance._GameData.getItemInventoryMax(), Global.Instance._GameData._inventory.GetItemCount());
+		_cardMaxCount = Math.Max(Global.Instance._GameData.getItemInventoryMax(), Global.Instance._GameData._inventory.GetItemCount());
 		_cardViewMaxCount = Global.Instance._GameData.getItemInventoryMax();
 
 

@@ -438,7 +438,7 @@ public class ObjectListBottom : MonoBehaviour {
 			// The pressed child's name tells the new state: pressing "Off" turns the entry on.
 			_condButtonGroup.Set(0, btn.transform.name.Equals("Off") );
 		}else{
-			_condButtonGroup.Set((int)int.Parse(btn.transform.parent.name), btn.transform.name.Equals("Off") );
+			_condButtonGroup.Set(int.Parse(btn.transform.parent.name), btn.transform.name.Equals("Off") );
 		}
 
 		// The filter is saved to game data so the next init restores it.
@@ -457,7 +457,7 @@ public class ObjectListBottom : MonoBehaviour {
 		if( btn.transform.parent.name.Equals("All") ){
 			_attrButtonGroup.Set(0, btn.transform.name.Equals("Off") );
 		}else{
-			_attrButtonGroup.Set((int)int.Parse(btn.transform.parent.name), btn.transform.name.Equals("Off") );
+			_attrButtonGroup.Set(int.Parse(btn.transform.parent.name), btn.transform.name.Equals("Off") );
 		}
 		
 		Global.Instance._GameData._dungeonMonsterAttributeFilter = _attrButtonGroup.Get();

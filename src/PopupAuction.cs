@@ -481,7 +481,7 @@ public class PopupAuction : PopupBase
 		//등급 선택X면 리스트만 갱신해서 보여준다. 단, 판매목록은 항상 리스트 갱신
 		//하나라도 ON
 		bool emptyList = true;
-		byte grade = (byte)0x0;
+		byte grade = 0x0;
 		for (int i = 0; i < 8; i++)
 		{
 			if (_gradeToggle[i])
@@ -615,7 +615,7 @@ public class PopupAuction : PopupBase
 				moneyAmount = totalAmount;
 
 			//가격
-			long unitPrice = (long)Math.Ceiling((double)moneyAmount / (double)elem._itemCount);
+			long unitPrice = (long)Math.Ceiling(moneyAmount / (double)elem._itemCount);
 			
 			Transform infoObj = item.transform.Find("Info");
 			
@@ -949,7 +949,7 @@ public class PopupAuction : PopupBase
 		req._inputParam._mainType = (byte)itemInfo._type;
 		req._inputParam._type = itemInfo._type;
 		req._inputParam._subType = itemInfo._detailType;
-		req._inputParam._enchantLevel = (byte)item._enchantLevel;
+		req._inputParam._enchantLevel = item._enchantLevel;
 		req._inputParam._magicId = item._magicId;
 		req._inputParam._magicClientId = item._magicClientId;
 		req._reqButton = reqBtn;
@@ -1066,7 +1066,7 @@ public class PopupAuction : PopupBase
 	
 	GameObject _selectedItem = null;
 	
-	byte _mainType = (byte)0;
+	byte _mainType = 0;
 	int _type = 0;
 	int _subType = 0;
 	string _search = string.Empty;

@@ -225,7 +225,7 @@ public class PopupAuctionSell : PopupBase
 		{
 			// A count equal to the stack maps to the full slider; otherwise the slider starts at
 			// 1/stack.
-			_sellCountSlider.value = ( _sellCountValue == _item._count )? 1 : ((float)_sellCountValue / (float)_item._count);
+			_sellCountSlider.value = ( _sellCountValue == _item._count )? 1 : (_sellCountValue / (float)_item._count);
 		}
 		OnSliderChange(_sellCountSlider);
 		int chargeFreeUnionValue = UnionManager.CalcUnionValue(int.Parse(TableManager.Instance.GetGameConfig("AUCTION_DEFAULTTICKET")), DesignUnionLevel.FunctionType.Auction_Free_Charge, 0);
@@ -301,7 +301,7 @@ public class PopupAuctionSell : PopupBase
 			count++;
 			// Plus and Minus keep the count within 1..min(stack, 100), the same range as the
 			// slider.
-			count = System.Math.Min((int)System.Math.Min((long)_item._count, (long)MAX_COUNT), (int)count);
+			count = System.Math.Min((int)System.Math.Min(_item._count, MAX_COUNT), count);
 			count = System.Math.Max(1, count);
 			_sellCount.text = string.Format(_sellCountFormat, count);
 			_sellCountValue = count;
@@ -309,7 +309,7 @@ public class PopupAuctionSell : PopupBase
 			// The slider is moved without its handler, because the label and totals are updated
 			// here directly.
 			_sellCountSlider.onChange.Clear();
-			_sellCountSlider.value = ((float)count / (float)System.Math.Min((long)_item._count, (long)MAX_COUNT));
+			_sellCountSlider.value = (count / (float)System.Math.Min(_item._count, MAX_COUNT));
 			_sellCountSlider.onChange.Add(_buttonEvent);
 
 			UpdateInformation();
@@ -318,13 +318,13 @@ public class PopupAuctionSell : PopupBase
 		{
 			int count = _sellCountValue;
 			count--;
-			count = System.Math.Min((int)System.Math.Min((long)_item._count, (long)MAX_COUNT), (int)count);
+			count = System.Math.Min((int)System.Math.Min(_item._count, MAX_COUNT), count);
 			count = System.Math.Max(1, count);
 			_sellCount.text = string.Format(_sellCountFormat, count);
 			_sellCountValue = count;
 
 			_sellCountSlider.onChange.Clear();
-			_sellCountSlider.value = ((float)count / (float)System.Math.Min((long)_item._count, (long)MAX_COUNT));
+			_sellCountSlider.value = (count / (float)System.Math.Min(_item._count, MAX_COUNT));
 			_sellCountSlider.onChange.Add(_buttonEvent);
 
 			UpdateInformation();
@@ -424,10 +424,10 @@ public class PopupAuctionSell : PopupBase
 		// Maps the slider to a count of min(stack, 100). With 250 items and value 0.537 that gives
 		// 53, and the slider snaps back to 0.53. Truncation can reach 0, so the count is raised to
 		// at least 1.
-		int count = (int)((float)System.Math.Min((long)_item._count, (long)MAX_COUNT) * slider.value);
-		count = System.Math.Min((int)_item._count, (int)count);
+		int count = (int)(System.Math.Min(_item._count, MAX_COUNT) * slider.value);
+		count = System.Math.Min((int)_item._count, count);
 		count = System.Math.Max(1, count);
-		slider.value = ( (float)count / (float)System.Math.Min((long)_item._count, (long)MAX_COUNT) );
+		slider.value = (count / (float)System.Math.Min(_item._count, MAX_COUNT) );
 		_sellCountSlider.onChange.Add(_buttonEvent);
 
 		_sellCount.text = string.Format(_sellCountFormat, count);
@@ -482,7 +482,7 @@ public class PopupAuctionSell : PopupBase
 			{
 				return;
 			}
-			enchantLevel = (byte)item._enchantLevel;
+			enchantLevel = item._enchantLevel;
 			magicId = item._magicId;
 			magicClientId = item._magicClientId;
 		}

@@ -397,7 +397,7 @@ public class PopupBattleResult : PopupBase
 				
 				// A level whose maxExp is 0 would make this a float division by zero, giving NaN
 				// or infinity.
-				expGuage.value = (float)currExp / (float)maxExp;
+				expGuage.value = currExp / (float)maxExp;
 				
 				// 값 입력
 				SetExpGaugeEffect(expGuage, Global.Instance._GameData._prevHonorPoint, _battleScene._battleData._battleReward._getHonorPoint);

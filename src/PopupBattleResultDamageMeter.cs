@@ -117,19 +117,19 @@ public class PopupBattleResultDamageMeter : PopupBase
 			// All three ally bars share _userMaxValue as the scale, so the bars are comparable
 			// with each other. For example 2,500 attack with a max of 10,000 fills the bar to
 			// 0.25.
-			battleSlider.value = (float)damageMeterData._attack / (float)meter._userMaxValue;
+			battleSlider.value = damageMeterData._attack / (float)meter._userMaxValue;
 			valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 			// N0 adds group separators and drops decimals, so 12345 shows as "12,345" in an
 			// invariant-style culture.
 			valueLabel.text = string.Format( "{0:N0}", damageMeterData._attack );
 
 			battleSlider = newPrefab.transform.Find( "Slider2" ).GetComponent<UISlider>();
-			battleSlider.value = (float)damageMeterData._damage / (float)meter._userMaxValue;
+			battleSlider.value = damageMeterData._damage / (float)meter._userMaxValue;
 			valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 			valueLabel.text = string.Format( "{0:N0}", damageMeterData._damage );
 
 			battleSlider = newPrefab.transform.Find( "Slider3" ).GetComponent<UISlider>();
-			battleSlider.value = (float)damageMeterData._healNotOver / (float)meter._userMaxValue;
+			battleSlider.value = damageMeterData._healNotOver / (float)meter._userMaxValue;
 			valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 			valueLabel.text = string.Format( "{0:N0}", damageMeterData._healNotOver );
 		}
@@ -181,17 +181,17 @@ public class PopupBattleResultDamageMeter : PopupBase
 
 				battleSlider = player2BossTran.Find( "Slider1" ).GetComponent<UISlider>();
 				// Enemy bars are scaled by _enemyMaxValue in this method.
-				battleSlider.value = (float)damageMeterData._attack / (float)meter._enemyMaxValue;
+				battleSlider.value = damageMeterData._attack / (float)meter._enemyMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._attack );
 
 				battleSlider = player2BossTran.Find( "Slider2" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._damage / (float)meter._enemyMaxValue;
+				battleSlider.value = damageMeterData._damage / (float)meter._enemyMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._damage );
 
 				battleSlider = player2BossTran.Find( "Slider3" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._healNotOver / (float)meter._enemyMaxValue;
+				battleSlider.value = damageMeterData._healNotOver / (float)meter._enemyMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._healNotOver );
 				// Only one enemy fills the boss panel. Each earlier enemy without meter data still
@@ -229,17 +229,17 @@ public class PopupBattleResultDamageMeter : PopupBase
 					continue;
 
 				battleSlider = newPrefab.transform.Find( "Slider1" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._attack / (float)meter._enemyMaxValue;
+				battleSlider.value = damageMeterData._attack / (float)meter._enemyMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._attack );
 
 				battleSlider = newPrefab.transform.Find( "Slider2" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._damage / (float)meter._enemyMaxValue;
+				battleSlider.value = damageMeterData._damage / (float)meter._enemyMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._damage );
 
 				battleSlider = newPrefab.transform.Find( "Slider3" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._healNotOver / (float)meter._enemyMaxValue;
+				battleSlider.value = damageMeterData._healNotOver / (float)meter._enemyMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._healNotOver );
 			}
@@ -347,18 +347,18 @@ public class PopupBattleResultDamageMeter : PopupBase
 				continue;
 
 			battleSlider = newPrefab.transform.Find( "Slider1" ).GetComponent<UISlider>();
-			battleSlider.value = (float)damageMeterData._attack / (float)meter._userMaxValue;
+			battleSlider.value = damageMeterData._attack / (float)meter._userMaxValue;
 			valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 			valueLabel.text = string.Format( "{0:N0}", damageMeterData._attack );
 
 			battleSlider = newPrefab.transform.Find( "Slider2" ).GetComponent<UISlider>();
-			battleSlider.value = (float)damageMeterData._damage / (float)meter._userMaxValue;
+			battleSlider.value = damageMeterData._damage / (float)meter._userMaxValue;
 			valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 			valueLabel.text = string.Format( "{0:N0}", damageMeterData._damage );
 
 			battleSlider = newPrefab.transform.Find( "Slider3" ).GetComponent<UISlider>();
 			// Uses _heal where InitPopup uses _healNotOver.
-			battleSlider.value = (float)damageMeterData._heal / (float)meter._userMaxValue;
+			battleSlider.value = damageMeterData._heal / (float)meter._userMaxValue;
 			valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 			valueLabel.text = string.Format( "{0:N0}", damageMeterData._heal );
 		}
@@ -402,17 +402,17 @@ public class PopupBattleResultDamageMeter : PopupBase
 
 				battleSlider = player2BossTran.Find( "Slider1" ).GetComponent<UISlider>();
 				// Unlike InitPopup, the enemy bars here are divided by the ally maximum.
-				battleSlider.value = (float)damageMeterData._attack / (float)meter._userMaxValue;
+				battleSlider.value = damageMeterData._attack / (float)meter._userMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._attack );
 
 				battleSlider = player2BossTran.Find( "Slider2" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._damage / (float)meter._userMaxValue;
+				battleSlider.value = damageMeterData._damage / (float)meter._userMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._damage );
 
 				battleSlider = player2BossTran.Find( "Slider3" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._heal / (float)meter._userMaxValue;
+				battleSlider.value = damageMeterData._heal / (float)meter._userMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._heal );
 				// Only the first enemy with meter data is shown, as in InitPopup.
@@ -449,17 +449,17 @@ public class PopupBattleResultDamageMeter : PopupBase
 					continue;
 
 				battleSlider = newPrefab.transform.Find( "Slider1" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._attack / (float)meter._userMaxValue;
+				battleSlider.value = damageMeterData._attack / (float)meter._userMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._attack );
 
 				battleSlider = newPrefab.transform.Find( "Slider2" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._damage / (float)meter._userMaxValue;
+				battleSlider.value = damageMeterData._damage / (float)meter._userMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._damage );
 
 				battleSlider = newPrefab.transform.Find( "Slider3" ).GetComponent<UISlider>();
-				battleSlider.value = (float)damageMeterData._heal / (float)meter._userMaxValue;
+				battleSlider.value = damageMeterData._heal / (float)meter._userMaxValue;
 				valueLabel = battleSlider.transform.Find( "Thumb" ).Find( "Label" ).GetComponent<UILabel>();
 				valueLabel.text = string.Format( "{0:N0}", damageMeterData._heal );
 			}

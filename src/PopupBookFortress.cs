@@ -610,7 +610,7 @@ public class PopupBookFortress : PopupBase
         {
             // Size is not a tab in this popup, so it maps to Resource; otherwise the last chosen
             // tab is kept.
-            ChangeProduction((PopupDungeonManage.Production)(_curProduction == PopupDungeonManage.Production.Size ? PopupDungeonManage.Production.Resource : _curProduction));
+            ChangeProduction(_curProduction == PopupDungeonManage.Production.Size ? PopupDungeonManage.Production.Resource : _curProduction);
         }
     }
 

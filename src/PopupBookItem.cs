@@ -158,7 +158,7 @@ public class PopupBookItem : PopupBase
 	/// </summary>
 	public void InitList(bool initPos)
 	{
-		int partcnt = (int)_viewList.Count / _rowCount;
+		int partcnt = _viewList.Count / _rowCount;
 		if (_viewList.Count % _rowCount != 0)
 			partcnt++;
 
@@ -194,7 +194,7 @@ public class PopupBookItem : PopupBase
 			DesignItem data = null;
 			if (idoffset + i < _viewList.Count)
 			{
-				data = _viewList[(int)idoffset + i];
+				data = _viewList[idoffset + i];
 				ItemCard card = child.GetComponent<ItemCard>();
 				card.setCard( data, BaseCard.CardType.Item_Normal, false );
 				if (data._index == _selectedId)
@@ -229,7 +229,7 @@ public class PopupBookItem : PopupBase
 		// The button name is the flat list index set in UpdateList, not the item id.
 		int srcId = Convert.ToInt32(btn.name);
 		
-		int id = (int)srcId;
+		int id = srcId;
 		
 		// data of an item
 		DesignItem data = null;

@@ -134,7 +134,7 @@ public class PopupCampInfo : PopupBase
 		if( _worldCamp._characterIdx > 0 )
 		{
 			DesignWorld worldData	= TableManager.Instance.GetWorld( _worldId );
-			int unionValue			= UnionManager.CalcUnionValue( _designWorldCampLevel._exploreTime, DesignUnionLevel.FunctionType.Camp_Turn, (int)worldData._group );
+			int unionValue			= UnionManager.CalcUnionValue( _designWorldCampLevel._exploreTime, DesignUnionLevel.FunctionType.Camp_Turn, worldData._group);
 			// Turns left = world start turn + bonus-adjusted explore turns - global turn, e.g. 100
 			// + 30 - 120 = 10; clamped so it never shows a negative value.
 			int remainturncount		= (int)((_world._totalTurn + unionValue) - Scheduler.Instance._data._totalTurn);

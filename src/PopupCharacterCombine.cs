@@ -387,7 +387,7 @@ public class PopupCharacterCombine : PopupBase {
 					data._characterId = materialCard._data._designId;
 					data._grade = (materialCard._data as Character)._grade;
 					data._level = (materialCard._data as Character)._level;
-					data._enchantLevel = (byte)(materialCard._data as Character)._enchantLevel;
+					data._enchantLevel = (materialCard._data as Character)._enchantLevel;
 					www._inputParam._listData.Add(data);
 					if (designId < 1) {
 						designId = data._characterId;

@@ -221,7 +221,7 @@ public class PopupCharacterPromotion : PopupBase
             }
 
 
-            WWWPromotionCharacter www               = WebConnector.Instance.Add<WWWPromotionCharacter>() as WWWPromotionCharacter;
+            WWWPromotionCharacter www               = WebConnector.Instance.Add<WWWPromotionCharacter>();
 
             // The before card holds the current level and grade, and the after card only supplies
             // the target grade.

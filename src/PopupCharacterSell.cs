@@ -401,7 +401,7 @@ public class PopupCharacterSell : PopupBase
     {
         if (result)
         {
-            WWWSellCharacter    www                 = WebConnector.Instance.Add<WWWSellCharacter>() as WWWSellCharacter;
+            WWWSellCharacter    www                 = WebConnector.Instance.Add<WWWSellCharacter>();
 
             www._inputParam._userId                 = Global.Instance._GameData._userId;
 

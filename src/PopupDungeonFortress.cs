@@ -504,7 +504,7 @@ public class PopupDungeonFortress : PopupBase {
 
 
 			bar = trans.Find("Dungeon").GetComponent<UIProgressBar>();
-			bar.value = (float)DungeonValue / (float)maxPower;
+			bar.value = DungeonValue / (float)maxPower;
 			label = bar.transform.Find("Label").GetComponent<UILabel>();
 			// The label's text from the prefab is kept the first time as the format string. Later
 			// refreshes reuse the cached format, because the label text has already been
@@ -528,7 +528,7 @@ public class PopupDungeonFortress : PopupBase {
 					monsterCount++;
 					monsterDesign = monsterInfo.getDesignData();
 					bar.gameObject.SetActive(true);
-					bar.value = (float)MonsterPower[i] / (float)maxPower;
+					bar.value = MonsterPower[i] / (float)maxPower;
 					label = bar.transform.Find("Name").GetComponent<UILabel>();
 					label.text = TableManager.String(monsterDesign._name);
 					label = bar.transform.Find("Label").GetComponent<UILabel>();
@@ -577,7 +577,7 @@ public class PopupDungeonFortress : PopupBase {
 			// Example: a total of 1500 on size 2000 gives 75. Because the division is done in
 			// double, a size of 0 gives infinity, not an exception, and the cast to int then gives
 			// an undefined value.
-			int percent = (int)System.Math.Truncate( (double)TotalValue / (double)dungeonSize * 100.0f + 0.005);
+			int percent = (int)System.Math.Truncate(TotalValue / (double)dungeonSize * 100.0f + 0.005);
 			DesignDungeonState state = TableManager.Instance.GetDungeonState(percent);
 
 			label = trans.Find("State").GetComponent<UILabel>();
@@ -769,7 +769,7 @@ public class PopupDungeonFortress : PopupBase {
 
 				// If _reservesLimit is 0, this float division gives NaN or infinity and does not
 				// throw.
-				float percent = (float)_dungeon._reservesRemain / (float)_dungeon._reservesLimit;
+				float percent = _dungeon._reservesRemain / (float)_dungeon._reservesLimit;
 
 				label = trans.Find("LimitLabel").GetComponent<UILabel>();
 				label.text = string.Format(TableManager.String(52094), (int)(percent * 100));

@@ -86,7 +86,7 @@ public class PopupEnchantSkill : PopupBase {
 		
 		// The next level is looked up as current level + 1. A null result means the skill is at
 		// max level, which hides the "after" text and blocks enchanting.
-		_nextSkill = TableManager.Instance.GetSkill(_currentSkill._index, (int)(_currentSkill._level + 1));
+		_nextSkill = TableManager.Instance.GetSkill(_currentSkill._index, _currentSkill._level + 1);
 		_checkConsumeScript.init(_nextSkill, this);
 		
 		updateSkillDescription();

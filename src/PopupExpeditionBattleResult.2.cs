@@ -25,7 +25,7 @@ public class PopupExpeditionBattleResult : PopupBase
 	public void InitPopup(int addTurn)
 	{
 		_grid = base.transform.Find ("Reward").Find ("Grid").GetComponent<UIGrid>();
-		_prefab = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard") as GameObject;
+		_prefab = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
 
 		// A run counts as won only when the server left at least one reward in the list; an empty
 		// list shows the lose label and hides rewards and the rerun button.
@@ -268,7 +268,7 @@ public class PopupExpeditionBattleResult : PopupBase
 	{
 		Util.RemoveChild (_grid.transform, true);
 
-		GameObject prefabFx = ResManager.GetObject("FxData/", "Prefab_Fx_GetItem2") as GameObject;
+		GameObject prefabFx = ResManager.GetObject("FxData/", "Prefab_Fx_GetItem2");
 
 		for(int i = 0; i < rewardList.Count; ++i)
 		{

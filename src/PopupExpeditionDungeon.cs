@@ -74,7 +74,7 @@ public class PopupExpeditionDungeon : PopupBase
 
 		// 보상
 		UIGrid rewardGrid = StateTrans.Find ("Item").Find ("Grid").GetComponent<UIGrid>();
-		GameObject itemCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard") as GameObject;
+		GameObject itemCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
 
 		for(int i = 0; i < _designDungeon._visitItemTypeList.Count; ++i)
 		{
@@ -119,7 +119,7 @@ public class PopupExpeditionDungeon : PopupBase
 		// 영웅 평가
 		UILabel battlePoint = StateTrans.Find ("BattlePoint").GetComponent<UILabel> ();
 
-		GameObject monsterCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard") as GameObject;
+		GameObject monsterCardPrefab = ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard");
 
 		List<long> monsterDataList = new List<long>();
 
@@ -164,7 +164,7 @@ public class PopupExpeditionDungeon : PopupBase
 		// 사용 주의
 		UILabel levelLabel = null;
 
-		GameObject skillCardPrefab = ResManager.GetObject( "Prefab/Object/", "Prefab_SkillCard" ) as GameObject;
+		GameObject skillCardPrefab = ResManager.GetObject( "Prefab/Object/", "Prefab_SkillCard" );
 		Transform DungeonBuffTrans = base.transform.Find ("State").Find ("MonsterState").Find ("DungeonBuff");
 		UIGrid skillCardGrid = DungeonBuffTrans.Find ("SkillCardPosition").Find ("Grid").GetComponent<UIGrid>(); // 스킬카드 위치 Fix
 		// Clears at once rather than deferred, so the child count check below sees only the new
@@ -279,7 +279,7 @@ public class PopupExpeditionDungeon : PopupBase
 		// Team total plus dungeon style as a percentage of dungeon size, picking the difficulty
 		// row. With a total of 1200 and a size of 1000 this gives 120. A size of 0 gives infinity,
 		// and the int cast of that is undefined.
-		int returnPercent = (int)System.Math.Truncate((double)monsterStatTotalValue / (double)dungeonSizeValue * 100.0 + 0.005);
+		int returnPercent = (int)System.Math.Truncate(monsterStatTotalValue / (double)dungeonSizeValue * 100.0 + 0.005);
 		
 		_designDungeonState = TableManager.Instance.GetDungeonState( returnPercent );
 		

@@ -142,7 +142,7 @@ public class PopupExpeditionDungeonList : PopupBase
 			int size = info.GetSize();
 			// Suitability percent is total over size. Example: total 150 against size 200 gives
 			// 75. A size of zero makes the double division infinite or NaN before the int cast.
-			int percent = ( int )( Math.Truncate( ( double ) totalStat / ( double ) size * 100 + 0.005 ) );
+			int percent = ( int )( Math.Truncate(totalStat / ( double ) size * 100 + 0.005 ) );
 			
 			DesignDungeonState stateInfo = TableManager.Instance.GetDungeonState( percent );
 
@@ -371,7 +371,7 @@ public class PopupExpeditionDungeonList : PopupBase
 		maxStat = (int)(maxStat * 1.3);
 
 		int size = dungeon.GetSize();
-		int percent = ( int )( Math.Truncate( ( double ) totalStat / ( double ) size * 100 + 0.005 ) );
+		int percent = ( int )( Math.Truncate(totalStat / ( double ) size * 100 + 0.005 ) );
 		
 		DesignDungeonState stateInfo = TableManager.Instance.GetDungeonState( percent );
 

@@ -136,7 +136,7 @@ public class PopupFXCharacterEnchant : PopupBase
 			PopupMonster infoPopup = PopupManager.Instance.GetPopupScript<PopupMonster>(PopupManager.PopupType.Monster);
 			if( null != infoPopup)
 			{
-				MonsterList monsterList = infoPopup.getMonsterList() as MonsterList;
+				MonsterList monsterList = infoPopup.getMonsterList();
 				monsterList.onSortAndFilter(MonsterListSort.listFilter.max);
 
 				infoPopup.UpdateSelectMonster();

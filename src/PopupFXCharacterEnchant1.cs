@@ -159,7 +159,7 @@ public class PopupFXCharacterEnchant1 : PopupBase
 		PopupMonster infoPopup = PopupManager.Instance.GetPopupScript<PopupMonster>(PopupManager.PopupType.Monster);
 		if( null != infoPopup)
 		{
-			MonsterList monsterList = infoPopup.getMonsterList() as MonsterList;
+			MonsterList monsterList = infoPopup.getMonsterList();
 			monsterList.onSortAndFilter(MonsterListSort.listFilter.max);
 
 			infoPopup.UpdateSelectMonster();

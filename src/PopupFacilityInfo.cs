@@ -103,7 +103,7 @@ public class PopupFacilityInfo : PopupBase
 		provide.text										= string.Format( _provideFormat, desLevel._supply[0] );
 
 		// 수입
-		double				profit				= (double)facilitiyDesign._getMoney;
+		double				profit				= facilitiyDesign._getMoney;
 		// Income from the table is divided by the REPORT_GOLDBALANCE config value; for example 500
 		// with a balance of 10 shows 50.
 		profit /= int.Parse( TableManager.Instance.GetGameConfig("REPORT_GOLDBALANCE") );
@@ -156,7 +156,7 @@ public class PopupFacilityInfo : PopupBase
 		provide.text										= string.Format( _profitFormat, baseProfit, profit - baseProfit );
 
 		// 수요 합계 계산
-		double				demandSum			= (double)evaluation;
+		double				demandSum			= evaluation;
 		// From here baseProfit holds the base demand from the facility base supply, not income.
 		baseProfit								= demandSum;
 		foreach( BaseObject o in PopupTownStatInfo._town._character )

@@ -28,7 +28,7 @@ public class PopupFacilityUpgrade : PopupBase {
 
         // The money label is looked up after UpdateInformation, so UpdateMoneyInfo must not be
         // called before InitPopup has run.
-        _moneyLabel = (UILabel)transform.Find("Money").Find("Count").GetComponent<UILabel>();
+        _moneyLabel = transform.Find("Money").Find("Count").GetComponent<UILabel>();
         UpdateMoneyInfo();
     }
 
@@ -188,19 +188,19 @@ public class PopupFacilityUpgrade : PopupBase {
                 if(DesignFacility.FacilityType.FACILITY_INVENTION == _prevFacilityData._type) {
 					PopupFacility2 popup = PopupManager.Instance.GetPopupScript<PopupFacility2>(PopupManager.PopupType.Facility2);
 					if(null == popup) {
-						popup = (PopupFacility2)PopupManager.Instance.Show<PopupFacility2>(PopupManager.PopupType.Facility2, Define.PopupAnimation.Open, true);
+						popup = PopupManager.Instance.Show<PopupFacility2>(PopupManager.PopupType.Facility2, Define.PopupAnimation.Open, true);
 						popup.InitPopup(_prevFacilityId, _prevSelectedItemId);
 					}
                 }else if(DesignFacility.FacilityType.FACILITY_ALCHEMY == _prevFacilityData._type) {
 					PopupAlchemy popup = PopupManager.Instance.GetPopupScript<PopupAlchemy>(PopupManager.PopupType.Alchemy);
 					if(null == popup) {
-						popup = (PopupAlchemy)PopupManager.Instance.Show<PopupAlchemy>(PopupManager.PopupType.Alchemy, Define.PopupAnimation.Open, true);
+						popup = PopupManager.Instance.Show<PopupAlchemy>(PopupManager.PopupType.Alchemy, Define.PopupAnimation.Open, true);
 						popup.InitPopup(_prevFacilityId);
 					}
                 }else {
 					PopupFacility popup = PopupManager.Instance.GetPopupScript<PopupFacility>(PopupManager.PopupType.Facility);
 					if(null == popup) {
-                        popup = (PopupFacility)PopupManager.Instance.Show<PopupFacility>(PopupManager.PopupType.Facility, Define.PopupAnimation.Open, true);
+                        popup = PopupManager.Instance.Show<PopupFacility>(PopupManager.PopupType.Facility, Define.PopupAnimation.Open, true);
 						popup.InitPopup(_prevFacilityId, _prevSelectedItemId);
 					}
                 }

@@ -105,7 +105,7 @@ public class PopupFindMonster : PopupBase
             // Full health is the design hp times the HP_BALANCE config value. For example, design
             // hp 1000 with balance 3 gives a 3000 maximum, so 1500 remaining fills the slider to
             // 0.5.
-            hp_slider.value = (float)hp / (float)(_designMonster._hp * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE")));            
+            hp_slider.value = hp / (float)(_designMonster._hp * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE")));            
             // The maximum is recomputed the same way as for the slider. Both places must change
             // together or the text and the gauge will disagree.
             label.text = string.Format("{0:N0} / {1:N0}", hp, (_designMonster._hp * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE"))) );

@@ -441,11 +441,11 @@ public class PopupGeneralStore : PopupBase
 		long havingCost = 0;
 		if(data._needItemType == 1)
 		{
-			havingCost = (long)Global.Instance._GameData._gold;
+			havingCost = Global.Instance._GameData._gold;
 		}
 		else
 		{
-			havingCost = (long)(Global.Instance._GameData._cash + Global.Instance._GameData._eventCash);
+			havingCost = Global.Instance._GameData._cash + Global.Instance._GameData._eventCash;
 		}
 		
 		// Gold pays type 1; every other type is checked against cash plus event cash together.

@@ -261,12 +261,12 @@ public class PopupGuildAgitEquipItemSupport : PopupBase
 		www._inputParam._guildId = _data._guildId; 
 		www._inputParam._slot = _data._slot;
 		www._inputParam._facilityId = _data._facilityId;		
-		www._inputParam._charIdx = (long)0;
+		www._inputParam._charIdx = 0;
 		www._inputParam._itemIdx = data._idx;  
 		www._inputParam._itemId = data._designId;  
 		// One equipment piece is donated per request.
 		www._inputParam._itemCnt = 1;      // 아이템 갯수
-		www._inputParam._enchantLevel = (byte)data._enchantLevel;  
+		www._inputParam._enchantLevel = data._enchantLevel;  
 		www._inputParam._magicId = data._magicId;	
 		www._inputParam._magicClientId = data._magicClientId;
 		www._inputParam._isAttribution = data._isAttribution;

@@ -29,7 +29,7 @@ public class PopupGuildAgitFacilityCharacter : PopupBase
 		aObject.name = "CharacterList";
 
 		_charRoot = transform.Find("Character");
-		GameObject tCharacterObject =(GameObject) NGUITools.AddChild(_charRoot.Find("Card").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard"));
+		GameObject tCharacterObject = NGUITools.AddChild(_charRoot.Find("Card").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard"));
 		tCharacterObject.name = "CharacterSpine";
 		SceneDirector.BuildButtonMessage(tCharacterObject ,this, "UnSelectCard");
 		_infoCard = tCharacterObject.GetComponent<CharacterCard>();

@@ -292,7 +292,7 @@ public class PopupGuildAgitFuel : PopupBase
         _amountLabel.text = string.Format(TableManager.String(107063), currSumMaterial, _data._matMax[_index] - _data._matCnt[_index]);
         // The gauge divides by the remaining capacity. If the slot is already full, that divisor
         // is zero and the float division gives infinity or NaN instead of throwing.
-        _amountGauge.value = (float)currSumMaterial / (float)(_data._matMax[_index] - _data._matCnt[_index]);
+        _amountGauge.value = currSumMaterial / (float)(_data._matMax[_index] - _data._matCnt[_index]);
 
         Util.RemoveChild(_fuelGrid.transform, true);
 

@@ -84,7 +84,7 @@ public class PopupGuildAgitLevelUp : PopupBase
             else
             {
                 lbl.text = string.Format(TableManager.String(106805), Global.Instance._GameData._agit._data._point, _designNextTown._needUpgradePoint);
-                slider.value = (float)Global.Instance._GameData._agit._data._point / (float)_designNextTown._needUpgradePoint;
+                slider.value = Global.Instance._GameData._agit._data._point / (float)_designNextTown._needUpgradePoint;
             }
         }
         else

@@ -142,17 +142,17 @@ public class PopupGuildBossBattleResultDamageMeter : PopupBase
             os.SetRenderQValue(3);
 
             slider = target.transform.Find("Slider1").GetComponent<UISlider>();
-            slider.value = (float)item._charAtk / (float)maxValue;
+            slider.value = item._charAtk / (float)maxValue;
             label = slider.transform.Find("Thumb").Find("Label").GetComponent<UILabel>();
             label.text = string.Format("{0:N0}", item._charAtk);
 
             slider = target.transform.Find("Slider2").GetComponent<UISlider>();
-            slider.value = (float)item._charDam / (float)maxValue;
+            slider.value = item._charDam / (float)maxValue;
             label = slider.transform.Find("Thumb").Find("Label").GetComponent<UILabel>();
             label.text = string.Format("{0:N0}", item._charDam);
 
             slider = target.transform.Find("Slider3").GetComponent<UISlider>();
-            slider.value = (float)item._charHeal / (float)maxValue;
+            slider.value = item._charHeal / (float)maxValue;
             label = slider.transform.Find("Thumb").Find("Label").GetComponent<UILabel>();
             label.text = string.Format("{0:N0}", item._charHeal);
         }

@@ -52,7 +52,7 @@ public class PopupGuildBossReward : PopupBase
         label = parentTransform.Find("Label").GetComponent<UILabel>();        
         // The rage share as a whole percent, truncated. For example, 37 of 120 gives 30.83, which
         // shows as 30. If _sumRage is 0, the division is floating point and does not throw.
-        label.text = string.Format("{0}", (int)Math.Truncate((double)output._info._rage / (double)output._info._sumRage * 100));
+        label.text = string.Format("{0}", (int)Math.Truncate(output._info._rage / (double)output._info._sumRage * 100));
         grid = parentTransform.Find("ScrollView").Find("Grid").GetComponent<UIGrid>();
         foreach (var item in output._rageRewards)
         {

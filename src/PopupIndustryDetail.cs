@@ -196,7 +196,7 @@ public class PopupIndustryDetail : PopupBase {
             _popupIndustry.EnableIndustry(_industryID);
 
             GameObject fxObj = ResManager.GetObject("FxData/", "Prefab_FxCharacter_Levelup");
-            GameObject prefab = (GameObject)NGUITools.AddChild(this.transform.Find("Effect").gameObject, fxObj);
+            GameObject prefab = NGUITools.AddChild(this.transform.Find("Effect").gameObject, fxObj);
             AnimationSequence script = prefab.AddComponent<AnimationSequence>();
             script.PlaySequence("FxDestroy");
 

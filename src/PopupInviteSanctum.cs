@@ -193,10 +193,10 @@ public class PopupInviteSanctum : PopupBase {
 		
 		if(_newEssenceData._makeCount == 0) {
 			// The value can go above 1 once the time has passed; the slider gets the raw ratio.
-			progress.value = (float)deltaTime.TotalMinutes / (float)firstMakeTime;
+			progress.value = (float)deltaTime.TotalMinutes / firstMakeTime;
 		}
 		else {
-			progress.value = (float)deltaTime.TotalMinutes / (float)makeTime;
+			progress.value = (float)deltaTime.TotalMinutes / makeTime;
 		}
 		
 		// Hides the alternative team layouts numbered from 2, then shows the one named after the

@@ -25,21 +25,21 @@ public class PopupItemDivide : PopupBase
 	public int _suppressorRecommendItemID = -1;
 	public int _agitFacilityRecommendItemID = -1;
 
-	public void InitPopupSuppressor(int suppressorRecommendItemID, Item item, resultDelegate resultDelegate, long maxitemCount = (long)-1)
+	public void InitPopupSuppressor(int suppressorRecommendItemID, Item item, resultDelegate resultDelegate, long maxitemCount = -1)
 	{
 		_suppressorRecommendItemID = suppressorRecommendItemID;
 		InitPopup(item, resultDelegate, maxitemCount);
 	}
-	public void InitPopupAgitFacility(int recommendItemID, Item item, resultDelegate resultDelegate, long maxitemCount = (long)-1)
+	public void InitPopupAgitFacility(int recommendItemID, Item item, resultDelegate resultDelegate, long maxitemCount = -1)
 	{
 		_agitFacilityRecommendItemID = recommendItemID;
 		InitPopup(item, resultDelegate, maxitemCount);
 	}
-	public void InitPopup(Item item, resultDelegate resultDelegate, long maxitemCount = (long)-1)
+	public void InitPopup(Item item, resultDelegate resultDelegate, long maxitemCount = -1)
 	{
 		_item = item;
 		// A negative max means the whole stack may be split.
-		if( maxitemCount < (long)0 )
+		if( maxitemCount < 0)
 		{
 			_maxItemCount = _item._count;
 		}
@@ -78,7 +78,7 @@ public class PopupItemDivide : PopupBase
 		_sellCountSlider.onChange.Add(_buttonEvent);
 
 		// With fewer than 2 items there is nothing to choose, so the slider is locked.
-		if( _maxItemCount < (long)2 )
+		if( _maxItemCount < 2)
 		{
 			_sellCountSlider.enabled = false;
 		}

@@ -475,16 +475,16 @@ public class PopupItemEquip : PopupBase
 			wWWEquipCharacterItem._inputParam._afterSlot5 = this._afterCharacter._itemSlot5._designId;
 			// Enchant levels are cast to byte for the request, so a level above 255 would wrap.
 			// For example, 256 would be sent as 0.
-			wWWEquipCharacterItem._inputParam._beforeLevel1 = (byte)this._beforeCharacter._itemSlot1._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeLevel2 = (byte)this._beforeCharacter._itemSlot2._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeLevel3 = (byte)this._beforeCharacter._itemSlot3._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeLevel4 = (byte)this._beforeCharacter._itemSlot4._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeLevel5 = (byte)this._beforeCharacter._itemSlot5._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel1 = (byte)this._afterCharacter._itemSlot1._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel2 = (byte)this._afterCharacter._itemSlot2._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel3 = (byte)this._afterCharacter._itemSlot3._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel4 = (byte)this._afterCharacter._itemSlot4._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel5 = (byte)this._afterCharacter._itemSlot5._enchantLevel;
+			wWWEquipCharacterItem._inputParam._beforeLevel1 = _beforeCharacter._itemSlot1._enchantLevel;
+			wWWEquipCharacterItem._inputParam._beforeLevel2 = _beforeCharacter._itemSlot2._enchantLevel;
+			wWWEquipCharacterItem._inputParam._beforeLevel3 = _beforeCharacter._itemSlot3._enchantLevel;
+			wWWEquipCharacterItem._inputParam._beforeLevel4 = _beforeCharacter._itemSlot4._enchantLevel;
+			wWWEquipCharacterItem._inputParam._beforeLevel5 = _beforeCharacter._itemSlot5._enchantLevel;
+			wWWEquipCharacterItem._inputParam._afterLevel1 = _afterCharacter._itemSlot1._enchantLevel;
+			wWWEquipCharacterItem._inputParam._afterLevel2 = _afterCharacter._itemSlot2._enchantLevel;
+			wWWEquipCharacterItem._inputParam._afterLevel3 = _afterCharacter._itemSlot3._enchantLevel;
+			wWWEquipCharacterItem._inputParam._afterLevel4 = _afterCharacter._itemSlot4._enchantLevel;
+			wWWEquipCharacterItem._inputParam._afterLevel5 = _afterCharacter._itemSlot5._enchantLevel;
 			wWWEquipCharacterItem._inputParam._beforeMagic1 = this._beforeCharacter._itemSlot1._magicId;
 			wWWEquipCharacterItem._inputParam._beforeMagic2 = this._beforeCharacter._itemSlot2._magicId;
 			wWWEquipCharacterItem._inputParam._beforeMagic3 = this._beforeCharacter._itemSlot3._magicId;

@@ -250,8 +250,8 @@ public class PopupItemInfo : PopupBase
 			_www._inputParam._useItem = _InfoCard._data as Item;
 			_www._inputParam._count = useCount;
 
-			if ((DesignItem.functionType)item.getDesignData()._useFunctionType == DesignItem.functionType.character ||
-				(DesignItem.functionType)item.getDesignData()._useFunctionType == DesignItem.functionType.gachaCharacter) 
+			if (item.getDesignData()._useFunctionType == DesignItem.functionType.character ||
+                item.getDesignData()._useFunctionType == DesignItem.functionType.gachaCharacter) 
 			{
 				maxCounter = Global.Instance._GameData.getCharacterInventoryMax();
 				curCounter = Global.Instance._GameData._inventory.GetCharacterCount();
@@ -281,8 +281,8 @@ public class PopupItemInfo : PopupBase
 					}
 				}
 			}
-			else if ((DesignItem.functionType)item.getDesignData()._useFunctionType == DesignItem.functionType.monster ||
-				(DesignItem.functionType)item.getDesignData()._useFunctionType == DesignItem.functionType.gachaMonster) 
+			else if (item.getDesignData()._useFunctionType == DesignItem.functionType.monster ||
+                item.getDesignData()._useFunctionType == DesignItem.functionType.gachaMonster) 
 			{
 				maxCounter = Global.Instance._GameData.getMonsterInventoryMax();
 				curCounter = Global.Instance._GameData._inventory.GetMonsterCount();
@@ -308,7 +308,7 @@ public class PopupItemInfo : PopupBase
 					}
 				}
 			}
-			else if((DesignItem.functionType)item.getDesignData()._useFunctionType == DesignItem.functionType.gachaItem)
+			else if(item.getDesignData()._useFunctionType == DesignItem.functionType.gachaItem)
 			{
 				maxCounter = Global.Instance._GameData.getItemInventoryMax();
 				curCounter = Global.Instance._GameData._inventory.GetItemCount();
@@ -334,7 +334,7 @@ public class PopupItemInfo : PopupBase
 					}
 				}
 			}
-			else if((DesignItem.functionType)item.getDesignData()._useFunctionType == DesignItem.functionType.changeUserName) // 이름변경하기
+			else if(item.getDesignData()._useFunctionType == DesignItem.functionType.changeUserName) // 이름변경하기
 			{
 				PopupNameInput popup = PopupManager.Instance.Show<PopupNameInput>(PopupManager.PopupType.NameInput, Define.PopupAnimation.Open);
 				popup._item = _InfoCard._data as Item; 

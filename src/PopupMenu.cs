@@ -65,7 +65,7 @@ public class PopupMenu : PopupBase {
 			popup.InitPopup(0, false);
 			PopupManager.Instance.Close( gameObject, Define.PopupAnimation.Close );
 		} else if( btn.gameObject.name.Equals("ItemBook") ) {
-			PopupBookItem popup = PopupManager.Instance.Show<PopupBookItem>(PopupManager.PopupType.BookItem, Define.PopupAnimation.Open) as PopupBookItem;
+			PopupBookItem popup = PopupManager.Instance.Show<PopupBookItem>(PopupManager.PopupType.BookItem, Define.PopupAnimation.Open);
 			popup.InitPopup(0);
 			PopupManager.Instance.Close( gameObject, Define.PopupAnimation.Close );
 		} else if( btn.gameObject.name.Equals("MonsterBook") ) {

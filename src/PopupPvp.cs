@@ -142,7 +142,7 @@ public class PopupPvp : PopupBase {
 			rankupLabel.text = string.Format(TableManager.String(58031), Global.Instance._GameData._curPvpInfo._rankPoint, afterRankMode._rankAccumulatePoint);
 			// Progress within the current rank band. For example, 1500 points with a current rank
 			// threshold of 1000 and a next threshold of 2000 gives (1500-1000)/(2000-1000) = 0.5.
-			rankupSlider.value = (float)(Global.Instance._GameData._curPvpInfo._rankPoint - rankMode._rankAccumulatePoint) / (float)(afterRankMode._rankAccumulatePoint - rankMode._rankAccumulatePoint);
+			rankupSlider.value = (Global.Instance._GameData._curPvpInfo._rankPoint - rankMode._rankAccumulatePoint) / (float)(afterRankMode._rankAccumulatePoint - rankMode._rankAccumulatePoint);
 		}
 		else {
 			rankupSlider.value = 1f;

@@ -329,7 +329,7 @@ public class PopupPvpReady : PopupBattle
 		_prevSelectList.Clear();
 		// Only ranked battles save the party and are logged; both friendly types use the
 		// friendship request.
-		if((int)_matchType == (int)eMatchType.pvp)
+		if(_matchType == (int)eMatchType.pvp)
 		{
 			SaveParty();
 			

@@ -163,7 +163,7 @@ public class PopupPvpSearching : PopupBase
             // The ready popup is closed and reopened so it is initialized fresh with this match's
             // data.
             PopupManager.Instance.Close(PopupManager.PopupType.PvpReady, Define.PopupAnimation.Close);
-            PopupPvpReady p = (PopupPvpReady)PopupManager.Instance.Show<PopupPvpReady>(PopupManager.PopupType.PvpReady, Define.PopupAnimation.Open, true);
+            PopupPvpReady p = PopupManager.Instance.Show<PopupPvpReady>(PopupManager.PopupType.PvpReady, Define.PopupAnimation.Open, true);
             p.InitPopup(_matchType, info);
             PopupManager.Instance.Close(gameObject, Define.PopupAnimation.None);
             

@@ -418,7 +418,7 @@ public class PopupPvp_backup : PopupBase
 
             if (designItem != null)
             {
-                GameObject prefab = (GameObject)ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
+                GameObject prefab = ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard");
                 
                 GameObject obj = NGUITools.AddChild(grid.gameObject, prefab);
 
@@ -457,7 +457,7 @@ public class PopupPvp_backup : PopupBase
 
             // Paging restarts from the first page on every open.
             Global.Instance._loadedPageNumberPvp = 0;
-            WWWGetPvpRank www = WebConnector.Instance.Add<WWWGetPvpRank>() as WWWGetPvpRank;
+            WWWGetPvpRank www = WebConnector.Instance.Add<WWWGetPvpRank>();
             www._reqButton = btn;
             www.Req();
         }
@@ -470,7 +470,7 @@ public class PopupPvp_backup : PopupBase
             }
 
             Global.Instance._loadedPageNumberPvpRecord = 0;
-            WWWGetPvpRecord www = WebConnector.Instance.Add<WWWGetPvpRecord>() as WWWGetPvpRecord;
+            WWWGetPvpRecord www = WebConnector.Instance.Add<WWWGetPvpRecord>();
             www._reqButton = btn;
             www.Req();
         }
@@ -532,7 +532,7 @@ public class PopupPvp_backup : PopupBase
                 return;
             }
 
-            WWWGetPvpReward www = WebConnector.Instance.Add<WWWGetPvpReward>() as WWWGetPvpReward;
+            WWWGetPvpReward www = WebConnector.Instance.Add<WWWGetPvpReward>();
             www._reqButton = btn;
 
             // Which reward to claim is taken from the slot object's name; it must stay in step

@@ -88,7 +88,7 @@ public class PopupReport : PopupBase
 		UILabel label = goldCard.Find("Income").Find("NowProfit").GetComponent<UILabel>();
 		// Average gold per turn over the report period; a _calcTurn of 0 gives infinity or NaN in
 		// the text, not an exception, since the division is in float.
-		label.text = string.Format(label.text, ((float)_response._getMoney / (float)_response._calcTurn));
+		label.text = string.Format(label.text, (_response._getMoney / (float)_response._calcTurn));
 
 		// 경제 정보 - 아이템 리스트
 		Dictionary<int, int> itemLIsty = new Dictionary<int, int>();
@@ -216,7 +216,7 @@ public class PopupReport : PopupBase
 			areaIconSpr.atlas = ResManager.GetAtlas(fc._folder, fc._atlas);
 			areaIconSpr.spriteName = fc._image;
 			UISlider slider = areaTr.Find("Graph").GetComponent<UISlider>();
-			slider.value = null == facilityResponse ? 0.0f : (float)facilityResponse._profit / (float)maxValue;
+			slider.value = null == facilityResponse ? 0.0f : facilityResponse._profit / (float)maxValue;
 			label = areaTr.Find("Graph").Find("Label").GetComponent<UILabel>();
 			label.text = null == facilityResponse ? "0" : string.Format("{0}", facilityResponse._profit);
 		}

@@ -139,7 +139,7 @@ public class PopupSacntumCharacter : PopupBase
 
 		// Sums the values of the character's deploy-stat skills that match this site's stat type.
 		// The same sum is applied to the display, the estimate and the deploy check.
-		List<DesignSkillFunction> skillList = Character.GetSkill(_infoCharacter, DesignSkill.eSkill.deploy_newessence_stat_condition, (int)_newEssenceData._needStatType);
+		List<DesignSkillFunction> skillList = Character.GetSkill(_infoCharacter, DesignSkill.eSkill.deploy_newessence_stat_condition, _newEssenceData._needStatType);
 		foreach( DesignSkillFunction skill in skillList)
 		{
 			i_Add += (int)skill.getValue();
@@ -229,7 +229,7 @@ public class PopupSacntumCharacter : PopupBase
 
 			int i_Add = 0;
 
-			List<DesignSkillFunction> skillList = Character.GetSkill(_infoCharacter, DesignSkill.eSkill.deploy_newessence_stat_condition, (int)_newEssenceData._needStatType);
+			List<DesignSkillFunction> skillList = Character.GetSkill(_infoCharacter, DesignSkill.eSkill.deploy_newessence_stat_condition, _newEssenceData._needStatType);
 			foreach( DesignSkillFunction skill in skillList)
 			{
 				i_Add += (int)skill.getValue();
@@ -405,8 +405,8 @@ public class PopupSacntumCharacter : PopupBase
 			{
 				// Continuing the example, the top user gets 30/35 → 85%, and with 1000 essence
 				// 857. Both values are truncated, not rounded.
-				getRank = (int)System.Math.Truncate((double)(getList[i]) / (double)ti_total *100);
-				getEssence = (long)System.Math.Truncate(essenceAmount * ((double)( getList[i]) / (double)ti_total));		
+				getRank = (int)System.Math.Truncate(getList[i] / (double)ti_total *100);
+				getEssence = (long)System.Math.Truncate(essenceAmount * (getList[i] / (double)ti_total));		
 				break;
 			}
 		}
@@ -510,7 +510,7 @@ public class PopupSacntumCharacter : PopupBase
 					selectStat = _infoCharacter.getTransport();
 				
 				int additionValue = 0;
-				List<DesignSkillFunction> skillList = Character.GetSkill(_infoCharacter, DesignSkill.eSkill.deploy_newessence_stat_condition, (int)_newEssenceData._needStatType);
+				List<DesignSkillFunction> skillList = Character.GetSkill(_infoCharacter, DesignSkill.eSkill.deploy_newessence_stat_condition, _newEssenceData._needStatType);
 				foreach( DesignSkillFunction skill in skillList)
 				{
 					additionValue += (int)skill.getValue();

@@ -91,7 +91,7 @@ public class PopupSearchInfo : PopupBase
         //남은 시간(턴) / (완료시키기 단가)
         int completePrice = UnionManager.CalcUnionValue(int.Parse(TableManager.Instance.GetGameConfig("EXPLORE_COMPLETEPRICE")), DesignUnionLevel.FunctionType.Search_Finish_Cost);        
 		// Cost is one unit per completePrice turns, rounded up: 12 turns at 5 per unit costs 3.
-		int useCash = (int)Math.Ceiling((double)leftTurn / (double)completePrice);
+		int useCash = (int)Math.Ceiling(leftTurn / (double)completePrice);
 		
 		if (string.IsNullOrEmpty(_useCashFormat))
 			_useCashFormat = _useCash.text;

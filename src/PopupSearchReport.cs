@@ -202,7 +202,7 @@ public class PopupSearchReport : PopupBase
 			DesignMonster monster = TableManager.Instance.GetMonster(output._data._findMonsterId);
 			if (null != monster)
 			{
-				if (0 != (int)monster._isBoss)
+				if (0 != monster._isBoss)
 				{
 					_bossEncounterWorldId = output._worldId;
 				}

@@ -81,7 +81,7 @@ public class PopupSearchReportSkipResult : PopupBase
 
 			designHonor = TableManager.Instance.GetDesignHonorByPoint( Global.Instance._GameData._prevHonorPoint );	
 			designHonor.GetExpValue( Global.Instance._GameData._prevHonorPoint, out value, out maxValue );
-			expGaugeSlider.value = ( float )value / ( float )maxValue;
+			expGaugeSlider.value = value / ( float )maxValue;
 
 			SetExpGaugeEffect( expGaugeSlider, Global.Instance._GameData._prevHonorPoint, quickCatchMonsterParam._getHonorPoint );
 		}

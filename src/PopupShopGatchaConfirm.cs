@@ -458,25 +458,25 @@ public class PopupShopGatchaProbability : PopupBase
 		label = container.Find("NoviceNormal").GetComponent<UILabel>();
 		// Odds are weight over total truncated to three decimals: 1 of 3 gives 33333/1000 =
 		// 33.333. A zero weight shows a dash and avoids dividing by a zero total.
-		label.text = (1 > gachaJobSeed[1])? "-": string.Format(TableManager.String(60938), Math.Truncate((double)gachaJobSeed[1] / (double)gachaSeedTotal * 100000) / 1000);
+		label.text = (1 > gachaJobSeed[1])? "-": string.Format(TableManager.String(60938), Math.Truncate(gachaJobSeed[1] / (double)gachaSeedTotal * 100000) / 1000);
 		label = container.Find("ExpertNormal").GetComponent<UILabel>();
-		label.text = (1 > gachaJobSeed[2])? "-": string.Format(TableManager.String(60938), Math.Truncate((double)gachaJobSeed[2] / (double)gachaSeedTotal * 100000) / 1000);
+		label.text = (1 > gachaJobSeed[2])? "-": string.Format(TableManager.String(60938), Math.Truncate(gachaJobSeed[2] / (double)gachaSeedTotal * 100000) / 1000);
 		label = container.Find("EliteNormal").GetComponent<UILabel>();
-		label.text = (1 > gachaJobSeed[3])? "-": string.Format(TableManager.String(60938), Math.Truncate((double)gachaJobSeed[3] / (double)gachaSeedTotal * 100000) / 1000);
+		label.text = (1 > gachaJobSeed[3])? "-": string.Format(TableManager.String(60938), Math.Truncate(gachaJobSeed[3] / (double)gachaSeedTotal * 100000) / 1000);
 		label = container.Find("MasterNormal").GetComponent<UILabel>();
-		label.text = (1 > gachaJobSeed[4])? "-": string.Format(TableManager.String(60938), Math.Truncate((double)gachaJobSeed[4] / (double)gachaSeedTotal * 100000) / 1000);
+		label.text = (1 > gachaJobSeed[4])? "-": string.Format(TableManager.String(60938), Math.Truncate(gachaJobSeed[4] / (double)gachaSeedTotal * 100000) / 1000);
 		
 		container = transform.Find("RankProbability");
 		container = container.Find("LastSlot");
 
 		label = container.Find("NoviceLast").GetComponent<UILabel>();
-		label.text = (1 > lastChanceJobSeed[1])? "-": string.Format(TableManager.String(60938), Math.Truncate((double)lastChanceJobSeed[1] / (double)lastChanceSeedTotal * 100000) / 1000);
+		label.text = (1 > lastChanceJobSeed[1])? "-": string.Format(TableManager.String(60938), Math.Truncate(lastChanceJobSeed[1] / (double)lastChanceSeedTotal * 100000) / 1000);
 		label = container.Find("ExpertLast").GetComponent<UILabel>();
-		label.text = (1 > lastChanceJobSeed[2])? "-": string.Format(TableManager.String(60938), Math.Truncate((double)lastChanceJobSeed[2] / (double)lastChanceSeedTotal * 100000) / 1000);
+		label.text = (1 > lastChanceJobSeed[2])? "-": string.Format(TableManager.String(60938), Math.Truncate(lastChanceJobSeed[2] / (double)lastChanceSeedTotal * 100000) / 1000);
 		label = container.Find("EliteLast").GetComponent<UILabel>();
-		label.text = (1 > lastChanceJobSeed[3])? "-": string.Format(TableManager.String(60938), Math.Truncate((double)lastChanceJobSeed[3] / (double)lastChanceSeedTotal * 100000) / 1000);
+		label.text = (1 > lastChanceJobSeed[3])? "-": string.Format(TableManager.String(60938), Math.Truncate(lastChanceJobSeed[3] / (double)lastChanceSeedTotal * 100000) / 1000);
 		label = container.Find("MasterLast").GetComponent<UILabel>();
-		label.text = (1 > lastChanceJobSeed[4])? "-": string.Format(TableManager.String(60938), Math.Truncate((double)lastChanceJobSeed[4] / (double)lastChanceSeedTotal * 100000) / 1000);
+		label.text = (1 > lastChanceJobSeed[4])? "-": string.Format(TableManager.String(60938), Math.Truncate(lastChanceJobSeed[4] / (double)lastChanceSeedTotal * 100000) / 1000);
 
 
 		// 개별 캐릭터 출현 확률
@@ -501,9 +501,9 @@ public class PopupShopGatchaProbability : PopupBase
 			label = child.transform.Find("NormalSlotLabel").GetComponent<UILabel>();
 			// Each character's odds use its own slot's total, so a character may show odds in one
 			// slot and a dash in the other.
-			label.text = (1 > item.Value._seed)? "-": string.Format(TableManager.String(60911), Math.Truncate((double)item.Value._seed / (double)gachaSeedTotal * 100000) / 1000);
+			label.text = (1 > item.Value._seed)? "-": string.Format(TableManager.String(60911), Math.Truncate(item.Value._seed / (double)gachaSeedTotal * 100000) / 1000);
 			label = child.transform.Find("LastSlotLabel").GetComponent<UILabel>();
-			label.text = (1 > item.Value._lastSeed)? "-": string.Format(TableManager.String(60912), Math.Truncate((double)item.Value._lastSeed / (double)lastChanceSeedTotal * 100000) / 1000);
+			label.text = (1 > item.Value._lastSeed)? "-": string.Format(TableManager.String(60912), Math.Truncate(item.Value._lastSeed / (double)lastChanceSeedTotal * 100000) / 1000);
 		}
 		grid.Reposition();
 		scrollView.ResetPosition();

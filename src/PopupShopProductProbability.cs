@@ -329,7 +329,7 @@ public class PopupShopProductProbability : PopupBase
                 UILabel lProbability = go.transform.Find("ProbabilityLabel").GetComponent<UILabel>();
                 // Shows the chance as a percentage cut, not rounded, to three decimals. A seed of
                 // 3 out of 7 gives 3/7*100000 = 42857.14, truncated to 42857, then /1000 = 42.857.
-                lProbability.text = 1 > g.Value._seed ? "-" : string.Format(TableManager.String(60929), (System.Math.Truncate(((double)g.Value._seed / (double)g.Value._seedSum *100000d )) / 1000d));
+                lProbability.text = 1 > g.Value._seed ? "-" : string.Format(TableManager.String(60929), (System.Math.Truncate((g.Value._seed / (double)g.Value._seedSum *100000d )) / 1000d));
                 
                 UILabel lGride = go.transform.Find("GradeLabel").GetComponent<UILabel>();
                 lGride.text = string.Format(TableManager.String(60928), TableManager.String(g.Value._jobName));

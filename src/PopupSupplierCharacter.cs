@@ -290,7 +290,7 @@ public class PopupSupplierCharacter : PopupBase
 			double baseBalance = double.Parse(TableManager.Instance.GetGameConfig("ESSENCE_MAKETIMESTATBALANCE"));
 			// Time = base time - produce / balance. For example, a base of 600 with produce 200
 			// and balance 10 gives 580 seconds.
-			double tempValue = baseTime - (((double)character.getProduce()) / baseBalance);
+			double tempValue = baseTime - (character.getProduce() / baseBalance);
 
 			timeReduce = (long)Math.Truncate(tempValue);
 			// The 10-second floor is applied before skills and industry, so those later reductions

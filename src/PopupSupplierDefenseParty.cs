@@ -102,7 +102,7 @@ public class PopupSupplierDefenseParty : PopupBase
 	private void getPvpParty()
 	{
 		// The casts force Unity's overloaded null check, which also catches destroyed objects.
-		if ((UnityEngine.Object)null == _characterList || (UnityEngine.Object)null == _monsterList)
+		if (null == _characterList || null == _monsterList)
 		{
 			return;
 		}
@@ -376,7 +376,7 @@ public class PopupSupplierDefenseParty : PopupBase
 		}
 		// The current manager is sent unchanged, because this request rewrites the defenders.
 		request._inputParam._mngSlot1 = _essence._owner._manager._mngSlot1;
-		if((UnityEngine.Object)null != _btnSave)
+		if(null != _btnSave)
 		{
 			request._reqButton = _btnSave;
 		}

@@ -50,7 +50,7 @@ public class PopupSupplierFuel : PopupBase
         _designEssence = _essence.GetDesignEssenceProduction();
         _fuelPenalty = _designEssence._fuelPenalty;
 
-        GameObject objectList = NGUITools.AddChild(transform.Find("PositionList").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemList")) as GameObject;
+        GameObject objectList = NGUITools.AddChild(transform.Find("PositionList").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemList"));
         objectList.name = "ItemList";
 
         // create item drop panal
@@ -61,7 +61,7 @@ public class PopupSupplierFuel : PopupBase
         // set by these two loops, not by nSellRowCount.
         for (int i = 0; i < nSellColCount; ++i)
         {
-            GameObject objItemCard = NGUITools.AddChild(gridCol.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard")) as GameObject;
+            GameObject objItemCard = NGUITools.AddChild(gridCol.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
             objItemCard.name = string.Format("itemCard{0}", i + 1);
 
             SceneDirector.BuildButtonMessage(objItemCard, this, "onReleaseSell");

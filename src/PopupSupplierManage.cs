@@ -42,7 +42,7 @@ public class PopupSupplierManage : PopupBase
         // stays 0 when the list is empty, so nothing is selected.
         foreach (KeyValuePair<long, Essence> data in list)
         {
-            GameObject obj = NGUITools.AddChild(_grid.gameObject, _prefab) as GameObject;    
+            GameObject obj = NGUITools.AddChild(_grid.gameObject, _prefab);    
 
             obj.gameObject.SetActive(true);
             obj.name = string.Format("{0}",data.Key);
@@ -112,7 +112,7 @@ public class PopupSupplierManage : PopupBase
 
             long nRemainEssence = data.Value._maxEssence - data.Value._essence;
             // Fraction of capacity still free, from 0 to 1, passed to the format string.
-            float nPercent = (float)nRemainEssence / (float)data.Value._maxEssence;
+            float nPercent = nRemainEssence / (float)data.Value._maxEssence;
 
             obj.transform.Find("EssenceSum").GetComponent<UILabel>().text = string.Format(TableManager.String(102105), nRemainEssence, nPercent);
 
@@ -225,7 +225,7 @@ public class PopupSupplierManage : PopupBase
         if (buffSkill != null)
         { 
             GameObject prefab = ResManager.GetObject("Prefab/Object/", "Prefab_SkillCard");
-            GameObject buffObject = NGUITools.AddChild(_buffGrid.gameObject, prefab) as GameObject;
+            GameObject buffObject = NGUITools.AddChild(_buffGrid.gameObject, prefab);
 
             SkillCard card = buffObject.GetComponent<SkillCard>();
             card.setCard(buffSkill, BaseCard.CardType.Skill_Normal);
@@ -255,7 +255,7 @@ public class PopupSupplierManage : PopupBase
             // character card, or an empty one when the id is below 1.
             if (data._charGrade == 0 && 0 < data._charId)
             {
-                GameObject def = NGUITools.AddChild(_defencerGrid.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard")) as GameObject;
+                GameObject def = NGUITools.AddChild(_defencerGrid.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_MonsterCard"));
                 _defencerList.Add(def);
                 MonsterCard card = def.GetComponent<MonsterCard>();
                 Monster monster = new Monster();
@@ -267,7 +267,7 @@ public class PopupSupplierManage : PopupBase
             }
             else
             {
-                GameObject def = NGUITools.AddChild(_defencerGrid.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard")) as GameObject;
+                GameObject def = NGUITools.AddChild(_defencerGrid.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard"));
                 _defencerList.Add(def);
                 CharacterCard card = def.GetComponent<CharacterCard>();
                 if (1 > data._charId)

@@ -44,7 +44,7 @@ public class PopupSupplierOccupy : PopupBase
 		// diff is capacity minus current stock, e.g. max 1000 and stock 250 give diff 750 and perc
 		// 0.75. A _maxEssence of 0 makes perc NaN or infinite.
 		long diff = essence._maxEssence - essence._essence;
-		float perc = (float)diff / (float)essence._maxEssence;
+		float perc = diff / (float)essence._maxEssence;
 
 		SupplierInfo.Find("EssenceSum").Find("Label").GetComponent<UILabel>().text = string.Format(TableManager.String(102105), diff, perc);
 		SupplierInfo.Find("Slider").GetComponent<UISlider>().value = perc;

@@ -62,7 +62,7 @@ public class PopupSupplierOld : PopupBase
         // _essence 250 this gives 750 and 0.75. A _maxEssence of zero makes the float division
         // give NaN or infinity, not an exception.
         long essenceQuantity = _essence._maxEssence - _essence._essence;
-        float essencePercent = (float)essenceQuantity / (float)_essence._maxEssence;
+        float essencePercent = essenceQuantity / (float)_essence._maxEssence;
         supplierInfo.Find("EssenceSum").Find("Label").GetComponent<UILabel>().text = string.Format(TableManager.String(102105), essenceQuantity, essencePercent);
 
         // The slider takes the same 0..1 ratio the percent label uses.
@@ -89,7 +89,7 @@ public class PopupSupplierOld : PopupBase
                         double statBalance = double.Parse(TableManager.Instance.GetGameConfig("ESSENCE_MAKETIMESTATBALANCE"));
                         // Base time falls as the produce stat rises: config value minus produce
                         // divided by the balance. With 600 and 10 and produce 200 this gives 580.
-                        double charValue = timeValue - ((float)character.getProduce() / statBalance);
+                        double charValue = timeValue - (character.getProduce() / statBalance);
                         produceTime = (long)Math.Truncate(charValue);
                         // Whatever the stat, the time is never shown below 10.
                         produceTime = Math.Max(10, produceTime);
@@ -131,7 +131,7 @@ public class PopupSupplierOld : PopupBase
                         // A penalty of zero or less is skipped, which also keeps the division from
                         // running on zero.
                         if (0 < essence.GetDesignEssenceProduction()._productionPenalty)
-                            essenceCount = (long)Math.Truncate((double)essenceCount / (double)essence.GetDesignEssenceProduction()._productionPenalty);
+                            essenceCount = (long)Math.Truncate(essenceCount / (double)essence.GetDesignEssenceProduction()._productionPenalty);
                     }
 
                     // 생산 연료
@@ -153,7 +153,7 @@ public class PopupSupplierOld : PopupBase
                         fuelCount += temp - before;
 
                         if (0 < essence.GetDesignEssenceProduction()._productionPenalty)
-                            fuelCount = (long)Math.Truncate((double)fuelCount / (double)essence.GetDesignEssenceProduction()._productionPenalty);
+                            fuelCount = (long)Math.Truncate(fuelCount / (double)essence.GetDesignEssenceProduction()._productionPenalty);
                     }
                 }
 

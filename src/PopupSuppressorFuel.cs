@@ -279,7 +279,7 @@ public class PopupSuppressorFuel : PopupBase
 		_amountLabel.text = string.Format(TableManager.String(106568), suppressorFuelSum, _leftSuppressorMaxMaterial);
 		// A cap of 0 would divide by zero here, and the float result can exceed 1 when fuel is
 		// over the cap.
-		_amountGauge.value = (float)suppressorFuelSum/(float)_leftSuppressorMaxMaterial;
+		_amountGauge.value = suppressorFuelSum / (float)_leftSuppressorMaxMaterial;
 
 		int suppressorSum = 0;
 		// 일정 수량이상 입력한 경우

@@ -170,7 +170,7 @@ public class PopupTownStatInfo : PopupBase
 
         // Pixels per point. With a maximum of 60, that is 300 / 60 = 5, so a demand of 24 is drawn
         // at y = 120.
-        _pointPixel = (float)_graphPixelSize / (float)_maxDemandPoint;
+        _pointPixel = _graphPixelSize / (float)_maxDemandPoint;
 
         //--------------------------
 
@@ -222,7 +222,7 @@ public class PopupTownStatInfo : PopupBase
 
             //施設図Bar
             UISlider bar = graph.Find("FacilitySlider").GetComponent<UISlider>();
-            bar.value = (float)tf.Value._supply / (float)_maxDemandPoint;
+            bar.value = tf.Value._supply / (float)_maxDemandPoint;
             // Empty marker at demand height. The TargetLine objects connect these markers.
             GameObject line = NGUITools.AddChild(graph.gameObject);
             line.name = "demandPos";
@@ -285,7 +285,7 @@ public class PopupTownStatInfo : PopupBase
                     (int)sum, DesignIndustry.FunctionType.TownFacility, tf.Value._index
                     );
                 sum2 += UnionManager.CalcUnionBonusValue(
-                    (double)(int)sum, DesignUnionLevel.FunctionType.Facility_Gold, tf.Value._index);
+                    (int)sum, DesignUnionLevel.FunctionType.Facility_Gold, tf.Value._index);
 
                 //キャラクター
                 foreach (BaseObject baseObject in _town._character)
@@ -403,11 +403,11 @@ public class PopupTownStatInfo : PopupBase
                 {
                     parts.gameObject.SetActive(true);
 
-                    DesignFacility fdata = TableManager.Instance.GetFacility((int)facilityList[i - 1]); //施設情報設定
+                    DesignFacility fdata = TableManager.Instance.GetFacility(facilityList[i - 1]); //施設情報設定
                     // The ok sprite means the town has built this facility; otherwise the no
                     // sprite is shown. Only the atlas and name are copied from the template
                     // sprites.
-                    if (outPutTownFacility.Contains((int)fdata._index))
+                    if (outPutTownFacility.Contains(fdata._index))
                     {
                         UISprite icon = parts.GetComponent<UISprite>();
                         icon.atlas = okSprite.atlas;
@@ -737,7 +737,7 @@ public class PopupTownStatInfo : PopupBase
                     continue;
                 // Only type-1, Profit-build facilities add supply. Several buildings with the same
                 // facility ID add their level-0 supply together.
-                if ((DesignFacility.BuildType)df._buildType != DesignFacility.BuildType.Profit)
+                if (df._buildType != DesignFacility.BuildType.Profit)
                     continue;
 
                 DesignFacilityLevel level = TableManager.Instance.GetFacilityLevel(_town._data[i]._facilityId, _town._data[i]._level);
@@ -766,7 +766,7 @@ public class PopupTownStatInfo : PopupBase
         //宿泊者の用途	
         foreach (KeyValuePair<int, Adventurer> pair in _town._adventurer)
         {
-            DesignAdventurer adventurer = TableManager.Instance.GetAdventurer((int)pair.Key);
+            DesignAdventurer adventurer = TableManager.Instance.GetAdventurer(pair.Key);
 
             foreach (KeyValuePair<int, int> pair2 in adventurer._demandFacilityList)
             {

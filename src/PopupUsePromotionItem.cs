@@ -26,7 +26,7 @@ public class PopupUsePromotionItem : PopupBase
 		_btn = btn;
 		_designItem = TableManager.Instance.GetDesignItem(storage._itemId);
 
-		GameObject obj = NGUITools.AddChild(transform.Find("PositionList").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectList")) as GameObject;
+		GameObject obj = NGUITools.AddChild(transform.Find("PositionList").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectList"));
 		obj.name = "CharacterList";
 		_listScript = obj.AddComponent<CharacterList>();
 		// SelectCharacter is the click callback, so every card selection rebuilds the info panel.
@@ -47,12 +47,12 @@ public class PopupUsePromotionItem : PopupBase
 		_listScript.transform.Find("TopButton").Find("ListCount").gameObject.SetActive(false);
 
 		{
-			GameObject objCard = NGUITools.AddChild(transform.Find("Info").Find("BeforeCard").Find("PositionCharacterCard").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard")) as GameObject;
+			GameObject objCard = NGUITools.AddChild(transform.Find("Info").Find("BeforeCard").Find("PositionCharacterCard").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard"));
 			objCard.name = "BeforeCharacterCard";
 			_beforeCard = objCard.GetComponent<CharacterCard>();
 		}
 		{
-			GameObject objCard = NGUITools.AddChild(transform.Find("Info").Find("AfterCard").Find("PositionCharacterCard").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard")) as GameObject;
+			GameObject objCard = NGUITools.AddChild(transform.Find("Info").Find("AfterCard").Find("PositionCharacterCard").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard"));
 			objCard.name = "AfterCharacterCard";
 			_afterCard = objCard.GetComponent<CharacterCard>();
 		}

@@ -107,12 +107,12 @@ public class PopupWatchHouseCharacter : PopupBase {
         Util.RemoveChild (posWatchHouse, true);
         GameObject watchHouseCard = NGUITools.AddChild(posWatchHouse.gameObject, prefab);
         watchHouseCard.name = "WatchHouse";
-        UISprite sprWatchhouse = watchHouseCard.transform.Find("Watchhouse").GetComponent<UISprite>() as UISprite;
+        UISprite sprWatchhouse = watchHouseCard.transform.Find("Watchhouse").GetComponent<UISprite>();
         sprWatchhouse.atlas = ResManager.GetAtlas(_designGuardPost._folder, _designGuardPost._atlas);
         sprWatchhouse.spriteName = _designGuardPost._image;
-        UILabel lblName = watchHouseCard.transform.Find("Name").GetComponent<UILabel>() as UILabel;
+        UILabel lblName = watchHouseCard.transform.Find("Name").GetComponent<UILabel>();
         lblName.text = string.Format("Lv{0}. {1}", _guardPost._guardpostLevel, TableManager.String(_designGuardPost._name));
-        UILabel lblNeedStat = posWatchhouse.Find("Label").GetComponent<UILabel>() as UILabel;
+        UILabel lblNeedStat = posWatchhouse.Find("Label").GetComponent<UILabel>();
         lblNeedStat.text = string.Format(TableManager.String(51658), _designGuardPost._needExploreStat);
 
         bool isSelectedChar = (null == _infoCharacter ? false : true);
@@ -125,11 +125,11 @@ public class PopupWatchHouseCharacter : PopupBase {
             staticForm.SetActive(false);
         } else {
             // 조사 포인트 표기
-            lblName = staticForm.transform.Find("Stat1").GetComponent<UILabel>() as UILabel;
+            lblName = staticForm.transform.Find("Stat1").GetComponent<UILabel>();
             lblName.text = string.Format("{0:N0}", _designGuardPostLevel._explorePoint);
 
             // 조사 포인트 보너스 수치 표기
-            lblName = staticForm.transform.Find("PlusStat1").GetComponent<UILabel>() as UILabel;
+            lblName = staticForm.transform.Find("PlusStat1").GetComponent<UILabel>();
             float guardpostBonusRate = (float)Global.Instance.GetInventory().GetGuardpostCharacterBonusRate(_guardPostIdx, _infoCharacter._idx);
             // Same explore gain chain as PopupWatchHouse, computed for the character being
             // considered rather than the assigned one.
@@ -148,7 +148,7 @@ public class PopupWatchHouseCharacter : PopupBase {
         if (isSelectedChar == false) {
             staticForm.SetActive(false);
         } else {
-            lblName = staticForm.transform.Find("Stat2").GetComponent<UILabel>() as UILabel;
+            lblName = staticForm.transform.Find("Stat2").GetComponent<UILabel>();
             if (string.IsNullOrEmpty (strFortRateFormat))
                 strFortRateFormat = lblName.text;
             // Rates are in hundredths of a percent, hence the divide by 100.
@@ -160,7 +160,7 @@ public class PopupWatchHouseCharacter : PopupBase {
         if (isSelectedChar == false) {
             staticForm.SetActive(false);
         } else {
-            lblName = staticForm.transform.Find("Stat3").GetComponent<UILabel>() as UILabel;
+            lblName = staticForm.transform.Find("Stat3").GetComponent<UILabel>();
             if (string.IsNullOrEmpty (strTileRateFormat))
                 strTileRateFormat = lblName.text;
             lblName.text = string.Format(strTileRateFormat, Global.Instance.GetInventory().GetTileFindRate(_guardPostIdx, _infoCharacter._idx) / 100d);
@@ -171,9 +171,9 @@ public class PopupWatchHouseCharacter : PopupBase {
         if (isSelectedChar == false) {
             staticForm.SetActive(false);
         } else {
-            UILabel staticFormLabel = staticForm.transform.GetComponent<UILabel>() as UILabel;
+            UILabel staticFormLabel = staticForm.transform.GetComponent<UILabel>();
             staticFormLabel.text = TableManager.String(105604);
-            lblName = staticForm.transform.Find("Stat4").GetComponent<UILabel>() as UILabel;
+            lblName = staticForm.transform.Find("Stat4").GetComponent<UILabel>();
             if (string.IsNullOrEmpty (strSanctumRateFormat))             
                 strSanctumRateFormat = lblName.text;   
             lblName.text = string.Format(strSanctumRateFormat, Global.Instance.GetInventory().GetSanctumFindRate(_guardPostIdx, _infoCharacter._idx) / 100d);
@@ -203,11 +203,11 @@ public class PopupWatchHouseCharacter : PopupBase {
             UILabel lblStat;
             UILabel lblPlusStat;
 
-            lblStatic = _charRoot.Find("StaticLabel1").GetComponent<UILabel>() as UILabel;
+            lblStatic = _charRoot.Find("StaticLabel1").GetComponent<UILabel>();
             lblStatic.gameObject.SetActive(true);
-            lblStat = lblStatic.transform.Find("Stat1").GetComponent<UILabel>() as UILabel;
+            lblStat = lblStatic.transform.Find("Stat1").GetComponent<UILabel>();
             lblStat.gameObject.SetActive(true);
-            lblPlusStat = lblStatic.transform.Find("PlusStat1").GetComponent<UILabel>() as UILabel;
+            lblPlusStat = lblStatic.transform.Find("PlusStat1").GetComponent<UILabel>();
             lblPlusStat.gameObject.SetActive(true);
             // Job type 2 swaps the headers and shows base stats with bonuses split into the plus
             // labels. For other jobs the labels keep whatever text they had, and the plus labels
@@ -227,11 +227,11 @@ public class PopupWatchHouseCharacter : PopupBase {
                 }
             }
 
-            lblStatic = _charRoot.Find("StaticLabel2").GetComponent<UILabel>() as UILabel;
+            lblStatic = _charRoot.Find("StaticLabel2").GetComponent<UILabel>();
             lblStatic.gameObject.SetActive(true);
-            lblStat = lblStatic.transform.Find("Stat2").GetComponent<UILabel>() as UILabel;
+            lblStat = lblStatic.transform.Find("Stat2").GetComponent<UILabel>();
             lblStat.gameObject.SetActive(true);
-            lblPlusStat = lblStatic.transform.Find("PlusStat2").GetComponent<UILabel>() as UILabel;
+            lblPlusStat = lblStatic.transform.Find("PlusStat2").GetComponent<UILabel>();
             lblPlusStat.gameObject.SetActive(true);
             if(job._type == 2) {
                 lblStatic.text = TableManager.String(25009);
@@ -246,11 +246,11 @@ public class PopupWatchHouseCharacter : PopupBase {
                 }
             }
 
-            lblStatic = _charRoot.Find("StaticLabel3").GetComponent<UILabel>() as UILabel;
+            lblStatic = _charRoot.Find("StaticLabel3").GetComponent<UILabel>();
             lblStatic.gameObject.SetActive(true);
-            lblStat = lblStatic.transform.Find("Stat3").GetComponent<UILabel>() as UILabel;
+            lblStat = lblStatic.transform.Find("Stat3").GetComponent<UILabel>();
             lblStat.gameObject.SetActive(true);
-            lblPlusStat = lblStatic.transform.Find("PlusStat3").GetComponent<UILabel>() as UILabel;
+            lblPlusStat = lblStatic.transform.Find("PlusStat3").GetComponent<UILabel>();
             lblPlusStat.gameObject.SetActive(true);
             if(job._type == 2) {
                 lblStatic.text = TableManager.String(25010);
@@ -266,8 +266,8 @@ public class PopupWatchHouseCharacter : PopupBase {
             }
 
 
-            lblStatic = _charRoot.Find("StaticLabel4").GetComponent<UILabel>() as UILabel;
-            lblStat = lblStatic.transform.Find("Stat3").GetComponent<UILabel>() as UILabel;
+            lblStatic = _charRoot.Find("StaticLabel4").GetComponent<UILabel>();
+            lblStat = lblStatic.transform.Find("Stat3").GetComponent<UILabel>();
 
             // The deployment requirement is the sum of mobility, luck and search including
             // bonuses. Sums below _needExploreStat are drawn red with NGUI's colour tag.
@@ -292,7 +292,7 @@ public class PopupWatchHouseCharacter : PopupBase {
             // 장비 팝업
             if(_infoCharacter != null) {
                 PopupItemEquip popup = PopupManager.Instance.Show<PopupItemEquip>(PopupManager.PopupType.ItemEquip, Define.PopupAnimation.Open, true);
-                popup.InitPopup(_infoCharacter as Character);
+                popup.InitPopup(_infoCharacter);
             }
 
         } else if(btn.gameObject.name.Equals("Upgrade")) {

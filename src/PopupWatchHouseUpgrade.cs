@@ -35,7 +35,7 @@ public class PopupWatchHouseUpgrade : PopupBase {
         _beforeInfo = _normalObj.transform.Find("UpgradeBenefit").Find("Now").Find("Label1").GetComponent<UILabel>();
         _afterLevel = _normalObj.transform.Find("UpgradeBenefit").Find("AfterLevel").GetComponent<UILabel>();
         _afterInfo = _normalObj.transform.Find("UpgradeBenefit").Find("After").Find("Label1").GetComponent<UILabel>();
-        _checkConsumeWatchHouseUpgrade = _normalObj.transform.Find("Resource").Find("CheckConsume").GetComponent<CheckConsumeWatchHouseUpgrade>() as CheckConsumeWatchHouseUpgrade;
+        _checkConsumeWatchHouseUpgrade = _normalObj.transform.Find("Resource").Find("CheckConsume").GetComponent<CheckConsumeWatchHouseUpgrade>();
 
         _upgradeObj = transform.Find("Upgrade").gameObject;
 

@@ -30,7 +30,7 @@ public class Scenario : MonoBehaviour
             // builds a fresh one.
             if (_instance == null)
             {
-                var cur = SceneDirector.GetCurScene() as SceneBase;
+                var cur = SceneDirector.GetCurScene();
 
                 GameObject go = NGUITools.AddChild(cur._root);
                 go.name = "Scenario";

@@ -118,8 +118,8 @@ public class Scheduler : MonoBehaviour
         TimeSpan span = DateTime.UtcNow.AddHours(9) - _data._lastChangeTime;
         _turnTime = (float)span.TotalSeconds;
 
-        _turnTime = (float)Math.Min(_turnTime, _turnPivotTime);
-        _turnTime = (float)Math.Max(_turnTime, 0.0f);
+        _turnTime = Math.Min(_turnTime, _turnPivotTime);
+        _turnTime = Math.Max(_turnTime, 0.0f);
 
         WorldScene worldscene = SceneDirector.GetCurScene() as WorldScene;
         if (worldscene != null)

@@ -1015,7 +1015,7 @@ public partial class TableManager
 			// 10000^(1.05^2) = 10000^1.1025, about 25700. A balance under 10000 makes the stat
 			// shrink as level rises. The cast to int is unchecked, so a result above int.MaxValue
 			// does not throw.
-			result = (int)( System.Math.Pow( (double)monster._hp, System.Math.Pow( (double)schedule._bossHpBalance / 10000.0d, (double)( lv - 1 ) ) ) );
+			result = (int)( System.Math.Pow(monster._hp, System.Math.Pow(schedule._bossHpBalance / 10000.0d, lv - 1) ) );
 		}
 		
 		return result;
@@ -1045,7 +1045,7 @@ public partial class TableManager
 			// This uses the same curve as boss HP, with the attack balance as the base of the
 			// inner power. Rage is applied after scaling, so the reduction works on the scaled
 			// value.
-			result = (int)( System.Math.Pow( (double)monster._attack, System.Math.Pow( (double)schedule._bossAttBalance / 10000.0d, (double)( lv - 1 ) ) ) );
+			result = (int)( System.Math.Pow(monster._attack, System.Math.Pow(schedule._bossAttBalance / 10000.0d, lv - 1) ) );
 		}
 
 			
@@ -1101,7 +1101,7 @@ public partial class TableManager
 		} else {
 			// This uses the same curve as boss attack, with the magic attack balance, and rage is
 			// applied afterwards in the same way.
-			result = (int)( System.Math.Pow( (double)monster._attack_m, System.Math.Pow( (double)schedule._bossAttMBalance / 10000.0d, (double)( lv - 1 ) ) ) );
+			result = (int)( System.Math.Pow(monster._attack_m, System.Math.Pow(schedule._bossAttMBalance / 10000.0d, lv - 1) ) );
 		}
 
 		
@@ -1154,7 +1154,7 @@ public partial class TableManager
 		} else {
 			// This uses the same curve as the other stats, with the defense balance. Defense takes
 			// no rage reduction, unlike the two attack stats.
-			result = (int)( System.Math.Pow( (double)monster._defense, System.Math.Pow( (double)schedule._bossDefBalance / 10000.0d, (double)( lv - 1 ) ) ) );
+			result = (int)( System.Math.Pow(monster._defense, System.Math.Pow(schedule._bossDefBalance / 10000.0d, lv - 1) ) );
 		}
 		
 		return result;

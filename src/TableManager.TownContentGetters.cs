@@ -329,7 +329,7 @@ public partial class TableManager
 		List<string> lines = new List<string>();
 		foreach (DesignSkillFunction function in functionList)
 		{
-			object condition = hideConditions.Contains(function._condition) ? (object)string.Empty : function._condition;
+			object condition = hideConditions.Contains(function._condition) ? string.Empty : function._condition;
 			lines.Add(string.Format(String(ABILITY_LANGUAGE_BASE + function._type), function.getValue(), condition));
 		}
 		return string.Join("\n", lines.ToArray());
@@ -356,7 +356,7 @@ public partial class TableManager
 			return string.Empty;
 		}
 		List<DesignSkillFunction> functionList = new List<DesignSkillFunction>(design._functionList);
-		DesignItemEnchant enchant = GetItemEnchant(item._designId, (byte)item._enchantLevel);
+		DesignItemEnchant enchant = GetItemEnchant(item._designId, item._enchantLevel);
 		if (enchant != null) { functionList.AddRange(enchant._functionList); }
 		if (withMagic)
 		{

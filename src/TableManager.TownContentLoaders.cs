@@ -1598,7 +1598,7 @@ public partial class TableManager
 			ReadPairs(Temp._rewardList, UtilXml.GetAttrVal_S(node, "rewardType"), UtilXml.GetAttrVal_S(node, "rewardValue"));
 			Temp._sumSeed += ReadCubeRandomRewards(Temp._randomRewardList, node);
 			_dicDesignCube.Add(Temp._id, Temp);
-			DesignCube._cubeMaxLevel = (short)Math.Max(DesignCube._cubeMaxLevel, Temp._level);
+			DesignCube._cubeMaxLevel = Math.Max(DesignCube._cubeMaxLevel, Temp._level);
 			foreach (int itemId in Temp._rewardList.Keys) { AddToMap(_dicDesignCubeFromItemIdToCubeList, itemId, Temp._id, Temp); }
 			foreach (DesignCubeRandomReward reward in Temp._randomRewardList) { AddToMap(_dicDesignCubeFromItemIdToCubeList, reward._itemId, Temp._id, Temp); }
 
@@ -1641,7 +1641,7 @@ public partial class TableManager
 			ReadPairs(Temp._winRewardCharacter, UtilXml.GetAttrVal_S(node, "winRewardCharacter"), UtilXml.GetAttrVal_S(node, "winRewardBonusValue"));
 			Temp._sumSeed += ReadCubeRandomRewards(Temp._randomRewardList, node);
 			_dicDesignEventCube.Add(Temp._id, Temp);
-			DesignEventCube._cubeMaxLevel = (short)Math.Max(DesignEventCube._cubeMaxLevel, Temp._level);
+			DesignEventCube._cubeMaxLevel = Math.Max(DesignEventCube._cubeMaxLevel, Temp._level);
 			foreach (int itemId in Temp._rewardList.Keys) { AddToMap(_dicDesignCubeFromItemIdToEventCubeList, itemId, Temp._id, Temp); }
 			foreach (DesignCubeRandomReward reward in Temp._randomRewardList) { AddToMap(_dicDesignCubeFromItemIdToEventCubeList, reward._itemId, Temp._id, Temp); }
 

@@ -1401,7 +1401,7 @@ public partial class TableManager
 			ReadList(Temp._needSuppressorValueList, UtilXml.GetAttrVal_S(node, "needSuppressorValue"), int.Parse);
 			ReadList(Temp._suppressorBoostPriceList, UtilXml.GetAttrVal_S(node, "suppressorBoostPrice"), int.Parse);
 			_dicDesignWorld.Add(Temp._index, Temp);
-			AddToList(_dicDesignWorldSameGroup, (int)Temp._group, Temp);
+			AddToList(_dicDesignWorldSameGroup, Temp._group, Temp);
 			// Each digit of randomExploreType is one explore type the world offers (e.g. 31245).
 			for (int value = Temp._randomExploreType; value > 0; value /= 10) { AddToMap(_dicDesignWorldFromExploreType, value % 10, Temp._index, Temp); }
 

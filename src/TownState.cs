@@ -34,7 +34,7 @@ public class TownState
     public void SetTownState(TownStatePramOutPutData data)
     {
         // 소수점으로 들어온 경우 UTC로 변경하여 dateTime 처리
-        data._reportTime = (1 > data._reportTimeDouble) ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds((double)data._reportTimeDouble);
+        data._reportTime = (1 > data._reportTimeDouble) ? new DateTime() : new DateTime(1970, 1, 1).AddMilliseconds(data._reportTimeDouble);
 
         _townId = data._townId;
         _charSlot1 = data._charSlot1;

@@ -223,7 +223,7 @@ public class UnionManager
 		}
 
 		long value = isFixValue ? curValue : lastValue + curValue;
-		value = Math.Min(value, (long)design._needValue);
+		value = Math.Min(value, design._needValue);
 		if (value <= lastValue)
 			return null;
 

@@ -76,7 +76,7 @@ public class WWWCancelExploreWorld : WWWData
 		{
 			// The character list is rebuilt and the first entry (index 0) shown, since the
 			// cancelled character's state changed.
-			var pci = pop.GetComponent<PopupCharacterInfo>() as PopupCharacterInfo;
+			var pci = pop.GetComponent<PopupCharacterInfo>();
 			pci.getCharacterList().initList();
 			pci.UpdateCharacterInfo(0);
 		}

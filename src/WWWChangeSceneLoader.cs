@@ -36,7 +36,7 @@ public class WWWChangeSceneLoader : WWWLoader {
 
 		// The event list is fetched again only if more than 5 minutes have passed since the last
 		// fetch.
-		if((currentTime - WWWGetEventList._lastGetTime).TotalMinutes > (double)5)
+		if((currentTime - WWWGetEventList._lastGetTime).TotalMinutes > 5)
 		{
 			_LoadDataList.Add(gameObject.AddComponent<WWWGetEventList>());
 		}

@@ -103,7 +103,7 @@ public class WWWCombineCharacter : WWWData
 
 		// The collection record is updated from the new character's design id, grade, level and
 		// enchant level.
-		CollectionFunc.UpdateCollection (DesignCollection.eCollectType.eCharacter, newCharacter._designId, newCharacter._grade, newCharacter._level, (byte)newCharacter._enchantLevel);
+		CollectionFunc.UpdateCollection (DesignCollection.eCollectType.eCharacter, newCharacter._designId, newCharacter._grade, newCharacter._level, newCharacter._enchantLevel);
 
 		// The server returns final balances after any penalty, so they replace the local values
 		// instead of being subtracted.

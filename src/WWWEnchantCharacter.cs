@@ -57,7 +57,7 @@ public class WWWEnchantCharacter : WWWData
 		// response.
 		character._enchantLevel++;
 		// Updated after the increment so the collection records the new level.
-		CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, (byte)character._enchantLevel);
+		CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, character._enchantLevel);
 
 		PopupFXCharacterEnchant popup = PopupManager.Instance.Show<PopupFXCharacterEnchant>(PopupManager.PopupType.FX_CharacterEnchant, Define.PopupAnimation.None, true);
 		popup.InitPopup(PopupFXCharacterEnchant.eType.character, _inputParam._baseIdx, _inputParam._materialIdx);

@@ -55,7 +55,7 @@ public class WWWEnchantMonster : WWWData
         monster._enchantLevel++;
 
         // Collect Update!
-        CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eMonster, monster._designId, 0, 0, (byte)monster._enchantLevel);
+        CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eMonster, monster._designId, 0, 0, monster._enchantLevel);
 
         // Fx Show!
         PopupFXCharacterEnchant popup = PopupManager.Instance.Show<PopupFXCharacterEnchant>(PopupManager.PopupType.FX_CharacterEnchant, Define.PopupAnimation.None, true);
@@ -166,7 +166,7 @@ public class WWWEnchantMonsterAll : WWWData
         monster._enchantLevel += (byte)_inputParam._materialIdxList.Count;
 
         // Collect Update!
-        CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eMonster, monster._designId, 0, 0, (byte)monster._enchantLevel);
+        CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eMonster, monster._designId, 0, 0, monster._enchantLevel);
 
         // Fx Show!
         PopupFXCharacterEnchant1 popup = PopupManager.Instance.Show<PopupFXCharacterEnchant1>(PopupManager.PopupType.FX_CharacterEnchant1, Define.PopupAnimation.None, true);

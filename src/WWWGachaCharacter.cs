@@ -154,7 +154,7 @@ public class WWWGachaCharacter : WWWData
 			characterData._isNew = true;
 
 			Global.Instance.GetInventory().AddCharacter(characterData);
-			CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, characterData._designId, characterData._grade, characterData._level, (byte)characterData._enchantLevel);
+			CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, characterData._designId, characterData._grade, characterData._level, characterData._enchantLevel);
             Global.Instance._GameData._gachaResultList.Add(iter._idx, iter);
 		}
 

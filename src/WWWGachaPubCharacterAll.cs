@@ -73,7 +73,7 @@ public class WWWGachaPubCharacterAll : WWWData
 			characterData._isNew = true;
 			
 			Global.Instance.GetInventory().AddCharacter(characterData);
-			CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, characterData._designId, characterData._grade, characterData._level, (byte)characterData._enchantLevel);
+			CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, characterData._designId, characterData._grade, characterData._level, characterData._enchantLevel);
 			
 			list_BaseObject.Add(characterData);
 		}

@@ -192,7 +192,7 @@ public class WWWGetEssence : WWWData
 
                                 // Produced amount is per-tick output times ticks, but never more
                                 // than the material the manager set aside.
-                                long SetEssence = (long)(produceValue) * timeValue;
+                                long SetEssence = produceValue * timeValue;
                                 SetEssence = Math.Min(findAfterEssence._owner._manager._setMaterial, SetEssence);
                             
                                 getEssence = findAfterEssence._owner._manager._getEssence;

@@ -23,7 +23,7 @@ public class WWWGuildData : WWWData
     {
         _inputParam._userId = Global.Instance._GameData._userId;
 
-        GuildDataParamInput webParamInput = _inputParam as GuildDataParamInput;
+        GuildDataParamInput webParamInput = _inputParam;
 
         _webFormat = WebConnector.getWebFormat(_baseURL, webParamInput, Ack);
 
@@ -34,7 +34,7 @@ public class WWWGuildData : WWWData
     {
         _outputParam = UnityEngine.JsonUtility.FromJson<GuildDataParamOutput>(jsonData);
 
-        GuildDataParamOutput output = _outputParam as GuildDataParamOutput;
+        GuildDataParamOutput output = _outputParam;
 
         // Both branches return the same output, so a failure only adds a log line.
         if(output._result != WWWData.STATE.STATE_SUCCESS)

@@ -72,7 +72,7 @@ public class WWWPromotionCharacter : WWWData
         charData._grade = _outputParam._grade;
         // Collection progress is updated after level and grade are written so it records the
         // promoted values.
-        CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, charData._designId, charData._grade, charData._level, (byte)charData._enchantLevel);
+        CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, charData._designId, charData._grade, charData._level, charData._enchantLevel);
         
         Global.Instance._GameData._inventory.changeItemListData(_outputParam._listData);
         Global.Instance._GameData._gold = _outputParam._gold;

@@ -49,7 +49,7 @@ public class WWWReportOtherWorld : WWWData
 	{
         _outputParam = JsonUtility.FromJson<ReportOtherWorldParamOutput>(jsonData);
 
-        ReportOtherWorldParamInput param = (ReportOtherWorldParamInput)_inputParam;
+        ReportOtherWorldParamInput param = _inputParam;
         ReportOtherWorldParamOutput output = _outputParam;
         
         if( _outputParam._result != STATE.STATE_SUCCESS ){ Log.Error("response content error"); return _outputParam;}

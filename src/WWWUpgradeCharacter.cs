@@ -55,7 +55,7 @@ public class WWWUpgradeCharacter : WWWData{
 		character._grade = this._outputParam._grade;
 		// Collection progress is updated from the upgraded level and grade, so it must come after
 		// the two assignments above.
-		CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, (byte)(character._enchantLevel));
+		CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, character._enchantLevel);
 		
 		// Currency is taken as the absolute totals from the server, not as deltas.
 		Global.Instance._GameData._gold = this._outputParam._gold;

@@ -119,7 +119,7 @@ public class WWWUseItem : WWWData
                 characterData.Add(newCharacter);
 
                 // The enchant level is cast to byte, so values above 255 wrap.
-                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, newCharacter._designId, newCharacter._grade, newCharacter._level, (byte)newCharacter._enchantLevel);
+                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, newCharacter._designId, newCharacter._grade, newCharacter._level, newCharacter._enchantLevel);
             }
 
             PopupCharacterGet characterPopup = PopupManager.Instance.Show<PopupCharacterGet>(PopupManager.PopupType.CharacterGet, Define.PopupAnimation.None, false);
@@ -147,7 +147,7 @@ public class WWWUseItem : WWWData
 
                 monsterData.Add(newMonster);
 
-                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eMonster, newMonster._designId, 0, 0, (byte)newMonster._enchantLevel);
+                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eMonster, newMonster._designId, 0, 0, newMonster._enchantLevel);
             }
 
             PopupCharacterGet popup = PopupManager.Instance.Show<PopupCharacterGet>(PopupManager.PopupType.CharacterGet, Define.PopupAnimation.None, false);

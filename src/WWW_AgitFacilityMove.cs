@@ -55,7 +55,7 @@ public class WWWAgitFacilityMove : WWWData
 			if (inputParam._afterSlot == 0)
 			{
 				AgitFacilityPramOutPutData data = Global.Instance._GameData._agit.GetFacility(inputParam._beforeSlot);
-				data._direction = data._direction == (byte)0 ? (byte)1 : (byte)0;
+				data._direction = data._direction == 0 ? (byte)1 : (byte)0;
 				agitScene.FacilityRotate(inputParam._beforeSlot);
 				return this._outputParam;
 			}

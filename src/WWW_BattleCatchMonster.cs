@@ -73,7 +73,7 @@ public class WWWBattleCatchMonster : WWWData
 
 		// Only non-boss monsters log catch analytics: success means a non-losing result with at
 		// least one monster returned.
-		if ((int)monData._isBoss == 0)
+		if (monData._isBoss == 0)
 		{
 			bool bSuccess = false;
 			if (this._outputParam._win != (int)Battle.BattleResult.Lose)
@@ -167,7 +167,7 @@ public class WWWBattleCatchMonster : WWWData
 			{
 				// A non-losing result with no monster caught is a miss for non-boss monsters; the
 				// miss id is set only when the reply allows ads.
-				if ((int)monData._isBoss == 0)
+				if (monData._isBoss == 0)
 				{
 					Global.Instance._GameData._missMonster = true;
 					Global.Instance._GameData._missMonsterId = this._outputParam._isAds == true ? monData._index : 0;

@@ -103,7 +103,7 @@ public class WebConfigManager : MonoBehaviour
 	/// </summary>
 	public void GetDownLoadEnvironment(ResultDownLoadConfig del)
 	{
-		TextAsset asset = (TextAsset)ResManager.GetText(string.Empty, "Config");
+		TextAsset asset = ResManager.GetText(string.Empty, "Config");
 
 		XmlDocument document = new XmlDocument();
 		document.LoadXml(asset.text);
@@ -184,7 +184,7 @@ public class WebConfigManager : MonoBehaviour
 	/// </summary>
 	public void GetDownLoadConnectConfig(ResultDownLoadConfig del)
 	{
-		TextAsset asset = (TextAsset)ResManager.GetText(string.Empty, "Config");
+		TextAsset asset = ResManager.GetText(string.Empty, "Config");
 
 		XmlDocument document = new XmlDocument();
 		document.LoadXml(asset.text);

@@ -327,7 +327,7 @@ public class WorldScene : SceneBase
 	{
 		if (Global.Instance._GameData._expeditionInfo._isExpedition)
 		{
-			UIButton btn = this._globalFriendMenu.transform.Find("Back").GetComponent<UIButton>() as UIButton;
+			UIButton btn = this._globalFriendMenu.transform.Find("Back").GetComponent<UIButton>();
 			btn.onClick[0].Execute();
 
 			return true;
