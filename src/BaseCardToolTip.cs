@@ -241,8 +241,8 @@ public class BaseCardToolTip : MonoBehaviour {
 
         float x = _toolTipObj.transform.localPosition.x;
         float y = _toolTipObj.transform.localPosition.y;
-        int width = 1280;
-        int height = 720;
+        int width = Define.SCREEN_WIDTH;
+        int height = Define.SCREEN_HEIGHT;
 
         if(x < 0f) {
             // Shifts by half the background only once, so a popup further out than that stays

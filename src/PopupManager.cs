@@ -596,7 +596,7 @@ public class PopupManager : MonoBehaviour
 			BoxCollider	collider	= popupParent.AddComponent<BoxCollider>();
 			// This collider is 1280x720, half the size of the one in Show<T>, and the background
 			// here is not scaled by 2.
-			collider.size	= new Vector3(1280, 720, 0);
+			collider.size	= new Vector3(Define.SCREEN_WIDTH, Define.SCREEN_HEIGHT, 0);
 
 			UITexture	background	= NGUITools.AddWidget<UITexture>(popupParent, -10);
 			background.gameObject.name	= "BackgroundAlpha";
