@@ -492,7 +492,7 @@ public class BaseBattleSkill
                 }
                 else if (conditionType == 18) /*시간 값 이상*/
                 {
-                    if (time >= (decimal)(int)conditionValueList[i])
+                    if (time >= (int)conditionValueList[i])
                         return true;
                 }
             }

@@ -731,11 +731,11 @@ public class Battle
 				{
 					// The HP ratio is kept when max HP changes. 500/1000 = 0.5, and a new max of
 					// 1200 gives ceil(600 - 500) = +100 HP. Min caps the ratio at 1.
-					decimal hpRate = System.Math.Min(1.0m, (decimal)obj._curHp / (decimal)obj._maxHp);
+					decimal hpRate = System.Math.Min(1.0m, obj._curHp / (decimal)obj._maxHp);
 
 					obj._maxHp = obj._data.getBattleHp();
 
-					applydHp = (int)System.Math.Ceiling((decimal)hpRate * (decimal)obj._maxHp - (decimal)obj._curHp);
+					applydHp = (int)System.Math.Ceiling(hpRate * obj._maxHp - obj._curHp);
 					obj.changeHp(applydHp, obj._player._battle._time, true);
 				}
 				
@@ -784,11 +784,11 @@ public class Battle
 				// 대상에 대한 최대 체력에 대한 계산 필요.
 				if(deBuff.GetBuffType() == FightFunctionDeBuff.eType.decrease_hp_mul)
 				{
-					decimal hpRate = System.Math.Min(1.0m, (decimal)obj._curHp / (decimal)obj._maxHp);
+					decimal hpRate = System.Math.Min(1.0m, obj._curHp / (decimal)obj._maxHp);
 
 					obj._maxHp = obj._data.getBattleHp();
 					
-					applydHp = (int)System.Math.Ceiling((decimal)hpRate * (decimal)obj._maxHp - (decimal)obj._curHp);
+					applydHp = (int)System.Math.Ceiling(hpRate * obj._maxHp - obj._curHp);
 					obj.changeHp(applydHp, obj._player._battle._time, true);
 				}
 				
@@ -816,7 +816,7 @@ public class Battle
 		{
 			// A faster attack speed scales the remaining delay down. 1000 becoming 800 gives ratio
 			// 0.8, so a 0.5 s delay becomes 0.4 s. Only skills without cooldown are scaled.
-			decimal ratio = (decimal)attackSpeed / (decimal)_oldAttackSpeed;
+			decimal ratio = attackSpeed / _oldAttackSpeed;
 
 			obj._attackDelay *= ratio;
 
@@ -845,11 +845,11 @@ public class Battle
 			// 대상에 대한 최대 체력에 대한 계산 필요.
 			if(buff.GetBuffType() == FightFunctionBuff.eType.increase_hp_mul)
 			{
-				decimal hpRate = System.Math.Min(1.0m, (decimal)obj._curHp / (decimal)obj._maxHp);
+				decimal hpRate = System.Math.Min(1.0m, obj._curHp / (decimal)obj._maxHp);
 				
 				obj._maxHp = obj._data.getBattleHp();
 				
-				applydHp = (int)System.Math.Ceiling((decimal)hpRate * (decimal)obj._maxHp - (decimal)obj._curHp);
+				applydHp = (int)System.Math.Ceiling(hpRate * obj._maxHp - obj._curHp);
 				obj.changeHp(applydHp, obj._player._battle._time, true);
 			}
 			
@@ -879,11 +879,11 @@ public class Battle
 			// 대상에 대한 최대 체력에 대한 계산 필요.
 			if(buff.GetBuffType() == FightFunctionDeBuff.eType.decrease_hp_mul)
 			{
-				decimal hpRate = System.Math.Min(1.0m, (decimal)obj._curHp / (decimal)obj._maxHp);
+				decimal hpRate = System.Math.Min(1.0m, obj._curHp / (decimal)obj._maxHp);
 				
 				obj._maxHp = obj._data.getBattleHp();
 				
-				applydHp = (int)System.Math.Ceiling((decimal)hpRate * (decimal)obj._maxHp - (decimal)obj._curHp);
+				applydHp = (int)System.Math.Ceiling(hpRate * obj._maxHp - obj._curHp);
 				obj.changeHp(applydHp, obj._player._battle._time, true);
 			}
 			
@@ -1012,7 +1012,7 @@ public class Battle
 
 		// With defaults, attacker level 30 against target level 20 gives (6 - 4) × 0.02 = 0.04,
 		// clamped to -0.6..0.6. This term adds to the defence fraction.
-		levelDefense = ((decimal)attackObjLevel / _levelBalance - (decimal)hitObjLevel/ _levelBalance) * _elapseLevelBalance;
+		levelDefense = (attackObjLevel / _levelBalance - hitObjLevel / _levelBalance) * _elapseLevelBalance;
 		levelDefense = System.Math.Max(levelDefense, _defenceLevelMin);
 		levelDefense = System.Math.Min(levelDefense, _defenceLevelMax);
 
@@ -1026,7 +1026,7 @@ public class Battle
 		// _enchantDefenceBalance defaults to -1, so the sign flips. Attacker enchant 5 against
 		// target 3 gives (-5 + 3) × 0.05 = -0.1, which lowers the defence fraction by 0.1. The
 		// result is clamped to ±0.15.
-		enchantLevelDefense = ((decimal)attackObjEnchantLevel / _enchantDefenceBalance - (decimal)hitObjEnchantLevel/ _enchantDefenceBalance) * _enchantDefenceGapBalance;
+		enchantLevelDefense = (attackObjEnchantLevel / _enchantDefenceBalance - hitObjEnchantLevel / _enchantDefenceBalance) * _enchantDefenceGapBalance;
 		enchantLevelDefense = System.Math.Max(enchantLevelDefense, _enchantDefenceMin);
 		enchantLevelDefense = System.Math.Min(enchantLevelDefense, _enchantDefenceMax);
 
@@ -1223,10 +1223,10 @@ public class Battle
 				normalAttackDecreaseDamage = System.Math.Min(10000.0m, normalAttackDecreaseDamage);
 				// Defence-ignoring buffs cut the target's defence stat before the curve. 4000
 				// turns defence 1000 into 600.
-				tempDefense -= (int)((decimal)tempDefense * (normalAttackDecreaseDamage / 10000.0m));
+				tempDefense -= (int)(tempDefense * (normalAttackDecreaseDamage / 10000.0m));
 			}
 
-			decimal defense = getBattleDefense(hitObj, attackObj, (decimal)tempDefense);
+			decimal defense = getBattleDefense(hitObj, attackObj, tempDefense);
 			decimal enchBalance = getBattleEnchantBalance(attackObj, hitObj);
 			decimal honorBalance = getHonorBalance(attackObj, hitObj);
 			baseDamage = CalcDamage(attackObj, hitObj, baseDamage, defense, enchBalance, honorBalance);
@@ -1292,11 +1292,11 @@ public class Battle
 			}
 
 			// 스킬 데미지 편차 적용.
-			int randomValue = (int)System.Math.Ceiling((decimal)getBattleRand(attackObj._isPlayer1, attackObj._player._battle._time, attackObj._slot, attackObj._player._battle._startFightRandomSeed) / 10000.0m * 2000.0m);
+			int randomValue = (int)System.Math.Ceiling(getBattleRand(attackObj._isPlayer1, attackObj._player._battle._time, attackObj._slot, attackObj._player._battle._startFightRandomSeed) / 10000.0m * 2000.0m);
 			// The table value is scaled into a 0..2000 band, so the change runs from +10% to -10%
 			// if the table value lies in 0..10000. For example, a roll of 2500 gives randomValue
 			// 500, and (500 - 1000) / 10000 = -0.05, so damage rises by 5%.
-			baseDamage -= baseDamage * (decimal)(randomValue - 1000) / 10000.0m;
+			baseDamage -= baseDamage * (randomValue - 1000) / 10000.0m;
 			
 			if(decreaseDamageValue > 0.0m)
 			{
@@ -1396,7 +1396,7 @@ public class Battle
 					// This relies on the attribute buff types being consecutive in
 					// FightFunctionBuff.eType.
 					FightFunctionBuff.eType buffType = (FightFunctionBuff.eType)( (int)FightFunctionBuff.eType.attribute1_mul_attk - 1 + designAttribute._index);
-					values = attackObj._data.getBuffList(buffType, (List<int>)null, 1);
+					values = attackObj._data.getBuffList(buffType, null, 1);
 					for(int i = 0; i < values.Count; i++)
 					{						
 						if(values[i] >= 0.0m)
@@ -1443,7 +1443,7 @@ public class Battle
 						decimal attributeBuffAttackValue = 0.0m;
 
 						FightFunctionBuff.eType bType = (FightFunctionBuff.eType)( (int)FightFunctionBuff.eType.attribute1_mul_attk - 1 + designAttr._index);
-						values = attackObj._data.getBuffList(bType, (List<int>)null, 1);
+						values = attackObj._data.getBuffList(bType, null, 1);
 						for(int i = 0; i < values.Count; i++)
 						{
 							if(values[i] >= 0.0m)
@@ -1581,7 +1581,7 @@ public class Battle
 				{
 
 					// The heal is rounded up. Damage 101 with ratio 1500 gives ceil(15.15) = 16.
-					decimal healValue = (decimal)System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
+					decimal healValue = System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
 					hitObj.changeHp(healValue, hitObj._player._battle._time, false);
 
 					BattleActionFormat format = new BattleActionFormat();
@@ -1623,7 +1623,7 @@ public class Battle
 			
 			if(reflectionRatio > 0.0m)
 			{
-				decimal healValue = (decimal)System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
+				decimal healValue = System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
 				hitObj.changeHp(healValue, hitObj._player._battle._time, false);
 
 				BattleActionFormat format = new BattleActionFormat();
@@ -1659,7 +1659,7 @@ public class Battle
 			
 			if(reflectionRatio > 0.0m)
 			{
-				decimal healValue = (decimal)System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
+				decimal healValue = System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
 				hitObj.changeHp(healValue, hitObj._player._battle._time, false);
 
 				BattleActionFormat format = new BattleActionFormat();
@@ -1711,7 +1711,7 @@ public class Battle
 				
 				if(reflectionRatio > 0.0m)
 				{
-					decimal reflectDamage = (decimal)System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
+					decimal reflectDamage = System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
 
 					// Reflected damage passes through the attacker's own shield and protection
 					// count. No skill is passed, so each reflection spends one count.
@@ -1751,7 +1751,7 @@ public class Battle
 			
 			if(reflectionRatio > 0.0m)
 			{
-				decimal reflectDamage = (decimal)System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
+				decimal reflectDamage = System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
 				CheckProtection(attackObj, hitObj, ref reflectDamage);
 				attackObj.changeHp(0 -reflectDamage, hitObj._player._battle._time, false);
 
@@ -1786,7 +1786,7 @@ public class Battle
 			
 			if(reflectionRatio > 0.0m)
 			{
-				decimal reflectDamage = (decimal)System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
+				decimal reflectDamage = System.Math.Ceiling(totalDamage * reflectionRatio / 10000.0m);
 				CheckProtection(attackObj, hitObj, ref reflectDamage);
 				attackObj.changeHp(0 -reflectDamage, hitObj._player._battle._time, false);
 
@@ -1860,7 +1860,7 @@ public class Battle
 				{
 					// Each protection count is spent by the skill's hit count on the first blocked
 					// hit. A basic attack spends 1.
-					skillHitValue = (decimal)baseSkill.getDesignSkill()._hitCount;
+					skillHitValue = baseSkill.getDesignSkill()._hitCount;
 				}
 				
 				hitObj._data.decreaseBuffValue(FightFunctionBuff.eType.protection_count, skillHitValue, 0.0m);
@@ -1955,7 +1955,7 @@ public class Battle
 				{
 					// Only the part of a value above 10000 counts. 12000 adds 2000, which becomes
 					// +20% at line 1959. Values at or below 10000 add nothing.
-					decreaseRatetotalAmount += System.Math.Max(10000.0m, (decimal)skillAttackList[i]._value) - 10000.0m;
+					decreaseRatetotalAmount += System.Math.Max(10000.0m, skillAttackList[i]._value) - 10000.0m;
 				}
 
 				List<DesignSkillFunction> skillDefenceList = null;
@@ -1973,7 +1973,7 @@ public class Battle
 				{
 					// Only the part below 10000 counts. A value of 8000 adds 2000, which becomes
 					// -20% at line 1965. Values at or above 10000 add nothing.
-					increaseRatetotalAmount += 10000.0m - System.Math.Min(10000.0m, (decimal)skillDefenceList[i]._value);
+					increaseRatetotalAmount += 10000.0m - System.Math.Min(10000.0m, skillDefenceList[i]._value);
 				}
 				break;
 
@@ -1992,7 +1992,7 @@ public class Battle
 
 				for (int i = 0; i < skillCubeAttackList.Count; i++)
 				{
-					decreaseRatetotalAmount += System.Math.Max(10000.0m, (decimal)skillCubeAttackList[i]._value) - 10000.0m;
+					decreaseRatetotalAmount += System.Math.Max(10000.0m, skillCubeAttackList[i]._value) - 10000.0m;
 				}
 
 				List<DesignSkillFunction> skillCubeDefenceList = null;
@@ -2008,7 +2008,7 @@ public class Battle
 
 				for (int i = 0; i < skillCubeDefenceList.Count; i++)
 				{
-					increaseRatetotalAmount += 10000.0m - System.Math.Min(10000.0m, (decimal)skillCubeDefenceList[i]._value);
+					increaseRatetotalAmount += 10000.0m - System.Math.Min(10000.0m, skillCubeDefenceList[i]._value);
 				}
 				break;
 
@@ -2028,7 +2028,7 @@ public class Battle
 
 				for (int i = 0; i < skillWorldBossAttackList.Count; i++)
 				{
-					decreaseRatetotalAmount += System.Math.Max(10000.0m, (decimal)skillWorldBossAttackList[i]._value) - 10000.0m;
+					decreaseRatetotalAmount += System.Math.Max(10000.0m, skillWorldBossAttackList[i]._value) - 10000.0m;
 				}
 
 				List<DesignSkillFunction> skillWorldBossDefenceList = null;
@@ -2044,7 +2044,7 @@ public class Battle
 
 				for (int i = 0; i < skillWorldBossDefenceList.Count; i++)
 				{
-					increaseRatetotalAmount += 10000.0m - System.Math.Min(10000.0m, (decimal)skillWorldBossDefenceList[i]._value);
+					increaseRatetotalAmount += 10000.0m - System.Math.Min(10000.0m, skillWorldBossDefenceList[i]._value);
 				}
 
 				break;
@@ -2072,7 +2072,7 @@ public class Battle
 
 			for (int i = 0; i < skillDefenceList.Count; i++)
 			{
-				decreaseRatetotalAmount += System.Math.Max(10000.0m, (decimal)skillDefenceList[i]._value) -  10000.0m;
+				decreaseRatetotalAmount += System.Math.Max(10000.0m, skillDefenceList[i]._value) -  10000.0m;
 			}
 
 		}
@@ -2175,7 +2175,7 @@ public class Battle
 		
 		// Example with defaults: enchant total 20 against 15 gives 5 × 0.03 = 0.15, which is the
 		// maximum.
-		enchantValue = ((decimal)attackObj._data.getItemEnchantTotalValue() / _defenceItemEnchantBalance - (decimal)defenceObj._data.getItemEnchantTotalValue() / _defenceItemEnchantBalance)  * _defenceItemEnchantGapBalance;
+		enchantValue = (attackObj._data.getItemEnchantTotalValue() / _defenceItemEnchantBalance - defenceObj._data.getItemEnchantTotalValue() / _defenceItemEnchantBalance)  * _defenceItemEnchantGapBalance;
 		enchantValue = System.Math.Min(enchantValue, _defenceItemEnchantMax);
 		enchantValue = System.Math.Max(enchantValue, _defenceItemEnchantMin);
 
@@ -2203,7 +2203,7 @@ public class Battle
 
 		for (int i = 0; i < skillAttributeList.Count; i++)
 		{
-			attackAttribute += (decimal)skillAttributeList[i]._value;
+			attackAttribute += skillAttributeList[i]._value;
 		}
 
 		if (defenceObj._data is Character)
@@ -2217,7 +2217,7 @@ public class Battle
 
 		for (int i = 0; i < skillAttributeList.Count; i++)
 		{
-			defenceAttribute += (decimal)skillAttributeList[i]._value;
+			defenceAttribute += skillAttributeList[i]._value;
 		}
 
 		// Each attribute gives (attack - defence) × 0.02 with defaults. The sum is clamped by the
@@ -2263,7 +2263,7 @@ public class Battle
 			defenceObjHonor =  defenceobjVest._honor;
 		}
 
-		honorValue = ((decimal)attackObjHonor / _defenceHonorbalance - (decimal)defenceObjHonor / _defenceHonorbalance) * _defenceHonorGapBalance;
+		honorValue = (attackObjHonor / _defenceHonorbalance - defenceObjHonor / _defenceHonorbalance) * _defenceHonorGapBalance;
 		
 		return honorValue;
 	}

@@ -703,7 +703,7 @@ public class BattlePlayer
 			// Summons are excluded from the side's HP total. Negative current HP counts as 0.
 			if (bo._isSummon) continue;
 			
-			totalHp += Math.Max (0.0m, (decimal)bo._curHp);
+			totalHp += Math.Max (0.0m, bo._curHp);
 		}
 		
 		return totalHp;

@@ -1281,8 +1281,8 @@ public class BattleScene : SceneBase
 		
 		// A team whose units are all summons or gone has a max of 0, and the float division then
 		// gives NaN or infinity.
-		_player1HpSlider.value = (float)player1TotalHp / (float)player1TotalMaxHp;
-		_player2HpSlider.value = (float)player2TotalHp / (float)player2TotalMaxHp;
+		_player1HpSlider.value = player1TotalHp / (float)player1TotalMaxHp;
+		_player2HpSlider.value = player2TotalHp / (float)player2TotalMaxHp;
 		
 		_player1HpLabel.text = string.Format("{0:N0} / {1:N0}", player1TotalHp, player1TotalMaxHp);
 		_player2HpLabel.text = string.Format("{0:N0} / {1:N0}", player2TotalHp, player2TotalMaxHp);
@@ -1317,7 +1317,7 @@ public class BattleScene : SceneBase
 					// original roster.
 					if (!targetData._isSummon)
 					{
-						returnValue += (decimal)targetData._curHp;
+						returnValue += targetData._curHp;
 					}
 				}
 			}
@@ -1342,7 +1342,7 @@ public class BattleScene : SceneBase
 					continue;
 				}
 				
-				returnValue += (decimal)targetData._maxHp;
+				returnValue += targetData._maxHp;
 			}
 		}
 		
@@ -1590,7 +1590,7 @@ public class BattleScene : SceneBase
 		
 		int boost = (int)Math.Truncate(_boost);
 		Option.SetOption(Option.OptionType.BattleBoost, boost);
-		Time.timeScale = (float)_boost;
+		Time.timeScale = _boost;
 		
 		//
 		SetBoostLabel();
@@ -1874,7 +1874,7 @@ public class BattleScene : SceneBase
 				{
 					if (!targetData._isSummon)
 					{
-						returnValue += (decimal)targetData._curHp;
+						returnValue += targetData._curHp;
 					}
 				}
 			}
@@ -1894,7 +1894,7 @@ public class BattleScene : SceneBase
 			
 			if (targetData._monsterData != null)
 			{
-				if ((int)targetData._monsterData.getDesignData()._fightType == 5)
+				if (targetData._monsterData.getDesignData()._fightType == 5)
 				{
 					++healerValue;
 				}

@@ -900,7 +900,7 @@ public class CharacterCard : BaseCard
 			else if (dd.Key == DesignDimensionEvent.StartConditionType.FightTypeProhibition)
 			{
 				Character character = _data as Character;
-				if (dd.Value.Contains((int)character.getFightType()))
+				if (dd.Value.Contains(character.getFightType()))
 				{
 					go.SetActive(true);
 					return;

@@ -341,7 +341,7 @@ public class CharacterCardToolTip : BaseCardToolTip
                 {
                     // Empty slots still get setCard with null, so the card does not keep showing
                     // the previous character's skill.
-                    card.setCard((DesignSkill)null, BaseCard.CardType.Skill_CharacterInfo, false);
+                    card.setCard(null, BaseCard.CardType.Skill_CharacterInfo, false);
                 }
 
                 count = count + 1;

@@ -174,7 +174,7 @@ public class DimensionFragmentManager : MonoBehaviour
         // With no matching focus stage, stage 1 is used and saved as the option for this event.
         if (comp == null) {
             comp = FindCompTile (1);
-            Option.SetOption (string.Format("{0}_{1}", Option.OptionType.DimensionFragment.ToString(), _designFragmentEvent._eventID), (short)1);
+            Option.SetOption (string.Format("{0}_{1}", Option.OptionType.DimensionFragment.ToString(), _designFragmentEvent._eventID), 1);
         }
 
         // move

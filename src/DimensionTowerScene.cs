@@ -357,7 +357,7 @@ public class DimensionTowerScene : SceneBase
 		// example 30 of 30, the next floor would be 31, so it is clamped to 30. If no floor has
 		// that stage key, nothing is selected.
 		if (Global.Instance._GameData._lastDimensionFloor > _floorList.Count)
-			Global.Instance._GameData._lastDimensionFloor = (int)(_floorList.Count);
+			Global.Instance._GameData._lastDimensionFloor = _floorList.Count;
 
 		if(_floorList.TryGetValue(Global.Instance._GameData._lastDimensionFloor, out floor))
 		{

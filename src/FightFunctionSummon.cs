@@ -141,12 +141,12 @@ public class FightFunctionSummon : BaseFightFunction
             list = pivotObj._player._battle._player2._battleObjectList;
             // The opposing list must not be empty; element 0 is the fallback used when no unit
             // is alive.
-            num3 = pivotObj._player._battle._player2._battleObjectList[0]._pos.x - (decimal)pivotObj._player._battle._player2._battleObjectList[0]._data.getSize() / 2m;
+            num3 = pivotObj._player._battle._player2._battleObjectList[0]._pos.x - pivotObj._player._battle._player2._battleObjectList[0]._data.getSize() / 2m;
         }
         else
         {
             list = pivotObj._player._battle._player1._battleObjectList;
-            num3 = pivotObj._player._battle._player1._battleObjectList[0]._pos.x + (decimal)pivotObj._player._battle._player1._battleObjectList[0]._data.getSize() / 2m;
+            num3 = pivotObj._player._battle._player1._battleObjectList[0]._pos.x + pivotObj._player._battle._player1._battleObjectList[0]._data.getSize() / 2m;
         }
         for (int i = 0; i < list.Count; i++)
         {
@@ -157,12 +157,12 @@ public class FightFunctionSummon : BaseFightFunction
                 {
                     if (pivotObj._isPlayer1)
                     {
-                        num3 = seeded ? Math.Min(num3, battleObject._pos.x - (decimal)battleObject._data.getSize() / 2m) : battleObject._pos.x - (decimal)battleObject._data.getSize() / 2m;
+                        num3 = seeded ? Math.Min(num3, battleObject._pos.x - battleObject._data.getSize() / 2m) : battleObject._pos.x - battleObject._data.getSize() / 2m;
                         seeded = true;
                     }
                     else
                     {
-                        num3 = seeded ? Math.Max(num3, battleObject._pos.x + (decimal)battleObject._data.getSize() / 2m) : battleObject._pos.x + (decimal)battleObject._data.getSize() / 2m;
+                        num3 = seeded ? Math.Max(num3, battleObject._pos.x + battleObject._data.getSize() / 2m) : battleObject._pos.x + battleObject._data.getSize() / 2m;
                         seeded = true;
                     }
                 }
@@ -170,24 +170,24 @@ public class FightFunctionSummon : BaseFightFunction
         }
         if (pivotObj._isPlayer1)
         {
-            if (num3 < pivotObj._pos.x + num + (decimal)designMonster._monsterSize / 2m)
+            if (num3 < pivotObj._pos.x + num + designMonster._monsterSize / 2m)
             {
                 // When the edge is closer, the summon is placed just behind it, one unit back, but
                 // never past the field's bound.
-                num2 = Math.Max((decimal)Battle._posXMin + (decimal)designMonster._monsterSize / 2m, num3 - (decimal)designMonster._monsterSize / 2m - 1m);
+                num2 = Math.Max(Battle._posXMin + designMonster._monsterSize / 2m, num3 - designMonster._monsterSize / 2m - 1m);
             }
             else
             {
-                num2 = Math.Max((decimal)Battle._posXMin + (decimal)designMonster._monsterSize / 2m, pivotObj._pos.x + num - 1m);
+                num2 = Math.Max(Battle._posXMin + designMonster._monsterSize / 2m, pivotObj._pos.x + num - 1m);
             }
         }
-        else if (num3 > pivotObj._pos.x - num - (decimal)designMonster._monsterSize / 2m)
+        else if (num3 > pivotObj._pos.x - num - designMonster._monsterSize / 2m)
         {
-            num2 = Math.Min((decimal)Battle._posXMax - (decimal)designMonster._monsterSize / 2m, num3 + (decimal)designMonster._monsterSize / 2m + 1m);
+            num2 = Math.Min(Battle._posXMax - designMonster._monsterSize / 2m, num3 + designMonster._monsterSize / 2m + 1m);
         }
         else
         {
-            num2 = Math.Min((decimal)Battle._posXMax - (decimal)designMonster._monsterSize / 2m, pivotObj._pos.x - num + 1m);
+            num2 = Math.Min(Battle._posXMax - designMonster._monsterSize / 2m, pivotObj._pos.x - num + 1m);
         }
         return num2;
     }

@@ -1344,7 +1344,7 @@ public class Inventory
     /// World를 worldId 내림차순으로 정렬
     private int SortByWorldID( World a, World b )
     {
-        return ( b as World )._worldId.CompareTo( ( a as World )._worldId );
+        return  b ._worldId.CompareTo(  a ._worldId );
     }
 
 	
@@ -2528,7 +2528,7 @@ public class Inventory
             return;
         }
 
-        _pubCharacterList.Add( ( int )data._slot, data );
+        _pubCharacterList.Add(data._slot, data );
     }
 
     /// 리스트의 Pub 삭제
@@ -2731,13 +2731,13 @@ public class Inventory
             resultTurn -= baseTurn * ( 1 - skill.getValue() );
         }
 
-        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_time_condition, ( int )designWorld._type );
+        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_time_condition, designWorld._type);
         foreach ( DesignSkillFunction skill in skillList )
         {
             resultTurn -= baseTurn * ( 1 - skill.getValue() );
         }
 
-        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_time_condition_worldgroup, ( int )designWorld._group );
+        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_time_condition_worldgroup, designWorld._group);
         foreach ( DesignSkillFunction skill in skillList )
         {
             resultTurn -= baseTurn * ( 1 - skill.getValue() );
@@ -2757,7 +2757,7 @@ public class Inventory
             int decrease_timeValue = Global.Instance.GetInventory().CalcIndustryValue( 10000, DesignIndustry.FunctionType.Search_Time, designWorld._group );
             add_percent_total += 10000 - decrease_timeValue;
 
-            int decrease_unionvalue = UnionManager.CalcUnionValue( 10000, DesignUnionLevel.FunctionType.Search_Time, ( int )designWorld._type );
+            int decrease_unionvalue = UnionManager.CalcUnionValue( 10000, DesignUnionLevel.FunctionType.Search_Time, designWorld._type);
             add_percent_total += 10000 - decrease_unionvalue;
 
             if ( 0 < add_percent_total )
@@ -2846,13 +2846,13 @@ public class Inventory
             rate += baseRate * ( skill.getValue() - 1 );
         }
 
-        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_monster_condition_worldgroup, ( int )designWorld._group );
+        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_monster_condition_worldgroup, designWorld._group);
         foreach ( DesignSkillFunction skill in skillList )
         {
             rate += baseRate * ( skill.getValue() - 1 );
         }
 
-        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_monster_condition_worldtype, ( int )designWorld._type );
+        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_monster_condition_worldtype, designWorld._type);
         foreach ( DesignSkillFunction skill in skillList )
         {
             rate += baseRate * ( skill.getValue() - 1 );
@@ -2924,13 +2924,13 @@ public class Inventory
             rate += baseRate * ( skill.getValue() - 1 );
         }
 
-        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_dungeon_condition_worldgroup, ( int )designWorld._group );
+        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_dungeon_condition_worldgroup, designWorld._group);
         foreach ( DesignSkillFunction skill in skillList )
         {
             rate += baseRate * ( skill.getValue() - 1 );
         }
 
-        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_dungeon_condition_worldtype, ( int )designWorld._type );
+        skillList = Character.GetSkill( character, DesignSkill.eSkill.explore_dungeon_condition_worldtype, designWorld._type);
         foreach ( DesignSkillFunction skill in skillList )
         {
             rate += baseRate * ( skill.getValue() - 1 );
@@ -4110,7 +4110,7 @@ public class Inventory
             return 0f;
         }
 
-        return ( float )completeCount / ( float )missionGroup._designMissionList.Count;
+        return completeCount / ( float )missionGroup._designMissionList.Count;
     }
 
     /// <summary>
@@ -4160,7 +4160,7 @@ public class Inventory
         {
             // A stored max of 0 gives a division by zero in float, which yields infinity or NaN
             // rather than an exception.
-            result = ( float )mission._curValue / ( float )mission._maxValue;
+            result = mission._curValue / ( float )mission._maxValue;
         }
 
         return result;
@@ -5836,9 +5836,9 @@ public class Inventory
         double baseValue = double.Parse( TableManager.GameConfig( "SUPPRESSOR_TIME" ) );
         double balanceValue = double.Parse( TableManager.GameConfig( "SUPPRESSOR_TIMEVALANCE" ) );
 
-        int buffValue = ( int )Math.Max( 0, character.getProduce() - designWorld._needProduce );
-        buffValue = ( int )Math.Min( buffValue, 500 );
-        int minusMin = ( int )( baseValue * ( Math.Pow( ( double )buffValue, balanceValue ) / 10000 ) );
+        int buffValue = Math.Max(0, character.getProduce() - designWorld._needProduce);
+        buffValue = Math.Min(buffValue, 500);
+        int minusMin = ( int )( baseValue * ( Math.Pow(buffValue, balanceValue ) / 10000 ) );
 
         return ( int )( ( baseValue - minusMin ) * ( suppressor._isBoost ? 0.5f : 1f ) );
     }
@@ -5860,9 +5860,9 @@ public class Inventory
         double baseValue = double.Parse( TableManager.GameConfig( "SUPPRESSOR_MATERIAL" ) );
         double balanceValue = double.Parse( TableManager.GameConfig( "SUPPRESSOR_MATERIALVALANCE" ) );
 
-        int buffValue = ( int )Math.Max( 0, character.getTransport() - designWorld._needTransport );
-        buffValue = (int)Math.Min(buffValue, 500);
-        int minusValue = ( int )( baseValue * ( Math.Pow( ( double )buffValue, balanceValue ) / 10000 ) );
+        int buffValue = Math.Max(0, character.getTransport() - designWorld._needTransport);
+        buffValue = Math.Min(buffValue, 500);
+        int minusValue = ( int )( baseValue * ( Math.Pow(buffValue, balanceValue ) / 10000 ) );
 
         return ( int )( baseValue - minusValue );
     }

@@ -96,7 +96,7 @@ public class ItemListSort : MonoBehaviour
 
 	public void changeUI()
 	{
-		for (listSort e = (listSort)0; e < listSort.max; e++)
+		for (listSort e = 0; e < listSort.max; e++)
 		{
 			_SortAscendingSprite[(int)e].spriteName = _SortAscending[(int)e] ? "tri-up" : "tri";
 
@@ -254,7 +254,7 @@ public class ItemListSort : MonoBehaviour
 			}
 		}
 
-		if ((int)_Sort == (int)listSort.grade)									//grade순
+		if (_Sort == (int)listSort.grade)									//grade순
 		{
 			filterList.Sort(SortByGrade);
 		}

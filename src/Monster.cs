@@ -53,7 +53,7 @@ public class Monster : AliveObject
 	public override int getLevel()
 	{
 		DesignMonster data = getDesignData ();
-		return (int)data._level;
+		return data._level;
 	}
 
 	public override byte getFightType()
@@ -68,7 +68,7 @@ public class Monster : AliveObject
 
 	public DesignMonsterEnchant getDesignMonsterEnchant()
 	{
-		return TableManager.Instance.GetMonsterEnchant (_designId, (int)_enchantLevel);
+		return TableManager.Instance.GetMonsterEnchant (_designId, _enchantLevel);
 	}
 
 	/// <summary>
@@ -87,19 +87,19 @@ public class Monster : AliveObject
 		}
 
 		if (slot == (int)DesignMonster.eSlot.SLOT_1) {
-			skill = TableManager.Instance.GetSkill(getDesignData()._skill1, (int)_skill1EnchantLevel + 1);
+			skill = TableManager.Instance.GetSkill(getDesignData()._skill1, _skill1EnchantLevel + 1);
 		}
 		else if(slot == (int)DesignMonster.eSlot.SLOT_2) {
-			skill = TableManager.Instance.GetSkill(getDesignData()._skill2, (int)_skill2EnchantLevel + 1);
+			skill = TableManager.Instance.GetSkill(getDesignData()._skill2, _skill2EnchantLevel + 1);
 		}
 		else if(slot == (int)DesignMonster.eSlot.SLOT_3) {
-			skill = TableManager.Instance.GetSkill(getDesignData()._skill3, (int)_skill3EnchantLevel + 1);
+			skill = TableManager.Instance.GetSkill(getDesignData()._skill3, _skill3EnchantLevel + 1);
 		}
 		else if(slot == (int)DesignMonster.eSlot.SLOT_4) {
-			skill = TableManager.Instance.GetSkill(getDesignData()._skill4, (int)_skill4EnchantLevel + 1);
+			skill = TableManager.Instance.GetSkill(getDesignData()._skill4, _skill4EnchantLevel + 1);
 		}
 		else if(slot == (int)DesignMonster.eSlot.SLOT_5) {
-			skill = TableManager.Instance.GetSkill(getDesignData()._skill5, (int)_skill5EnchantLevel + 1);
+			skill = TableManager.Instance.GetSkill(getDesignData()._skill5, _skill5EnchantLevel + 1);
 		}
 
 		return skill;
@@ -603,7 +603,7 @@ public class Monster : AliveObject
 
 		valueList = GetSkill(this, DesignSkill.eSkill.battle_stat_move_speed_ratio, 0);
 		for(int i=0; i<valueList.Count; ++i){
-			rate += Math.Max (0, (decimal)valueList [i]._value - 10000.0m);
+			rate += Math.Max (0, valueList[i]._value - 10000.0m);
 		}
 
 		List<decimal> buffValueList = getBuffList(FightFunctionBuff.eType.move_speed_sum);
@@ -681,7 +681,7 @@ public class Monster : AliveObject
 		
 		valueList = GetSkill(this, DesignSkill.eSkill.battle_stat_attack_speed_ratio, 0);
 		for(int i=0; i<valueList.Count; ++i){
-			rate += Math.Max (0, (decimal)valueList [i]._value - 10000.0m);
+			rate += Math.Max (0, valueList[i]._value - 10000.0m);
 		}
 		
 		List<decimal> buffValueList = getBuffList(FightFunctionBuff.eType.attack_speed_sum);
@@ -754,7 +754,7 @@ public class Monster : AliveObject
 		
 		valueList = GetSkill(this, DesignSkill.eSkill.battle_stat_attack_speed_ratio, 0);
 		for(int i=0; i<valueList.Count; ++i){
-			rate += Math.Max (0, (decimal)valueList [i]._value - 10000.0m);
+			rate += Math.Max (0, valueList[i]._value - 10000.0m);
 		}
 		
 		List<decimal> buffValueList = getBuffList(FightFunctionBuff.eType.attack_speed_sum);
@@ -825,7 +825,7 @@ public class Monster : AliveObject
 		
 		valueList = GetSkill(this, DesignSkill.eSkill.battle_stat_attack_distance_ratio, 0);
 		for(int i=0; i<valueList.Count; ++i){
-			rate += Math.Max (0, (decimal)valueList [i]._value - 10000.0m);
+			rate += Math.Max (0, valueList[i]._value - 10000.0m);
 		}
 		
 		List<decimal> buffValueList = getBuffList(FightFunctionBuff.eType.attack_distance_sum);
@@ -883,7 +883,7 @@ public class Monster : AliveObject
 		
 		valueList = GetSkill(this, DesignSkill.eSkill.battle_stat_critical_chance_ratio, 0);
 		for(int i=0; i<valueList.Count; ++i){
-			rate += Math.Max (0, (decimal)valueList [i]._value - 10000.0m);
+			rate += Math.Max (0, valueList[i]._value - 10000.0m);
 		}
 		
 		List<decimal> buffValueList = getBuffList(FightFunctionBuff.eType.critical_chance_sum);
@@ -940,7 +940,7 @@ public class Monster : AliveObject
 		
 		valueList = GetSkill(this, DesignSkill.eSkill.battle_stat_critical_damage_ratio, 0);
 		for(int i=0; i<valueList.Count; ++i){
-			rate += Math.Max (0, (decimal)valueList [i]._value - 10000.0m);
+			rate += Math.Max (0, valueList[i]._value - 10000.0m);
 		}
 		
 		List<decimal> buffValueList = getBuffList(FightFunctionBuff.eType.critical_damage_sum);
@@ -1029,7 +1029,7 @@ public class Monster : AliveObject
 		DesignMonster monster = getDesignData();
 
 		// Design size times _sizeRatio, truncated toward zero.
-		return (int)((decimal)monster._monsterSize * _sizeRatio);
+		return (int)(monster._monsterSize * _sizeRatio);
 	}
 
 	public override int getCamp()
@@ -1058,7 +1058,7 @@ public class Monster : AliveObject
 		DesignAttributeStat attributeStat = TableManager.Instance.GetAttributeStat (attributeType, monster._attributeStat);
 		decimal	value = 0;
 		if(attributeStat != null){
-			value = (decimal)attributeStat._attributeAttack;
+			value = attributeStat._attributeAttack;
 		}
 
 		// 버프 디버프 적용
@@ -1072,10 +1072,10 @@ public class Monster : AliveObject
 	
 		valueList = GetSkill(this, eSEType, 0);
 		for(int i=0; i<valueList.Count; ++i){
-			addvalue += (decimal)valueList[i]._value;
+			addvalue += valueList[i]._value;
 		}
 
-		eFType = FightFunctionBuff.eType.attribute1_sum_attk - 1 + (int)attributeType;
+		eFType = FightFunctionBuff.eType.attribute1_sum_attk - 1 + attributeType;
 		List<decimal> buffValueList = getBuffList(eFType);
 		for(int i=0; i<buffValueList.Count; ++i) {
 			addvalue += (int)buffValueList [i];
@@ -1083,7 +1083,7 @@ public class Monster : AliveObject
 
 		value += addvalue;
 		addvalue = 0;
-		eFDType = FightFunctionDeBuff.eType.attribute1_sum_attk - 1 + (int)attributeType;
+		eFDType = FightFunctionDeBuff.eType.attribute1_sum_attk - 1 + attributeType;
 		List<decimal> debuffValueList = getDeBuffList(eFDType);
 		for(int i=0; i<debuffValueList.Count; ++i) {
 			addvalue += (int)debuffValueList [i];
@@ -1103,7 +1103,7 @@ public class Monster : AliveObject
 		DesignAttributeStat 	attributeStat = TableManager.Instance.GetAttributeStat (attributeType, monster._attributeStat);
 		decimal				value = 0;
 		if(attributeStat != null){
-			value = (decimal)attributeStat._attributeDefense;
+			value = attributeStat._attributeDefense;
 		}
 
 		// 버프 디버프 적용
@@ -1115,10 +1115,10 @@ public class Monster : AliveObject
 
 		valueList = GetSkill(this, eSEType, 0);
 		for(int i=0; i<valueList.Count; ++i){
-			addvalue += (decimal)valueList[i]._value;
+			addvalue += valueList[i]._value;
 		}
 
-		eFType = FightFunctionBuff.eType.attribute1_sum_def - 1 + (int)attributeType;
+		eFType = FightFunctionBuff.eType.attribute1_sum_def - 1 + attributeType;
 		List<decimal> buffValueList = getBuffList(eFType);
 		for(int i=0; i<buffValueList.Count; ++i) {
 			addvalue += (int)buffValueList [i];
@@ -1126,7 +1126,7 @@ public class Monster : AliveObject
 		
 		value += addvalue;
 		addvalue = 0;
-		eFDType = FightFunctionDeBuff.eType.attribute1_sum_def - 1 + (int)attributeType;
+		eFDType = FightFunctionDeBuff.eType.attribute1_sum_def - 1 + attributeType;
 		List<decimal> debuffValueList = getDeBuffList(eFDType);
 		for(int i=0; i<debuffValueList.Count; ++i) {
 			addvalue += (int)debuffValueList [i];
@@ -1521,7 +1521,7 @@ public class Monster : AliveObject
 			return false;
 		}
 
-		DesignMonsterEnchant 			enchant = TableManager.Instance.GetMonsterEnchant (_designId, (int)_enchantLevel + 1);
+		DesignMonsterEnchant 			enchant = TableManager.Instance.GetMonsterEnchant (_designId, _enchantLevel + 1);
 		if (enchant == null) {
 			return false;
 		}

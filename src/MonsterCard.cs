@@ -301,7 +301,7 @@ public class MonsterCard : BaseCard
 
         // This is the fill fraction of current over battle HP, for example 30 / 120 gives 0.25.
         // Float division means a zero battle HP gives infinity or NaN instead of throwing.
-        slideHp.value = (float)monster._hp / (float)monster.getBattleHp();
+        slideHp.value = monster._hp / (float)monster.getBattleHp();
 
         var parentNode = this.transform.Find("On");
         var image = parentNode.Find("Image").GetComponent<UISprite>();

@@ -206,7 +206,7 @@ public class PopupAlchemy : PopupBase
 				currentTime = needTime;
 
 			// A needed time of 0 would make this a division by zero.
-			_timeGauge.value = (float)currentTime / (float)needTime;
+			_timeGauge.value = currentTime / (float)needTime;
 			_timeLabel.text = String.Format(TableManager.String(106710), currentTime, needTime);
 		}
 	}

@@ -218,7 +218,7 @@ public class PopupAuctionSell2 : PopupBase
 		{
 			// The equality case avoids a float ratio when the chosen count is already the whole
 			// stack.
-			_sellCountSlider.value		= (_sellCountValue == _item._count) ? 1.0f : ((float)_sellCountValue / (float)_item._count);
+			_sellCountSlider.value		= (_sellCountValue == _item._count) ? 1.0f : (_sellCountValue / (float)_item._count);
 		}
 		OnSliderChange(_sellCountSlider);
 
@@ -275,7 +275,7 @@ public class PopupAuctionSell2 : PopupBase
 				return;
 			}
 
-			PopupBuySell	popup = PopupManager.Instance.Show<PopupBuySell>(PopupManager.PopupType.BuySell) as PopupBuySell;
+			PopupBuySell	popup = PopupManager.Instance.Show<PopupBuySell>(PopupManager.PopupType.BuySell);
 			if(_BUY)
 			{
 				// Commission is not applied on the buy path, since the Tex and Profit rows are
@@ -300,7 +300,7 @@ public class PopupAuctionSell2 : PopupBase
 			// Listeners are removed while the slider is moved so that setting value does not
 			// re-enter OnSliderChange and re-quantize the count.
 			_sellCountSlider.onChange.Clear();
-			_sellCountSlider.value	= ((float)sellCountValue / (float)_item._count);
+			_sellCountSlider.value	= (sellCountValue / (float)_item._count);
 			_sellCountSlider.onChange.Add(_buttonEvent);
 
 			_itemPriceSum		= _itemPrice * _sellCountValue;
@@ -317,7 +317,7 @@ public class PopupAuctionSell2 : PopupBase
 
 			_sellCountValue		= sellCountValue;
 			_sellCountSlider.onChange.Clear();
-			_sellCountSlider.value	= ((float)sellCountValue / (float)_item._count);
+			_sellCountSlider.value	= (sellCountValue / (float)_item._count);
 			_sellCountSlider.onChange.Add(_buttonEvent);
 
 			// The count label is set a second time here with the same value.
@@ -413,7 +413,7 @@ public class PopupAuctionSell2 : PopupBase
 		// items at 0.257 gives 25, and the slider snaps back to 0.25.
 		int		count	= (int)(1.0 * _item._count * slider.value);
 		count			= (int)Math.Min(_item._count, count);
-		count			= (int)Math.Max(1, count);
+		count			= Math.Max(1, count);
 
 		// Snapping the slider to the chosen count keeps the handle aligned with the count that is
 		// shown and sent.

@@ -2399,7 +2399,7 @@ public class PopupBattle : PopupBase
 				UISlider guage = hp.Find("Guage").GetComponent<UISlider>();
 				if (0 < lastHp)
 				{
-					float ratio = (float)lastHp / (float)maxHp;
+					float ratio = lastHp / (float)maxHp;
 					guage.value = ratio;
 				}
 				else
@@ -2427,7 +2427,7 @@ public class PopupBattle : PopupBase
 					}
 					else
 					{
-						float ratio = (float)lastHp / (float)(monster._hp * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE")));
+						float ratio = lastHp / (float)(monster._hp * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE")));
 						guage.value = ratio;
 					}
 				}
@@ -3008,12 +3008,12 @@ public class PopupBattle : PopupBase
 				{
 					if (data is Character)
 					{
-						if (itor.Value.Contains((int)((Character)data).getFightType()))
+						if (itor.Value.Contains(((Character)data).getFightType()))
 							return true;
 					}
 					else if (data is Monster)
 					{
-						if (itor.Value.Contains((int)(((Monster)data).getFightType())))
+						if (itor.Value.Contains(((Monster)data).getFightType()))
 							return true;
 					}
 				}

@@ -124,7 +124,7 @@ public class PopupBookMonster : PopupBase
 	
 	public void InitList(bool initPos)
 	{
-		int partcnt = (int)_viewList.Count / _rowCount;
+		int partcnt = _viewList.Count / _rowCount;
 		if (_viewList.Count % _rowCount != 0)
 			partcnt++;
 
@@ -159,7 +159,7 @@ public class PopupBookMonster : PopupBase
 			DesignMonster data = null;
 			if (idoffset + i < _viewList.Count)
 			{
-				data = _viewList[(int)idoffset + i];
+				data = _viewList[idoffset + i];
 				MonsterCard card = child.GetComponent<MonsterCard>();
 				card.setCard( data, BaseCard.CardType.Monster_Normal, false );
 
@@ -189,7 +189,7 @@ public class PopupBookMonster : PopupBase
 		
 		int srcId = Convert.ToInt32(btn.name);
 		
-		int id = (int)srcId;
+		int id = srcId;
 		
 		// picked a monster
 		DesignMonster data = null;

@@ -390,7 +390,7 @@ public class PopupCharacter10GachaResultPub : PopupBase
         gachaTableObject = new GameObject[designCharacterJobGrade.Count + 1];
         foreach ( KeyValuePair<int, Dictionary<int, DesignCharacterJobGrade>> kv in designCharacterJobGrade )
         {
-            gachaTableObject[(int)kv.Key] = ResManager.GetObject("Prefab/Object/", "Prefab_Fx_10gotcha_" + kv.Key );
+            gachaTableObject[kv.Key] = ResManager.GetObject("Prefab/Object/", "Prefab_Fx_10gotcha_" + kv.Key );
         }
 
         byte counter = 0;

@@ -319,7 +319,7 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		{
 			foreach (long charIdx in list)
 			{
-				BaseObject obj = (BaseObject)Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(charIdx);
+				BaseObject obj = Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(charIdx);
 
 				// Ids no longer returned by the inventory lookups are dropped without a message.
 				if (null != obj)
@@ -332,7 +332,7 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		{
 			foreach (long monIdx in list2)
 			{
-				BaseObject obj = (BaseObject)Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(monIdx);
+				BaseObject obj = Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(monIdx);
 
 				if (null != obj)
 				{
@@ -373,7 +373,7 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		{
 			foreach (long charIdx in list)
 			{
-				BaseObject obj = (BaseObject)Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(charIdx);
+				BaseObject obj = Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(charIdx);
 
 				if (null != obj)
 				{
@@ -385,7 +385,7 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		{
 			foreach (long monIdx in list2)
 			{
-				BaseObject obj = (BaseObject)Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(monIdx);
+				BaseObject obj = Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(monIdx);
 
 				if (null != obj)
 				{

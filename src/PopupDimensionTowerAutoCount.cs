@@ -97,7 +97,7 @@ public class PopupDimensionTowerAutoCount : PopupBase
 			}
 			else
 			{
-				_countSlider.value = (float)_curCount / (float)_maxPlayCount;
+				_countSlider.value = _curCount / (float)_maxPlayCount;
 			}
 			
 			_sliderChangeLock = false;
@@ -117,7 +117,7 @@ public class PopupDimensionTowerAutoCount : PopupBase
 			}
 			else
 			{
-				_countSlider.value = (float)_curCount / (float)_maxPlayCount;
+				_countSlider.value = _curCount / (float)_maxPlayCount;
 			}
 			
 			_sliderChangeLock = false;

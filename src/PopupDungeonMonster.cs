@@ -288,7 +288,7 @@ public class PopupDungeonMonster : PopupBase
 		maxMonsterValue = (int)(maxMonsterValue * 1.3);
 		
 		progBar = _stateForm.Find("Dungeon").GetComponent<UIProgressBar>();
-		progBar.value = (float)dungeonStyle / (float)maxMonsterValue;
+		progBar.value = dungeonStyle / (float)maxMonsterValue;
 		label = progBar.transform.Find("Label").GetComponent<UILabel>();
         if ( string.IsNullOrEmpty(_formatBar[3]) )
             _formatBar[3] = label.text;
@@ -334,7 +334,7 @@ public class PopupDungeonMonster : PopupBase
 				
 				progBar.gameObject.SetActive(true);
 				
-                progBar.value = (float)monStyleList[i] / (float)maxMonsterValue;
+                progBar.value = monStyleList[i] / (float)maxMonsterValue;
 				
 				label = progBar.transform.Find("Name").GetComponent<UILabel>();
 				label.text = TableManager.String(designMonster._name);

@@ -423,7 +423,7 @@ public class PopupEventSanctum : PopupBase
 				continue;
             // Each share is truncated, so the shares can add up to less than row. Example: row 100
             // with counts 30 and 5 of 35 gives 85 and 14.
-            int value = (int)Math.Truncate(row * ((double)countList[k] / (double)totalCount));
+            int value = (int)Math.Truncate(row * (countList[k] / (double)totalCount));
 			result.Add(copyUserList[k]._slot, value);
         }
 

@@ -132,7 +132,7 @@ public class PopupEventSanctumJoin : PopupBase
         _sliderChangeLock = true;
         _curCount = count;
         // Slider position = (count - 1) / (max - 1); with max 1 the slider stays at its start.
-        _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
+        _countSlider.value = _maxPlayCount > 1 ? (_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
         _sliderChangeLock = false;
 
         UpdateCount();
@@ -150,7 +150,7 @@ public class PopupEventSanctumJoin : PopupBase
             _sliderChangeLock = true;
             _curCount--;
             _curCount = Mathf.Max(1, _curCount);
-            _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
+            _countSlider.value = _maxPlayCount > 1 ? (_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
             _sliderChangeLock = false;
 
             UpdateCount();
@@ -169,7 +169,7 @@ public class PopupEventSanctumJoin : PopupBase
 
             _curCount++;
             _curCount = Mathf.Min(_curCount, _makeCount - _newEssenceData._makeCount - user._remainCount);
-            _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
+            _countSlider.value = _maxPlayCount > 1 ? (_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
             _sliderChangeLock = false;
 
             UpdateCount();

@@ -29,8 +29,8 @@ public class PopupFastSearch : PopupBase {
 
     public void InitPopup() {
         _prefabCard = ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard");
-        _scrollView = (UIScrollView)transform.Find("Info").Find("ScrollView").GetComponent<UIScrollView>();
-        _grid = (UIGrid)_scrollView.transform.Find("Grid").GetComponent<UIGrid>();
+        _scrollView = transform.Find("Info").Find("ScrollView").GetComponent<UIScrollView>();
+        _grid = _scrollView.transform.Find("Grid").GetComponent<UIGrid>();
 
         _characterToolTip = gameObject.AddComponent<CharacterCardToolTip>();
 
@@ -62,9 +62,9 @@ public class PopupFastSearch : PopupBase {
             transform.Find("Info").Find("NoCharacter").gameObject.SetActive(true);
         }
 
-        _fastSearch = (CompFastSearch)transform.Find("FastSearchObj").GetComponent<CompFastSearch>();
+        _fastSearch = transform.Find("FastSearchObj").GetComponent<CompFastSearch>();
 
-        _searchCountLabel = (UILabel)transform.Find("Info").Find("SearchCountLabel").GetComponent<UILabel>();
+        _searchCountLabel = transform.Find("Info").Find("SearchCountLabel").GetComponent<UILabel>();
 
         SetupList();
         UpdateWorldArea();
@@ -82,7 +82,7 @@ public class PopupFastSearch : PopupBase {
 
         UpdateSearchCount();
 
-        _fastSearchSpineTarget = (UISprite)transform.Find("Info").Find("Background").GetComponent<UISprite>();
+        _fastSearchSpineTarget = transform.Find("Info").Find("Background").GetComponent<UISprite>();
     }
 
     public void UpdateSearchCount() {

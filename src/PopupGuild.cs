@@ -242,14 +242,14 @@ public class PopupGuild : PopupBase
 					if (current2._userId != Global.Instance._GameData._userId)
 					{
 						transform = gameObject2.transform.Find("Other");
-						num10 = (float)num4;
-						num9 = (float)num7;
+						num10 = num4;
+						num9 = num7;
 					}
 					else
 					{
 						transform = gameObject2.transform.Find("My");
-						num10 = (float)num5;
-						num9 = (float)num7;
+						num10 = num5;
+						num9 = num7;
 					}
 					UILabel component2 = transform.Find("Name").GetComponent<UILabel>();
 					component2.text = current2._userName;
@@ -277,7 +277,7 @@ public class PopupGuild : PopupBase
 				else if (current2._type == 2 || current2._type == 3)
 				{
 					transform = gameObject2.transform.Find("Notice");
-					num10 = (float)num6;
+					num10 = num6;
 					component = transform.Find("Label").GetComponent<UILabel>();
 					if (current2._type == 2)
 					{
@@ -291,7 +291,7 @@ public class PopupGuild : PopupBase
 				else if (current2._type == 4 || current2._type == 5)
 				{
 					transform = gameObject2.transform.Find("Vote");
-					num10 = (float)num6;
+					num10 = num6;
 					component = transform.Find("Label").GetComponent<UILabel>();
 					if (current2._type == 4)
 					{
@@ -305,7 +305,7 @@ public class PopupGuild : PopupBase
 				else if (current2._type == 6 || current2._type == 7 || current2._type == 8)
 				{
 					transform = gameObject2.transform.Find("Notice");
-					num10 = (float)num6;
+					num10 = num6;
 					string text = string.Empty;
 					// For facility events _userId holds the facility id and not a user id. An
 					// unknown id leaves the name empty.
@@ -340,13 +340,13 @@ public class PopupGuild : PopupBase
 				}
 				gameObject2.transform.localPosition = new Vector3(gameObject2.transform.localPosition.x, num2 + num9, gameObject2.transform.localPosition.z);
 				num2 += num10 / 2f;
-				num2 += (float)num3;
+				num2 += num3;
 			}
 		}
 		this._listScrollViewChat.ResetPosition();
 		// The trailing gap is left out of the height. Content shorter than 560 disables scrolling,
 		// so a short feed cannot be dragged.
-		if (560f > num2 - (float)num3)
+		if (560f > num2 - num3)
 		{
 			this._listScrollViewChat.enabled = false;
 		}
@@ -518,7 +518,7 @@ public class PopupGuild : PopupBase
 					}
 					else
 					{
-						num = (float)newBossUser._rage / (float)newBossSchedule._rage * 100f;
+						num = newBossUser._rage / (float)newBossSchedule._rage * 100f;
 					}
 					uILabel.text = string.Format(TableManager.String(60282, 0), newBossUser._rage, num);
 					uILabel = transform4.Find("SumPoint").GetComponent<UILabel>();
@@ -532,7 +532,7 @@ public class PopupGuild : PopupBase
 					{
 						// The gauge is measured against _rageEffectDivisionMax and not against the
 						// current total.
-						slider.value = (float)newBossSchedule._rage / (float)guildBossSchedule._rageEffectDivisionMax;
+						slider.value = newBossSchedule._rage / (float)guildBossSchedule._rageEffectDivisionMax;
 					}
 					uISprite = slider.gameObject.GetComponent<UISprite>();
 					int num2 = guildBossSchedule.FindRageIndex(newBossSchedule._rage);
@@ -574,7 +574,7 @@ public class PopupGuild : PopupBase
 					Transform transform6 = slider.transform.Find("MiniSummonMarker");
 					// The summon marker sits at rageMin's fraction of the gauge width. Example:
 					// width 400, rageMin 30 and a maximum of 120 give x = 100.
-					num3 = num4 * ((float)newBossSchedule._rageMin / (float)guildBossSchedule._rageEffectDivisionMax);
+					num3 = num4 * (newBossSchedule._rageMin / (float)guildBossSchedule._rageEffectDivisionMax);
 					transform6.localPosition = new Vector3(num3, transform6.localPosition.y, transform6.localPosition.z);
 					num2 = 0;
 					GameObject gameObject = null;
@@ -588,10 +588,10 @@ public class PopupGuild : PopupBase
 						gameObject = NGUITools.AddChild(slider.gameObject, gameObject2);
 						gameObject.SetActive(true);
 						gameObject.name = current.Key.ToString();
-						num3 = num4 * ((float)current.Key / (float)guildBossSchedule._rageEffectDivisionMax);
+						num3 = num4 * (current.Key / (float)guildBossSchedule._rageEffectDivisionMax);
 						// The fifth marker is shifted 14 units left. All other markers sit exactly
 						// at their key's fraction of the width.
-						gameObject.transform.localPosition = new Vector3(num3 - (float)((num2 == 4) ? 14 : 0), gameObject2.transform.localPosition.y, gameObject2.transform.localPosition.z);
+						gameObject.transform.localPosition = new Vector3(num3 - ((num2 == 4) ? 14 : 0), gameObject2.transform.localPosition.y, gameObject2.transform.localPosition.z);
 						uISprite = gameObject.GetComponent<UISprite>();
 						if (num2 == 0)
 						{
@@ -642,12 +642,12 @@ public class PopupGuild : PopupBase
 					long num5 = newBossSchedule._hp;
 					// Max HP is the table HP multiplied by the HP_BALANCE config. The product is
 					// computed in int and only then widened to long. Example: 5000 × 3 = 15000.
-					long num6 = (long)(TableManager.Instance.GetGuildBossHp(newBossSchedule._schedule, newBossSchedule._lv) * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE")));
+					long num6 = TableManager.Instance.GetGuildBossHp(newBossSchedule._schedule, newBossSchedule._lv) * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE"));
 					// The displayed percentage is truncated, so 0.999 shows as 99. Zero or
 					// negative HP shows 0.
 					if (num5 > 0L)
 					{
-						float num7 = (float)num5 / (float)num6;
+						float num7 = num5 / (float)num6;
 						uILabel.text = string.Format(TableManager.String(60594, 0), (int)(num7 * 100f));
 						slider2.value = num7;
 					}

@@ -65,7 +65,7 @@ public class PopupGuildAgitEmblemChange : PopupBase
 			if (Global.Instance._GameData._agit._data._colorsCnt >= readValue.Length)
 				_price = int.Parse(readValue[readValue.Length - 1]);
 			else
-				_price = int.Parse(readValue[(int)Global.Instance._GameData._agit._data._colorsCnt]);
+				_price = int.Parse(readValue[Global.Instance._GameData._agit._data._colorsCnt]);
 		}
 	
 		// Add throws on a duplicate key, so this setup may run only once per popup instance.
@@ -128,7 +128,7 @@ public class PopupGuildAgitEmblemChange : PopupBase
 			
 			foreach(DesignAgitColors val in list.Value)
 			{
-				obj = (GameObject) NGUITools.AddChild(grid.gameObject, objPer);
+				obj = NGUITools.AddChild(grid.gameObject, objPer);
 				// The row is named by its id because Select and FirstFocus read the id back from
 				// this name.
 				obj.name = val._id.ToString();

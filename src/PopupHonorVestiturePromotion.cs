@@ -40,12 +40,12 @@ public class PopupHonorVestiturePromotion : PopupBase
         // Both card kinds are created once and kept under CardPosition; UpdateSelectCard only
         // toggles which one is visible, so InitPopup must run once per popup instance or
         // duplicates pile up.
-        _selectCharacterCard = NGUITools.AddChild(transform.Find("Condition").Find("CardPosition").gameObject, (GameObject)prefabCharacter).GetComponent<CharacterCard>();
+        _selectCharacterCard = NGUITools.AddChild(transform.Find("Condition").Find("CardPosition").gameObject, prefabCharacter).GetComponent<CharacterCard>();
         // The cards take the NoSelect placeholder's position so the three views swap in place.
         _selectCharacterCard.transform.localPosition = _noSelectCard.transform.localPosition;
         SceneDirector.BuildButtonMessage(_selectCharacterCard.gameObject, this, "SelectMaterial");
 
-        _selectMonsterCard = NGUITools.AddChild(transform.Find("Condition").Find("CardPosition").gameObject, (GameObject)prefabMonster).GetComponent<MonsterCard>();
+        _selectMonsterCard = NGUITools.AddChild(transform.Find("Condition").Find("CardPosition").gameObject, prefabMonster).GetComponent<MonsterCard>();
         _selectMonsterCard.transform.localPosition = _noSelectCard.transform.localPosition;
         SceneDirector.BuildButtonMessage(_selectMonsterCard.gameObject, this, "SelectMaterial");
 
@@ -73,7 +73,7 @@ public class PopupHonorVestiturePromotion : PopupBase
         // Info is rebuilt after each successful promotion, so the old card is removed first to
         // avoid stacking a second card under PositionCharacterCard.
         Util.RemoveChild(positionCharacterCard, true);
-        CharacterCard characterCard = NGUITools.AddChild(positionCharacterCard.gameObject, (GameObject)prefabCharacterCard).GetComponent<CharacterCard>();
+        CharacterCard characterCard = NGUITools.AddChild(positionCharacterCard.gameObject, prefabCharacterCard).GetComponent<CharacterCard>();
         characterCard.setCard(_character, BaseCard.CardType.Character_Promotion);
 
 

@@ -149,7 +149,7 @@ public class PopupItemUpgrade : PopupBase {
 
 		Transform _chooseTran = _upgradeRoot.transform.Find("ChooseMainItem");
 		if (baseItem != null) {
-            byte maxLevel = (byte)TableManager.Instance.GetMaxItemEnchantLevel(baseItem._designId);
+            byte maxLevel = TableManager.Instance.GetMaxItemEnchantLevel(baseItem._designId);
             // At max level the material card is disabled, the after-stat label is hidden and the
             // cost check is hidden, so no further upgrade can be started from this screen.
             if (baseItem._enchantLevel >= maxLevel) {
@@ -202,7 +202,7 @@ public class PopupItemUpgrade : PopupBase {
                 // Rates are in hundredths of a percent, so 10000 means 100%. Each earlier failure
                 // adds the missing chance divided by 20000/rate, truncated. For example, a rate of
                 // 2500 gives 7500 / 8 = 937.
-                int result = (int)System.Math.Truncate(((double)((10000 - enchpitData._successRate)) / ((double)(20000d / enchpitData._successRate))));
+                int result = (int)System.Math.Truncate(((10000 - enchpitData._successRate) / ((double)(20000d / enchpitData._successRate))));
                 // The bonus grows linearly with the stored fail count. With rate 2500 and two
                 // failures this is 2 * 937 = 1874, for a total of 4374.
                 int failResult = enchantFailCount * result;
@@ -379,7 +379,7 @@ public class PopupItemUpgrade : PopupBase {
 
             www._inputParam._targetItemIdx = _baseItemIdx;
             www._inputParam._targetItemId = itemData._index;
-            www._inputParam._targetItemEnchantLevel = (byte)baseItem._enchantLevel;
+            www._inputParam._targetItemEnchantLevel = baseItem._enchantLevel;
             www._inputParam._targetItemMagicId = baseItem._magicId;
             www._inputParam._targetItemMagicClientId = baseItem._magicClientId;
 
@@ -395,7 +395,7 @@ public class PopupItemUpgrade : PopupBase {
 
             www._inputParam._targetItemIdx = 0;
             www._inputParam._targetItemId = _equipCharacterItem._designId;
-            www._inputParam._targetItemEnchantLevel = (byte)_equipCharacterItem._enchantLevel;
+            www._inputParam._targetItemEnchantLevel = _equipCharacterItem._enchantLevel;
             www._inputParam._targetItemMagicId = _equipCharacterItem._magicId;
             www._inputParam._targetItemMagicClientId = _equipCharacterItem._magicClientId;
 
@@ -493,7 +493,7 @@ public class PopupItemUpgrade : PopupBase {
                 return;
             }
 
-            byte maxLevel = (byte)TableManager.Instance.GetMaxItemEnchantLevel(baseItem._designId);
+            byte maxLevel = TableManager.Instance.GetMaxItemEnchantLevel(baseItem._designId);
             if (baseItem._enchantLevel >= maxLevel) {
                 InstanceMsg.Instance.AddMsg(53640, InstanceMsg.Position.Top);        //최대 레벨입니다.
                 return;
@@ -581,7 +581,7 @@ public class PopupItemUpgrade : PopupBase {
 
             www._inputParam._targetItemIdx = _baseItemIdx;
             www._inputParam._targetItemId = itemData._index;
-            www._inputParam._targetItemEnchantLevel = (byte)baseItem._enchantLevel;
+            www._inputParam._targetItemEnchantLevel = baseItem._enchantLevel;
             www._inputParam._targetItemMagicId = baseItem._magicId;
             www._inputParam._targetItemMagicClientId = baseItem._magicClientId;
 
@@ -591,7 +591,7 @@ public class PopupItemUpgrade : PopupBase {
         } else {
             www._inputParam._targetItemIdx = 0;
             www._inputParam._targetItemId = _equipCharacterItem._designId;
-            www._inputParam._targetItemEnchantLevel = (byte)_equipCharacterItem._enchantLevel;
+            www._inputParam._targetItemEnchantLevel = _equipCharacterItem._enchantLevel;
             www._inputParam._targetItemMagicId = _equipCharacterItem._magicId;
             www._inputParam._targetItemMagicClientId = _equipCharacterItem._magicClientId;
 
@@ -609,7 +609,7 @@ public class PopupItemUpgrade : PopupBase {
 
         www._inputParam._materialItemIdx = _materialItemIdx;
         www._inputParam._materialItemId = materialitemData._index;
-        www._inputParam._materialItemEnchantLevel = (byte)materialItem._enchantLevel;
+        www._inputParam._materialItemEnchantLevel = materialItem._enchantLevel;
         www._inputParam._materialItemMagicId = materialItem._magicId;
         www._inputParam._materialItemMagicClientId = materialItem._magicClientId;
 

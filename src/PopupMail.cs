@@ -265,7 +265,7 @@ public class PopupMail : PopupBase
             item._count = storage._count;
             item._isCondition = true;
             item._enchantLevel = (byte)storage._value2;
-            item._magicId = (int)storage._value3;
+            item._magicId = storage._value3;
             item._magicClientId = storage._value4;
             itemCard.setCard(item, BaseCard.CardType.Item_mail);
 

@@ -633,7 +633,7 @@ public class PopupOtherWorldBattle : PopupBase
 			card = _lord.GetComponent< CharacterCard >();
 			Character lord = new Character();
 			lord._designId = _designCity._lordId;
-			lord._grade = (byte)7;
+			lord._grade = 7;
 			lord._level = _lordData._level;
 			lord._isCondition = true;
 			lord._skill1EnchantLevel = (byte)_lordData._skillLevel1;
@@ -726,7 +726,7 @@ public class PopupOtherWorldBattle : PopupBase
 			if (lord.isLord())
 			{
 				lord._designId = _designCity._lordId;
-				lord._grade = (byte)7;
+				lord._grade = 7;
 				lord._level = _lordData._level;
 				lord._isCondition = true;
 				lord._skill1EnchantLevel = (byte)_lordData._skillLevel1;

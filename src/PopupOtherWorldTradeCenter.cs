@@ -413,7 +413,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
         // The buyable amount is the smallest of three numbers: trades left on the post, the
         // production's per-trade limit, and the stock of this good from the trade history if it
         // has an entry. For example, 3 trades left, a limit of 10 and a stock of 2 give 2.
-        int limit = Math.Min((int)dataInMyWorld._remainTradeCount, _selectProduction._limitCount);
+        int limit = Math.Min(dataInMyWorld._remainTradeCount, _selectProduction._limitCount);
         int itemCount = 0;
         if(_dicTradeHistoryList.TryGetValue(_selectProduction._productionItem, out itemCount))
         {
@@ -537,7 +537,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
             // Maps the count back onto the slider as (count - 1) / (max - 1); for max 5 and count
             // 3 this gives 2 / 4 = 0.5. The onChange handlers are cleared first and re-added
             // afterwards, so writing value here does not run OnSliderChange again.
-            _craftCountSlider.value = (max > 1) ? (float)(count - 1) / (float)(max - 1) : 0.0f;
+            _craftCountSlider.value = (max > 1) ? (count - 1) / (float)(max - 1) : 0.0f;
             _craftCountSlider.onChange.Add(_buttonEvent);
 
             CheckConsume.refreshMultipleConsume(_craftCountValue);
@@ -559,7 +559,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
             _craftCountValue = count;
 
             _craftCountSlider.onChange.Clear();
-            _craftCountSlider.value = (max > 1) ? (float)(count - 1) / (float)(max - 1) : 0.0f;
+            _craftCountSlider.value = (max > 1) ? (count - 1) / (float)(max - 1) : 0.0f;
             _craftCountSlider.onChange.Add(_buttonEvent);
 
             CheckConsume.refreshMultipleConsume(_craftCountValue);
@@ -690,7 +690,7 @@ public class PopupOtherWorldTradeCenter : PopupBase
             // Snaps the handle onto the position of the chosen step, e.g. count 2 of max 5 gives
             // 0.25. This runs only when count is positive; when count is 0 the slider keeps its
             // value.
-            slider.value = (max > 1) ? (float)(count - 1) / (float)(max - 1) : 0.0f;
+            slider.value = (max > 1) ? (count - 1) / (float)(max - 1) : 0.0f;
         }
         _craftCountSlider.onChange.Add(_buttonEvent);
 

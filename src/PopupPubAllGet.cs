@@ -92,8 +92,8 @@ public class PopupPubAllGet : PopupBase
                 int itemType = 0;
                 int itemValue = 0;
 
-                itemType = (int)recruitItem.Key;
-                itemValue = (int)recruitItem.Value;
+                itemType = recruitItem.Key;
+                itemValue = recruitItem.Value;
 
                 // Only item type 1 is discounted. Example: 1500 at a value of 9000 gives
                 // Truncate(1500 * 0.9) = 1350.
@@ -105,9 +105,9 @@ public class PopupPubAllGet : PopupBase
                 if(itemType > 0 && itemValue > 0){
                     // === 비용 ===
                     if(1 == itemType) {
-                        gold += (int)itemValue;
+                        gold += itemValue;
                     } else if(2 == itemType) {
-                        silver += (int)itemValue;
+                        silver += itemValue;
                     }
                 }
             }
@@ -201,8 +201,8 @@ public class PopupPubAllGet : PopupBase
                 int itemType = 0;
                 int itemValue = 0;
 
-                itemType = (int)recruitItem.Key;
-                itemValue = (int)recruitItem.Value;
+                itemType = recruitItem.Key;
+                itemValue = recruitItem.Value;
 
                 if (1 == itemType && 10000 > discountValue)
                 {

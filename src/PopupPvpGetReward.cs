@@ -115,7 +115,7 @@ public class PopupPvpGetReward : PopupBase
 
             Item item_ = new Item();
             item_._designId = 1;
-            item_._count = (long)gold;
+            item_._count = gold;
             item_._isCondition = true;
             card.setCard(item_, BaseCard.CardType.Item_Normal);
 
@@ -128,7 +128,7 @@ public class PopupPvpGetReward : PopupBase
 
             Item item_ = new Item();
             item_._designId = 2;
-            item_._count = (long)cash;
+            item_._count = cash;
             item_._isCondition = true;
             card.setCard(item_, BaseCard.CardType.Item_Normal);
 
@@ -141,7 +141,7 @@ public class PopupPvpGetReward : PopupBase
 
             Item item_ = new Item();
             item_._designId = 3;
-            item_._count = (long)ap;
+            item_._count = ap;
             item_._isCondition = true;
             card.setCard(item_, BaseCard.CardType.Item_Normal);
 
@@ -154,7 +154,7 @@ public class PopupPvpGetReward : PopupBase
 
             Item item_ = new Item();
             item_._designId = 4;
-            item_._count = (long)pvpAp;
+            item_._count = pvpAp;
             item_._isCondition = true;
             card.setCard(item_, BaseCard.CardType.Item_Normal);
 

@@ -114,7 +114,7 @@ public class PopupSanctum : PopupBase
         int constAddStat = 0;
         // The skill bonus is added only to the stat the site requires: type 1 is produce, 2 is
         // excavate and 3 is transport.
-        List<DesignSkillFunction> listSkill = Character.GetSkill(character, DesignSkill.eSkill.deploy_newessence_stat_condition, (int)_newEssenceData._needStatType);
+        List<DesignSkillFunction> listSkill = Character.GetSkill(character, DesignSkill.eSkill.deploy_newessence_stat_condition, _newEssenceData._needStatType);
         foreach (DesignSkillFunction el in listSkill) {
             constAddStat += (int)el.getValue();
         }
@@ -425,7 +425,7 @@ public class PopupSanctum : PopupBase
             }
 
             // 소수점 자리를 버림.
-            int _getEssenceValue = (int)System.Math.Truncate(_makeItemValue * ((double)_resultProduceValue[i] / (double)_sum));
+            int _getEssenceValue = (int)System.Math.Truncate(_makeItemValue * (_resultProduceValue[i] / (double)_sum));
 
             // The industry bonus is applied only to the local player's share, so other players'
             // amounts are shown before any bonus of theirs.

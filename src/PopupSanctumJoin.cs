@@ -113,7 +113,7 @@ public class PopupSanctumJoin : PopupBase
         _curCount = count;
         // Uses the inverse mapping, where count 1 gives 0 and _maxPlayCount gives 1. When
         // _maxPlayCount is 1 the slider stays at its start.
-        _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
+        _countSlider.value = _maxPlayCount > 1 ? (_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
         _sliderChangeLock = false;
         UpdateCount();
 
@@ -129,7 +129,7 @@ public class PopupSanctumJoin : PopupBase
             _sliderChangeLock = true;
             _curCount--;
             _curCount = Mathf.Max(1, _curCount);
-            _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
+            _countSlider.value = _maxPlayCount > 1 ? (_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
             _sliderChangeLock = false;
             UpdateCount();
 
@@ -147,7 +147,7 @@ public class PopupSanctumJoin : PopupBase
             _curCount++;
             int _makeCount = _designNewEssenceProduction._makeCount;
             _curCount = Mathf.Min(_curCount, _makeCount - _newEssenceData._makeCount - user._remainCount);
-            _countSlider.value = _maxPlayCount > 1 ? (float)(_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
+            _countSlider.value = _maxPlayCount > 1 ? (_curCount - 1) / (float)(_maxPlayCount - 1) : 0f;
             _sliderChangeLock = false;
             UpdateCount();
 

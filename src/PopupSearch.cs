@@ -474,7 +474,7 @@ public class PopupSearch : PopupBase {
 				}
 				else
 				{
-					guage.value = (float)0 / (float)needSuppressorValue;
+					guage.value = 0 / (float)needSuppressorValue;
 				}
 				
 				// The count label gets (title, met, total). Green marks all conditions met.
@@ -659,7 +659,7 @@ public class PopupSearch : PopupBase {
 				}
 				else
 				{
-					guage.value = (float)worldData._stabilityPoint / (float)needSuppressorValue;
+					guage.value = worldData._stabilityPoint / (float)needSuppressorValue;
 				}
 
 

@@ -151,7 +151,7 @@ public class PopupSuppressor : PopupBase {
 		} else {
 			_stability.text = string.Format("{0} / {1}", _suppressorData._stabilityPoint, _suppressorData._stabilityPointLimit);
 			// For example, 30 of 120 points fills the gauge to 0.25.
-			_stabilityGauge.value = (float)_suppressorData._stabilityPoint/(float)_suppressorData._stabilityPointLimit;
+			_stabilityGauge.value = _suppressorData._stabilityPoint / (float)_suppressorData._stabilityPointLimit;
 		}
 		// 마지막 레벨 달성시 정보 숨기기
 		if ( _suppressorData._stabilityLevel < _designWorld._needSuppressorValueList.Count ) {
@@ -225,7 +225,7 @@ public class PopupSuppressor : PopupBase {
 			nextWorkMinute = System.Math.Max(0, nextWorkMinute );
 			_nextTime.text = string.Format(TableManager.String(106526), nextWorkMinute);
 			// The gauge uses the unclamped total minutes, so it can go below 0 or above 1.
-			_nextTimeGauge.value = (float)diff.TotalMinutes/(float)needMinute;
+			_nextTimeGauge.value = (float)diff.TotalMinutes/ needMinute;
 		}else{
 			_nextTime.text = TableManager.String(106525);
 			_nextTimeGauge.value = 0f;

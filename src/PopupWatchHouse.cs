@@ -65,10 +65,10 @@ public class PopupWatchHouse : PopupBase {
         Util.RemoveChild (posWatchHouse, true);
         GameObject watchHouseCard = NGUITools.AddChild(posWatchHouse.gameObject, prefab);
         watchHouseCard.name = "WatchHouse";
-        UISprite sprWatchhouse = watchHouseCard.transform.Find("Watchhouse").GetComponent<UISprite>() as UISprite;
+        UISprite sprWatchhouse = watchHouseCard.transform.Find("Watchhouse").GetComponent<UISprite>();
         sprWatchhouse.atlas = ResManager.GetAtlas(_designGuardPost._folder, _designGuardPost._atlas);
         sprWatchhouse.spriteName = _designGuardPost._image;
-        UILabel lblName = watchHouseCard.transform.Find("Name").GetComponent<UILabel>() as UILabel;
+        UILabel lblName = watchHouseCard.transform.Find("Name").GetComponent<UILabel>();
         lblName.text = string.Format("Lv{0}. {1}", _guardPost._guardpostLevel, TableManager.String(_designGuardPost._name));
 
         // AreaGroup
@@ -101,8 +101,8 @@ public class PopupWatchHouse : PopupBase {
                 Transform posOn = area.transform.Find("On");
                 posOn.gameObject.SetActive(true);
 
-                sprWatchhouse = posOn.Find("TileImage").GetComponent<UISprite>() as UISprite;
-                lblName = posOn.Find("Name").GetComponent<UILabel>() as UILabel;
+                sprWatchhouse = posOn.Find("TileImage").GetComponent<UISprite>();
+                lblName = posOn.Find("Name").GetComponent<UILabel>();
 
                 CompOtherWorldTile compOtherWorldTile = manager.FindCompOtherWorldTile(_designGuardPost._groupTileList[i]);
                 // An owned tile with no matching scene component stays On but keeps the prefab's
@@ -127,23 +127,23 @@ public class PopupWatchHouse : PopupBase {
         Transform posBottom = transform.Find("BottomInfo");
         Transform search = posBottom.Find("Search");
 
-        UILabel lblFindFortress = search.Find("FindFortressLabel").GetComponent<UILabel>() as UILabel;
+        UILabel lblFindFortress = search.Find("FindFortressLabel").GetComponent<UILabel>();
         int fortressFindRate = Global.Instance.GetInventory().GetFortressFindRate(_guardPost._idx, _guardPost._charIdx);
         // Fortress and sanctum rates go through the industry bonus before display; the tile rate
         // below is shown without it.
         fortressFindRate = Global.Instance.GetInventory().CalcIndustryValue(fortressFindRate, DesignIndustry.FunctionType.Fortress_Find);
         lblFindFortress.text = string.Format(TableManager.String(105403), fortressFindRate / 100f);
 
-        lblFindFortress = search.Find("FindSanctumLabel").GetComponent<UILabel>() as UILabel;
+        lblFindFortress = search.Find("FindSanctumLabel").GetComponent<UILabel>();
         int sanctumFindRate = Global.Instance.GetInventory().GetSanctumFindRate(_guardPost._idx, _guardPost._charIdx);
         sanctumFindRate = Global.Instance.GetInventory().CalcIndustryValue(sanctumFindRate, DesignIndustry.FunctionType.Sanctum_Find);
         lblFindFortress.text = string.Format(TableManager.String(105412), sanctumFindRate / 100d);
 
-        UILabel lblFindMap = search.Find("FindNewMapLabel").GetComponent<UILabel>() as UILabel;
+        UILabel lblFindMap = search.Find("FindNewMapLabel").GetComponent<UILabel>();
         lblFindMap.text = string.Format(TableManager.String(105404), Global.Instance.GetInventory().GetTileFindRate(_guardPost._idx, _guardPost._charIdx) / 100d);
 
         // 조사 수치 관련
-        UILabel lblSearchInfo = search.Find("SearchInfoLabel").GetComponent<UILabel>() as UILabel;
+        UILabel lblSearchInfo = search.Find("SearchInfoLabel").GetComponent<UILabel>();
 
         // Explore gain per step: the level's base points scaled by the character bonus rate, then
         // the industry bonus, plus the union bonus computed from the same scaled value. With base
@@ -159,19 +159,19 @@ public class PopupWatchHouse : PopupBase {
         // The label shows base plus bonus total, so with the numbers above it reads 238.
         lblSearchInfo.text = string.Format(TableManager.String(105405), _designGuardPostLevel._explorePoint + explorePoint);
 
-        UISlider gauge = search.Find("Guage").GetComponent<UISlider>() as UISlider;
+        UISlider gauge = search.Find("Guage").GetComponent<UISlider>();
         // Float division keeps the gauge fractional; a zero _needExplorePoint would give infinity
         // or NaN here.
         gauge.value = _guardPost._explorePoint / (float)_designGuardPost._needExplorePoint;
-        UILabel lblGauge = search.Find("GuageLabel").GetComponent<UILabel>() as UILabel;
+        UILabel lblGauge = search.Find("GuageLabel").GetComponent<UILabel>();
         lblGauge.text = string.Format(TableManager.String(105406), _guardPost._explorePoint, _designGuardPost._needExplorePoint);
 
         // 타일 타입
         DesignWorldType designWorldType = TableManager.Instance.GetWorldType(_designOtherWorldTile._type);
-        UISprite sprType = search.Find("Type").GetComponent<UISprite>() as UISprite;
+        UISprite sprType = search.Find("Type").GetComponent<UISprite>();
         sprType.atlas = ResManager.GetAtlas(designWorldType._folder, designWorldType._atlas);
         sprType.spriteName = designWorldType._image;
-        lblGauge = search.Find("Type").Find("Label").GetComponent<UILabel>() as UILabel;
+        lblGauge = search.Find("Type").Find("Label").GetComponent<UILabel>();
         lblGauge.text = TableManager.String(designWorldType._name);
 
         // 직업 보너스
@@ -205,7 +205,7 @@ public class PopupWatchHouse : PopupBase {
             text += jobName;
             nameList.Add(jobName);
         }
-        lblGauge = search.Find("JobLabel").GetComponent<UILabel>() as UILabel;
+        lblGauge = search.Find("JobLabel").GetComponent<UILabel>();
         lblGauge.text = text;
 
         UpdateCharacterInfo();
@@ -221,13 +221,13 @@ public class PopupWatchHouse : PopupBase {
         _characterCard.setCard(character, BaseCard.CardType.Character_WatchHouse_Selected);
 
         UILabel lblChar;
-        lblChar = posCharacter.Find("Stat1").GetComponent<UILabel>() as UILabel;
+        lblChar = posCharacter.Find("Stat1").GetComponent<UILabel>();
         lblChar.text = character == null ? string.Empty : character.getMobility().ToString();
 
-        lblChar = posCharacter.Find("Stat2").GetComponent<UILabel>() as UILabel;
+        lblChar = posCharacter.Find("Stat2").GetComponent<UILabel>();
         lblChar.text = character == null ? string.Empty : character.getLucky().ToString();
 
-        lblChar = posCharacter.Find("Stat3").GetComponent<UILabel>() as UILabel;
+        lblChar = posCharacter.Find("Stat3").GetComponent<UILabel>();
         lblChar.text = character == null ? string.Empty : character.getSearch().ToString();
     }
 

@@ -156,12 +156,12 @@ public class PvpRankingList : MonoBehaviour
 			{				
 				// Grade must stay below 100 or it spills into the id digits, e.g. id 12 grade 3
 				// gives 101203.
-				item._designId = (int)((ulong)100000 + (ulong)((ulong)obj1._characterId*100 + (ulong)obj1._characterGrade));
+				item._designId = (int)(100000 + ((ulong)obj1._characterId * 100 + obj1._characterGrade));
 				item._enchantLevel = obj1._characterEnchantLevel;
 			}
 			else if(obj1._type == (int)ObjType.Monster)
 			{
-				item._designId = (int)((ulong)200000 + (ulong)((ulong)obj1._characterId));
+				item._designId = (int)(200000 + (ulong)obj1._characterId);
 				item._enchantLevel = obj1._characterEnchantLevel;
 			}
 			item._isCondition = true;

@@ -16,7 +16,7 @@ public class WWWBattleDimensionCube : WWWData {
         Global.Instance._friendsManager.SetBattleParam(this._inputParam);
 		this._webFormat = WebConnector.getWebFormat(
 			this._baseURL,
-			(WWWParamInput)this._inputParam,
+            _inputParam,
 			new WebConnector.WebResult(this.Ack),
 			true,
 			WebConnector.ShowBlockType.BattleLoading,

@@ -332,7 +332,7 @@ public class WWWRecvStorage : WWWData
 
                 // Each new character is registered in the collection before the popup is shown so
                 // the popup sees current collection state.
-                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, (byte)character._enchantLevel);
+                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, character._enchantLevel);
             }
 
             PopupCharacterGet popupCharacterGet = PopupManager.Instance.Show<PopupCharacterGet>(PopupManager.PopupType.CharacterGet, Define.PopupAnimation.None, false);
@@ -358,7 +358,7 @@ public class WWWRecvStorage : WWWData
                 Global.Instance.GetInventory().AddMonster(monster);
                 listMonster.Add(monster);
 
-                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eMonster, monster._designId, 0, 0, (byte)monster._enchantLevel);
+                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eMonster, monster._designId, 0, 0, monster._enchantLevel);
             }
 
             PopupCharacterGet popupCharacterGet = PopupManager.Instance.Show<PopupCharacterGet>(PopupManager.PopupType.CharacterGet, Define.PopupAnimation.None, false);
@@ -426,7 +426,7 @@ public class WWWRecvStorage : WWWData
                 // The grade is taken from the server rather than incremented locally.
                 character._grade = _outputParam._promotionGrade;
 
-                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, (byte)character._enchantLevel);
+                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, character._enchantLevel);
 
                 DesignCharacter designData = character.getDesignData();
                 AnalyticsIntegration.Instance.LogRetention(string.Format("character_promotion_useItem_{0}", _outputParam._promotionGrade), TableManager.String(designData._name));
@@ -457,7 +457,7 @@ public class WWWRecvStorage : WWWData
                 // The enchant level is raised locally by one per claim, and the milestone missions
                 // fire only on reaching exactly 2, 5, 8 or 10.
                 character._enchantLevel++;
-                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, (byte)character._enchantLevel);
+                CollectionFunc.UpdateCollection(DesignCollection.eCollectType.eCharacter, character._designId, character._grade, character._level, character._enchantLevel);
 
                 PopupFXCharacterEnchant popup = PopupManager.Instance.Show<PopupFXCharacterEnchant>(PopupManager.PopupType.FX_CharacterEnchant, Define.PopupAnimation.None, true);
                 popup.InitPopup(PopupFXCharacterEnchant.eType.character, _outputParam._chooseIdx, 0);
