@@ -1366,9 +1366,11 @@ public class Inventory
             dungeon._monSlot2 = data._monSlot2;
             dungeon._monSlot3 = data._monSlot3;
             dungeon._charSlot1 = data._charSlot1;
-            // Throws if no stored world has this dungeon's idx, so worlds must be loaded before
-            // dungeons.
-            dungeon._worldId = GetWorldByDungeonIdx( dungeon._idx )._worldId;
+            // A dungeon whose idx no stored world holds keeps its default _worldId, so worlds should
+            // be loaded before dungeons.
+            World world = GetWorldByDungeonIdx( dungeon._idx );
+            if( world != null )
+                dungeon._worldId = world._worldId;
             dungeon._expeditionCount = data._expeditionCount;
             dungeon._dungeonState = null;
             dungeon._reservesRemain = data._reservesRemain;
@@ -1456,7 +1458,9 @@ public class Inventory
         dungeon._monSlot2 = data._monSlot2;
         dungeon._monSlot3 = data._monSlot3;
         dungeon._charSlot1 = data._charSlot1;
-        dungeon._worldId = GetWorldByDungeonIdx( dungeon._idx )._worldId;
+        World world = GetWorldByDungeonIdx( dungeon._idx );
+        if( world != null )
+            dungeon._worldId = world._worldId;
         dungeon._expeditionCount = data._expeditionCount;
         dungeon._dungeonState = null;
         dungeon._reservesRemain = data._reservesRemain;
@@ -1488,7 +1492,9 @@ public class Inventory
         dungeon._monSlot2 = data._monSlot2;
         dungeon._monSlot3 = data._monSlot3;
         dungeon._charSlot1 = data._charSlot1;
-        dungeon._worldId = GetWorldByDungeonIdx( dungeon._idx )._worldId;
+        World world = GetWorldByDungeonIdx( dungeon._idx );
+        if( world != null )
+            dungeon._worldId = world._worldId;
         dungeon._reservesRemain = data._reservesRemain;
         dungeon._reservesLimit = data._reservesLimit;
 

@@ -144,9 +144,10 @@ public class OtherWorld
             newData._monSlot2 = dungeonData._monSlot2;
             newData._monSlot3 = dungeonData._monSlot3;
             newData._charSlot1 = dungeonData._charSlot1;
-            // Throws when no world has this dungeon's idx, since GetWorldByDungeonIdx then returns
-            // null.
-            newData._worldId = GetWorldByDungeonIdx(newData._idx)._worldId;
+            // A dungeon whose idx no world holds keeps its default _worldId.
+            World world = GetWorldByDungeonIdx(newData._idx);
+            if (world != null)
+                newData._worldId = world._worldId;
             newData._expeditionCount = dungeonData._expeditionCount;
             // AddDungeon skips duplicate idx values, so the first dungeon in the list wins.
             AddDungeon(newData);
