@@ -24,8 +24,8 @@ public class FightFunctionSummon : BaseFightFunction
         }
         DesignMonster summonMonster = this.GetSummonMonster();
         decimal posX = this.GetPosX(this._battleObj, summonMonster);
-        bool flag = Battle.isCritical(time, this._battleObj);
-        if (flag)
+        bool isCritical = Battle.isCritical(time, this._battleObj);
+        if (isCritical)
         {
             this._format._value2 = 1;
         }
@@ -76,36 +76,36 @@ public class FightFunctionSummon : BaseFightFunction
     /// </summary>
     public int GetSummonCount(decimal time)
     {
-        int num = 0;
+        int aliveCount = 0;
         long summonIndex = this.GetSummonIndex();
-        List<BattleObject> list = null;
-        if (this._battleObj._dicSummonList.TryGetValue(summonIndex, out list))
+        List<BattleObject> summonList = null;
+        if (this._battleObj._dicSummonList.TryGetValue(summonIndex, out summonList))
         {
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < summonList.Count; i++)
             {
-                BattleObject battleObject = list[i];
+                BattleObject battleObject = summonList[i];
                 if (battleObject != null)
                 {
                     if (!battleObject.isDeath(time))
                     {
-                        num++;
+                        aliveCount++;
                     }
                 }
             }
         }
-        return num;
+        return aliveCount;
     }
 
     public bool AddSummonCount(BattleObject addObj)
     {
         long summonIndex = this.GetSummonIndex();
-        List<BattleObject> list = null;
-        if (!this._battleObj._dicSummonList.TryGetValue(summonIndex, out list))
+        List<BattleObject> summonList = null;
+        if (!this._battleObj._dicSummonList.TryGetValue(summonIndex, out summonList))
         {
-            list = new List<BattleObject>();
-            this._battleObj._dicSummonList.Add(summonIndex, list);
+            summonList = new List<BattleObject>();
+            this._battleObj._dicSummonList.Add(summonIndex, summonList);
         }
-        list.Add(addObj);
+        summonList.Add(addObj);
         return true;
     }
 
@@ -119,9 +119,9 @@ public class FightFunctionSummon : BaseFightFunction
         {
             return false;
         }
-        int num = (int)this._designFightFunction._valueList[2];
+        int maxAlive = (int)this._designFightFunction._valueList[2];
         int summonCount = this.GetSummonCount(this._battleObj._player._battle._time);
-        return num > summonCount;
+        return maxAlive > summonCount;
     }
 
     /// <summary>
@@ -130,39 +130,39 @@ public class FightFunctionSummon : BaseFightFunction
     /// </summary>
     public decimal GetPosX(BattleObject pivotObj, DesignMonster designMonster)
     {
-        decimal num = (decimal)this._designFightFunction._valueList[1];
-        decimal num2 = 0m;
-        decimal num3 = 0m;
+        decimal offset = (decimal)this._designFightFunction._valueList[1];
+        decimal posX = 0m;
+        decimal enemyFrontX = 0m;
         decimal time = pivotObj._player._battle._time;
-        List<BattleObject> list = null;
+        List<BattleObject> enemyList = null;
         bool seeded = false;
         if (pivotObj._isPlayer1)
         {
-            list = pivotObj._player._battle._player2._battleObjectList;
+            enemyList = pivotObj._player._battle._player2._battleObjectList;
             // The opposing list must not be empty; element 0 is the fallback used when no unit
             // is alive.
-            num3 = pivotObj._player._battle._player2._battleObjectList[0]._pos.x - pivotObj._player._battle._player2._battleObjectList[0]._data.getSize() / 2m;
+            enemyFrontX = pivotObj._player._battle._player2._battleObjectList[0]._pos.x - pivotObj._player._battle._player2._battleObjectList[0]._data.getSize() / 2m;
         }
         else
         {
-            list = pivotObj._player._battle._player1._battleObjectList;
-            num3 = pivotObj._player._battle._player1._battleObjectList[0]._pos.x + pivotObj._player._battle._player1._battleObjectList[0]._data.getSize() / 2m;
+            enemyList = pivotObj._player._battle._player1._battleObjectList;
+            enemyFrontX = pivotObj._player._battle._player1._battleObjectList[0]._pos.x + pivotObj._player._battle._player1._battleObjectList[0]._data.getSize() / 2m;
         }
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < enemyList.Count; i++)
         {
-            BattleObject battleObject = list[i];
+            BattleObject battleObject = enemyList[i];
             if (battleObject != null)
             {
                 if (!battleObject.isDeath(time))
                 {
                     if (pivotObj._isPlayer1)
                     {
-                        num3 = seeded ? Math.Min(num3, battleObject._pos.x - battleObject._data.getSize() / 2m) : battleObject._pos.x - battleObject._data.getSize() / 2m;
+                        enemyFrontX = seeded ? Math.Min(enemyFrontX, battleObject._pos.x - battleObject._data.getSize() / 2m) : battleObject._pos.x - battleObject._data.getSize() / 2m;
                         seeded = true;
                     }
                     else
                     {
-                        num3 = seeded ? Math.Max(num3, battleObject._pos.x + battleObject._data.getSize() / 2m) : battleObject._pos.x + battleObject._data.getSize() / 2m;
+                        enemyFrontX = seeded ? Math.Max(enemyFrontX, battleObject._pos.x + battleObject._data.getSize() / 2m) : battleObject._pos.x + battleObject._data.getSize() / 2m;
                         seeded = true;
                     }
                 }
@@ -170,26 +170,26 @@ public class FightFunctionSummon : BaseFightFunction
         }
         if (pivotObj._isPlayer1)
         {
-            if (num3 < pivotObj._pos.x + num + designMonster._monsterSize / 2m)
+            if (enemyFrontX < pivotObj._pos.x + offset + designMonster._monsterSize / 2m)
             {
                 // When the edge is closer, the summon is placed just behind it, one unit back, but
                 // never past the field's bound.
-                num2 = Math.Max(Battle._posXMin + designMonster._monsterSize / 2m, num3 - designMonster._monsterSize / 2m - 1m);
+                posX = Math.Max(Battle._posXMin + designMonster._monsterSize / 2m, enemyFrontX - designMonster._monsterSize / 2m - 1m);
             }
             else
             {
-                num2 = Math.Max(Battle._posXMin + designMonster._monsterSize / 2m, pivotObj._pos.x + num - 1m);
+                posX = Math.Max(Battle._posXMin + designMonster._monsterSize / 2m, pivotObj._pos.x + offset - 1m);
             }
         }
-        else if (num3 > pivotObj._pos.x - num - designMonster._monsterSize / 2m)
+        else if (enemyFrontX > pivotObj._pos.x - offset - designMonster._monsterSize / 2m)
         {
-            num2 = Math.Min(Battle._posXMax - designMonster._monsterSize / 2m, num3 + designMonster._monsterSize / 2m + 1m);
+            posX = Math.Min(Battle._posXMax - designMonster._monsterSize / 2m, enemyFrontX + designMonster._monsterSize / 2m + 1m);
         }
         else
         {
-            num2 = Math.Min(Battle._posXMax - designMonster._monsterSize / 2m, pivotObj._pos.x - num + 1m);
+            posX = Math.Min(Battle._posXMax - designMonster._monsterSize / 2m, pivotObj._pos.x - offset + 1m);
         }
-        return num2;
+        return posX;
     }
 
     public DesignMonster GetSummonMonster()
