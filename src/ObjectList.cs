@@ -67,22 +67,22 @@ public class ObjectList : MonoBehaviour
 		_listRowObj = NGUITools.AddChild(base.transform.Find("ScrollView").gameObject, _listRowObj);
 		for (int i = 0; i < _countEachLine; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(_listRowObj, _prefabCard);
-			gameObject.SetActive(value: true);
-			UIDragScrollView uIDragScrollView = gameObject.GetComponent<UIDragScrollView>();
+			GameObject cardObj = NGUITools.AddChild(_listRowObj, _prefabCard);
+			cardObj.SetActive(value: true);
+			UIDragScrollView dragScrollView = cardObj.GetComponent<UIDragScrollView>();
 			// Cards need UIDragScrollView so that dragging on a card still scrolls the view.
-			if (null == uIDragScrollView)
+			if (null == dragScrollView)
 			{
-				gameObject.AddComponent<UIDragScrollView>();
+				cardObj.AddComponent<UIDragScrollView>();
 			}
 		}
 		SceneDirector.BuildButtonMessage(_listRowObj.gameObject, this, "SelectObject");
 		_listRowObj.SetActive(value: false);
-		UIGrid component = _listRowObj.GetComponent<UIGrid>();
-		component.cellWidth = _cellWidth;
-		component.Reposition();
-		UIWrapContentReBase component2 = base.transform.Find("ScrollView").Find("Col").GetComponent<UIWrapContentReBase>();
-		component2.itemSize = _cellHeight;
+		UIGrid grid = _listRowObj.GetComponent<UIGrid>();
+		grid.cellWidth = _cellWidth;
+		grid.Reposition();
+		UIWrapContentReBase wrapContent = base.transform.Find("ScrollView").Find("Col").GetComponent<UIWrapContentReBase>();
+		wrapContent.itemSize = _cellHeight;
 		initList();
 	}
 
@@ -131,20 +131,20 @@ public class ObjectList : MonoBehaviour
 	{
 		// realIndex can be negative, so its absolute value is the row number. Row 3 with 5 per
 		// line covers views 15 to 19.
-		int num = Mathf.Abs(realIndex);
-		int num2 = num * _countEachLine;
-		obj.name = num.ToString();
-		Transform transform = null;
+		int row = Mathf.Abs(realIndex);
+		int firstViewIdx = row * _countEachLine;
+		obj.name = row.ToString();
+		Transform cardTransform = null;
 		for (int i = 0; i < _countEachLine; i++)
 		{
-			transform = obj.transform.GetChild(i);
+			cardTransform = obj.transform.GetChild(i);
 			// Card names hold the view index, and SelectObject parses them back.
-			transform.name = System.Convert.ToString(num2 + i);
-			BaseCard baseCard = transform.GetComponent<BaseCard>();
+			cardTransform.name = System.Convert.ToString(firstViewIdx + i);
+			BaseCard baseCard = cardTransform.GetComponent<BaseCard>();
 			BaseObject baseObject = null;
-			if (num2 + i < _viewList.Count)
+			if (firstViewIdx + i < _viewList.Count)
 			{
-				baseObject = _viewList[num2 + i];
+				baseObject = _viewList[firstViewIdx + i];
 				baseCard.setCard(baseObject, _type, false, _toolTipScript);
 				baseCard._ownerList = this;
 				if (_selectedObjectList.ContainsKey(baseObject._idx))
@@ -207,7 +207,7 @@ public class ObjectList : MonoBehaviour
 			return;
 		}
 		BaseObject baseObject = null;
-		BaseCard component = null;
+		BaseCard card = null;
 		if (viewIdx < _viewList.Count)
 		{
 			baseObject = _viewList[viewIdx];
@@ -216,7 +216,7 @@ public class ObjectList : MonoBehaviour
 		UpdateSeletedCardState(isSelect: false);
 		if (null != btn)
 		{
-			component = btn.gameObject.GetComponent<BaseCard>();
+			card = btn.gameObject.GetComponent<BaseCard>();
 		}
 		if (baseObject != null)
 		{
@@ -242,9 +242,9 @@ public class ObjectList : MonoBehaviour
 				if (_selectedObjectList.Count < _selectedCount)
 				{
 					_selectedObjectList.Add(baseObject._idx, baseObject);
-					if (null != component)
+					if (null != card)
 					{
-						component.Select(isSelect: true);
+						card.Select(isSelect: true);
 					}
 					if (_selectDelegate != null)
 					{
@@ -268,8 +268,8 @@ public class ObjectList : MonoBehaviour
 		UpdateSeletedCardState(isSelect: true);
 		// Swaps in a fresh copy, so a dictionary held earlier from GetSelectedDictionary is no
 		// longer updated.
-		Dictionary<long, BaseObject> dictionary = new Dictionary<long, BaseObject>(_selectedObjectList);
-		_selectedObjectList = dictionary;
+		Dictionary<long, BaseObject> selectedCopy = new Dictionary<long, BaseObject>(_selectedObjectList);
+		_selectedObjectList = selectedCopy;
 	}
 
 	public Dictionary<long, BaseObject> GetSelectedDictionary()
@@ -283,15 +283,15 @@ public class ObjectList : MonoBehaviour
 	public BaseObject GetSelectedDataFromIndex(int i)
 	{
 		BaseObject result = null;
-		int num = 0;
+		int index = 0;
 		foreach (BaseObject value in _selectedObjectList.Values)
 		{
-			if (i == num)
+			if (i == index)
 			{
 				result = value;
 				break;
 			}
-			num++;
+			index++;
 		}
 		return result;
 	}
@@ -312,12 +312,12 @@ public class ObjectList : MonoBehaviour
 
 	public BaseCard FindBaseCard(long idx)
 	{
-		BaseCard[] componentsInChildren = _scrollView.gameObject.GetComponentsInChildren<BaseCard>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		BaseCard[] cards = _scrollView.gameObject.GetComponentsInChildren<BaseCard>();
+		for (int i = 0; i < cards.Length; i++)
 		{
-			if (componentsInChildren[i]._data != null && componentsInChildren[i]._data._idx == idx)
+			if (cards[i]._data != null && cards[i]._data._idx == idx)
 			{
-				return componentsInChildren[i];
+				return cards[i];
 			}
 		}
 		return null;
@@ -332,8 +332,8 @@ public class ObjectList : MonoBehaviour
 			_rowCount++;
 		}
 		_rowCount = System.Math.Max(_rowCount, 1);
-		UILabel component = _TopButtonObj.transform.Find("ListCount").Find("Label").GetComponent<UILabel>();
-		component.text = $"{_viewList.Count} / {_cardViewMaxCount}";
+		UILabel countLabel = _TopButtonObj.transform.Find("ListCount").Find("Label").GetComponent<UILabel>();
+		countLabel.text = $"{_viewList.Count} / {_cardViewMaxCount}";
 	}
 
 	public UIScrollView getScrollView()
@@ -374,28 +374,28 @@ public class ObjectList : MonoBehaviour
 
 	public void SelectListFromObjectIdx(long idx)
 	{
-		// When idx is absent, num ends as _viewList.Count and selects nothing.
-		int num = 0;
-		foreach (BaseObject viewList in _viewList)
+		// When idx is absent, viewIdx ends as _viewList.Count and selects nothing.
+		int viewIdx = 0;
+		foreach (BaseObject viewObject in _viewList)
 		{
-			if (viewList._idx == idx)
+			if (viewObject._idx == idx)
 			{
 				break;
 			}
-			num++;
+			viewIdx++;
 		}
-		Transform transform = null;
-		UIButton component = null;
-		foreach (Transform item in _scrollView.transform.Find("Col"))
+		Transform cardTransform = null;
+		UIButton button = null;
+		foreach (Transform row in _scrollView.transform.Find("Col"))
 		{
-			transform = item.transform.Find(num.ToString());
-			if (null != transform)
+			cardTransform = row.transform.Find(viewIdx.ToString());
+			if (null != cardTransform)
 			{
-				component = item.transform.Find(num.ToString()).GetComponent<UIButton>();
+				button = row.transform.Find(viewIdx.ToString()).GetComponent<UIButton>();
 				break;
 			}
 		}
-		OnSelectObject(component, num);
+		OnSelectObject(button, viewIdx);
 	}
 
 	public void releaseSeletedCard()
