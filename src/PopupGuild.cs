@@ -89,16 +89,16 @@ public class PopupGuild : PopupBase
 	{
 		PopupGuildRanking.ResetUpdateCur();
 		this._guildId = guildId;
-		Transform transform = base.transform.Find("Info");
-		Transform transform2 = base.transform.Find("GuildInfo");
-		this._name = transform2.Find("GuildName").Find("Label").GetComponent<UILabel>();
-		this._introduction = transform.Find("Introduction").Find("Label").GetComponent<UILabel>();
+		Transform infoRoot = base.transform.Find("Info");
+		Transform guildInfoRoot = base.transform.Find("GuildInfo");
+		this._name = guildInfoRoot.Find("GuildName").Find("Label").GetComponent<UILabel>();
+		this._introduction = infoRoot.Find("Introduction").Find("Label").GetComponent<UILabel>();
 		this._introduction.text = string.Empty;
-		this._memberCount = transform.Find("Member").Find("Label").GetComponent<UILabel>();
+		this._memberCount = infoRoot.Find("Member").Find("Label").GetComponent<UILabel>();
 		this._memberCount.text = string.Empty;
-		this._joinWay = transform.Find("JoinWay").Find("Label").GetComponent<UILabel>();
+		this._joinWay = infoRoot.Find("JoinWay").Find("Label").GetComponent<UILabel>();
 		this._joinWay.text = string.Empty;
-		this._nation = transform.Find("Location").Find("NationFlag").GetComponent<UISprite>();
+		this._nation = infoRoot.Find("Location").Find("NationFlag").GetComponent<UISprite>();
 		this._nation.spriteName = string.Empty;
 		this._tabRoot[1] = base.transform.Find("Chatting").gameObject;
 		this._tabRoot[1].gameObject.SetActive(true);
@@ -116,20 +116,20 @@ public class PopupGuild : PopupBase
 		this._listItemChat = ResManager.GetObject("Prefab/Object/", "Prefab_GuildChatItem");
 		this._accumMedal = base.transform.Find("Medal").Find("Count").GetComponent<UILabel>();
 		GameObject prefab = ResManager.GetObject("Prefab/Object/", "Prefab_GuildAgitEmblem");
-		Transform parent = transform2.Find("EmblemPosition");
+		Transform parent = guildInfoRoot.Find("EmblemPosition");
 		Util.RemoveChild(parent, true);
 		this._curEmblem = NGUITools.AddChild(parent.gameObject, prefab);
 		this._ap = base.transform.Find("Boss").Find("IsBoss").Find("ApInfo").Find("Ap").GetComponent<UILabel>();
 		this._apTime = base.transform.Find("Boss").Find("IsBoss").Find("ApInfo").Find("TimeLabel").GetComponent<UILabel>();
 		this.RequestInformation(false);
-		bool flag = false;
+		bool opensOnBoss = false;
 		// The popup opens on the boss tab while the boss is in state 1 or 2, and on the chat tab
 		// otherwise.
 		if (Global.Instance._GameData._newBossSchedule._state == 1 || Global.Instance._GameData._newBossSchedule._state == 2)
 		{
-			flag = true;
+			opensOnBoss = true;
 		}
-		if (flag)
+		if (opensOnBoss)
 		{
 			this.UpdateTab(PopupGuild.eTab.boss);
 		}
@@ -181,12 +181,12 @@ public class PopupGuild : PopupBase
 	public void UpdateListChat(List<GetGuildTabChatPramOutPutData> chatList, long lastChatIdx)
 	{
 		this.ChangeTab(PopupGuild.eTab.chat);
-		using (List<GameObject>.Enumerator enumerator = this._itemListChat.GetEnumerator())
+		using (List<GameObject>.Enumerator itemEnumerator = this._itemListChat.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (itemEnumerator.MoveNext())
 			{
-				GameObject current = enumerator.Current;
-				UnityEngine.Object.DestroyImmediate(current);
+				GameObject item = itemEnumerator.Current;
+				UnityEngine.Object.DestroyImmediate(item);
 			}
 		}
 		this._itemListChat.Clear();
@@ -199,154 +199,153 @@ public class PopupGuild : PopupBase
 		}
 		// New entries go in front of the cached ones, and the whole feed is rebuilt from
 		// _dataListChat on every call.
-		List<GetGuildTabChatPramOutPutData> list = new List<GetGuildTabChatPramOutPutData>();
-		list.AddRange(chatList);
-		list.AddRange(this._dataListChat);
+		List<GetGuildTabChatPramOutPutData> chats = new List<GetGuildTabChatPramOutPutData>();
+		chats.AddRange(chatList);
+		chats.AddRange(this._dataListChat);
 		this._dataListChat.Clear();
-		this._dataListChat.AddRange(list);
-		float num = 0f;
-		float num2 = num;
-		int num3 = 10;
-		int num4 = 126;
-		int num5 = 126;
-		int num6 = 34;
-		int num7 = 25;
-		float num8 = 0f;
-		GameObject gameObject = this._listItemChat;
-		using (List<GetGuildTabChatPramOutPutData>.Enumerator enumerator2 = this._dataListChat.GetEnumerator())
+		this._dataListChat.AddRange(chats);
+		float contentHeight = 0f;
+		int rowGap = 10;
+		int otherChatHeight = 126;
+		int myChatHeight = 126;
+		int noticeHeight = 34;
+		int chatOffsetY = 25;
+		float firstHalfHeight = 0f;
+		GameObject itemPrefab = this._listItemChat;
+		using (List<GetGuildTabChatPramOutPutData>.Enumerator chatEnumerator = this._dataListChat.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (chatEnumerator.MoveNext())
 			{
-				GetGuildTabChatPramOutPutData current2 = enumerator2.Current;
+				GetGuildTabChatPramOutPutData chat = chatEnumerator.Current;
 				// Only types 1 to 8 get a row. Other types stay in _dataListChat but make no row
 				// and never advance _lastChatIdx.
-				if (current2._type != 1 && current2._type != 2 && current2._type != 3 && current2._type != 4 && current2._type != 5 && current2._type != 6 && current2._type != 7 && current2._type != 8)
+				if (chat._type != 1 && chat._type != 2 && chat._type != 3 && chat._type != 4 && chat._type != 5 && chat._type != 6 && chat._type != 7 && chat._type != 8)
 				{
 					continue;
 				}
-				GameObject gameObject2 = NGUITools.AddChild(this._listGridChat.gameObject, gameObject);
-				this._itemListChat.Add(gameObject2);
+				GameObject row = NGUITools.AddChild(this._listGridChat.gameObject, itemPrefab);
+				this._itemListChat.Add(row);
 				// _lastChatIdx is the highest idx shown so far. RequestTab sends it so the server
 				// can return only later messages.
-				if (current2._idx > this._lastChatIdx)
+				if (chat._idx > this._lastChatIdx)
 				{
-					this._lastChatIdx = current2._idx;
+					this._lastChatIdx = chat._idx;
 				}
-				gameObject2.name = string.Format("{0}", current2._idx);
-				float num9 = 0f;
-				float num10 = 0f;
-				Transform transform = null;
-				UILabel component = null;
-				if (current2._type == 1)
+				row.name = string.Format("{0}", chat._idx);
+				float offsetY = 0f;
+				float rowHeight = 0f;
+				Transform rowRoot = null;
+				UILabel textLabel = null;
+				if (chat._type == 1)
 				{
-					if (current2._userId != Global.Instance._GameData._userId)
+					if (chat._userId != Global.Instance._GameData._userId)
 					{
-						transform = gameObject2.transform.Find("Other");
-						num10 = num4;
-						num9 = num7;
+						rowRoot = row.transform.Find("Other");
+						rowHeight = otherChatHeight;
+						offsetY = chatOffsetY;
 					}
 					else
 					{
-						transform = gameObject2.transform.Find("My");
-						num10 = num5;
-						num9 = num7;
+						rowRoot = row.transform.Find("My");
+						rowHeight = myChatHeight;
+						offsetY = chatOffsetY;
 					}
-					UILabel component2 = transform.Find("Name").GetComponent<UILabel>();
-					component2.text = current2._userName;
-					component = transform.Find("Chatting").GetComponent<UILabel>();
-					component.text = current2._chat;
-					UILabel component3 = transform.Find("Time").GetComponent<UILabel>();
+					UILabel nameLabel = rowRoot.Find("Name").GetComponent<UILabel>();
+					nameLabel.text = chat._userName;
+					textLabel = rowRoot.Find("Chatting").GetComponent<UILabel>();
+					textLabel.text = chat._chat;
+					UILabel timeLabel = rowRoot.Find("Time").GetComponent<UILabel>();
 					// The dates are compared on the UTC clock shifted by nine hours, so _addTime
 					// is read in that same offset. A message from the same calendar day, from the
 					// day before, or from an older day each uses its own format string.
 					DateTime utcNow = DateTime.UtcNow.AddHours(9.0);
-					DateTime dateTime = utcNow.AddDays(-1.0);
-					if (current2._addTime.Year == utcNow.Year && current2._addTime.DayOfYear == utcNow.DayOfYear)
+					DateTime yesterday = utcNow.AddDays(-1.0);
+					if (chat._addTime.Year == utcNow.Year && chat._addTime.DayOfYear == utcNow.DayOfYear)
 					{
-						component3.text = string.Format(TableManager.String(60217, 0), current2._addTime.Hour, current2._addTime.Minute);
+						timeLabel.text = string.Format(TableManager.String(60217, 0), chat._addTime.Hour, chat._addTime.Minute);
 					}
-					else if (current2._addTime.Year == dateTime.Year && current2._addTime.DayOfYear == dateTime.DayOfYear)
+					else if (chat._addTime.Year == yesterday.Year && chat._addTime.DayOfYear == yesterday.DayOfYear)
 					{
-						component3.text = string.Format(TableManager.String(60218, 0), current2._addTime.Hour, current2._addTime.Minute);
+						timeLabel.text = string.Format(TableManager.String(60218, 0), chat._addTime.Hour, chat._addTime.Minute);
 					}
 					else
 					{
-						component3.text = string.Format(TableManager.String(60219, 0), current2._addTime.Hour, current2._addTime.Minute);
+						timeLabel.text = string.Format(TableManager.String(60219, 0), chat._addTime.Hour, chat._addTime.Minute);
 					}
 				}
-				else if (current2._type == 2 || current2._type == 3)
+				else if (chat._type == 2 || chat._type == 3)
 				{
-					transform = gameObject2.transform.Find("Notice");
-					num10 = num6;
-					component = transform.Find("Label").GetComponent<UILabel>();
-					if (current2._type == 2)
+					rowRoot = row.transform.Find("Notice");
+					rowHeight = noticeHeight;
+					textLabel = rowRoot.Find("Label").GetComponent<UILabel>();
+					if (chat._type == 2)
 					{
-						component.text = string.Format(TableManager.String(60417, 0), current2._userName);
+						textLabel.text = string.Format(TableManager.String(60417, 0), chat._userName);
 					}
-					else if (current2._type == 3)
+					else if (chat._type == 3)
 					{
-						component.text = string.Format(TableManager.String(60418, 0), current2._userName);
+						textLabel.text = string.Format(TableManager.String(60418, 0), chat._userName);
 					}
 				}
-				else if (current2._type == 4 || current2._type == 5)
+				else if (chat._type == 4 || chat._type == 5)
 				{
-					transform = gameObject2.transform.Find("Vote");
-					num10 = num6;
-					component = transform.Find("Label").GetComponent<UILabel>();
-					if (current2._type == 4)
+					rowRoot = row.transform.Find("Vote");
+					rowHeight = noticeHeight;
+					textLabel = rowRoot.Find("Label").GetComponent<UILabel>();
+					if (chat._type == 4)
 					{
-						component.text = string.Format(TableManager.String(60554, 0), new object[0]);
+						textLabel.text = string.Format(TableManager.String(60554, 0), new object[0]);
 					}
-					else if (current2._type == 5)
+					else if (chat._type == 5)
 					{
-						component.text = string.Format(TableManager.String(60561, 0), new object[0]);
+						textLabel.text = string.Format(TableManager.String(60561, 0), new object[0]);
 					}
 				}
-				else if (current2._type == 6 || current2._type == 7 || current2._type == 8)
+				else if (chat._type == 6 || chat._type == 7 || chat._type == 8)
 				{
-					transform = gameObject2.transform.Find("Notice");
-					num10 = num6;
-					string text = string.Empty;
+					rowRoot = row.transform.Find("Notice");
+					rowHeight = noticeHeight;
+					string facilityName = string.Empty;
 					// For facility events _userId holds the facility id and not a user id. An
 					// unknown id leaves the name empty.
-					DesignAgitFacility agitFacility = TableManager.Instance.GetAgitFacility(current2._userId);
+					DesignAgitFacility agitFacility = TableManager.Instance.GetAgitFacility(chat._userId);
 					if (agitFacility != null)
 					{
-						text = TableManager.String(agitFacility._name, 0);
+						facilityName = TableManager.String(agitFacility._name, 0);
 					}
-					component = transform.Find("Label").GetComponent<UILabel>();
-					if (current2._type == 6)
+					textLabel = rowRoot.Find("Label").GetComponent<UILabel>();
+					if (chat._type == 6)
 					{
-						component.text = string.Format(TableManager.String(106991, 0), text);
+						textLabel.text = string.Format(TableManager.String(106991, 0), facilityName);
 					}
-					else if (current2._type == 7)
+					else if (chat._type == 7)
 					{
-						component.text = string.Format(TableManager.String(106994, 0), text);
+						textLabel.text = string.Format(TableManager.String(106994, 0), facilityName);
 					}
-					else if (current2._type == 8)
+					else if (chat._type == 8)
 					{
-						component.text = string.Format(TableManager.String(106993, 0), text);
+						textLabel.text = string.Format(TableManager.String(106993, 0), facilityName);
 					}
 				}
-				transform.gameObject.SetActive(true);
+				rowRoot.gameObject.SetActive(true);
 				// Rows stack upward from 0. Each row adds half its height before it is placed and
-				// half after, then a gap of num3. Example: a chat row of height 126 followed by a
+				// half after, then a gap of rowGap. Example: a chat row of height 126 followed by a
 				// notice of height 34 puts the chat row at 63+25=88 and the notice at 136+17=153,
 				// and the running total ends at 180.
-				num2 += num10 / 2f;
-				if (1f >= num8)
+				contentHeight += rowHeight / 2f;
+				if (1f >= firstHalfHeight)
 				{
-					num8 = num10 / 2f;
+					firstHalfHeight = rowHeight / 2f;
 				}
-				gameObject2.transform.localPosition = new Vector3(gameObject2.transform.localPosition.x, num2 + num9, gameObject2.transform.localPosition.z);
-				num2 += num10 / 2f;
-				num2 += num3;
+				row.transform.localPosition = new Vector3(row.transform.localPosition.x, contentHeight + offsetY, row.transform.localPosition.z);
+				contentHeight += rowHeight / 2f;
+				contentHeight += rowGap;
 			}
 		}
 		this._listScrollViewChat.ResetPosition();
 		// The trailing gap is left out of the height. Content shorter than 560 disables scrolling,
 		// so a short feed cannot be dragged.
-		if (560f > num2 - num3)
+		if (560f > contentHeight - rowGap)
 		{
 			this._listScrollViewChat.enabled = false;
 		}
@@ -357,7 +356,7 @@ public class PopupGuild : PopupBase
 	}
 	private void UpdateTime()
 	{
-		DateTime dateTime = DateTime.UtcNow.AddHours(9.0);
+		DateTime now = DateTime.UtcNow.AddHours(9.0);
 		if (this._autoStartTime != null)
 		{
 			if (Global.Instance._GameData._newBossSchedule._state == 1)
@@ -365,19 +364,19 @@ public class PopupGuild : PopupBase
 				// The rage phase ends _rageTimeValue minutes after _rageTime. The battle phase and
 				// the runaway phase both count from _time, using _battleTimeValue and
 				// _restTimeValue.
-				TimeSpan timeSpan = Global.Instance._GameData._newBossSchedule._rageTime.AddMinutes((double)((float)Global.Instance._GameData._newBossSchedule._rageTimeValue)) - dateTime;
-				if (timeSpan.TotalMilliseconds > 0.0)
+				TimeSpan rageTimeLeft = Global.Instance._GameData._newBossSchedule._rageTime.AddMinutes((double)((float)Global.Instance._GameData._newBossSchedule._rageTimeValue)) - now;
+				if (rageTimeLeft.TotalMilliseconds > 0.0)
 				{
 					// Over one day shows days and hours. Over 60 seconds shows hours and minutes.
 					// The last minute shows a fixed string. Example: 90000 seconds shows as 1 day
 					// 1 hour.
-					if (timeSpan.TotalSeconds > 86400.0)
+					if (rageTimeLeft.TotalSeconds > 86400.0)
 					{
-						this._autoStartTime.text = string.Format(TableManager.String(60283, 0), timeSpan.Days, timeSpan.Hours);
+						this._autoStartTime.text = string.Format(TableManager.String(60283, 0), rageTimeLeft.Days, rageTimeLeft.Hours);
 					}
-					else if (timeSpan.TotalSeconds > 60.0)
+					else if (rageTimeLeft.TotalSeconds > 60.0)
 					{
-						this._autoStartTime.text = string.Format(TableManager.String(60566, 0), timeSpan.Hours, timeSpan.Minutes);
+						this._autoStartTime.text = string.Format(TableManager.String(60566, 0), rageTimeLeft.Hours, rageTimeLeft.Minutes);
 					}
 					else
 					{
@@ -394,16 +393,16 @@ public class PopupGuild : PopupBase
 			}
 			else if (Global.Instance._GameData._newBossSchedule._state == 2)
 			{
-				TimeSpan timeSpan2 = Global.Instance._GameData._newBossSchedule._time.AddMinutes((double)((float)Global.Instance._GameData._newBossSchedule._battleTimeValue)) - dateTime;
-				if (timeSpan2.TotalMilliseconds > 0.0)
+				TimeSpan battleTimeLeft = Global.Instance._GameData._newBossSchedule._time.AddMinutes((double)((float)Global.Instance._GameData._newBossSchedule._battleTimeValue)) - now;
+				if (battleTimeLeft.TotalMilliseconds > 0.0)
 				{
-					if (timeSpan2.TotalSeconds > 86400.0)
+					if (battleTimeLeft.TotalSeconds > 86400.0)
 					{
-						this._autoStartTime.text = string.Format(TableManager.String(60283, 0), timeSpan2.Days, timeSpan2.Hours);
+						this._autoStartTime.text = string.Format(TableManager.String(60283, 0), battleTimeLeft.Days, battleTimeLeft.Hours);
 					}
-					else if (timeSpan2.TotalSeconds > 60.0)
+					else if (battleTimeLeft.TotalSeconds > 60.0)
 					{
-						this._autoStartTime.text = string.Format(TableManager.String(60566, 0), timeSpan2.Hours, timeSpan2.Minutes);
+						this._autoStartTime.text = string.Format(TableManager.String(60566, 0), battleTimeLeft.Hours, battleTimeLeft.Minutes);
 					}
 					else
 					{
@@ -419,12 +418,12 @@ public class PopupGuild : PopupBase
 		}
 		if (this._runawayTime != null)
 		{
-			TimeSpan timeSpan3 = Global.Instance._GameData._newBossSchedule._time.AddMinutes((double)((float)Global.Instance._GameData._newBossSchedule._restTimeValue)) - dateTime;
-			if (timeSpan3.TotalMilliseconds > 0.0)
+			TimeSpan runawayTimeLeft = Global.Instance._GameData._newBossSchedule._time.AddMinutes((double)((float)Global.Instance._GameData._newBossSchedule._restTimeValue)) - now;
+			if (runawayTimeLeft.TotalMilliseconds > 0.0)
 			{
 				// Only Hours and Minutes are shown here, so any whole days in the span are not
 				// shown.
-				this._runawayTime.text = string.Format(TableManager.String(60284, 0), timeSpan3.Hours, timeSpan3.Minutes);
+				this._runawayTime.text = string.Format(TableManager.String(60284, 0), runawayTimeLeft.Hours, runawayTimeLeft.Minutes);
 			}
 			else
 			{
@@ -441,12 +440,12 @@ public class PopupGuild : PopupBase
 		{
 			return;
 		}
-		int num = Global.Instance._GameData._newBossAP;
-		int num2 = int.Parse(TableManager.Instance.GetGameConfig("tryPointLimit"));
-		this._ap.text = num.ToString();
+		int ap = Global.Instance._GameData._newBossAP;
+		int apLimit = int.Parse(TableManager.Instance.GetGameConfig("tryPointLimit"));
+		this._ap.text = ap.ToString();
 		// At or above the tryPointLimit config, AP is full and a fixed string replaces the regen
 		// countdown.
-		if (num >= num2)
+		if (ap >= apLimit)
 		{
 			this._apTime.text = TableManager.String(60565, 0);
 		}
@@ -461,69 +460,69 @@ public class PopupGuild : PopupBase
 		// previous phase. Each branch below sets only the label it needs.
 		this._runawayTime = null;
 		this._autoStartTime = null;
-		Transform transform = this._tabRoot[2].transform;
+		Transform bossRoot = this._tabRoot[2].transform;
 		this.ChangeTab(PopupGuild.eTab.boss);
 		// State 0 means there is no boss. State 3 is the runaway view. States 1 and 2 use the
 		// IsBoss view.
 		if (newBossSchedule._state == 0)
 		{
-			transform.Find("NoBoss").gameObject.SetActive(true);
-			transform.Find("IsBoss").gameObject.SetActive(false);
-			transform.Find("BossRunaway").gameObject.SetActive(false);
+			bossRoot.Find("NoBoss").gameObject.SetActive(true);
+			bossRoot.Find("IsBoss").gameObject.SetActive(false);
+			bossRoot.Find("BossRunaway").gameObject.SetActive(false);
 		}
 		else
 		{
-			transform.Find("NoBoss").gameObject.SetActive(false);
-			UILabel uILabel = null;
-			UISprite uISprite = null;
+			bossRoot.Find("NoBoss").gameObject.SetActive(false);
+			UILabel label = null;
+			UISprite sprite = null;
 			DesignGuildBossSchedule guildBossSchedule = TableManager.Instance.GetGuildBossSchedule(newBossSchedule._schedule);
 			DesignMonster monster = TableManager.Instance.GetMonster(newBossSchedule._bossId);
-			Transform transform2 = transform.Find("IsBoss");
-			Transform transform3 = transform.Find("BossRunaway");
+			Transform isBossRoot = bossRoot.Find("IsBoss");
+			Transform runawayRoot = bossRoot.Find("BossRunaway");
 			// AP info and the ranking button are shown only in state 2.
-			transform2.Find("ApInfo").gameObject.SetActive(newBossSchedule._state == 2);
+			isBossRoot.Find("ApInfo").gameObject.SetActive(newBossSchedule._state == 2);
 			if (newBossSchedule._state == 3)
 			{
-				transform2.gameObject.SetActive(false);
-				transform3.gameObject.SetActive(true);
-				this._runawayTime = transform3.Find("TimeLabel").GetComponent<UILabel>();
+				isBossRoot.gameObject.SetActive(false);
+				runawayRoot.gameObject.SetActive(true);
+				this._runawayTime = runawayRoot.Find("TimeLabel").GetComponent<UILabel>();
 				this.UpdateTime();
 			}
 			else
 			{
-				transform2.gameObject.SetActive(true);
-				transform3.gameObject.SetActive(false);
-				Transform transform4 = transform2.Find("RageInfo");
-				Transform transform5 = transform2.Find("BossHpInfo");
-				transform2.Find("BossRankingBtn").gameObject.SetActive(newBossSchedule._state == 2);
-				uISprite = transform2.Find("BannerImage").GetComponent<UISprite>();
-				uISprite.atlas = ResManager.GetAtlas(guildBossSchedule._folder, guildBossSchedule._atlas);
-				uISprite.spriteName = guildBossSchedule._image;
+				isBossRoot.gameObject.SetActive(true);
+				runawayRoot.gameObject.SetActive(false);
+				Transform rageInfo = isBossRoot.Find("RageInfo");
+				Transform bossHpInfo = isBossRoot.Find("BossHpInfo");
+				isBossRoot.Find("BossRankingBtn").gameObject.SetActive(newBossSchedule._state == 2);
+				sprite = isBossRoot.Find("BannerImage").GetComponent<UISprite>();
+				sprite.atlas = ResManager.GetAtlas(guildBossSchedule._folder, guildBossSchedule._atlas);
+				sprite.spriteName = guildBossSchedule._image;
 				DesignWorldGroup worldGroup = TableManager.Instance.GetWorldGroup(guildBossSchedule._worldGroup);
-				uILabel = transform2.Find("AreaName").GetComponent<UILabel>();
-				uILabel.text = TableManager.String(worldGroup._name, 0);
-				uILabel = transform2.Find("BossName").GetComponent<UILabel>();
-				uILabel.text = TableManager.String(monster._name, 0);
+				label = isBossRoot.Find("AreaName").GetComponent<UILabel>();
+				label.text = TableManager.String(worldGroup._name, 0);
+				label = isBossRoot.Find("BossName").GetComponent<UILabel>();
+				label.text = TableManager.String(monster._name, 0);
 				if (newBossSchedule._state == 1)
 				{
-					transform4.gameObject.SetActive(true);
-					transform5.gameObject.SetActive(false);
-					uILabel = transform4.Find("MyPoint").GetComponent<UILabel>();
-					float num = 1f;
+					rageInfo.gameObject.SetActive(true);
+					bossHpInfo.gameObject.SetActive(false);
+					label = rageInfo.Find("MyPoint").GetComponent<UILabel>();
+					float ragePercent = 1f;
 					// This is the player's share of the guild's rage as a percentage. Example: 30
 					// out of 120 gives 25. A player rage of 0 skips the division.
 					if (newBossUser._rage == 0)
 					{
-						num = 0f;
+						ragePercent = 0f;
 					}
 					else
 					{
-						num = newBossUser._rage / (float)newBossSchedule._rage * 100f;
+						ragePercent = newBossUser._rage / (float)newBossSchedule._rage * 100f;
 					}
-					uILabel.text = string.Format(TableManager.String(60282, 0), newBossUser._rage, num);
-					uILabel = transform4.Find("SumPoint").GetComponent<UILabel>();
-					uILabel.text = string.Format(TableManager.String((newBossSchedule._rage < guildBossSchedule._rageEffectDivisionMax) ? 60236 : 60237, 0), newBossSchedule._rage, guildBossSchedule._rageEffectDivisionMax);
-					UISlider slider = transform4.Find("Gauge").GetComponent<UISlider>();
+					label.text = string.Format(TableManager.String(60282, 0), newBossUser._rage, ragePercent);
+					label = rageInfo.Find("SumPoint").GetComponent<UILabel>();
+					label.text = string.Format(TableManager.String((newBossSchedule._rage < guildBossSchedule._rageEffectDivisionMax) ? 60236 : 60237, 0), newBossSchedule._rage, guildBossSchedule._rageEffectDivisionMax);
+					UISlider slider = rageInfo.Find("Gauge").GetComponent<UISlider>();
 					if (newBossSchedule._rage == 0)
 					{
 						slider.value = 0f;
@@ -534,144 +533,144 @@ public class PopupGuild : PopupBase
 						// current total.
 						slider.value = newBossSchedule._rage / (float)guildBossSchedule._rageEffectDivisionMax;
 					}
-					uISprite = slider.gameObject.GetComponent<UISprite>();
-					int num2 = guildBossSchedule.FindRageIndex(newBossSchedule._rage);
+					sprite = slider.gameObject.GetComponent<UISprite>();
+					int colorIndex = guildBossSchedule.FindRageIndex(newBossSchedule._rage);
 					// Rage at or above the maximum always uses the first colour pair. Below the
 					// maximum the colour follows FindRageIndex, and index 4 or above shares the
 					// last pair.
 					if (newBossSchedule._rage >= guildBossSchedule._rageEffectDivisionMax)
 					{
-						uISprite.gradientTop = Util.GetColor(255f, 1f, 1f);
-						uISprite.gradientBottom = Util.GetColor(94f, 0f, 0f);
+						sprite.gradientTop = Util.GetColor(255f, 1f, 1f);
+						sprite.gradientBottom = Util.GetColor(94f, 0f, 0f);
 					}
-					else if (num2 == 0)
+					else if (colorIndex == 0)
 					{
-						uISprite.gradientTop = Util.GetColor(255f, 209f, 67f);
-						uISprite.gradientBottom = Util.GetColor(233f, 88f, 12f);
+						sprite.gradientTop = Util.GetColor(255f, 209f, 67f);
+						sprite.gradientBottom = Util.GetColor(233f, 88f, 12f);
 					}
-					else if (num2 == 1)
+					else if (colorIndex == 1)
 					{
-						uISprite.gradientTop = Util.GetColor(172f, 255f, 65f);
-						uISprite.gradientBottom = Util.GetColor(66f, 171f, 1f);
+						sprite.gradientTop = Util.GetColor(172f, 255f, 65f);
+						sprite.gradientBottom = Util.GetColor(66f, 171f, 1f);
 					}
-					else if (num2 == 2)
+					else if (colorIndex == 2)
 					{
-						uISprite.gradientTop = Util.GetColor(62f, 190f, 255f);
-						uISprite.gradientBottom = Util.GetColor(1f, 85f, 191f);
+						sprite.gradientTop = Util.GetColor(62f, 190f, 255f);
+						sprite.gradientBottom = Util.GetColor(1f, 85f, 191f);
 					}
-					else if (num2 == 3)
+					else if (colorIndex == 3)
 					{
-						uISprite.gradientTop = Util.GetColor(187f, 58f, 255f);
-						uISprite.gradientBottom = Util.GetColor(106f, 1f, 186f);
+						sprite.gradientTop = Util.GetColor(187f, 58f, 255f);
+						sprite.gradientBottom = Util.GetColor(106f, 1f, 186f);
 					}
 					else
 					{
-						uISprite.gradientTop = Util.GetColor(255f, 94f, 0f);
-						uISprite.gradientBottom = Util.GetColor(155f, 3f, 1f);
+						sprite.gradientTop = Util.GetColor(255f, 94f, 0f);
+						sprite.gradientBottom = Util.GetColor(155f, 3f, 1f);
 					}
-					float num3 = 0f;
-					float num4 = slider.gameObject.GetComponent<UISprite>().width;
-					Transform transform6 = slider.transform.Find("MiniSummonMarker");
+					float markerX = 0f;
+					float gaugeWidth = slider.gameObject.GetComponent<UISprite>().width;
+					Transform summonMarker = slider.transform.Find("MiniSummonMarker");
 					// The summon marker sits at rageMin's fraction of the gauge width. Example:
 					// width 400, rageMin 30 and a maximum of 120 give x = 100.
-					num3 = num4 * (newBossSchedule._rageMin / (float)guildBossSchedule._rageEffectDivisionMax);
-					transform6.localPosition = new Vector3(num3, transform6.localPosition.y, transform6.localPosition.z);
-					num2 = 0;
-					GameObject gameObject = null;
+					markerX = gaugeWidth * (newBossSchedule._rageMin / (float)guildBossSchedule._rageEffectDivisionMax);
+					summonMarker.localPosition = new Vector3(markerX, summonMarker.localPosition.y, summonMarker.localPosition.z);
+					colorIndex = 0;
+					GameObject marker = null;
 					// The hidden RageMarker is only a template. One clone per _rageEffects entry
 					// is added on every call, each named by its key and coloured by its position
 					// in the enumeration.
-					GameObject gameObject2 = slider.transform.Find("RageMarker").gameObject;
-					gameObject2.SetActive(false);
-					foreach (KeyValuePair<int, int> current in guildBossSchedule._rageEffects)
+					GameObject markerTemplate = slider.transform.Find("RageMarker").gameObject;
+					markerTemplate.SetActive(false);
+					foreach (KeyValuePair<int, int> rageEffect in guildBossSchedule._rageEffects)
 					{
-						gameObject = NGUITools.AddChild(slider.gameObject, gameObject2);
-						gameObject.SetActive(true);
-						gameObject.name = current.Key.ToString();
-						num3 = num4 * (current.Key / (float)guildBossSchedule._rageEffectDivisionMax);
+						marker = NGUITools.AddChild(slider.gameObject, markerTemplate);
+						marker.SetActive(true);
+						marker.name = rageEffect.Key.ToString();
+						markerX = gaugeWidth * (rageEffect.Key / (float)guildBossSchedule._rageEffectDivisionMax);
 						// The fifth marker is shifted 14 units left. All other markers sit exactly
 						// at their key's fraction of the width.
-						gameObject.transform.localPosition = new Vector3(num3 - ((num2 == 4) ? 14 : 0), gameObject2.transform.localPosition.y, gameObject2.transform.localPosition.z);
-						uISprite = gameObject.GetComponent<UISprite>();
-						if (num2 == 0)
+						marker.transform.localPosition = new Vector3(markerX - ((colorIndex == 4) ? 14 : 0), markerTemplate.transform.localPosition.y, markerTemplate.transform.localPosition.z);
+						sprite = marker.GetComponent<UISprite>();
+						if (colorIndex == 0)
 						{
-							uISprite.color = Util.GetColor(165f, 255f, 78f);
+							sprite.color = Util.GetColor(165f, 255f, 78f);
 						}
-						else if (num2 == 1)
+						else if (colorIndex == 1)
 						{
-							uISprite.color = Util.GetColor(71f, 225f, 255f);
+							sprite.color = Util.GetColor(71f, 225f, 255f);
 						}
-						else if (num2 == 2)
+						else if (colorIndex == 2)
 						{
-							uISprite.color = Util.GetColor(248f, 100f, 255f);
+							sprite.color = Util.GetColor(248f, 100f, 255f);
 						}
-						else if (num2 == 3)
+						else if (colorIndex == 3)
 						{
-							uISprite.color = Util.GetColor(255f, 198f, 39f);
+							sprite.color = Util.GetColor(255f, 198f, 39f);
 						}
 						else
 						{
-							uISprite.color = Util.GetColor(255f, 41f, 41f);
+							sprite.color = Util.GetColor(255f, 41f, 41f);
 						}
-						num2++;
+						colorIndex++;
 					}
-					Transform transform7 = transform2.Find("AutoStartInfo");
+					Transform autoStartInfo = isBossRoot.Find("AutoStartInfo");
 					// The auto-start countdown appears only once guild rage reaches rageMin. This
 					// is the same condition the TryBtn handler checks before it offers to start.
 					if (newBossSchedule._rage >= newBossSchedule._rageMin)
 					{
-						transform7.gameObject.SetActive(true);
-						uILabel = transform7.Find("StaticLabel").GetComponent<UILabel>();
-						uILabel.text = TableManager.String(60286, 0);
-						this._autoStartTime = transform7.Find("TimeLabel").GetComponent<UILabel>();
+						autoStartInfo.gameObject.SetActive(true);
+						label = autoStartInfo.Find("StaticLabel").GetComponent<UILabel>();
+						label.text = TableManager.String(60286, 0);
+						this._autoStartTime = autoStartInfo.Find("TimeLabel").GetComponent<UILabel>();
 						this.UpdateTime();
 					}
 					else
 					{
-						transform7.gameObject.SetActive(false);
+						autoStartInfo.gameObject.SetActive(false);
 					}
 				}
 				else if (newBossSchedule._state == 2)
 				{
-					transform4.gameObject.SetActive(false);
-					transform5.gameObject.SetActive(true);
-					uILabel = transform5.Find("LevelLabel").GetComponent<UILabel>();
-					uILabel.text = newBossSchedule._lv.ToString();
-					uILabel = transform5.Find("HpLabel").GetComponent<UILabel>();
-					UISlider slider2 = transform5.Find("Gauge").GetComponent<UISlider>();
-					long num5 = newBossSchedule._hp;
+					rageInfo.gameObject.SetActive(false);
+					bossHpInfo.gameObject.SetActive(true);
+					label = bossHpInfo.Find("LevelLabel").GetComponent<UILabel>();
+					label.text = newBossSchedule._lv.ToString();
+					label = bossHpInfo.Find("HpLabel").GetComponent<UILabel>();
+					UISlider hpSlider = bossHpInfo.Find("Gauge").GetComponent<UISlider>();
+					long hp = newBossSchedule._hp;
 					// Max HP is the table HP multiplied by the HP_BALANCE config. The product is
 					// computed in int and only then widened to long. Example: 5000 × 3 = 15000.
-					long num6 = TableManager.Instance.GetGuildBossHp(newBossSchedule._schedule, newBossSchedule._lv) * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE"));
+					long maxHp = TableManager.Instance.GetGuildBossHp(newBossSchedule._schedule, newBossSchedule._lv) * Convert.ToInt32(TableManager.Instance.GetGameConfig("HP_BALANCE"));
 					// The displayed percentage is truncated, so 0.999 shows as 99. Zero or
 					// negative HP shows 0.
-					if (num5 > 0L)
+					if (hp > 0L)
 					{
-						float num7 = num5 / (float)num6;
-						uILabel.text = string.Format(TableManager.String(60594, 0), (int)(num7 * 100f));
-						slider2.value = num7;
+						float hpRate = hp / (float)maxHp;
+						label.text = string.Format(TableManager.String(60594, 0), (int)(hpRate * 100f));
+						hpSlider.value = hpRate;
 					}
 					else
 					{
-						uILabel.text = string.Format(TableManager.String(60594, 0), 0);
-						slider2.value = 0f;
+						label.text = string.Format(TableManager.String(60594, 0), 0);
+						hpSlider.value = 0f;
 					}
-					uILabel = transform5.Find("HpText").GetComponent<UILabel>();
+					label = bossHpInfo.Find("HpText").GetComponent<UILabel>();
 					// The label's authored text is captured once as a format string, because the
 					// next line overwrites that text.
 					if (string.IsNullOrEmpty(this.formatHpText))
 					{
-						this.formatHpText = uILabel.text;
+						this.formatHpText = label.text;
 					}
-					uILabel.text = string.Format(this.formatHpText, num5, num6);
-					Transform transform8 = transform2.Find("AutoStartInfo");
-					transform8.gameObject.SetActive(true);
-					uILabel = transform8.Find("StaticLabel").GetComponent<UILabel>();
-					uILabel.text = TableManager.String(60593, 0);
-					this._autoStartTime = transform8.Find("TimeLabel").GetComponent<UILabel>();
+					label.text = string.Format(this.formatHpText, hp, maxHp);
+					Transform autoStartInfo = isBossRoot.Find("AutoStartInfo");
+					autoStartInfo.gameObject.SetActive(true);
+					label = autoStartInfo.Find("StaticLabel").GetComponent<UILabel>();
+					label.text = TableManager.String(60593, 0);
+					this._autoStartTime = autoStartInfo.Find("TimeLabel").GetComponent<UILabel>();
 					this.UpdateTime();
-					UIButton component = transform2.Find("TryBtn").GetComponent<UIButton>();
-					component.isEnabled = true;
+					UIButton tryButton = isBossRoot.Find("TryBtn").GetComponent<UIButton>();
+					tryButton.isEnabled = true;
 				}
 			}
 		}
@@ -686,30 +685,30 @@ public class PopupGuild : PopupBase
 	{
 		this._voteData = voteData;
 		this._isVote = isVote;
-		GameObject gameObject = base.transform.Find("Buttons").Find("Vote").gameObject;
+		GameObject voteButton = base.transform.Find("Buttons").Find("Vote").gameObject;
 		// The owner never sees the vote button.
 		if (this._position == PopupGuildDetail.ePosition.owner)
 		{
-			gameObject.SetActive(false);
+			voteButton.SetActive(false);
 			return;
 		}
 		// A guild id or type of 0 means no vote is open.
 		if (this._voteData._guildId == 0 || this._voteData._type == 0)
 		{
-			gameObject.SetActive(false);
+			voteButton.SetActive(false);
 			return;
 		}
-		gameObject.SetActive(true);
-		UILabel component = gameObject.transform.Find("Label").GetComponent<UILabel>();
+		voteButton.SetActive(true);
+		UILabel label = voteButton.transform.Find("Label").GetComponent<UILabel>();
 		// Players who have already voted, and the proposer, see the agree count against the limit.
 		// Everyone else sees the prompt to vote.
 		if (this._isVote || this._voteData._proposerUserId == Global.Instance._GameData._userId)
 		{
-			component.text = string.Format(TableManager.String(60556, 0), this._voteData._agreeCount, this._voteData._agreeLimit);
+			label.text = string.Format(TableManager.String(60556, 0), this._voteData._agreeCount, this._voteData._agreeLimit);
 		}
 		else
 		{
-			component.text = TableManager.String(60555, 0);
+			label.text = TableManager.String(60555, 0);
 		}
 	}
 	public void UpdateAgitInfo(AgitPramOutPutData agitInfo)
@@ -753,10 +752,10 @@ public class PopupGuild : PopupBase
 		else if (btn.gameObject.name.Equals("NoticeBtn"))
 		{
 			this._noticeBtn = btn;
-			EventDelegate onSubmit2 = new EventDelegate(this, "OnSubmitNotice");
+			EventDelegate onSubmit = new EventDelegate(this, "OnSubmitNotice");
 			InstanceInput.Instance.Reset();
 			InstanceInput.Instance.GetInput().characterLimit = 80;
-			InstanceInput.Instance.SetOnSubmit(onSubmit2);
+			InstanceInput.Instance.SetOnSubmit(onSubmit);
 			InstanceInput.Instance.Select();
 		}
 		else if (btn.gameObject.name.Equals("RankingBtn"))
@@ -807,14 +806,14 @@ public class PopupGuild : PopupBase
 		{
 			if (Global.Instance._GameData._newBossSchedule._state == 1)
 			{
-				bool flag = false;
+				bool canStart = false;
 				// In the rage phase only owner or sameOwner can start the battle, and only once
 				// rage has reached rageMin. Everyone else gets the same message.
 				if (this._position == PopupGuildDetail.ePosition.owner || this._position == PopupGuildDetail.ePosition.sameOwner)
 				{
-					flag = true;
+					canStart = true;
 				}
-				if (flag)
+				if (canStart)
 				{
 					if (Global.Instance._GameData._newBossSchedule._rage >= Global.Instance._GameData._newBossSchedule._rageMin)
 					{
@@ -840,9 +839,9 @@ public class PopupGuild : PopupBase
 					return;
 				}
 				PopupBattle popupBattle = PopupManager.Instance.Show<PopupBattle>(PopupManager.PopupType.Battle, Define.PopupAnimation.Open, true);
-				List<int> list = new List<int>();
-				list.Add(Global.Instance._GameData._newBossSchedule._bossId);
-				popupBattle.InitPopup(0, list, Battle.BattleType.Battle_NewBossMonster, 0L, Global.Instance._GameData._newBossSchedule._bossId, null, null);
+				List<int> bossIds = new List<int>();
+				bossIds.Add(Global.Instance._GameData._newBossSchedule._bossId);
+				popupBattle.InitPopup(0, bossIds, Battle.BattleType.Battle_NewBossMonster, 0L, Global.Instance._GameData._newBossSchedule._bossId, null, null);
 			}
 		}
 		else if (btn.gameObject.name.Equals("RageGauge"))
@@ -882,19 +881,19 @@ public class PopupGuild : PopupBase
 	}
 	public void OnSubmitChat()
 	{
-		string @string = InstanceInput.Instance.GetString();
+		string text = InstanceInput.Instance.GetString();
 		// The text is cut to 80 characters before the empty check. 80 is the same limit set on the
 		// input field.
-		if (80 < @string.Length)
+		if (80 < text.Length)
 		{
-			@string = @string.Substring(0, 80);
+			text = text.Substring(0, 80);
 		}
-		if (string.IsNullOrEmpty(@string))
+		if (string.IsNullOrEmpty(text))
 		{
 			return;
 		}
 		WWWAddGuildChat wWWAddGuildChat = WebConnector.Instance.Add<WWWAddGuildChat>();
-		wWWAddGuildChat._inputParam._chat = @string;
+		wWWAddGuildChat._inputParam._chat = text;
 		wWWAddGuildChat.Req();
 	}
 	public void AddChat()
@@ -903,18 +902,18 @@ public class PopupGuild : PopupBase
 	}
 	public void OnSubmitNotice()
 	{
-		string @string = InstanceInput.Instance.GetString();
-		if (80 < @string.Length)
+		string text = InstanceInput.Instance.GetString();
+		if (80 < text.Length)
 		{
-			@string = @string.Substring(0, 80);
+			text = text.Substring(0, 80);
 		}
 		// An unchanged notice sends nothing. Otherwise _guildInfo is changed before the request
 		// goes out, and that whole object is sent as the change.
-		if (this._guildInfo._notice.Equals(@string))
+		if (this._guildInfo._notice.Equals(text))
 		{
 			return;
 		}
-		this._guildInfo._notice = @string;
+		this._guildInfo._notice = text;
 		WWWChangeGuild wWWChangeGuild = WebConnector.Instance.Add<WWWChangeGuild>();
 		wWWChangeGuild._inputParam._data = this._guildInfo;
 		wWWChangeGuild._reqButton = this._noticeBtn;
