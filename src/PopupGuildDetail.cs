@@ -665,11 +665,11 @@ public class PopupGuildDetail : PopupBase
 		_itemList.Clear();
 		_dataList.Clear();
 
-		GameObject item2 = _listItem;
+		GameObject itemPrefab = _listItem;
 
 		foreach (var data in response._listData)
 		{
-			GameObject addItem = NGUITools.AddChild(_list, item2);
+			GameObject addItem = NGUITools.AddChild(_list, itemPrefab);
 			_itemList.Add(addItem);
 			_dataList.Add(data);
 			addItem.name = string.Format("{0}",data._userId);
