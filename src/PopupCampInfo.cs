@@ -182,11 +182,11 @@ public class PopupCampInfo : PopupBase
 			GameObject go = NGUITools.AddChild( listTransform.gameObject, itemCardObject );
 			itemCard = go.GetComponent<ItemCard>();
 			ItemCard itemcard = itemCard.GetComponent<ItemCard>();
-			Item item1=new Item();
-			item1._designId = data._id;
-			item1._count = data._count;
-			item1._isCondition = true;
-			itemcard.setCard( item1, BaseCard.CardType.Item_SearchDrop, false, _itemToolTip );
+			Item findItem=new Item();
+			findItem._designId = data._id;
+			findItem._count = data._count;
+			findItem._isCondition = true;
+			itemcard.setCard( findItem, BaseCard.CardType.Item_SearchDrop, false, _itemToolTip );
 		}
 		listTransform.GetComponent<UIGrid>().Reposition();
 	}
