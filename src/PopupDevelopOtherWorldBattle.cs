@@ -285,11 +285,11 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		string data;
 		string[] charList;
 		string[] monList;
-		List<long> list = new List<long>();
+		List<long> charIdxList = new List<long>();
 
 		data = "";
 		data = Option.GetOption(Option.OptionType.BattleTestChar1List, string.Empty);
-		list = new List<long>();
+		charIdxList = new List<long>();
 		// A missing or empty option leaves the list empty. RemoveEmptyEntries skips gaps such as
 		// "12,,34". A non-numeric entry makes long.Parse throw.
 		if (!string.IsNullOrEmpty(data))
@@ -298,26 +298,26 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 			charList = data.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string idx in charList)
 			{
-				list.Add(long.Parse(idx));
+				charIdxList.Add(long.Parse(idx));
 			}
 		}
 
 		data = "";
 		data = Option.GetOption(Option.OptionType.BattleTestMon1List, string.Empty);
-		List<long> list2 = new List<long>();
+		List<long> monIdxList = new List<long>();
 		if (!string.IsNullOrEmpty(data))
 		{
 			//데이타가 존재한다면
 			monList = data.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string idx in monList)
 			{
-				list2.Add(long.Parse(idx));
+				monIdxList.Add(long.Parse(idx));
 			}
 		}
 
-		if (0 < (list.Count))
+		if (0 < (charIdxList.Count))
 		{
-			foreach (long charIdx in list)
+			foreach (long charIdx in charIdxList)
 			{
 				BaseObject obj = Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(charIdx);
 
@@ -328,9 +328,9 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 				}
 			}
 		}
-		if (0 < (list2.Count))
+		if (0 < (monIdxList.Count))
 		{
-			foreach (long monIdx in list2)
+			foreach (long monIdx in monIdxList)
 			{
 				BaseObject obj = Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(monIdx);
 
@@ -345,33 +345,33 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 		data = "";
 		data = Option.GetOption(Option.OptionType.BattleTestChar2List, string.Empty);
 		// The same two lists are reused for player 2, so they are cleared first.
-		list.Clear();
+		charIdxList.Clear();
 		if (!string.IsNullOrEmpty(data))
 		{
 			//데이타가 존재한다면
 			charList = data.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string idx in charList)
 			{
-				list.Add(long.Parse(idx));
+				charIdxList.Add(long.Parse(idx));
 			}
 		}
 
 		data = "";
 		data = Option.GetOption(Option.OptionType.BattleTestMon2List, string.Empty);
-		list2.Clear();
+		monIdxList.Clear();
 		if (!string.IsNullOrEmpty(data))
 		{
 			//데이타가 존재한다면
 			monList = data.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string idx in monList)
 			{
-				list2.Add(long.Parse(idx));
+				monIdxList.Add(long.Parse(idx));
 			}
 		}
 
-		if (0 < (list.Count))
+		if (0 < (charIdxList.Count))
 		{
-			foreach (long charIdx in list)
+			foreach (long charIdx in charIdxList)
 			{
 				BaseObject obj = Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(charIdx);
 
@@ -381,9 +381,9 @@ public class PopupDevelopOtherWorldBattle : PopupBase
 				}
 			}
 		}
-		if (0 < (list2.Count))
+		if (0 < (monIdxList.Count))
 		{
-			foreach (long monIdx in list2)
+			foreach (long monIdx in monIdxList)
 			{
 				BaseObject obj = Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(monIdx);
 
