@@ -25,12 +25,12 @@ public class PopupItemEquip : PopupBase
 	public void InitPopup(Character ownerCharacter)
 	{
 		DesignCharacterJob designCharacterJob = ownerCharacter.getDesignCharacterJob();
-		GameObject gameObject = NGUITools.AddChild(base.transform.Find("PositionList").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemList"));
-		gameObject.name = "ItemList";
-		GameObject gameObject2 = NGUITools.AddChild(base.transform.Find("Info").Find("PositionCard").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard"));
-		gameObject2.name = "CharacterCard";
-		UIGrid component = base.transform.Find("Info").Find("Item").Find("Grid").GetComponent<UIGrid>();
-		Util.RemoveChild(component.transform, true);
+		GameObject itemListObject = NGUITools.AddChild(base.transform.Find("PositionList").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemList"));
+		itemListObject.name = "ItemList";
+		GameObject characterCardObject = NGUITools.AddChild(base.transform.Find("Info").Find("PositionCard").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_CharacterCard"));
+		characterCardObject.name = "CharacterCard";
+		UIGrid itemGrid = base.transform.Find("Info").Find("Item").Find("Grid").GetComponent<UIGrid>();
+		Util.RemoveChild(itemGrid.transform, true);
 		this._beforeCharacter = ownerCharacter;
 		// Edits go to a copy, so the original character remains the baseline. updateToServer
 		// compares the copy against it when the screen closes.
@@ -42,17 +42,17 @@ public class PopupItemEquip : PopupBase
 		{
 			if (i < this._beforeCharacter.getMaxItemSlot())
 			{
-				GameObject gameObject3 = NGUITools.AddChild(component.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
-				gameObject3.name = string.Format("itemCard{0}", i + 1);
-				ItemCard itemCard = gameObject3.GetComponent<ItemCard>();
+				GameObject itemCardObject = NGUITools.AddChild(itemGrid.gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
+				itemCardObject.name = string.Format("itemCard{0}", i + 1);
+				ItemCard itemCard = itemCardObject.GetComponent<ItemCard>();
 				this._equipList.Add(itemCard);
 				// The button handler matches the name "itemCardN", set just above, to find the
 				// slot number, so the name format and the handler must stay in step.
-				SceneDirector.BuildButtonMessage(gameObject3, this, "onReleaseEquip");
+				SceneDirector.BuildButtonMessage(itemCardObject, this, "onReleaseEquip");
 			}
 		}
 		this._itemToolTip = base.gameObject.AddComponent<ItemCardToolTip>();
-		this._listScript = gameObject.AddComponent<ItemList>();
+		this._listScript = itemListObject.AddComponent<ItemList>();
 		this._listScript._toolTipScript = this._itemToolTip;
 		this._listScript._isCloneInventory = true;
 		// The list works on a cloned inventory, so equipping and releasing here only move items in
@@ -71,11 +71,11 @@ public class PopupItemEquip : PopupBase
 			this._listScript.onSortAndFilter(ItemListSort.listFilter.Management, true, true);
 		}
 		this._listScript.transform.Find("TopButton").Find("ListCount").gameObject.SetActive(false);
-		this._InfoCard = gameObject2.GetComponent<CharacterCard>();
-		UIPanel component2 = base.gameObject.GetComponent<UIPanel>();
+		this._InfoCard = characterCardObject.GetComponent<CharacterCard>();
+		UIPanel popupPanel = base.gameObject.GetComponent<UIPanel>();
 		// The list panel's own depth is offset by this popup's depth so it draws above the popup.
 		// The tooltip depth is then pushed up by the same result so it stays on top of the list.
-		this._listScript.getScrollView().panel.depth = component2.depth + this._listScript.getScrollView().panel.depth;
+		this._listScript.getScrollView().panel.depth = popupPanel.depth + this._listScript.getScrollView().panel.depth;
 		this._listScript._toolTipScript._panelDepth += this._listScript.getScrollView().panel.depth;
 		this._equipInfoScrollView = base.transform.Find("Info").Find("ItemDescInfo").Find("Equip").Find("Scrollview").GetComponent<UIScrollView>();
 		this._equipInfo = this._equipInfoScrollView.transform.Find("Label").GetComponent<UILabel>();
@@ -105,7 +105,7 @@ public class PopupItemEquip : PopupBase
 	public bool checkEnchantFail(ref Item data)
 	{
 		bool result = false;
-		bool flag = false;
+		bool hasEmptySlot = false;
 		for (int i = 1; i <= this._afterCharacter.getMaxItemSlot(); i++)
 		{
 			Item item = null;
@@ -134,11 +134,11 @@ public class PopupItemEquip : PopupBase
 			// pointless and the result stays false.
 			if (item._designId < 1)
 			{
-				flag = true;
+				hasEmptySlot = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!hasEmptySlot)
 		{
 			return result;
 		}
@@ -183,10 +183,10 @@ public class PopupItemEquip : PopupBase
 		{
 			if (btn.name.Equals(string.Format("itemCard{0}", i)))
 			{
-				ItemCard component = btn.gameObject.GetComponent<ItemCard>();
-				if (null != component)
+				ItemCard itemCard = btn.gameObject.GetComponent<ItemCard>();
+				if (null != itemCard)
 				{
-					this.releaseEquip(component._designItem, i, (component._data != null) ? component._data._idx : 0L);
+					this.releaseEquip(itemCard._designItem, i, (itemCard._data != null) ? itemCard._data._idx : 0L);
 				}
 			}
 		}
@@ -195,14 +195,14 @@ public class PopupItemEquip : PopupBase
 	private void updateEquipSlot()
 	{
 		this.UpdateItemInfo(0L);
-		// num is the index of the card in _equipList, and index 0 maps to _itemSlot1. An empty
+		// slotIndex is the index of the card in _equipList, and index 0 maps to _itemSlot1. An empty
 		// slot, where idx is 0, is shown through a copy with _isCondition set, so the flag never
 		// reaches the character's own slot object.
-		int num = 0;
+		int slotIndex = 0;
 		foreach (ItemCard current in this._equipList)
 		{
 			Item data;
-			if (num == 0)
+			if (slotIndex == 0)
 			{
 				if (this._afterCharacter._itemSlot1._idx != 0L)
 				{
@@ -215,7 +215,7 @@ public class PopupItemEquip : PopupBase
 					current.setCard(data, BaseCard.CardType.Item_EquipIventory_SelectItem, false, this._itemToolTip);
 				}
 			}
-			else if (num == 1)
+			else if (slotIndex == 1)
 			{
 				if (this._afterCharacter._itemSlot2._idx != 0L)
 				{
@@ -228,7 +228,7 @@ public class PopupItemEquip : PopupBase
 					current.setCard(data, BaseCard.CardType.Item_EquipIventory_SelectItem, false, this._itemToolTip);
 				}
 			}
-			else if (num == 2)
+			else if (slotIndex == 2)
 			{
 				if (this._afterCharacter._itemSlot3._idx != 0L)
 				{
@@ -241,7 +241,7 @@ public class PopupItemEquip : PopupBase
 					current.setCard(data, BaseCard.CardType.Item_EquipIventory_SelectItem, false, this._itemToolTip);
 				}
 			}
-			else if (num == 3)
+			else if (slotIndex == 3)
 			{
 				if (this._afterCharacter._itemSlot4._idx != 0L)
 				{
@@ -254,7 +254,7 @@ public class PopupItemEquip : PopupBase
 					current.setCard(data, BaseCard.CardType.Item_EquipIventory_SelectItem, false, this._itemToolTip);
 				}
 			}
-			else if (num == 4)
+			else if (slotIndex == 4)
 			{
 				if (this._afterCharacter._itemSlot5._idx != 0L)
 				{
@@ -267,7 +267,7 @@ public class PopupItemEquip : PopupBase
 					current.setCard(data, BaseCard.CardType.Item_EquipIventory_SelectItem, false, this._itemToolTip);
 				}
 			}
-			num++;
+			slotIndex++;
 		}
 	}
 
@@ -308,27 +308,27 @@ public class PopupItemEquip : PopupBase
 					// The slot gets a copy, and one unit of the item is taken out of the cloned
 					// list. The list is then re-sorted with the current filter kept, which is the
 					// max value.
-					Item item2 = itemData.Copy();
-					this._listScript.delClonetem(item2, 1);
+					Item equipItem = itemData.Copy();
+					this._listScript.delClonetem(equipItem, 1);
 					if (i == 1)
 					{
-						this._afterCharacter._itemSlot1 = item2;
+						this._afterCharacter._itemSlot1 = equipItem;
 					}
 					else if (i == 2)
 					{
-						this._afterCharacter._itemSlot2 = item2;
+						this._afterCharacter._itemSlot2 = equipItem;
 					}
 					else if (i == 3)
 					{
-						this._afterCharacter._itemSlot3 = item2;
+						this._afterCharacter._itemSlot3 = equipItem;
 					}
 					else if (i == 4)
 					{
-						this._afterCharacter._itemSlot4 = item2;
+						this._afterCharacter._itemSlot4 = equipItem;
 					}
 					else if (i == 5)
 					{
-						this._afterCharacter._itemSlot5 = item2;
+						this._afterCharacter._itemSlot5 = equipItem;
 					}
 					this._listScript.onSortAndFilter(ItemListSort.listFilter.max, false, false);
 					break;
@@ -379,26 +379,26 @@ public class PopupItemEquip : PopupBase
 				this._listScript.addCloneItem(item, 1);
 				// A new default Item marks the slot as empty. Later code reads its fields without
 				// checking for null, so the slot must never be set to null.
-				Item itemData2 = new Item();
+				Item emptyItem = new Item();
 				if (i == 1)
 				{
-					this._afterCharacter._itemSlot1 = itemData2;
+					this._afterCharacter._itemSlot1 = emptyItem;
 				}
 				else if (i == 2)
 				{
-					this._afterCharacter._itemSlot2 = itemData2;
+					this._afterCharacter._itemSlot2 = emptyItem;
 				}
 				else if (i == 3)
 				{
-					this._afterCharacter._itemSlot3 = itemData2;
+					this._afterCharacter._itemSlot3 = emptyItem;
 				}
 				else if (i == 4)
 				{
-					this._afterCharacter._itemSlot4 = itemData2;
+					this._afterCharacter._itemSlot4 = emptyItem;
 				}
 				else if (i == 5)
 				{
-					this._afterCharacter._itemSlot5 = itemData2;
+					this._afterCharacter._itemSlot5 = emptyItem;
 				}
 				this._listScript.onSortAndFilter(ItemListSort.listFilter.max, false, false);
 			}
@@ -424,93 +424,93 @@ public class PopupItemEquip : PopupBase
 
 	public void updateToServer()
 	{
-		bool flag = false;
+		bool isChanged = false;
 		
-		// Only one flag is needed, so the else-if chain stops at the first slot whose design id,
-		// enchant level or magic id differs. The magic client id and attribution flag are sent but
+		// Only one isChanged is needed, so the else-if chain stops at the first slot whose design id,
+		// enchant level or magic id differs. The magic client id and attribution isChanged are sent but
 		// play no part in this test, so a change to only those fields sends nothing.
 		if (this._beforeCharacter._itemSlot1._designId != this._afterCharacter._itemSlot1._designId	||
 			this._beforeCharacter._itemSlot1._enchantLevel != this._afterCharacter._itemSlot1._enchantLevel ||
 			this._beforeCharacter._itemSlot1._magicId != this._afterCharacter._itemSlot1._magicId)
 		{
-			flag = true;
+			isChanged = true;
 		}
 		else if (this._beforeCharacter._itemSlot2._designId != this._afterCharacter._itemSlot2._designId ||
 			this._beforeCharacter._itemSlot2._enchantLevel != this._afterCharacter._itemSlot2._enchantLevel ||
 			this._beforeCharacter._itemSlot2._magicId != this._afterCharacter._itemSlot2._magicId)
 		{
-			flag = true;
+			isChanged = true;
 		}
 		else if (this._beforeCharacter._itemSlot3._designId != this._afterCharacter._itemSlot3._designId ||
 			this._beforeCharacter._itemSlot3._enchantLevel != this._afterCharacter._itemSlot3._enchantLevel ||
 			this._beforeCharacter._itemSlot3._magicId != this._afterCharacter._itemSlot3._magicId)
 		{
-			flag = true;
+			isChanged = true;
 		}
 		else if (this._beforeCharacter._itemSlot4._designId != this._afterCharacter._itemSlot4._designId ||
 			this._beforeCharacter._itemSlot4._enchantLevel != this._afterCharacter._itemSlot4._enchantLevel ||
 			this._beforeCharacter._itemSlot4._magicId != this._afterCharacter._itemSlot4._magicId)
 		{
-			flag = true;
+			isChanged = true;
 		}
 		else if (this._beforeCharacter._itemSlot5._designId != this._afterCharacter._itemSlot5._designId ||
 			this._beforeCharacter._itemSlot5._enchantLevel != this._afterCharacter._itemSlot5._enchantLevel ||
 			this._beforeCharacter._itemSlot5._magicId != this._afterCharacter._itemSlot5._magicId)
 		{
-			flag = true;
+			isChanged = true;
 		}
-		if (flag)
+		if (isChanged)
 		{
-			WWWEquipCharacterItem wWWEquipCharacterItem = WebConnector.Instance.Add<WWWEquipCharacterItem>();
-			wWWEquipCharacterItem._inputParam._characterIdx = this._afterCharacter._idx;
-			wWWEquipCharacterItem._inputParam._beforeSlot1 = this._beforeCharacter._itemSlot1._designId;
-			wWWEquipCharacterItem._inputParam._beforeSlot2 = this._beforeCharacter._itemSlot2._designId;
-			wWWEquipCharacterItem._inputParam._beforeSlot3 = this._beforeCharacter._itemSlot3._designId;
-			wWWEquipCharacterItem._inputParam._beforeSlot4 = this._beforeCharacter._itemSlot4._designId;
-			wWWEquipCharacterItem._inputParam._beforeSlot5 = this._beforeCharacter._itemSlot5._designId;
-			wWWEquipCharacterItem._inputParam._afterSlot1 = this._afterCharacter._itemSlot1._designId;
-			wWWEquipCharacterItem._inputParam._afterSlot2 = this._afterCharacter._itemSlot2._designId;
-			wWWEquipCharacterItem._inputParam._afterSlot3 = this._afterCharacter._itemSlot3._designId;
-			wWWEquipCharacterItem._inputParam._afterSlot4 = this._afterCharacter._itemSlot4._designId;
-			wWWEquipCharacterItem._inputParam._afterSlot5 = this._afterCharacter._itemSlot5._designId;
+			WWWEquipCharacterItem equipRequest = WebConnector.Instance.Add<WWWEquipCharacterItem>();
+			equipRequest._inputParam._characterIdx = this._afterCharacter._idx;
+			equipRequest._inputParam._beforeSlot1 = this._beforeCharacter._itemSlot1._designId;
+			equipRequest._inputParam._beforeSlot2 = this._beforeCharacter._itemSlot2._designId;
+			equipRequest._inputParam._beforeSlot3 = this._beforeCharacter._itemSlot3._designId;
+			equipRequest._inputParam._beforeSlot4 = this._beforeCharacter._itemSlot4._designId;
+			equipRequest._inputParam._beforeSlot5 = this._beforeCharacter._itemSlot5._designId;
+			equipRequest._inputParam._afterSlot1 = this._afterCharacter._itemSlot1._designId;
+			equipRequest._inputParam._afterSlot2 = this._afterCharacter._itemSlot2._designId;
+			equipRequest._inputParam._afterSlot3 = this._afterCharacter._itemSlot3._designId;
+			equipRequest._inputParam._afterSlot4 = this._afterCharacter._itemSlot4._designId;
+			equipRequest._inputParam._afterSlot5 = this._afterCharacter._itemSlot5._designId;
 			// Enchant levels are cast to byte for the request, so a level above 255 would wrap.
 			// For example, 256 would be sent as 0.
-			wWWEquipCharacterItem._inputParam._beforeLevel1 = _beforeCharacter._itemSlot1._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeLevel2 = _beforeCharacter._itemSlot2._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeLevel3 = _beforeCharacter._itemSlot3._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeLevel4 = _beforeCharacter._itemSlot4._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeLevel5 = _beforeCharacter._itemSlot5._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel1 = _afterCharacter._itemSlot1._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel2 = _afterCharacter._itemSlot2._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel3 = _afterCharacter._itemSlot3._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel4 = _afterCharacter._itemSlot4._enchantLevel;
-			wWWEquipCharacterItem._inputParam._afterLevel5 = _afterCharacter._itemSlot5._enchantLevel;
-			wWWEquipCharacterItem._inputParam._beforeMagic1 = this._beforeCharacter._itemSlot1._magicId;
-			wWWEquipCharacterItem._inputParam._beforeMagic2 = this._beforeCharacter._itemSlot2._magicId;
-			wWWEquipCharacterItem._inputParam._beforeMagic3 = this._beforeCharacter._itemSlot3._magicId;
-			wWWEquipCharacterItem._inputParam._beforeMagic4 = this._beforeCharacter._itemSlot4._magicId;
-			wWWEquipCharacterItem._inputParam._beforeMagic5 = this._beforeCharacter._itemSlot5._magicId;
-			wWWEquipCharacterItem._inputParam._beforeMagicClient1 = this._beforeCharacter._itemSlot1._magicClientId;
-			wWWEquipCharacterItem._inputParam._beforeMagicClient2 = this._beforeCharacter._itemSlot2._magicClientId;
-			wWWEquipCharacterItem._inputParam._beforeMagicClient3 = this._beforeCharacter._itemSlot3._magicClientId;
-			wWWEquipCharacterItem._inputParam._beforeMagicClient4 = this._beforeCharacter._itemSlot4._magicClientId;
-			wWWEquipCharacterItem._inputParam._beforeMagicClient5 = this._beforeCharacter._itemSlot5._magicClientId;
-			wWWEquipCharacterItem._inputParam._afterMagic1 = this._afterCharacter._itemSlot1._magicId;
-			wWWEquipCharacterItem._inputParam._afterMagic2 = this._afterCharacter._itemSlot2._magicId;
-			wWWEquipCharacterItem._inputParam._afterMagic3 = this._afterCharacter._itemSlot3._magicId;
-			wWWEquipCharacterItem._inputParam._afterMagic4 = this._afterCharacter._itemSlot4._magicId;
-			wWWEquipCharacterItem._inputParam._afterMagic5 = this._afterCharacter._itemSlot5._magicId;
-			wWWEquipCharacterItem._inputParam._afterMagicClient1 = this._afterCharacter._itemSlot1._magicClientId;
-			wWWEquipCharacterItem._inputParam._afterMagicClient2 = this._afterCharacter._itemSlot2._magicClientId;
-			wWWEquipCharacterItem._inputParam._afterMagicClient3 = this._afterCharacter._itemSlot3._magicClientId;
-			wWWEquipCharacterItem._inputParam._afterMagicClient4 = this._afterCharacter._itemSlot4._magicClientId;
-			wWWEquipCharacterItem._inputParam._afterMagicClient5 = this._afterCharacter._itemSlot5._magicClientId;
-			wWWEquipCharacterItem._inputParam._afterIsAttribution1 = (this._afterCharacter._itemSlot1._isAttribution ? 1 : 0);
-			wWWEquipCharacterItem._inputParam._afterIsAttribution2 = (this._afterCharacter._itemSlot2._isAttribution ? 1 : 0);
-			wWWEquipCharacterItem._inputParam._afterIsAttribution3 = (this._afterCharacter._itemSlot3._isAttribution ? 1 : 0);
-			wWWEquipCharacterItem._inputParam._afterIsAttribution4 = (this._afterCharacter._itemSlot4._isAttribution ? 1 : 0);
-			wWWEquipCharacterItem._inputParam._afterIsAttribution5 = (this._afterCharacter._itemSlot5._isAttribution ? 1 : 0);
-			wWWEquipCharacterItem.Req();
+			equipRequest._inputParam._beforeLevel1 = _beforeCharacter._itemSlot1._enchantLevel;
+			equipRequest._inputParam._beforeLevel2 = _beforeCharacter._itemSlot2._enchantLevel;
+			equipRequest._inputParam._beforeLevel3 = _beforeCharacter._itemSlot3._enchantLevel;
+			equipRequest._inputParam._beforeLevel4 = _beforeCharacter._itemSlot4._enchantLevel;
+			equipRequest._inputParam._beforeLevel5 = _beforeCharacter._itemSlot5._enchantLevel;
+			equipRequest._inputParam._afterLevel1 = _afterCharacter._itemSlot1._enchantLevel;
+			equipRequest._inputParam._afterLevel2 = _afterCharacter._itemSlot2._enchantLevel;
+			equipRequest._inputParam._afterLevel3 = _afterCharacter._itemSlot3._enchantLevel;
+			equipRequest._inputParam._afterLevel4 = _afterCharacter._itemSlot4._enchantLevel;
+			equipRequest._inputParam._afterLevel5 = _afterCharacter._itemSlot5._enchantLevel;
+			equipRequest._inputParam._beforeMagic1 = this._beforeCharacter._itemSlot1._magicId;
+			equipRequest._inputParam._beforeMagic2 = this._beforeCharacter._itemSlot2._magicId;
+			equipRequest._inputParam._beforeMagic3 = this._beforeCharacter._itemSlot3._magicId;
+			equipRequest._inputParam._beforeMagic4 = this._beforeCharacter._itemSlot4._magicId;
+			equipRequest._inputParam._beforeMagic5 = this._beforeCharacter._itemSlot5._magicId;
+			equipRequest._inputParam._beforeMagicClient1 = this._beforeCharacter._itemSlot1._magicClientId;
+			equipRequest._inputParam._beforeMagicClient2 = this._beforeCharacter._itemSlot2._magicClientId;
+			equipRequest._inputParam._beforeMagicClient3 = this._beforeCharacter._itemSlot3._magicClientId;
+			equipRequest._inputParam._beforeMagicClient4 = this._beforeCharacter._itemSlot4._magicClientId;
+			equipRequest._inputParam._beforeMagicClient5 = this._beforeCharacter._itemSlot5._magicClientId;
+			equipRequest._inputParam._afterMagic1 = this._afterCharacter._itemSlot1._magicId;
+			equipRequest._inputParam._afterMagic2 = this._afterCharacter._itemSlot2._magicId;
+			equipRequest._inputParam._afterMagic3 = this._afterCharacter._itemSlot3._magicId;
+			equipRequest._inputParam._afterMagic4 = this._afterCharacter._itemSlot4._magicId;
+			equipRequest._inputParam._afterMagic5 = this._afterCharacter._itemSlot5._magicId;
+			equipRequest._inputParam._afterMagicClient1 = this._afterCharacter._itemSlot1._magicClientId;
+			equipRequest._inputParam._afterMagicClient2 = this._afterCharacter._itemSlot2._magicClientId;
+			equipRequest._inputParam._afterMagicClient3 = this._afterCharacter._itemSlot3._magicClientId;
+			equipRequest._inputParam._afterMagicClient4 = this._afterCharacter._itemSlot4._magicClientId;
+			equipRequest._inputParam._afterMagicClient5 = this._afterCharacter._itemSlot5._magicClientId;
+			equipRequest._inputParam._afterIsAttribution1 = (this._afterCharacter._itemSlot1._isAttribution ? 1 : 0);
+			equipRequest._inputParam._afterIsAttribution2 = (this._afterCharacter._itemSlot2._isAttribution ? 1 : 0);
+			equipRequest._inputParam._afterIsAttribution3 = (this._afterCharacter._itemSlot3._isAttribution ? 1 : 0);
+			equipRequest._inputParam._afterIsAttribution4 = (this._afterCharacter._itemSlot4._isAttribution ? 1 : 0);
+			equipRequest._inputParam._afterIsAttribution5 = (this._afterCharacter._itemSlot5._isAttribution ? 1 : 0);
+			equipRequest.Req();
 			Log.Normal("Change");
 		}
 	}
