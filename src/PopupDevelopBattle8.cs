@@ -152,12 +152,12 @@ public class PopupDevelopBattle8 : PopupBase
 	/// </summary>
 	public int GetEnemyAttack()
 	{
-		int num = 0;
-		foreach (Monster monIdList in _monIdList)
+		int totalAttack = 0;
+		foreach (Monster monster in _monIdList)
 		{
-			num += monIdList.getAvgStatA();
+			totalAttack += monster.getAvgStatA();
 		}
-		return num;
+		return totalAttack;
 	}
 
 	/// <summary>
@@ -175,21 +175,21 @@ public class PopupDevelopBattle8 : PopupBase
 		// holds a card before any pick is drawn.
 		for (int i = 0; i < 8; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(base.transform.Find("Player1").Find("Select").GetChild(i)
+			GameObject slotCardObject = NGUITools.AddChild(base.transform.Find("Player1").Find("Select").GetChild(i)
 				.gameObject, _prefabCard);
-			CharacterCard component = gameObject.GetComponent<CharacterCard>();
-			component.setCard(null, BaseCard.CardType.Character_Battle_Selected);
-			gameObject = NGUITools.AddChild(base.transform.Find("Player2").Find("Select").GetChild(i)
+			CharacterCard slotCard = slotCardObject.GetComponent<CharacterCard>();
+			slotCard.setCard(null, BaseCard.CardType.Character_Battle_Selected);
+			slotCardObject = NGUITools.AddChild(base.transform.Find("Player2").Find("Select").GetChild(i)
 				.gameObject, _prefabCard);
-			component = gameObject.GetComponent<CharacterCard>();
-			component.setCard(null, BaseCard.CardType.Character_Battle_Selected);
+			slotCard = slotCardObject.GetComponent<CharacterCard>();
+			slotCard.setCard(null, BaseCard.CardType.Character_Battle_Selected);
 		}
 		// Saved picks must be loaded before the lists are built, so the Select calls at the end
 		// can mark them.
 		getOptionData();
 		_characterToolTip = base.gameObject.AddComponent<CharacterCardToolTip>();
-		GameObject gameObject2 = NGUITools.AddChild(base.transform.Find("ObjectListPlayer1").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
-		_characterList = gameObject2.GetComponent<ObjectListBottom>();
+		GameObject listObject = NGUITools.AddChild(base.transform.Find("ObjectListPlayer1").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
+		_characterList = listObject.GetComponent<ObjectListBottom>();
 		_characterList._toolTipScript = _characterToolTip;
 		// The 8 passed here matches the eight-slot cap enforced in SelectCard and
 		// SelectMonsterCard.
@@ -199,8 +199,8 @@ public class PopupDevelopBattle8 : PopupBase
 		_characterList.transform.Find("Button").Find("Monster").gameObject.SetActive(value: true);
 		SceneDirector.BuildButtonMessage(_characterList.transform.Find("Button").gameObject, this, "Message");
 		_monsterToolTip = base.gameObject.AddComponent<MonsterCardToolTip>();
-		gameObject2 = NGUITools.AddChild(base.transform.Find("ObjectListPlayer1").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
-		_monsterList = gameObject2.GetComponent<ObjectListBottom>();
+		listObject = NGUITools.AddChild(base.transform.Find("ObjectListPlayer1").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
+		_monsterList = listObject.GetComponent<ObjectListBottom>();
 		_monsterList._toolTipScript = _monsterToolTip;
 		_monsterList.init(BaseCard.CardType.Monster_Battle_Ready, 8, SelectMonsterCard);
 		// The character list is shown first; the monster list stays hidden until the toggle button
@@ -218,16 +218,16 @@ public class PopupDevelopBattle8 : PopupBase
 		_character = base.transform.Find("Player1");
 		UpdateCharacterList();
 		_isPlayer1 = false;
-		gameObject2 = NGUITools.AddChild(base.transform.Find("ObjectListPlayer2").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
-		_characterList = gameObject2.GetComponent<ObjectListBottom>();
+		listObject = NGUITools.AddChild(base.transform.Find("ObjectListPlayer2").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
+		_characterList = listObject.GetComponent<ObjectListBottom>();
 		_characterList._toolTipScript = _characterToolTip;
 		_characterList.init(BaseCard.CardType.Character_Battle_SelectItem, 8, SelectCard);
 		_characterList.transform.Find("Button").gameObject.SetActive(value: true);
 		_characterList.transform.Find("Button").Find("Character").gameObject.SetActive(value: false);
 		_characterList.transform.Find("Button").Find("Monster").gameObject.SetActive(value: true);
 		SceneDirector.BuildButtonMessage(_characterList.transform.Find("Button").gameObject, this, "Message");
-		gameObject2 = NGUITools.AddChild(base.transform.Find("ObjectListPlayer2").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
-		_monsterList = gameObject2.GetComponent<ObjectListBottom>();
+		listObject = NGUITools.AddChild(base.transform.Find("ObjectListPlayer2").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ObjectListBottom"));
+		_monsterList = listObject.GetComponent<ObjectListBottom>();
 		_monsterList._toolTipScript = _monsterToolTip;
 		_monsterList.init(BaseCard.CardType.Monster_Battle_Ready, 8, SelectMonsterCard);
 		_monsterList.gameObject.SetActive(value: false);
@@ -247,15 +247,15 @@ public class PopupDevelopBattle8 : PopupBase
 		// runtime type, since both share one _selectList.
 		if (null != _player1._characterList)
 		{
-			foreach (BaseObject selectList in _player1._selectList)
+			foreach (BaseObject pick in _player1._selectList)
 			{
-				if (selectList is Character)
+				if (pick is Character)
 				{
-					_player1._characterList.Select(selectList._idx);
+					_player1._characterList.Select(pick._idx);
 				}
-				else if (selectList is Monster)
+				else if (pick is Monster)
 				{
-					_player1._monsterList.Select(selectList._idx);
+					_player1._monsterList.Select(pick._idx);
 				}
 			}
 		}
@@ -263,15 +263,15 @@ public class PopupDevelopBattle8 : PopupBase
 		{
 			return;
 		}
-		foreach (BaseObject selectList2 in _player2._selectList)
+		foreach (BaseObject pick in _player2._selectList)
 		{
-			if (selectList2 is Character)
+			if (pick is Character)
 			{
-				_player2._characterList.Select(selectList2._idx);
+				_player2._characterList.Select(pick._idx);
 			}
-			else if (selectList2 is Monster)
+			else if (pick is Monster)
 			{
-				_player2._monsterList.Select(selectList2._idx);
+				_player2._monsterList.Select(pick._idx);
 			}
 		}
 	}
@@ -286,91 +286,91 @@ public class PopupDevelopBattle8 : PopupBase
 	{
 		string optionData = string.Empty;
 		optionData = Option.GetOption(Option.OptionType.BattleTestChar1List, string.Empty);
-		List<long> list = new List<long>();
+		List<long> charIdxList = new List<long>();
 		if (!string.IsNullOrEmpty(optionData))
 		{
-			string[] array = optionData.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
-			foreach (string value in array)
+			string[] idxTexts = optionData.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
+			foreach (string idxText in idxTexts)
 			{
-				list.Add(long.Parse(value));
+				charIdxList.Add(long.Parse(idxText));
 			}
 		}
 		optionData = string.Empty;
 		optionData = Option.GetOption(Option.OptionType.BattleTestMon1List, string.Empty);
-		List<long> list2 = new List<long>();
+		List<long> monIdxList = new List<long>();
 		if (!string.IsNullOrEmpty(optionData))
 		{
-			string[] array2 = optionData.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
-			foreach (string value2 in array2)
+			string[] idxTexts = optionData.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
+			foreach (string idxText in idxTexts)
 			{
-				list2.Add(long.Parse(value2));
+				monIdxList.Add(long.Parse(idxText));
 			}
 		}
-		if (0 < list.Count)
+		if (0 < charIdxList.Count)
 		{
-			foreach (long item in list)
+			foreach (long charIdx in charIdxList)
 			{
-				Character characterDataOnlyOwner = Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(item);
-				if (characterDataOnlyOwner != null)
+				Character character = Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(charIdx);
+				if (character != null)
 				{
-					_player1._selectList.Add(characterDataOnlyOwner);
+					_player1._selectList.Add(character);
 				}
 			}
 		}
-		if (0 < list2.Count)
+		if (0 < monIdxList.Count)
 		{
-			foreach (long item2 in list2)
+			foreach (long monIdx in monIdxList)
 			{
-				Monster monsterDataOnlyOwner = Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(item2);
-				if (monsterDataOnlyOwner != null)
+				Monster monster = Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(monIdx);
+				if (monster != null)
 				{
-					_player1._selectList.Add(monsterDataOnlyOwner);
+					_player1._selectList.Add(monster);
 				}
 			}
 		}
 		optionData = string.Empty;
 		optionData = Option.GetOption(Option.OptionType.BattleTestChar2List, string.Empty);
-		list.Clear();
+		charIdxList.Clear();
 		if (!string.IsNullOrEmpty(optionData))
 		{
-			string[] array3 = optionData.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
-			foreach (string value3 in array3)
+			string[] idxTexts = optionData.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
+			foreach (string idxText in idxTexts)
 			{
-				list.Add(long.Parse(value3));
+				charIdxList.Add(long.Parse(idxText));
 			}
 		}
 		optionData = string.Empty;
 		optionData = Option.GetOption(Option.OptionType.BattleTestMon2List, string.Empty);
-		list2.Clear();
+		monIdxList.Clear();
 		if (!string.IsNullOrEmpty(optionData))
 		{
-			string[] array4 = optionData.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
-			foreach (string value4 in array4)
+			string[] idxTexts = optionData.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
+			foreach (string idxText in idxTexts)
 			{
-				list2.Add(long.Parse(value4));
+				monIdxList.Add(long.Parse(idxText));
 			}
 		}
-		if (0 < list.Count)
+		if (0 < charIdxList.Count)
 		{
-			foreach (long item3 in list)
+			foreach (long charIdx in charIdxList)
 			{
-				Character characterDataOnlyOwner2 = Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(item3);
-				if (characterDataOnlyOwner2 != null)
+				Character character = Global.Instance._GameData._inventory.GetCharacterDataOnlyOwner(charIdx);
+				if (character != null)
 				{
-					_player2._selectList.Add(characterDataOnlyOwner2);
+					_player2._selectList.Add(character);
 				}
 			}
 		}
-		if (0 >= list2.Count)
+		if (0 >= monIdxList.Count)
 		{
 			return;
 		}
-		foreach (long item4 in list2)
+		foreach (long monIdx in monIdxList)
 		{
-			Monster monsterDataOnlyOwner2 = Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(item4);
-			if (monsterDataOnlyOwner2 != null)
+			Monster monster = Global.Instance._GameData._inventory.GetMonsterDataOnlyOwner(monIdx);
+			if (monster != null)
 			{
-				_player2._selectList.Add(monsterDataOnlyOwner2);
+				_player2._selectList.Add(monster);
 			}
 		}
 	}
@@ -382,58 +382,58 @@ public class PopupDevelopBattle8 : PopupBase
 	/// </summary>
 	private void setOptionData()
 	{
-		string configData = string.Empty;
-		string configData2 = string.Empty;
-		foreach (BaseObject selectList in _player1._selectList)
+		string charList = string.Empty;
+		string monList = string.Empty;
+		foreach (BaseObject pick in _player1._selectList)
 		{
-			if (selectList is Character)
+			if (pick is Character)
 			{
-				if (string.IsNullOrEmpty(configData))
+				if (string.IsNullOrEmpty(charList))
 				{
-					configData = $"{selectList._idx}";
+					charList = $"{pick._idx}";
 				}
 				else
 				{
-					configData = $"{configData},{selectList._idx}";
+					charList = $"{charList},{pick._idx}";
 				}
 			}
-			else if (string.IsNullOrEmpty(configData2))
+			else if (string.IsNullOrEmpty(monList))
 			{
-				configData2 = $"{selectList._idx}";
+				monList = $"{pick._idx}";
 			}
 			else
 			{
-				configData2 = $"{configData2},{selectList._idx}";
+				monList = $"{monList},{pick._idx}";
 			}
 		}
-		Option.SetOption(Option.OptionType.BattleTestChar1List, configData);
-		Option.SetOption(Option.OptionType.BattleTestMon1List, configData2);
-		configData = string.Empty;
-		configData2 = string.Empty;
-		foreach (BaseObject selectList2 in _player2._selectList)
+		Option.SetOption(Option.OptionType.BattleTestChar1List, charList);
+		Option.SetOption(Option.OptionType.BattleTestMon1List, monList);
+		charList = string.Empty;
+		monList = string.Empty;
+		foreach (BaseObject pick in _player2._selectList)
 		{
-			if (selectList2 is Character)
+			if (pick is Character)
 			{
-				if (string.IsNullOrEmpty(configData))
+				if (string.IsNullOrEmpty(charList))
 				{
-					configData = $"{selectList2._idx}";
+					charList = $"{pick._idx}";
 				}
 				else
 				{
-					configData = $"{configData},{selectList2._idx}";
+					charList = $"{charList},{pick._idx}";
 				}
 			}
-			else if (string.IsNullOrEmpty(configData2))
+			else if (string.IsNullOrEmpty(monList))
 			{
-				configData2 = $"{selectList2._idx}";
+				monList = $"{pick._idx}";
 			}
 			else
 			{
-				configData2 = $"{configData2},{selectList2._idx}";
+				monList = $"{monList},{pick._idx}";
 			}
 		}
-		Option.SetOption(Option.OptionType.BattleTestChar2List, configData);
-		Option.SetOption(Option.OptionType.BattleTestMon2List, configData2);
+		Option.SetOption(Option.OptionType.BattleTestChar2List, charList);
+		Option.SetOption(Option.OptionType.BattleTestMon2List, monList);
 	}
 
 	public override void Message(UIButton btn)
@@ -475,33 +475,33 @@ public class PopupDevelopBattle8 : PopupBase
 					InstanceMsg.Instance.AddMsg(TableManager.String(53515));
 					return;
 				}
-				WWWBattleTest wWWBattleTest = WebConnector.Instance.Add<WWWBattleTest>();
-				foreach (BaseObject selectList in _player1._selectList)
+				WWWBattleTest battleTest = WebConnector.Instance.Add<WWWBattleTest>();
+				foreach (BaseObject pick in _player1._selectList)
 				{
-					if (selectList is Character)
+					if (pick is Character)
 					{
-						wWWBattleTest._inputParam._charIdxList.Add(selectList._idx);
+						battleTest._inputParam._charIdxList.Add(pick._idx);
 					}
-					else if (selectList is Monster)
+					else if (pick is Monster)
 					{
-						wWWBattleTest._inputParam._monIdxList.Add(selectList._idx);
+						battleTest._inputParam._monIdxList.Add(pick._idx);
 					}
 				}
-				foreach (BaseObject selectList2 in _player2._selectList)
+				foreach (BaseObject pick in _player2._selectList)
 				{
-					if (selectList2 is Character)
+					if (pick is Character)
 					{
-						wWWBattleTest._inputParam._charIdxList2.Add(selectList2._idx);
+						battleTest._inputParam._charIdxList2.Add(pick._idx);
 					}
-					else if (selectList2 is Monster)
+					else if (pick is Monster)
 					{
-						wWWBattleTest._inputParam._monIdxList2.Add(selectList2._idx);
+						battleTest._inputParam._monIdxList2.Add(pick._idx);
 					}
 				}
 				// Hands the prepared request to the battle scene through Global instead of sending
 				// it from here.
 				Global.Instance._GameData._isBattlePVE = false;
-				Global.Instance._battleWWWData = wWWBattleTest;
+				Global.Instance._battleWWWData = battleTest;
 				SceneDirector.ChangeScene("Battle");
 				return;
 			}
@@ -543,14 +543,14 @@ public class PopupDevelopBattle8 : PopupBase
 	private void UpdateCharacterList()
 	{
 		setOptionData();
-		UILabel component = null;
-		int num = 0;
-		component = _character.Find("Attack").GetComponent<UILabel>();
-		Transform transform = _character.Find("Select");
+		UILabel attackLabel = null;
+		int totalAttack = 0;
+		attackLabel = _character.Find("Attack").GetComponent<UILabel>();
+		Transform selectSlots = _character.Find("Select");
 		// Clears the slots before redrawing, so repeated updates do not stack cards.
 		for (int i = 0; i < 8; i++)
 		{
-			Util.RemoveChild(transform.GetChild(i));
+			Util.RemoveChild(selectSlots.GetChild(i));
 		}
 		// Sorting before drawing keeps slot j showing _selectList[j]. UnSelectCard and
 		// UnSelectMonsterCard depend on this when they turn a slot name back into a list index.
@@ -559,36 +559,36 @@ public class PopupDevelopBattle8 : PopupBase
 		{
 			// Slots past the end of the list stay empty; a list of 3 fills slots 0 to 2 and leaves
 			// 3 to 7 as placeholders.
-			BaseObject baseObject = ((_selectList.Count > j) ? _selectList[j] : null);
-			if (baseObject != null)
+			BaseObject pick = ((_selectList.Count > j) ? _selectList[j] : null);
+			if (pick != null)
 			{
-				num += (baseObject as AliveObject).getAvgStatA();
+				totalAttack += (pick as AliveObject).getAvgStatA();
 			}
-			GameObject gameObject = NGUITools.AddChild(transform.GetChild(j).gameObject, _prefabCard);
-			BaseCard component2 = gameObject.GetComponent<CharacterCard>();
-			component2.setCard(null, BaseCard.CardType.Character_Battle_Selected);
+			GameObject slotCardObject = NGUITools.AddChild(selectSlots.GetChild(j).gameObject, _prefabCard);
+			BaseCard slotCard = slotCardObject.GetComponent<CharacterCard>();
+			slotCard.setCard(null, BaseCard.CardType.Character_Battle_Selected);
 			// A filled slot swaps its placeholder for a real card named after its index j, wired
 			// to the matching unselect handler.
-			if (baseObject is Character)
+			if (pick is Character)
 			{
-				UnityEngine.Object.Destroy(gameObject);
-				gameObject = NGUITools.AddChild(transform.GetChild(j).gameObject, _prefabCard);
-				gameObject.name = j.ToString();
-				component2 = gameObject.GetComponent<CharacterCard>();
-				component2.setCard(baseObject, BaseCard.CardType.Character_Battle_Selected);
-				SceneDirector.BuildButtonMessage(gameObject, this, "UnSelectCard");
+				UnityEngine.Object.Destroy(slotCardObject);
+				slotCardObject = NGUITools.AddChild(selectSlots.GetChild(j).gameObject, _prefabCard);
+				slotCardObject.name = j.ToString();
+				slotCard = slotCardObject.GetComponent<CharacterCard>();
+				slotCard.setCard(pick, BaseCard.CardType.Character_Battle_Selected);
+				SceneDirector.BuildButtonMessage(slotCardObject, this, "UnSelectCard");
 			}
-			else if (baseObject is Monster)
+			else if (pick is Monster)
 			{
-				UnityEngine.Object.Destroy(gameObject);
-				gameObject = NGUITools.AddChild(transform.GetChild(j).gameObject, _prefabMonsterCard);
-				gameObject.name = j.ToString();
-				component2 = gameObject.GetComponent<MonsterCard>();
-				component2.setCard(baseObject, BaseCard.CardType.Monster_BattleScene);
-				SceneDirector.BuildButtonMessage(gameObject, this, "UnSelectMonsterCard");
+				UnityEngine.Object.Destroy(slotCardObject);
+				slotCardObject = NGUITools.AddChild(selectSlots.GetChild(j).gameObject, _prefabMonsterCard);
+				slotCardObject.name = j.ToString();
+				slotCard = slotCardObject.GetComponent<MonsterCard>();
+				slotCard.setCard(pick, BaseCard.CardType.Monster_BattleScene);
+				SceneDirector.BuildButtonMessage(slotCardObject, this, "UnSelectMonsterCard");
 			}
 		}
-		component.text = num.ToString();
+		attackLabel.text = totalAttack.ToString();
 	}
 
 	/// <summary>
@@ -624,15 +624,15 @@ public class PopupDevelopBattle8 : PopupBase
 	{
 		if (!_characterList.IsCardAnimation())
 		{
-			int num = int.Parse(btn.gameObject.name);
-			if (num >= _selectList.Count)
+			int slotIndex = int.Parse(btn.gameObject.name);
+			if (slotIndex >= _selectList.Count)
 			{
 				return;
 			}
-			BaseObject data = _selectList[num];
+			BaseObject data = _selectList[slotIndex];
 			// Clears the mark in the bottom list before the pick is removed, keeping both views in
 			// step.
-			_characterList.UnSelect(_selectList[num]._idx);
+			_characterList.UnSelect(_selectList[slotIndex]._idx);
 			SelectCard(data, isSelect: false);
 		}
 	}
@@ -665,13 +665,13 @@ public class PopupDevelopBattle8 : PopupBase
 	{
 		if (!_monsterList.IsCardAnimation())
 		{
-			int num = int.Parse(btn.gameObject.name);
-			if (num >= _selectList.Count)
+			int slotIndex = int.Parse(btn.gameObject.name);
+			if (slotIndex >= _selectList.Count)
 			{
 				return;
 			}
-			BaseObject data = _selectList[num];
-			_monsterList.UnSelect(_selectList[num]._idx);
+			BaseObject data = _selectList[slotIndex];
+			_monsterList.UnSelect(_selectList[slotIndex]._idx);
 			SelectMonsterCard(data, isSelect: false);
 		}
 	}
@@ -683,19 +683,19 @@ public class PopupDevelopBattle8 : PopupBase
 	/// </summary>
 	private int SortByAvgStatA(BaseObject a, BaseObject b)
 	{
-		int num = (a is Monster).CompareTo(b is Monster);
-		if (num == 0)
+		int order = (a is Monster).CompareTo(b is Monster);
+		if (order == 0)
 		{
-			num = (b as AliveObject).getAvgStatA().CompareTo((a as AliveObject).getAvgStatA());
-			if (num == 0)
+			order = (b as AliveObject).getAvgStatA().CompareTo((a as AliveObject).getAvgStatA());
+			if (order == 0)
 			{
-				num = (b as AliveObject).getLevel().CompareTo((a as AliveObject).getLevel());
-				if (num == 0)
+				order = (b as AliveObject).getLevel().CompareTo((a as AliveObject).getLevel());
+				if (order == 0)
 				{
-					num = (b as AliveObject)._designId.CompareTo((a as AliveObject)._designId);
+					order = (b as AliveObject)._designId.CompareTo((a as AliveObject)._designId);
 				}
 			}
 		}
-		return num;
+		return order;
 	}
 }
