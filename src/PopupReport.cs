@@ -43,8 +43,8 @@ public class PopupReport : PopupBase
 		UISprite prvIcon = prvSchedule.GetComponent<UISprite>();
 		prvIcon.atlas = ResManager.GetAtlas(prvSeason._iconFolder, prvSeason._iconAtlas);
 		prvIcon.spriteName = prvSeason._icon;
-		UILabel ptvLabel = prvSchedule.Find("Label").GetComponent<UILabel>();
-		ptvLabel.text = string.Format(ptvLabel.text, TableManager.String(prvSeason._name), _response._month, _response._turn);
+		UILabel prvLabel = prvSchedule.Find("Label").GetComponent<UILabel>();
+		prvLabel.text = string.Format(prvLabel.text, TableManager.String(prvSeason._name), _response._month, _response._turn);
 		Transform curSchedule = transform.Find("Season").Find("End");
 		UISprite curIcon = curSchedule.GetComponent<UISprite>();
 		curIcon.atlas = ResManager.GetAtlas(curSeason._iconFolder, curSeason._iconAtlas);
@@ -78,11 +78,11 @@ public class PopupReport : PopupBase
 			goldCard.Find("BonusItemCard").gameObject.SetActive(true);
 			card = NGUITools.AddChild(goldCard.Find("BonusItemCard").gameObject, cardPrefab);
 			itemCard = card.GetComponent<ItemCard>();
-			Item potion = new Item();
-			potion._designId = 1;
-			potion._count = response._getEventBonusMoney;
-			potion._isCondition = true;
-			itemCard.setCard(potion, BaseCard.CardType.Item_HotTime);
+			Item bonusItem = new Item();
+			bonusItem._designId = 1;
+			bonusItem._count = response._getEventBonusMoney;
+			bonusItem._isCondition = true;
+			itemCard.setCard(bonusItem, BaseCard.CardType.Item_HotTime);
 		}
 
 		UILabel label = goldCard.Find("Income").Find("NowProfit").GetComponent<UILabel>();
@@ -91,7 +91,7 @@ public class PopupReport : PopupBase
 		label.text = string.Format(label.text, (_response._getMoney / (float)_response._calcTurn));
 
 		// 경제 정보 - 아이템 리스트
-		Dictionary<int, int> itemLIsty = new Dictionary<int, int>();
+		Dictionary<int, int> itemCounts = new Dictionary<int, int>();
 
 		foreach (DungeonReportTownPramOutPutData data in _response._dungeonList)
 		{
@@ -114,22 +114,22 @@ public class PopupReport : PopupBase
 			foreach (ItemReportTownPramOutPutData itemData in data._itemList)
 			{
 				int count = 0;
-				if (itemLIsty.ContainsKey(itemData._designId))
+				if (itemCounts.ContainsKey(itemData._designId))
 				{
-					itemLIsty.TryGetValue(itemData._designId, out count);
+					itemCounts.TryGetValue(itemData._designId, out count);
 					// Per-dungeon counts are merged into one total per item design; for example 3
 					// and 5 of the same item from two dungeons become one card of 8.
-					itemLIsty.Remove(itemData._designId);
+					itemCounts.Remove(itemData._designId);
 				}
 
 				count = count + (int)itemData._count;
-				itemLIsty.Add(itemData._designId, count);
+				itemCounts.Add(itemData._designId, count);
 			}
 		}
 
 		//정렬
-		List<KeyValuePair<int, int>> list = new List<KeyValuePair<int, int>>(itemLIsty);
-		list.Sort(delegate(KeyValuePair<int, int> first, KeyValuePair<int, int> next)
+		List<KeyValuePair<int, int>> sortedItemCounts = new List<KeyValuePair<int, int>>(itemCounts);
+		sortedItemCounts.Sort(delegate(KeyValuePair<int, int> first, KeyValuePair<int, int> next)
 		{
 			DesignItem firstItem = TableManager.Instance.GetDesignItem(first.Key);
 			DesignItem nextItem = TableManager.Instance.GetDesignItem(next.Key);
@@ -146,7 +146,7 @@ public class PopupReport : PopupBase
 		// UI 표시
 		UIScrollView scrollView = _formAllTab.Find("DungeonProfit").Find("ItemList").GetComponent<UIScrollView>();
 		UIGrid grid = scrollView.transform.Find("Grid").GetComponent<UIGrid>();
-		foreach (KeyValuePair<int, int> itemInfo in list)
+		foreach (KeyValuePair<int, int> itemInfo in sortedItemCounts)
 		{
 			card = NGUITools.AddChild(grid.gameObject, cardPrefab);
 			itemCard = card.GetComponent<ItemCard>();
@@ -157,7 +157,7 @@ public class PopupReport : PopupBase
 			itemCard.setCard(item, BaseCard.CardType.Item_Report, false, _itemDropToolTip);
 		}
 
-		if (1 > list.Count)
+		if (1 > sortedItemCounts.Count)
 		{
 			_formAllTab.Find("DungeonProfit").Find("NoGain").gameObject.SetActive(true);
 		}
@@ -170,7 +170,7 @@ public class PopupReport : PopupBase
 		scrollView.ResetPosition();
 		// Up to 16 cards fit without scrolling, so the scroll view is turned off below 17 to keep
 		// the grid still.
-		if (17 > list.Count)
+		if (17 > sortedItemCounts.Count)
 		{
 			scrollView.enabled = false;
 		}
@@ -241,11 +241,11 @@ public class PopupReport : PopupBase
 		foreach (DungeonReportTownPramOutPutData data in _response._dungeonList)
 		{
 			DesignDungeon dungeon = TableManager.Instance.GetDungeon(data._data._dungeonId);
-			GameObject item2 = NGUITools.AddChild(grid.gameObject, prefab);
-			label = item2.transform.Find("DungeonName").GetComponent<UILabel>();
+			GameObject dungeonRow = NGUITools.AddChild(grid.gameObject, prefab);
+			label = dungeonRow.transform.Find("DungeonName").GetComponent<UILabel>();
 			label.text = TableManager.String(dungeon._name);
 
-			Transform issueItemGrid = item2.transform.Find("ItemSet");
+			Transform issueItemGrid = dungeonRow.transform.Find("ItemSet");
 
 			foreach (ItemReportTownPramOutPutData itemData in data._itemList)
 			{
@@ -290,9 +290,9 @@ public class PopupReport : PopupBase
 			if (designData == null)
 				continue;
 
-			GameObject item2 = NGUITools.AddChild(grid.gameObject, specialFacilityItemPrefab);
-			item2.name = designData._index.ToString();
-			label = item2.transform.Find("Label").GetComponent<UILabel>();
+			GameObject facilityRow = NGUITools.AddChild(grid.gameObject, specialFacilityItemPrefab);
+			facilityRow.name = designData._index.ToString();
+			label = facilityRow.transform.Find("Label").GetComponent<UILabel>();
 			label.text = TableManager.String(designData._name);
 
 			Item rewardItem = new Item();
@@ -300,7 +300,7 @@ public class PopupReport : PopupBase
 			rewardItem._count = facilityData._rewardCount;
 			rewardItem._isCondition = true;
 
-			itemCard = NGUITools.AddChild(item2.transform.Find("ItemCardPosition").gameObject, cardPrefab).GetComponent<ItemCard>();
+			itemCard = NGUITools.AddChild(facilityRow.transform.Find("ItemCardPosition").gameObject, cardPrefab).GetComponent<ItemCard>();
 			itemCard.setCard(rewardItem, BaseCard.CardType.Item_Normal);
 
 			// Only design id 1 rewards are counted toward the special-facility gold mission,
