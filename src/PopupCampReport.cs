@@ -48,7 +48,7 @@ public class PopupCampReport : PopupBase
 		}
 		
 		// Totals per design id so each item shows as one card.
-		Dictionary<int, int> itemList = new Dictionary<int, int>();
+		Dictionary<int, int> itemCounts = new Dictionary<int, int>();
 		
 		// Sorts by grade, then index, both descending. The dictionary built from this list is
 		// shown instead, and its enumeration order is not guaranteed by Dictionary, so the sort
@@ -72,19 +72,19 @@ public class PopupCampReport : PopupBase
 			
 			// Remove then Add replaces the stored total; the counts of repeated ids are summed,
 			// e.g. 3 + 2 gives 5.
-			if( itemList.ContainsKey( data._designId ) )
+			if( itemCounts.ContainsKey( data._designId ) )
 			{
-				itemList.TryGetValue( data._designId, out value );
+				itemCounts.TryGetValue( data._designId, out value );
 				
-				itemList.Remove( data._designId );
+				itemCounts.Remove( data._designId );
 			}
 			
 			value += (int)data._count;
 			
-			itemList.Add( data._designId, value );
+			itemCounts.Add( data._designId, value );
 		}
 		
-		UpdateItemList( itemList );
+		UpdateItemList( itemCounts );
 	}
 
 	
@@ -98,11 +98,11 @@ public class PopupCampReport : PopupBase
 		{
 			GameObject go = NGUITools.AddChild( listTransform.gameObject, itemCardObject );
 			ItemCard itemCard = go.GetComponent<ItemCard>();
-			Item item1=new Item();
-			item1._designId = data.Key;
-			item1._count = data.Value;
-			item1._isCondition = true;
-			itemCard.setCard( item1, BaseCard.CardType.Item_Explore, false, _itemToolTip );
+			Item rewardItem=new Item();
+			rewardItem._designId = data.Key;
+			rewardItem._count = data.Value;
+			rewardItem._isCondition = true;
+			itemCard.setCard( rewardItem, BaseCard.CardType.Item_Explore, false, _itemToolTip );
 		}
 	}
 	
@@ -119,12 +119,12 @@ public class PopupCampReport : PopupBase
 		{
 			GameObject go = NGUITools.AddChild( listTransform.gameObject, itemCardObject );
 			ItemCard itemCard = go.GetComponent<ItemCard>();
-			Item item1=new Item();
-			item1._designId = data._designId;
-			item1._count = data._count;
-			item1._isCondition = true;
-			item1._isRumor = data._isRumor;
-			itemCard.setCard( item1, BaseCard.CardType.Item_Explore, false, _itemToolTip );
+			Item rewardItem=new Item();
+			rewardItem._designId = data._designId;
+			rewardItem._count = data._count;
+			rewardItem._isCondition = true;
+			rewardItem._isRumor = data._isRumor;
+			itemCard.setCard( rewardItem, BaseCard.CardType.Item_Explore, false, _itemToolTip );
 		}
 	}
 	
