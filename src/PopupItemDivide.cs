@@ -48,17 +48,17 @@ public class PopupItemDivide : PopupBase
 			_maxItemCount = maxitemCount;
 		}
 
-		GameObject obj;
-		obj = NGUITools.AddChild(this.transform.Find("PositionBefore").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
-		obj.name = string.Format("BeforeItemCard");
-		_beforeItemCard = obj.GetComponent<ItemCard>();
+		GameObject cardObject;
+		cardObject = NGUITools.AddChild(this.transform.Find("PositionBefore").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
+		cardObject.name = string.Format("BeforeItemCard");
+		_beforeItemCard = cardObject.GetComponent<ItemCard>();
 		_beforeItemCard._data = item.Copy();
 
-		obj = NGUITools.AddChild(this.transform.Find("PositionAfter").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
-		obj.name = string.Format("AfterItemCard");
+		cardObject = NGUITools.AddChild(this.transform.Find("PositionAfter").gameObject, ResManager.GetObject("Prefab/Object/", "Prefab_ItemCard"));
+		cardObject.name = string.Format("AfterItemCard");
 		_beforeCountLabel = this.transform.Find("PositionBefore").Find("Count").GetComponent<UILabel>();
 		_afterCountLabel = this.transform.Find("PositionAfter").Find("Count").GetComponent<UILabel>();
-		_afterItemCard = obj.GetComponent<ItemCard>();
+		_afterItemCard = cardObject.GetComponent<ItemCard>();
 		_afterItemCard._data = item.Copy();
 
 
@@ -109,10 +109,10 @@ public class PopupItemDivide : PopupBase
 
 		_sellCountValue = val;
 
-		Item item1 = _beforeItemCard._data as Item;
-		Item item2 = _afterItemCard._data as Item;
-		item1._count = _maxItemCount - _sellCountValue;
-		item2._count = _sellCountValue;
+		Item restItem = _beforeItemCard._data as Item;
+		Item takenItem = _afterItemCard._data as Item;
+		restItem._count = _maxItemCount - _sellCountValue;
+		takenItem._count = _sellCountValue;
 
 		UpdateCount();
 
@@ -152,37 +152,37 @@ public class PopupItemDivide : PopupBase
 	{				
 		if (btn.gameObject.name.Equals("Close"))
 		{
-			PopupSupplierFuel popupItemSell = PopupManager.Instance.GetPopupScript<PopupSupplierFuel>(PopupManager.PopupType.SupplierFuel);
-			if(null != popupItemSell)
+			PopupSupplierFuel supplierFuelPopup = PopupManager.Instance.GetPopupScript<PopupSupplierFuel>(PopupManager.PopupType.SupplierFuel);
+			if(null != supplierFuelPopup)
 			{
 				// Lists behind this popup are refreshed on close so their counts stay current.
-				popupItemSell.getItemList().initList(false, true);
+				supplierFuelPopup.getItemList().initList(false, true);
 			}
 
-			PopupItemSell popupItemSell2 = PopupManager.Instance.GetPopupScript<PopupItemSell>(PopupManager.PopupType.ItemSell);
-			if( null != popupItemSell2 )
+			PopupItemSell itemSellPopup = PopupManager.Instance.GetPopupScript<PopupItemSell>(PopupManager.PopupType.ItemSell);
+			if( null != itemSellPopup )
 			{
-				popupItemSell2.getItemList().initList(false, true);
+				itemSellPopup.getItemList().initList(false, true);
 			}
 			PopupManager.Instance.Close (this.gameObject, Define.PopupAnimation.Close);
 		}
 		else if(btn.gameObject.name.Equals("Up"))
 		{
-			Item item = _beforeItemCard._data as Item;
-			Item item2 = _afterItemCard._data as Item;
+			Item restItem = _beforeItemCard._data as Item;
+			Item takenItem = _afterItemCard._data as Item;
 			// Up moves one item from the remainder to the amount taken; it stops when the
 			// remainder is 0.
-			if(item._count > 0)
+			if(restItem._count > 0)
 			{
-				item._count--;
-				item2._count++;
+				restItem._count--;
+				takenItem._count++;
 
 				UpdateCount();
 
 				_beforeItemCard.setCard(_beforeItemCard._data, BaseCard.CardType.Item_Normal);
 				_afterItemCard.setCard(_afterItemCard._data, BaseCard.CardType.Item_Normal);
 			}
-			_sellCountValue = (int)item2._count;
+			_sellCountValue = (int)takenItem._count;
 
 			int val = _sellCountValue;
 			val = System.Math.Min((int)_maxItemCount, val);
@@ -198,20 +198,20 @@ public class PopupItemDivide : PopupBase
 		}
 		else if(btn.gameObject.name.Equals("Down"))
 		{
-			Item item = _beforeItemCard._data as Item;
-			Item item2 = _afterItemCard._data as Item;
+			Item restItem = _beforeItemCard._data as Item;
+			Item takenItem = _afterItemCard._data as Item;
 			// Down never takes the amount below 1.
-			if(item2._count > 1)
+			if(takenItem._count > 1)
 			{
-				item._count++;
-				item2._count--;
+				restItem._count++;
+				takenItem._count--;
 				
 				UpdateCount();
 
 				_beforeItemCard.setCard(_beforeItemCard._data, BaseCard.CardType.Item_Normal);
 				_afterItemCard.setCard(_afterItemCard._data, BaseCard.CardType.Item_Normal);
 			}
-			_sellCountValue = (int)item2._count;
+			_sellCountValue = (int)takenItem._count;
 			int val = _sellCountValue;
 			val = System.Math.Min((int)_maxItemCount, val);
 			val = System.Math.Max(1, val);
