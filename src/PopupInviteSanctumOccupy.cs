@@ -121,7 +121,7 @@ public class PopupInviteSanctumOccupy : PopupBase
 		
 		GameObject prefab = ResManager.GetObject( "Prefab/Object/", "Prefab_MonsterCard" );
 		
-		GameObject obj = null;
+		GameObject cardObject = null;
 		
 		MonsterCard card = null;
 		
@@ -130,11 +130,11 @@ public class PopupInviteSanctumOccupy : PopupBase
 		// One card per defending monster from design data; existing cards are removed first.
 		foreach ( int id in _designEventEssenceInvite._defenseMonsterList )
 		{
-			obj = NGUITools.AddChild( grid.gameObject, prefab );
+			cardObject = NGUITools.AddChild( grid.gameObject, prefab );
 			
-			obj.name = "SelectedCard";
+			cardObject.name = "SelectedCard";
 			
-			card = obj.GetComponent<MonsterCard>();
+			card = cardObject.GetComponent<MonsterCard>();
 			
 			monster = TableManager.Instance.GetMonster(id);
 			
@@ -156,33 +156,33 @@ public class PopupInviteSanctumOccupy : PopupBase
 		
 		// Slot 1 shows the material taken from the site's own data; slot 2 shows the product from
 		// design data.
-		Item item1 = new Item();
+		Item materialItem = new Item();
 		
-		item1._designId = _newEssenceData._materialItemType;
+		materialItem._designId = _newEssenceData._materialItemType;
 		
-		item1._count = _newEssenceData._materialItemValue;
+		materialItem._count = _newEssenceData._materialItemValue;
 
-		item1._isCondition = true;
+		materialItem._isCondition = true;
 		
 		ItemCard card = NGUITools.AddChild( tf.gameObject, prefab ).GetComponent<ItemCard>();
 		
-		card.setCard( item1, BaseCard.CardType.Item_Invite_Sanctum, false, _itemCardDropToolTip );
+		card.setCard( materialItem, BaseCard.CardType.Item_Invite_Sanctum, false, _itemCardDropToolTip );
 		
 		tf = bottomTF.Find( "Resouce").Find( "ItemIconPosition2" );
 		
 		Util.RemoveChild( tf, true );
 		
-		Item item2 = new Item();
+		Item productItem = new Item();
 		
-		item2._designId = _designEventEssenceInvite._makeItemType;
+		productItem._designId = _designEventEssenceInvite._makeItemType;
 		
-		item2._count = _designEventEssenceInvite._makeItemValue;
+		productItem._count = _designEventEssenceInvite._makeItemValue;
 		
-		item2._isCondition = true;
+		productItem._isCondition = true;
 		
 		card = NGUITools.AddChild( tf.gameObject, prefab ).GetComponent<ItemCard>();
 		
-		card.setCard( item2, BaseCard.CardType.Item_Invite_Sanctum, false, _itemCardDropToolTip );
+		card.setCard( productItem, BaseCard.CardType.Item_Invite_Sanctum, false, _itemCardDropToolTip );
 	}
 
 	public override void Message( UIButton btn )
@@ -209,15 +209,15 @@ public class PopupInviteSanctumOccupy : PopupBase
 
 				if( info != null  )
 				{
-					int i = 0;
+					int filledShareCount = 0;
 
 					// Counts filled share slots; entries with user id 0 or less are empty.
 					for ( int j = 0; j < getEssenceData()._userList.Count; ++j ) 
-						if( getEssenceData()._userList[j]._userId > 0 ) ++i;
+						if( getEssenceData()._userList[j]._userId > 0 ) ++filledShareCount;
 
 					// At or over the design share limit a notice is shown and no confirmation
 					// opens.
-					if( i >= info._maxCurrentShare )
+					if( filledShareCount >= info._maxCurrentShare )
 					{
 						InstanceMsg.Instance.AddMsg( 53769 , InstanceMsg.Position.Top , 1.0f );
 						
@@ -240,13 +240,13 @@ public class PopupInviteSanctumOccupy : PopupBase
 
 			if( data == null )
 			{
-				World  wold = Global.Instance.GetInventory().GetWorldByEventEssenceIdx( _sanctumIdx );
+				World  world = Global.Instance.GetInventory().GetWorldByEventEssenceIdx( _sanctumIdx );
 
 				WWWCloseEventEssence www = WebConnector.Instance.Add<WWWCloseEventEssence>();
 				
-				www._inputParam._worldIdx = wold._idx;
+				www._inputParam._worldIdx = world._idx;
 				
-				www._inputParam._worldId = wold._worldId;
+				www._inputParam._worldId = world._worldId;
 				
 				www._inputParam._eventEssenceIdx = _newEssenceData._idx;
 				
