@@ -138,7 +138,7 @@ public class BaseBattleSkill
         // releaseSkill needs _designSkill and _battleObj, so it must follow the assignments above;
         // it also spends one use via releaseCount, which the next line overwrites with the design
         // value.
-        releaseSkill();
+        releaseSkill(0.0m);
 
         _coolTimeAmount = 0;
         _activeCount = _designSkill._activeCount;
@@ -229,16 +229,12 @@ public class BaseBattleSkill
                     continue;
 
                 if (targetIndex == battleSkill._designSkill._index)
-                {
-                    battleSkill.releaseSkill();
-                    battleSkill._lastDelayCheckTime = time;
-                }
+                    battleSkill.releaseSkill(time);
             }
         }
 
         // Starts this skill's cooldown and delay and consumes one use after it fires.
-        releaseSkill();
-        _lastDelayCheckTime = time;
+        releaseSkill(time);
 
         return true;
     }
@@ -546,7 +542,7 @@ public class BaseBattleSkill
     /// Sets cooldown, delay and counters to their values after a skill is used. With no design
     /// cooldown, the cooldown falls back to the attack speed.
     /// </summary>
-    protected virtual void releaseSkill()
+    protected virtual void releaseSkill(decimal time)
     {
         if (!_designSkill._resetAttackSpeed)
             _battleObj._attackDelay = (decimal)_battleObj._data.getAttackSpeed();
@@ -561,9 +557,8 @@ public class BaseBattleSkill
         else
             _delayAmount = (decimal)_designSkill._delay;
 
-        // Reset to 0 here; callers that release at a known battle time set it to that time
-        // afterwards.
-        _lastDelayCheckTime = 0.0m;
+        // The delay is counted from the battle time of the release.
+        _lastDelayCheckTime = time;
 
         releaseCount();
 
