@@ -15,7 +15,7 @@ public class GoogleAnalyticsIntegration : MonoBehaviour
 	Dictionary<string, GoogleAnalyticsInitData> _initDataList = new Dictionary<string, GoogleAnalyticsInitData>();
 	
 	/// <summary>
-	/// Quitting stops the session the same way pausing does.
+	/// Quitting stops the session the same way pausing does, then disposes the tracker.
 	/// </summary>
 	void OnApplicationQuit()
 	{
@@ -23,6 +23,7 @@ public class GoogleAnalyticsIntegration : MonoBehaviour
 			return;
 
 		StopSession();
+		googleAnalytics.Dispose();
 	}
 	
 	/// <summary>
@@ -127,9 +128,6 @@ public class GoogleAnalyticsIntegration : MonoBehaviour
 			return;
 
 		googleAnalytics.StopSession();
-		// The tracker is disposed as well as stopped, but initialize stays true, so guarded calls
-		// still go through afterwards.
-		googleAnalytics.Dispose();
 	}
 	
 	public void LogUserId(string userId)
