@@ -460,7 +460,8 @@ public class PopupSupplierFuel : PopupBase
 
     /// <summary>
     /// Sends _listSell as built in onSell, so call onSell first. If the depot's world is gone from
-    /// the inventory, it asks to refresh and closes the depot popups.
+    /// the inventory, it says the site has changed and its OK closes the depot popups; with no
+    /// world to name, no refresh can be asked.
     /// </summary>
     public void OnSellItem(UIButton btn)
     {
@@ -468,11 +469,14 @@ public class PopupSupplierFuel : PopupBase
         if(null == curWorld)
         {
             MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 102307, OnUpdateEssence);
-            WWWUpdateEssence updateEssence = WebConnector.Instance.Add<WWWUpdateEssence>();
-            updateEssence._inputParam._worldIdx = curWorld._idx;
-            updateEssence._inputParam._worldId = curWorld._worldId;
-            updateEssence._reqButton = btn;
-            updateEssence.Req();
+            if (curWorld != null)
+            {
+                WWWUpdateEssence updateEssence = WebConnector.Instance.Add<WWWUpdateEssence>();
+                updateEssence._inputParam._worldIdx = curWorld._idx;
+                updateEssence._inputParam._worldId = curWorld._worldId;
+                updateEssence._reqButton = btn;
+                updateEssence.Req();
+            }
 
             return;
         }

@@ -103,9 +103,13 @@ public class PopupSupplierShieldShop : PopupBase
         if (btnName.Equals("Ok"))
         {
             World world = Global.Instance.GetInventory().GetWorldByEssenceIdx(_essence._idx);
+            if (world == null)
+            {
+                MsgBox.Instance.Show(MsgBox.MSGBOXTYPE.MsgBox_One, 102307);
+                return;
+            }
 
             WWWBuyEssenceShieldTime instance = WebConnector.Instance.Add<WWWBuyEssenceShieldTime>();
-            // world is not null-checked here, unlike the other request paths.
             instance._inputParam._worldIdx = world._idx;
             instance._inputParam._worldId = world._worldId;
             instance._inputParam._essenceId = _essence._essenceId;

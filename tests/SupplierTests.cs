@@ -135,6 +135,23 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A site its region no longer names when Fuel is pressed: the player is told it has changed, and OK closes the depot views.</summary>
+	[Fact]
+	public void FuelingASiteItsRegionLostSaysItChanged()
+	{
+		Play.Serve(Owned[0], Owned[1], Owned[2], ("content/item/getItem.json", "{\"_result\":0,\"_listData\":[{\"_idx\":51,\"_designId\":51,\"_count\":1}]}"));
+		Play.StartGame();
+		OpenOwnedSite();
+		Play.Click("Supplier/FuelBtn");
+		GameObject.Find("ItemList").GetComponentsInChildren<ItemCard>().Last(c => c._data != null && ((Item)c._data)._designId == 51).gameObject.SendMessage("OnClick");
+		Global.Instance.GetInventory().GetWorld(2)._findEssenceIdx = 0;
+		Play.Click("SupplierFuel/Fuel");
+		Assert.Equal("This site has changed.", Label("MsgBox_One/Msg"));
+		Play.Click("MsgBox_One/Yes");
+		Assert.Null(PopupManager.Instance.GetPopup(PopupManager.PopupType.SupplierFuel));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>A site with a manager and 50 produced shows GetEssence on the map; tapping it collects (getEssenceProduction): the reply's items are applied and the site's pending amount is cleared; a reply marking the site closed goes on to closeEssence, which drops the site from the inventory and region 2.</summary>
 	[Theory]
 	[InlineData(false)]
