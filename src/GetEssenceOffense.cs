@@ -4,6 +4,7 @@ using System;
 public class GetEssenceOffenseParamInput : WWWParamInput
 {
 	public long	_essenceIdx;
+    public bool _isClose;
 }
 
 public class GetEssenceOffenseParamOutput : WWWParamOutput
@@ -13,7 +14,7 @@ public class GetEssenceOffenseParamOutput : WWWParamOutput
 }
 
 /// <summary>
-/// Collects a site's offense result. It never closes the site itself.
+/// Collects a site's offense result, and closes the site when _isClose is set.
 /// </summary>
 public class WWWGetEssenceOffense : WWWData
 {
@@ -108,6 +109,15 @@ public class WWWGetEssenceOffense : WWWData
 
                 // Update Essence
                 WWWUpdateEssence www = WebConnector.Instance.Add<WWWUpdateEssence>();
+
+                www._inputParam._worldIdx = findEssenceWorld._idx;
+                www._inputParam._worldId = findEssenceWorld._worldId;
+                www.Req();
+            }
+
+            if (true == _inputParam._isClose)
+            {
+                WWWCloseEssence www = WebConnector.Instance.Add<WWWCloseEssence>();
 
                 www._inputParam._worldIdx = findEssenceWorld._idx;
                 www._inputParam._worldId = findEssenceWorld._worldId;

@@ -130,7 +130,8 @@ public class WWWGetEssenceProduction : WWWData
 			}
 
 			// The close chain runs defence, then offense, then the close itself, one step per
-			// response. The defence request carries the close flag so the chain continues.
+			// response. The defence and offense requests carry the close flag so the chain
+			// continues.
 			// findEssence is read here without a null check.
 			if(true == _outputParam._isClose)
 			{
@@ -145,6 +146,7 @@ public class WWWGetEssenceProduction : WWWData
                 {
                     WWWGetEssenceOffense www = WebConnector.Instance.Add<WWWGetEssenceOffense>();
                     www._inputParam._essenceIdx = findEssence._idx;
+                    www._inputParam._isClose = true;
                     www.Req();
                 }
                 else

@@ -239,6 +239,7 @@ public class WWWGetEssence : WWWData
                                 {
                                     WWWGetEssenceOffense www = WebConnector.Instance.Add<WWWGetEssenceOffense>();
                                     www._inputParam._essenceIdx = findAfterEssence._idx;
+                                    www._inputParam._isClose = true;
                                     www.Req();
 
                                     bWwwProduction = true;

@@ -176,6 +176,22 @@ public class SupplierTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	/// <summary>A collect whose reply closes the site while a lost offense is still unseen sees that result first (getEssenceOffense), then closes the site (closeEssence).</summary>
+	[Fact]
+	public void CollectingAClosingSiteWithALossClosesIt()
+	{
+		Play.Serve(Owned[0], Owned[2],
+			("content/essence/getEssence.json", Owned[1].Item2.Replace("\"_defSkill\":0", "\"_defSkill\":0,\"_getOffense\":1,\"_manager\":{\"_mngSlot1\":101,\"_getEssence\":50,\"_setMaterial\":10}")),
+			("content/essence/getEssenceProduction.json", "{\"_result\":0,\"_essenceIdx\":31,\"_getEssence\":50,\"_isClose\":true}"),
+			("content/essence/getEssenceOffense.json", "{\"_result\":0,\"_essenceIdx\":31,\"_offenseCount\":1}"),
+			("content/essence/closeEssence.json", "{\"_result\":0,\"_worldIdx\":2,\"_worldId\":2}"));
+		Play.StartGame();
+		Play.Click("Area2/DungeonPosition/Essence/Supplier/GetEssence", 2);
+		Assert.Empty(Global.Instance.GetInventory().GetEssenceList());
+		Assert.Equal(0, Global.Instance.GetInventory().GetWorld(2)._findEssenceIdx);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	/// <summary>On the map, every 4 s a fuelled site of the player's with a manager and room left asks calcEssence; the reply's site (50 produced) replaces the held one and shows GetEssence.</summary>
 	[Fact]
 	public void RecalculateSupplierProduction()
