@@ -299,9 +299,8 @@ public class FightFunctionBuff : BaseFightFunction
                     }
                     if (increase > 0.0m)
                     {
-                        // The caster's increase is a full multiplier in 1/10000, not a bonus:
-                        // 12000 scales 150 to 180, while 5000 halves it.
-                        data._value1 = Math.Max(0.0m, data._value1 * increase / 10000.0m);
+                        // The caster's increase is a bonus in 1/10000: 2000 raises 150 to 180.
+                        data._value1 = Math.Max(0.0m, data._value1 + data._value1 * increase / 10000.0m);
                     }
                 }
                 else if (data.GetBuffType() == eType.dotHeal)
@@ -331,7 +330,7 @@ public class FightFunctionBuff : BaseFightFunction
                     }
                     if (increase > 0.0m)
                     {
-                        data._value1 = Math.Max(0.0m, data._value1 * increase / 10000.0m);
+                        data._value1 = Math.Max(0.0m, data._value1 + data._value1 * increase / 10000.0m);
                     }
                 }
                 else

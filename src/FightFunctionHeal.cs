@@ -72,9 +72,8 @@ public class FightFunctionHeal : BaseFightFunction
             }
             if (increase > 0.0m)
             {
-                // As in the buff code, increase replaces the amount by hp × increase / 10000
-                // rather than adding to it.
-                hp = hp * increase / 10000.0m;
+                // As in the buff code, increase adds hp × increase / 10000 to the amount.
+                hp += hp * increase / 10000.0m;
             }
 
             // Rounds up, so any positive remainder heals at least 1.

@@ -61,9 +61,8 @@ public class FightFunctionVampire : BaseFightFunction
             }
             if (increaseHeal > 0m)
             {
-                // Unlike decrease, increase_heal multiplies directly, so 10000 leaves the heal
-                // unchanged and values below 10000 shrink it.
-                heal = heal * increaseHeal / 10000m;
+                // Like decrease, increase_heal is a share of the heal in 1/10000, added to it.
+                heal += heal * increaseHeal / 10000m;
             }
             totalHeal += heal;
         }

@@ -259,4 +259,21 @@ public class BattleTests : IDisposable
 		Assert.Equal(1, battle._player1._win);
 		Assert.Equal(honor, battle._player1._battleReward._getHonorPoint);
 	}
+
+	// Unit 17 (as 11) starts with an increase_heal buff of 5000 on itself, and its blow is a vampire skill
+	// healing it by the damage dealt: 198 and half as much again.
+	[Fact]
+	public void IncreaseHealBuffAddsToTheVampireHeal()
+	{
+		LoadTables(("monster", "<Row index='17' hp='1000' attack='200' moveSpeed='100' skill1='901' skill2='902' " + Unit + "/>"),
+			("skill", "<Row index='901' level='1' battleType='0' activeCondition='0' activeConditionValue='0' condition='0' conditionValue='0' activeCount='1' fightFunction='901'/>" +
+				"<Row index='902' level='1' battleType='0' activeCondition='0' activeConditionValue='0' condition='0' conditionValue='0' attackSpeedOn='1' fightFunction='902'/>"),
+			("fightFunction", "<Row index='901' type='4' targetTeam='1' targetCount='1' targetPriority='4' value='41,0,100,0,5000,0'/>" +
+				"<Row index='902' type='7' targetTeam='0' targetCount='1' targetPriority='0' isAttackDistance='1' value='10000,10000,0'/>"));
+
+		List<BattleActionFormat> actions = Replay(Reply(Battle.BattleType.Battle_Expedition, 1, new[] { (17, 500) }, new[] { (12, 300) })).actions;
+
+		Assert.Equal(297, actions.Find(a => a._value1 == 902)._value3);
+	}
+
 }
