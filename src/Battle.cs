@@ -1524,10 +1524,9 @@ public class Battle
 			if(decreaseFightTypeDamage > 0.0m)
 			{
 				decreaseFightTypeDamage = System.Math.Min(10000.0m, decreaseFightTypeDamage);
-				// This starts again from baseDamage, not totalDamage, so any shield or attribute
-				// result computed above is not carried into this value. The (int) cast drops the
-				// fraction.
-				totalDamage = (int)( baseDamage - baseDamage * (decreaseFightTypeDamage / 10000.0m) );
+				// The reduction applies to totalDamage, after the shield, static and attribute
+				// results above. The (int) cast drops the fraction.
+				totalDamage = (int)( totalDamage - totalDamage * (decreaseFightTypeDamage / 10000.0m) );
 			}
 		}
 

@@ -276,4 +276,18 @@ public class BattleTests : IDisposable
 		Assert.Equal(297, actions.Find(a => a._value1 == 902)._value3);
 	}
 
+	// Unit 18 (as 12) starts with a shield of its attack (20) and halves the blows of fight type 1: the 198 blow of
+	// unit 17 (as 11, of fight type 1) is cut by the shield to 178, then halved to 89.
+	[Fact]
+	public void FightTypeReductionAppliesToDamageLeftByTheShield()
+	{
+		LoadTables(("monster", "<Row index='17' hp='1000' attack='200' moveSpeed='100' fightType='1' " + Unit + "/>" +
+				"<Row index='18' hp='300' attack='20' moveSpeed='100' skill1='901' " + Unit + "/>"),
+			("skill", "<Row index='901' level='1' battleType='0' activeCondition='0' activeConditionValue='0' condition='0' conditionValue='0' activeCount='1' fightFunction='901'/>"),
+			("fightFunction", "<Row index='901' type='4' targetTeam='1' targetCount='1' targetPriority='4' value='33,0,100,0,5000,0,21,0,100,0,10000,0'/>"));
+
+		List<BattleActionFormat> actions = Replay(Reply(Battle.BattleType.Battle_Expedition, 1, new[] { (17, 1000) }, new[] { (18, 300) })).actions;
+
+		Assert.Equal("3.4 1 89", Hits(actions).Find(h => h.StartsWith("3.4 1")));
+	}
 }
